@@ -1,0 +1,34 @@
+using System.Runtime.InteropServices;
+using Flamingo.Geometry;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Input;
+using Rhino.UI;
+
+namespace Flamingo.Commands
+{
+	[Guid("8e1a976d-e88b-418f-a96f-8907b9dc6714")]
+	public class PlantEditorCommand : FlamingoCommand
+	{
+		public PlantEditorCommand() : base(true, true)
+		{
+			Instance = this;
+		}
+
+		///<summary>The only instance of this command.</summary>
+		public static PlantEditorCommand Instance { get; private set; }
+
+		///<returns>The command name as it appears on the Rhino command line.</returns>
+		public override string EnglishName => LOC.COMMANDNAME("FlamingoPlantEditor");
+
+		protected override Result FlamingoRunCommand(RhinoDoc doc, RunMode mode)
+		{
+			var rc = Plant.PlantEditor(mode, false, string.Empty);
+			// Any script action result up to Cancelled counts as success, so cancelling the editor
+			// does not fail the command.
+			return rc <= Runtime.ScriptActionResult.Cancelled ? Result.Success : Result.Failure;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+
+using MIROZO.OpenNURBS;
+using MIROZO.Rhino;
+using MIROZO.Graphics;
+using System.Management;
+
+using FlamingoNXtNet;
+
+namespace FlamingoNXtNet
+{
+  //////////////////////////////////////////////////////////////////////////
+  //
+  //  FlamingoNXtRenderDisplay
+  //
+  public class FlamingoNXtRenderDisplay : UserControl
+  {
+    public FlamingoNXtRenderDisplay()
+    {
+    }
+  }
+}
