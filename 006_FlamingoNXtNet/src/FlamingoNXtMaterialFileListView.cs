@@ -15,40 +15,6 @@ using FlamingoNXtNet;
 
 namespace FlamingoNXtNet
 {
-    /// <summary>
-    /// Payload for drags that start in this list: full paths of the selected items that exist as
-    /// files.
-    /// </summary>
-    class FlamingoNXtMaterialFileListViewDragData
-    {
-        public String[] SelectedFiles { get; set; }
-        public FlamingoNXtMaterialFileListViewDragData(ListView.SelectedListViewItemCollection selectedItems)
-        {
-            if (selectedItems != null)
-            {
-                List<String> files = new List<string>(selectedItems.Count);
-                for (int i = 0; i < selectedItems.Count; i++)
-                {
-                    if (!File.Exists(selectedItems[i].Name))
-                    {
-                        continue;
-                    }
-
-                    files.Add(selectedItems[i].Name);
-                }
-
-                if (files.Count > 0)
-                {
-                    this.SelectedFiles = new string[files.Count];
-                    for (int i = 0; i < this.SelectedFiles.Length; i++)
-                    {
-                        this.SelectedFiles[i] = files[i];
-                    }
-                }
-            }
-        }
-    }
-
     public class FlamingoNXtMaterialFileListView : ListView
     {
         #region File list view utilities

@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+
+namespace MIROZO.BuildAttributes
+{
+  /// <summary>
+  /// The date the assembly was built, written into it by the build (the project file stamps
+  /// [assembly: DateBuilt("yyyy-MM-dd")]).
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Assembly)]
+  public sealed class DateBuiltAttribute : Attribute
+  {
+    private readonly DateTime m_date;
+
+    public DateBuiltAttribute(string date)
+    {
+      DateTime.TryParseExact(date, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out m_date);
+    }
+
+    public DateTime DateBuilt { get { return m_date; } }
+
+    public bool IsValid { get { return m_date != DateTime.MinValue; } }
+
+    /// <summary>The attribute of the assembly that calls this, or null when it has none.</summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public static DateBuiltAttribute FromExecutingAssembly()
+    {
+      return (DateBuiltAttribute)Attribute.GetCustomAttribute(Assembly.GetCallingAssembly(), typeof(DateBuiltAttribute));
+    }
+  }
+}
