@@ -96,6 +96,39 @@ namespace FlamingoNXtNet
 
         public Bitmap Bitmap { get; private set; }
 
+        /// <summary>
+        /// Calls iterator once for each pixel, row by row from row 0, and stores the colour it gives
+        /// in the locked bits (blue, green, red, then alpha for 32 bit). Stops and returns false when
+        /// the iterator returns false; a pixel format other than 24 or 32 bit returns false at once.
+        /// </summary>
+        public bool Iterate(BitIterator iterator, object data)
+        {
+            int bytes_per_pixel = BitsPerPixel / 8;
+            if (null == iterator || 0 == bytes_per_pixel)
+                return false;
+            bool has_alpha = Image.IsAlphaPixelFormat(m_bitmap_data.PixelFormat);
+            int width = m_bitmap_data.Width, height = m_bitmap_data.Height;
+            unsafe
+            {
+                for (int y = 0; y < height; y++)
+                {
+                    byte* pixel = m_lock_bits + (long)y * m_bitmap_data.Stride;
+                    for (int x = 0; x < width; x++, pixel += bytes_per_pixel)
+                    {
+                        byte r, g, b, a;
+                        if (!iterator(x, y, height, TopDown, has_alpha, out r, out g, out b, out a, data))
+                            return false;
+                        pixel[0] = b;
+                        pixel[1] = g;
+                        pixel[2] = r;
+                        if (4 == bytes_per_pixel)
+                            pixel[3] = a;
+                    }
+                }
+            }
+            return true;
+        }
+
         public delegate bool BitIterator(int x, int y, int height, bool topDown, bool hasAlpha, out byte r, out byte g, out byte b, out byte a, object data);
     }
 }

@@ -15,7 +15,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.FileIO;
 
-using FlamingoNXtNet.PostProcess;
+using static FlamingoNXtNet.PostProcess;
 
 namespace FlamingoNXtNet
 {
@@ -214,7 +214,7 @@ namespace FlamingoNXtNet
       // colour does not tint the object colour.
       if (light.UseObjectColor)
       {
-        light.Color = new TallaVel.ArNxtColor(1, 1, 1);
+        light.Color = new TallaVel.ArNxtColor(1f, 1f, 1f);
       }
 
       return base.AddLight(light);

@@ -87,7 +87,7 @@ namespace FlamingoNXtNet
       if (m_cached_search_locations != null)
         return;
       m_cached_search_locations = new List<string>(10);
-      string[] search_list = Util.FlamingoNXt().AppSettings.NXtPaths.SearchSupportFolders;
+      List<string> search_list = Util.FlamingoNXt().AppSettings.NXtPaths.SearchSupportFolders;
       foreach (string a in search_list)
         CacheSearchLocations(a, 0);
     }

@@ -16,9 +16,6 @@ using Rhino.Geometry;
 using Rhino.Geometry.Collections;
 using Rhino.PlugIns;
 using Rhino.UI;
-using ArNxtObjectManager;
-using ArNxtWorkerExternals;
-using ArNxtCache;
 #if USE_OPENIMAGEIO
 using OIIO;
 #else
