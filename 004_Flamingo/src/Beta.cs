@@ -13,7 +13,7 @@ using System.IO;
 #pragma warning disable 0162
 #pragma warning disable 0219
 
-namespace Flamingo
+namespace Flamingo.Internal
 {
   /// <summary>
   /// Stub for beta expiry; Expired always returns false.

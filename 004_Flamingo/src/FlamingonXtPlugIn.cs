@@ -140,25 +140,25 @@ namespace Flamingo
         if (PlugInLoaded != null)
           PlugInLoaded(this, EventArgs.Empty);
 
-        if ((startupOptions & FlamingoStartUp.StartUpOptions.LibraryLoad) == FlamingoStartUp.StartUpOptions.LibraryLoad)
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.Libraries) == FlamingoStartUp.StartUpOptions.Libraries)
         {
           Log.WriteLine("Download and install the libraries for the current language version");
           Flamingo.Internal.Libraries.Load();
         }
 
-        if ((startupOptions & FlamingoStartUp.StartUpOptions.CreateFolderShortcuts) == FlamingoStartUp.StartUpOptions.CreateFolderShortcuts)
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.CreateShorcuts) == FlamingoStartUp.StartUpOptions.CreateShorcuts)
         {
           Log.WriteLine("Create Flamingo content folder shortcuts");
           CreateShortcuts();
         }
 
-        if ((startupOptions & FlamingoStartUp.StartUpOptions.LoadLegacyOnIdle) == FlamingoStartUp.StartUpOptions.LoadLegacyOnIdle)
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn) == FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn)
         {
           Log.WriteLine("Register legacy plug-in");
           RegisterLegacyPlugIn();
         }
 
-        if ((startupOptions & FlamingoStartUp.StartUpOptions.ConfigureWebBrowser) == FlamingoStartUp.StartUpOptions.ConfigureWebBrowser)
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.InternetExplorerConfiguration) == FlamingoStartUp.StartUpOptions.InternetExplorerConfiguration)
         {
           Log.WriteLine("Make sure the WebBrowser controls IE version is set before using and instances of <WebBrowser>");
           Windows.InternetExplorerConfiguration.Initialize();
@@ -170,7 +170,7 @@ namespace Flamingo
           RegisterShellExtension();
         }
 
-        if ((startupOptions & FlamingoStartUp.StartUpOptions.SplashDialog) == FlamingoStartUp.StartUpOptions.SplashDialog)
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.Splash) == FlamingoStartUp.StartUpOptions.Splash)
         {
           Log.WriteLine("Display Flamingo splash screen");
           ShowSplashScreen();

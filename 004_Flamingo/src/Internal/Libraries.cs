@@ -250,7 +250,7 @@ namespace Flamingo.Internal
     static void CreaetProgressWindow(bool warningDialog)
     {
       // Make sure the user wants to see status windows
-      if ((FlamingoStartUp.GetStartUpOptions() & FlamingoStartUpOptions.DisplayStatusWindows) == FlamingoStartUpOptions.None)
+      if ((FlamingoStartUp.GetStartUpOptions() & FlamingoStartUp.StartUpOptions.LibraryProgress) == 0)
         return;
 
       var wnd = new Windows.Wpf.DownloadLibrariesProgressWindow();
