@@ -427,7 +427,7 @@ namespace MIROZO.WinForms
 
           RMAUI2dVector unitX = new RMAUI2dVector(1, 0);
 
-          float angle = (float)RMAUI2dVector.VectorAngle(unitX, flagEnd, false);
+          float angle = (float)RMAUI2dVector.VectorAngle(unitX, flagEnd, true);
           path.AddArc(r, RMAUI_Util.RadianToDegree(angle), RMAUI_Util.RadianToDegree(WidthAngle));
 
           path.AddLine(ptEnd, centerPoint);

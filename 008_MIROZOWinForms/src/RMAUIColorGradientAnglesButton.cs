@@ -195,7 +195,7 @@ namespace MIROZO.WinForms
         /// <summary>
         /// kInvalid is 0, so "&gt; 0" in the mouse code means "a flag is selected".
         /// </summary>
-        public enum kWhichAngle : int { kInvalid, kTop, kMid, kBottom };
+        public enum kWhichAngle : int { kInvalid, kTopAngle, kMidAngle, kBottomAngle, kTop = kTopAngle, kMid = kMidAngle, kBottom = kBottomAngle };
 
         public float Angle(kWhichAngle iWhich)
         {

@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+
+namespace MIROZO.WinForms
+{
+  /// <summary>
+  /// Localization hook: the plug-in that uses these controls sets the two events to its host's
+  /// localization; unset, forms stay as built and strings come back as given.
+  /// </summary>
+  public static class Localize
+  {
+    public delegate void LocalizeFormEventHandler(Control form);
+    public delegate string LocalizeStringEventHandler(string english, int contextId);
+
+    public static event LocalizeFormEventHandler DoLocalizeForm;
+    public static event LocalizeStringEventHandler DoLocalizeString;
+
+    public static void LocalizeForm(Control form)
+    {
+      if (DoLocalizeForm != null)
+        DoLocalizeForm(form);
+    }
+
+    public static string LocalizeString(string english, int contextId)
+    {
+      return DoLocalizeString != null ? DoLocalizeString(english, contextId) : english;
+    }
+  }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Windows.Forms;
+
+namespace MIROZO.WinForms.RDK
+{
+  /// <summary>
+  /// A drop-down list of CRhRdkCity.Cities. When the user picks a city, the linked map moves to
+  /// it and reports the new place; setting SelectedCity from code moves nothing.
+  /// </summary>
+  public class RhRdkCityComboBox : ComboBox
+  {
+    public RhRdkCityComboBox()
+    {
+      Items.AddRange(CRhRdkCity.Cities);
+      this.HelpRequested += new HelpEventHandler(RMAUI_Util.OnControlHelpRequested);
+    }
+
+    public CRhRdkMapCtrl LinkedMapControl { get; set; }
+
+    /// <summary>
+    /// Null when no city is selected; setting null clears the selection.
+    /// </summary>
+    public CRhRdkCity SelectedCity
+    {
+      get { return SelectedItem as CRhRdkCity; }
+      set { SelectedItem = value; }
+    }
+
+    protected override void OnSelectionChangeCommitted(EventArgs e)
+    {
+      base.OnSelectionChangeCommitted(e);
+      CRhRdkCity city = SelectedCity;
+      if (city != null && LinkedMapControl != null)
+        LinkedMapControl.SetPlace(city.Latitude, city.Longitude, city.TimeZone);
+    }
+  }
+}
