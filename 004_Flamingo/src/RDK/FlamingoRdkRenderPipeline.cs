@@ -115,7 +115,7 @@ namespace Flamingo.RDK
       var render_constraints = e.Constraints;
       // Ignores changes aimed at the other kind of render, changes made during quiet renders, and
       // changes for a constraint type other than the one currently shown.
-      if (render_constraints == null || InRenderWindow != (render_constraints.Type == RenderConstraintsType.RenderWindow))
+      if (render_constraints == null || InRenderWindow != (render_constraints.Type == RenderConstraintsType.Window))
         return;
 
       if (RenderModel.IsQuietFlagSet)
