@@ -16,11 +16,30 @@ namespace MIROZO.WinForms.RDK
 
     private const double DegToRad = Math.PI / 180.0;
 
-    public static double Sin(double degrees) { return Math.Sin(degrees * DegToRad); }
-    public static double Cos(double degrees) { return Math.Cos(degrees * DegToRad); }
-    public static double Tan(double degrees) { return Math.Tan(degrees * DegToRad); }
-    public static double ArcSin(double d) { return Math.Asin(d) / DegToRad; }
-    public static double ArcTan2(double y, double x) { return Math.Atan2(y, x) / DegToRad; }
+    public static double Sin(double degrees)
+    {
+      return Math.Sin(degrees * DegToRad);
+    }
+
+    public static double Cos(double degrees)
+    {
+      return Math.Cos(degrees * DegToRad);
+    }
+
+    public static double Tan(double degrees)
+    {
+      return Math.Tan(degrees * DegToRad);
+    }
+
+    public static double ArcSin(double d)
+    {
+      return Math.Asin(d) / DegToRad;
+    }
+
+    public static double ArcTan2(double y, double x)
+    {
+      return Math.Atan2(y, x) / DegToRad;
+    }
 
     /// <summary>
     /// The same angle in 0..360: -90 gives 270, 725 gives 5.
@@ -30,8 +49,15 @@ namespace MIROZO.WinForms.RDK
       return degrees - 360.0 * Math.Floor(degrees / 360.0);
     }
 
-    public static double Int(double d) { return Math.Floor(d); }
-    public static double Frac(double d) { return d - Math.Floor(d); }
+    public static double Int(double d)
+    {
+      return Math.Floor(d);
+    }
+
+    public static double Frac(double d)
+    {
+      return d - Math.Floor(d);
+    }
 
     public static bool IsLeapYear(int year)
     {
