@@ -132,6 +132,12 @@ namespace Flamingo
           InitializeHelp();
         }
 
+        if ((startupOptions & FlamingoStartUp.StartUpOptions.DropTarget) == FlamingoStartUp.StartUpOptions.DropTarget)
+        {
+          Log.WriteLine("Initialize the material and plant file drop target");
+          FileDropTarget.Initialize();
+        }
+
         Rhino.Render.ImageFile.Deleted += RenderImageDeletedEvent;
 
         Log.WriteLine("Raise PlugInLoaded event");

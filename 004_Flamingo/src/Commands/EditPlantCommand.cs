@@ -114,11 +114,11 @@ namespace Flamingo.Commands
 
         // Display the editor...
         Runtime.RunEditorSuccess run_ui = Flamingo.Geometry.Plant.PlantEditor(mode, true, tmp_filepath);
-        if (run_ui == Runtime.RunEditorSuccess.Closed)
+        if (run_ui == Runtime.RunEditorSuccess.SuccessFileNotModified)
         {
           return ReturnValue(Rhino.Commands.Result.Nothing, tmp_filepath);
         }
-        else if (run_ui != Runtime.RunEditorSuccess.Launched)
+        else if (run_ui != Runtime.RunEditorSuccess.SuccessFileModified)
         {
           return ReturnValue(Rhino.Commands.Result.Failure, tmp_filepath);
         }

@@ -35,7 +35,7 @@ namespace Flamingo.Commands
 
     protected override Rhino.Commands.Result FlamingoRunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
     {
-      if (Runtime.RunEditorSuccess.Closed < Runtime.RunFarmMonitor(mode, true))
+      if (Runtime.RunEditorSuccess.SuccessFileNotModified < Runtime.RunFarmMonitor(mode, true))
       {
         return Rhino.Commands.Result.Failure;
       }

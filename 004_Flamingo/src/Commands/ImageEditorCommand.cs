@@ -25,9 +25,9 @@ namespace Flamingo.Commands
 		protected override Result FlamingoRunCommand(RhinoDoc doc, RunMode mode)
 		{
 			var rc = Runtime.RunImageEditor(mode, true, string.Empty);
-			// Any script action result up to Cancelled counts as success, so a cancelled editor
-			// does not fail the command.
-			return rc <= Runtime.ScriptActionResult.Cancelled ? Result.Success : Result.Failure;
+			// Both success results (file modified or not) count as success, so an editor closed
+			// without changes does not fail the command.
+			return rc <= Runtime.RunEditorSuccess.SuccessFileNotModified ? Result.Success : Result.Failure;
 		}
 	}
 }

@@ -26,9 +26,9 @@ namespace Flamingo.Commands
 		protected override Result FlamingoRunCommand(RhinoDoc doc, RunMode mode)
 		{
 			var rc = Plant.PlantEditor(mode, false, string.Empty);
-			// Any script action result up to Cancelled counts as success, so cancelling the editor
-			// does not fail the command.
-			return rc <= Runtime.ScriptActionResult.Cancelled ? Result.Success : Result.Failure;
+			// Both success results (file modified or not) count as success, so closing the editor
+			// without changes does not fail the command.
+			return rc <= Runtime.RunEditorSuccess.SuccessFileNotModified ? Result.Success : Result.Failure;
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace Flamingo.Commands
 				return rc3;
 
 			var manual = true;
-			var startmode = Flamingo.Render.Farm.StartModeFlag.StartNow;
+			var startmode = Flamingo.Render.Farm.StartModeFlag.Now;
 			if (now == false)
 			{
 				rc3 = RhinoGet.GetBool(Localization.LocalizeString("Start manually", 208), true, Localization.LocalizeString("No", 209), Localization.LocalizeString("Yes", 210), ref manual);
@@ -124,7 +124,7 @@ namespace Flamingo.Commands
 
 				// Start later asks for a date; manual start and start now leave the view model's
 				// start date as it was.
-				startmode = manual ? Flamingo.Render.Farm.StartModeFlag.Manual : Flamingo.Render.Farm.StartModeFlag.StartLater;
+				startmode = manual ? Flamingo.Render.Farm.StartModeFlag.Manually : Flamingo.Render.Farm.StartModeFlag.Timer;
 				if (manual == false)
 				{
 					using (var startWhen = new GetStartDateTime())

@@ -130,22 +130,22 @@ namespace Flamingo.Commands
       var result = Toolkit.ValidateLicense();
       // Only these two results print the error code; other failures fail quietly unless the check
       // below applies.
-      if ((result == ValidateLicenseResult.CannotValidateLicense) ||
-          (result == ValidateLicenseResult.MalformedLicense))
+      if ((result == ValidateLicenseResult.Error) ||
+          (result == ValidateLicenseResult.InvlidLicense))
       {
         RhinoApp.WriteLine(string.Format(Localization.LocalizeString("Error validating {0}, license error code: {1}", 221), PlugIn.Name,
           Toolkit.LastValidateLicenseError));
       }
 
       // Already validated counts as success, provided the enum places it at or after
-      // LicenseValidated.
-      if (result == ValidateLicenseResult.LicenseAlreadyValid)
+      // PreviouslyRun.
+      if (result == ValidateLicenseResult.HasBeenValidated)
       {
         RhinoApp.WriteLine(string.Format(Localization.LocalizeString("Your {0} license was previously validated successfully.", this, 291), PlugIn.Name));
       }
 
-      // Relies on the enum order: any value below LicenseValidated counts as failure.
-      if (result < ValidateLicenseResult.LicenseValidated)
+      // Relies on the enum order: any value below PreviouslyRun counts as failure.
+      if (result < ValidateLicenseResult.PreviouslyRun)
       {
         return Result.Failure;
       }

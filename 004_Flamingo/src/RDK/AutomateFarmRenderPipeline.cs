@@ -24,7 +24,7 @@ namespace Flamingo.RDK
           return Result.Failure;
 
         var ar = doc.AutomateRender;
-        farm.StartMode = Farm.StartModeFlag.StartWhenPassesCompleted;
+        farm.StartMode = Farm.StartModeFlag.Now;
         farm.StartTime = DateTime.Now; // start right away
         farm.Passes = ar.FarmPasses;
         // Zero or negative pass counts fall back to 4 passes, both for the farm and for the task.

@@ -66,11 +66,11 @@ namespace Flamingo.Windows.Legacy
       // The angle buttons on the RMAUIColorGradientAnglesButton are linked to NumericUpDowns
       // Synchronization of values takes place through events
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.Top, this.topAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kTop, this.topAngle);
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.MidTop, middleAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kMid, middleAngle);
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.Bottom, bottomAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kBottom, bottomAngle);
 
       float topAngle, midAngle, botAngle;
       // If no view angles are available, the gradient button's view markers fall back to 0.

@@ -18,7 +18,7 @@ namespace Flamingo.ViewModels.Farm
         /// Static, so the start mode and pass count carry over to the next time the dialog opens in
         /// the same session.
         /// </summary>
-        private static Flamingo.Render.Farm.StartModeFlag g_start_mode = Flamingo.Render.Farm.StartModeFlag.AsSoonAsPossible;
+        private static Flamingo.Render.Farm.StartModeFlag g_start_mode = Flamingo.Render.Farm.StartModeFlag.Now;
         private static int g_passes = 10;
 
         /// <summary>
