@@ -1,5 +1,4 @@
 #if (RHINO5)
-using Rhino.UI.Controls;
 #endif
 
 using System;

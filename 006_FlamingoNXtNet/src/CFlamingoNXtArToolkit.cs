@@ -5,7 +5,6 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Threading;
 using MIROZO.Rhino;
-using MIROZO.Rhino.TypeExtensions;
 using TallaVel;
 using FlamingoNXtNet.EventWatchers;
 

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
-using MIROZO.Util;
 
 namespace FlamingoNXtNet
 {

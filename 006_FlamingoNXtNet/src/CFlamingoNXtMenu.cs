@@ -7,7 +7,6 @@ using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
 using MIROZO.WinForms;
 using MIROZO.UI;
-using MIROZO.RhinoScript;
 
 namespace FlamingoNXtNet
 {

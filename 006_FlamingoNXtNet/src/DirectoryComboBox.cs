@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 
 using FlamingoNXtNet.FlShell;
+using FlamingoNXtNetInteropServices;
 
 namespace FlamingoNXtNet
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using TallaVel;
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.Rhino.DocObjects;
 
 using Xform = MIROZO.OpenNURBS.ValueTypes.Xform;
 

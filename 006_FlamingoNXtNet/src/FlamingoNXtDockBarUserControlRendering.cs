@@ -3,21 +3,14 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-using MIROZO.Localization;
 using Rhino.UI.Help;
 
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.Diagnostics;
-using MIROZO.IO;
-using MIROZO.Collections;
 using MIROZO.WinForms;
-using MIROZO.WinForms.Validation;
 using Rhino.UI;
-using Rhino.UI.TreeView;
 
-using FlamingoNXtNet.FlamingoNXtNetInteropServices;
-using FlamingoNXtNet.Common;
+using FlamingoNXtNetInteropServices;
 using FlamingoNXtNet.EventWatchers;
 
 namespace FlamingoNXtNet

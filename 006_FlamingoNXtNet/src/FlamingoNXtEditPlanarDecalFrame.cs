@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using MIROZO.Rhino;
 using MIROZO.OpenNURBS;
-using MIROZO.OpenNURBS.Render;
 using TallaVel;
 using FlamingoNXtNet;
 using FlamingoNXtNet.UI;

@@ -6,14 +6,11 @@ using System.Windows.Forms;
 
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.NxtBase;
 
 using TallaVel;
 using MIROZO.WinForms;
-using MIROZO.WinForms.Controls;
 
 using FlamingoNXtNet.UI;
-using FlamingoNXtNet.Settings;
 
 #endregion
 

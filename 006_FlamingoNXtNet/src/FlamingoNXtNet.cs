@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Security.Permissions;
 
 using System.Windows.Forms;
-using System.DirectoryServices;
 
 
 
@@ -17,7 +16,6 @@ using FlamingoNXtSDK;
 
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.WinForms.Helpers;
 
 using System.Drawing.Design;
 using System.Management;

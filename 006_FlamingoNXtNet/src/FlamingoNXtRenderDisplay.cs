@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.Graphics;
 using System.Management;
 
 using FlamingoNXtNet;

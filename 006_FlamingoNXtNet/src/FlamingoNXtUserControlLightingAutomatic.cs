@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using MIROZO.WinForms;
 using TallaVel;
-using FlamingoNXtNet.IO;
-using FlamingoNXtNet.Mtls;
-using FlamingoNXtNet.Dlgs;
 using FlamingoNXtNet.UI;
 
 namespace FlamingoNXtNet

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using MIROZO.WinForms;
 using FlamingoNXtNet.UI;
-using FlamingoNXtNet.IO;
 
 
 namespace FlamingoNXtNet

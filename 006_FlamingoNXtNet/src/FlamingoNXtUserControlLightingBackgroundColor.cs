@@ -82,9 +82,9 @@ namespace FlamingoNXtNet
 
       // Taken after InitializeComponent so it holds the designer size.
       m_InitialSize = this.Size;
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Top, topAngle);
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Mid, middleAngle);
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Bottom, bottomAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle, topAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle, middleAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle, bottomAngle);
       buttonColorGradient.AngleChanged += new RMAUIColorGradientAnglesButton.AngleChangedEventHandler(ColorGradient_AngleChanged);
 
       // The designer code shown never creates the container. The setup and help components
@@ -390,13 +390,13 @@ namespace FlamingoNXtNet
 
         switch ( iWhichAngle )
         {
-          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.Top:
+          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle:
             doc.SetGradientAngle(buttonColorGradient.Angle(iWhichAngle), BKGND_COLOR_TOP, Which);
             break;
-          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.Mid:
+          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle:
             doc.SetGradientAngle(buttonColorGradient.Angle(iWhichAngle), BKGND_COLOR_MID, Which);
             break;
-          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.Bottom:
+          case (int)RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle:
             doc.SetGradientAngle(buttonColorGradient.Angle(iWhichAngle), BKGND_COLOR_BOTTOM, Which);
             break;
         }
@@ -463,9 +463,9 @@ namespace FlamingoNXtNet
           doc.SetGradientAngle(fCameraDir, BKGND_COLOR_MID, Which);
           doc.SetGradientAngle(fBottom,    BKGND_COLOR_BOTTOM, Which);
 
-          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.Top, fCameraUp, false);
-          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.Mid, fCameraDir, false);
-          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.Bottom, fBottom, false);
+          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle, fCameraUp, false);
+          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle, fCameraDir, false);
+          buttonColorGradient.SetAngle(RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle, fBottom, false);
           buttonColorGradient.ViewTop = fCameraUp;
           buttonColorGradient.ViewBottom = fBottom;
           buttonColorGradient.Invalidate();

@@ -11,8 +11,6 @@ using MIROZO.OpenNURBS;
 using MIROZO.WinForms;
 using TallaVel;
 using FlamingoNXtNet.UI;
-using FlamingoNXtNet.UI.Panels;
-using FlamingoNXtNet.UI.Controls;
 
 namespace FlamingoNXtNet
 {
@@ -76,12 +74,12 @@ namespace FlamingoNXtNet
       // Layout this control
       this.InitializeComponent();
       // Init color gradient buttons
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Top, topAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle, topAngle);
       // Linking the top, middle and bottom spinners to the gradient preview lets it follow their
       // values. The order of the angle values is kept by the spinner limits set in
       // InitNumericControlValues and the ValueChanged handlers.
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Mid, middleAngle);
-      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.Bottom, bottomAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle, middleAngle);
+      buttonColorGradient.SetAngleBuddy(RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle, bottomAngle);
 
       // Initialize component
       if (this.components == null) this.components = new System.ComponentModel.Container();

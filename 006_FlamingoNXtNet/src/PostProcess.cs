@@ -309,7 +309,7 @@ namespace FlamingoNXtNet
                                 XmlNode Current_node = reader.FindElement(node_PostProcessNamedListTable, "Current");
                                 if (Current_node != null)
                                 {
-                                    XmlNode Current_node_PostProcessList = Rhino.UI.Internal.Tools.XmlHelpers.SelectSingleNode(Current_node, "PostProcessList");
+                                    XmlNode Current_node_PostProcessList = XmlHelpers.SelectSingleNode(Current_node, "PostProcessList");
                                     if (Current_node_PostProcessList != null)
                                         Current.ReadXmlNode(reader, Current_node_PostProcessList);
                                     // The current list always carries the default name and an
@@ -692,7 +692,7 @@ namespace FlamingoNXtNet
                         {
                             // Finds the PostProcessList element at the document root; when it is
                             // missing, ReadXmlNode does nothing.
-                            ReadXmlNode(reader, Rhino.UI.Internal.Tools.XmlHelpers.SelectSingleNode(reader.Document, "PostProcessList"));
+                            ReadXmlNode(reader, XmlHelpers.SelectSingleNode(reader.Document, "PostProcessList"));
                             reader.Dispose();
                             reader = null;
                         }
@@ -713,19 +713,19 @@ namespace FlamingoNXtNet
             {
                 if (reader != null && nodePostProcessList != null)
                 {
-                    m_Guid = Rhino.UI.Internal.Tools.XmlHelpers.GetNamedAttributeGuid(nodePostProcessList, "ID");
+                    m_Guid = XmlHelpers.GetNamedAttributeGuid(nodePostProcessList, "ID");
                     if (Guid.Empty == m_Guid)
                         m_Guid = Guid.NewGuid();
-                    m_sName = Rhino.UI.Internal.Tools.XmlHelpers.GetNamedAttributeString(nodePostProcessList, "Name");
+                    m_sName = XmlHelpers.GetNamedAttributeString(nodePostProcessList, "Name");
                     for (XmlNode child_node = nodePostProcessList.FirstChild; child_node != null; child_node = child_node.NextSibling)
                     {
                         if (string.Compare("PostProcessPlugIn", child_node.Name, true) == 0)
                         {
-                            Guid id = Rhino.UI.Internal.Tools.XmlHelpers.GetNamedAttributeGuid(child_node, "ID");
+                            Guid id = XmlHelpers.GetNamedAttributeGuid(child_node, "ID");
                             PostProcessPlugIn item = this[id];
                             if (item != null)
                             {
-                                XmlNode settings = Rhino.UI.Internal.Tools.XmlHelpers.SelectSingleNode(child_node, SettingsXmlStreamWriter.SettingsElementName);
+                                XmlNode settings = XmlHelpers.SelectSingleNode(child_node, SettingsXmlStreamWriter.SettingsElementName);
                                 if (settings != null)
                                     item.ReadXmlNode(reader, settings);
                             }

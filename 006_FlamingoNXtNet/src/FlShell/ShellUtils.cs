@@ -4,6 +4,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using FlamingoNXtNetInteropServices;
 
 namespace FlamingoNXtNet.FlShell
 {
