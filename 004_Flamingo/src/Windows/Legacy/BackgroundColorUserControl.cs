@@ -66,11 +66,11 @@ namespace Flamingo.Windows.Legacy
       // The angle buttons on the RMAUIColorGradientAnglesButton are linked to NumericUpDowns
       // Synchronization of values takes place through events
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.kTop, this.topAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle, this.topAngle);
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.kMid, middleAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle, middleAngle);
       buttonColorGradient.SetAngleBuddy(
-          RMAUIColorGradientAnglesButton.kWhichAngle.kBottom, bottomAngle);
+          RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle, bottomAngle);
 
       float topAngle, midAngle, botAngle;
       // If no view angles are available, the gradient button's view markers fall back to 0.

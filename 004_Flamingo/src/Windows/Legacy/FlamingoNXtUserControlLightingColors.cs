@@ -48,9 +48,9 @@ namespace Flamingo.Windows.Legacy
       InitializeComponent();
 
       // This usercontrol needs to know about these array buddies so that it can draw the gradients
-      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kTop, topAngle);
-      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kMid, middleAngle);
-      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kBottom, bottomAngle);
+      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kTopAngle, topAngle);
+      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kMidAngle, middleAngle);
+      buttonColorGradient.SetAngleBuddy(MIROZO.WinForms.RMAUIColorGradientAnglesButton.kWhichAngle.kBottomAngle, bottomAngle);
 
       // The set-up component needs a container even when the designer created none.
       if (components == null)
