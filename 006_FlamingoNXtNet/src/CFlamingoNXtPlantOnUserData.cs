@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using TallaVel;
 using MIROZO.OpenNURBS;
 using MIROZO.OpenNURBS.ValueTypes;
-using kPlantSeason = ArNxtToolkit.MArDoc.kPlantSeason;
+using kPlantSeason = TallaVel.MArDoc.kPlantSeason;
 
 namespace FlamingoNXtNet
 {
@@ -377,13 +377,13 @@ namespace FlamingoNXtNet
                 // unchanged.
                 switch (seasonTemp)
                 {
-                    case (int)kPlantSeason.kPlantSeason_Autumn: // Early autumn = middle of yellow zone
-                    case (int)kPlantSeason.kPlantSeason_EarlySpring: // Late winter == early spring
-                    case (int)kPlantSeason.kPlantSeason_LateSpring: // Early spring = middle of green zone
-                    case (int)kPlantSeason.kPlantSeason_LateSummer: // Late summer = middle of brown zone
-                    case (int)kPlantSeason.kPlantSeason_Spring: // Obsolete spring = middle of green zone (use now kPlantSeason_LateSpring
-                    case (int)kPlantSeason.kPlantSeason_Summer: // Obsolete summer = middle of brown zone use now kPlantSeason_LateSummer
-                    case (int)kPlantSeason.kPlantSeason_Winter:
+                    case (int)kPlantSeason.kAutumn: // Early autumn = middle of yellow zone
+                    case (int)kPlantSeason.kEarlySpring: // Late winter == early spring
+                    case (int)kPlantSeason.kLateSpring: // Early spring = middle of green zone
+                    case (int)kPlantSeason.kLateSummer: // Late summer = middle of brown zone
+                    case (int)kPlantSeason.kSpring: // Obsolete spring = middle of green zone (use now kPlantSeason_LateSpring
+                    case (int)kPlantSeason.kSummer: // Obsolete summer = middle of brown zone use now kPlantSeason_LateSummer
+                    case (int)kPlantSeason.kWinter:
                         m_Season = (kPlantSeason)seasonTemp;
                         break;
                 }

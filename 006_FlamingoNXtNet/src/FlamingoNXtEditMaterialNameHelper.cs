@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using FlamingoNXtNet.UI;
 
-using ar_sdNx;
 
 namespace FlamingoNXtNet
 {

@@ -3,12 +3,341 @@ using System.Drawing;
 using System.Windows.Forms;
 using FlamingoNXtNet.UI;
 using MIROZO.WinForms;
+using TallaVel;
 using OpenNURBS = MIROZO.OpenNURBS;
 
 namespace FlamingoNXtNet
 {
   public partial class FlamingoNXtMaterialEditorAdvancedForm : Form
   {
+    #region "Form"
+
+    protected CFlamingoNXtArMaterials.CArMaterial m_material;
+    protected FlamingoNXtMaterialPreviewControl controlPreviewImage;
+    protected FlamingoNXtEditMaterialNameHelper m_EditMaterialName;
+    private FlamingoNXtSetupFormOrUserControlComponent m_SetUpComponent;
+
+    /// <summary>False while the controls get their values, so their handlers leave the material alone.</summary>
+    protected bool m_bFormInitialized;
+    protected bool m_bEnableTextureValuesChanged;
+    protected bool m_bOkToClose = true;
+    protected bool m_bUseSimpleForm;
+    protected int m_iTimerStart;
+    protected bool bTrackBarValueChanged;
+    protected bool bNumericUpDownValueChanged;
+
+    /// <summary>Model units to the units the scales show in (the document's scale).</summary>
+    protected float m_Scale = 1.0f;
+    protected float m_MarbleScaleXtoYRatio = 1.0f;
+    protected float[] m_TileJoint = new float[2];
+    protected bool m_bLockScale = true;
+    protected Button[] m_BumpButtons = new Button[4];
+    protected Bitmap m_BlendBitmapButtonImage;
+    protected string m_sBlendImageMap;
+    protected string m_sBlendImageMapFile;
+    private RAMUITrackBarOnUpdateComponent m_IntensityTrackBarUpdateComponent;
+    private RAMUITrackBarOnUpdateComponent m_FresnelTrackBarUpdateComponent;
+    private RAMUITrackBarOnUpdateComponent m_SharpnessTrackBarUpdateComponent;
+
+    /// <summary>Every page of the designer; the pages of the selected procedure are shown from these.</summary>
+    private TabPage[] m_AllPages;
+
+    public FlamingoNXtMaterialEditorAdvancedForm(ref CFlamingoNXtArMaterials.CArMaterial material)
+    {
+      m_material = material;
+      m_bFormInitialized = false;
+      InitializeComponent();
+      m_AllPages = new TabPage[] { tabPageMain, tabPageTransparency, tabPageTextures, tabPageBlend, tabPageGranite, tabPageWood, tabPageAngularBlend, tabPageTile, tabPageMarble };
+
+      InitializeMainTabPage();
+      InitializeTransparencyTabPage();
+      InitializeTexturesPage();
+      InitializeBlendTabPage();
+      InitializeGraniteTabPage();
+      InitializeWoodTabPage();
+      InitializeAngularBlendTabPage();
+      InitializeTileTabPage();
+      InitializeMarbleTabPage();
+
+      foreach (MArMaterial.kEditorTemplate template in Enum.GetValues(typeof(MArMaterial.kEditorTemplate)))
+        comboBoxTemplate.Items.Add(new CTemplateTypeComboBoxItem(template));
+
+      if (Material != null)
+      {
+        m_EditMaterialName = new FlamingoNXtEditMaterialNameHelper(ref material, ref textBoxName);
+        for (int i = 0; i < comboBoxTemplate.Items.Count; i++)
+        {
+          if ((int)((CTemplateTypeComboBoxItem)comboBoxTemplate.Items[i]).Template == Material.Template)
+            comboBoxTemplate.SelectedIndex = i;
+        }
+        controlPreviewImage = new FlamingoNXtMaterialPreviewControl();
+        controlPreviewImage.ReplaceControl(controlPreviewImagePlaceHolder.Parent.Controls, controlPreviewImagePlaceHolder, controlPreviewImage, "controlPreviewImage");
+        controlPreviewImage.Init(ref m_material);
+        controlPreviewImage.Start();
+        BuildProcedureTree();
+      }
+
+      if (components == null)
+        components = new System.ComponentModel.Container();
+      m_SetUpComponent = new FlamingoNXtSetupFormOrUserControlComponent(components);
+      m_SetUpComponent.AttachedToForm = this;
+      m_bFormInitialized = true;
+    }
+
+    public CFlamingoNXtArMaterials.CArMaterial Material
+    {
+      get { return m_material; }
+    }
+
+    /// <summary>True when the user chose to edit the material with the simple form instead.</summary>
+    public bool UseSimpleForm
+    {
+      get { return m_bUseSimpleForm; }
+    }
+
+    protected void UpdatePreviewImage()
+    {
+      if (controlPreviewImage != null && Material != null)
+        controlPreviewImage.ReRender(Material);
+    }
+
+    /// <summary>
+    /// The material's procedures as a tree: a leaf is a material, a node (marble, granite, wood,
+    /// tile, blend, angular blend) mixes its two children. The node's tag is its place in the
+    /// material (CMaterialTreeNode), the root is selected.
+    /// </summary>
+    private void BuildProcedureTree()
+    {
+      treeViewProcedures.BeginUpdate();
+      treeViewProcedures.Nodes.Clear();
+      Material.SetMaterialTreePtr(MArMaterial.kPtrPos.kPtrRoot);
+      TreeNode root = AddProcedureNode(treeViewProcedures.Nodes);
+      treeViewProcedures.ExpandAll();
+      treeViewProcedures.EndUpdate();
+      treeViewProcedures.SelectedNode = root;
+      ShowProcedure(root);
+    }
+
+    private TreeNode AddProcedureNode(TreeNodeCollection nodes)
+    {
+      TreeNode node = nodes.Add(ProcedureName());
+      node.Tag = new CMaterialTreeNode(Material.PtrLevel, Material.PtrPath);
+      if (!Material.IsLeaf)
+      {
+        MArMaterial.kPtrPos[] children = { MArMaterial.kPtrPos.kPtrFirstChild, MArMaterial.kPtrPos.kPtrSecondChild };
+        foreach (MArMaterial.kPtrPos child in children)
+        {
+          if (Material.SetMaterialTreePtr(child) != 0)
+          {
+            AddProcedureNode(node.Nodes);
+            Material.SetMaterialTreePtr(MArMaterial.kPtrPos.kPtrParent);
+          }
+        }
+      }
+      return node;
+    }
+
+    private string ProcedureName()
+    {
+      if (Material.IsLeaf)
+        return Localization.LocalizeString("Material", 0);
+      switch ((MArMaterial.kNodeType)Material.NodeType)
+      {
+        case MArMaterial.kNodeType.kMarble: return Localization.LocalizeString("Marble", 411);
+        case MArMaterial.kNodeType.kGranite: return Localization.LocalizeString("Granite", 410);
+        case MArMaterial.kNodeType.kWood: return Localization.LocalizeString("Wood", 0);
+        case MArMaterial.kNodeType.kTile: return Localization.LocalizeString("Tile", 0);
+        case MArMaterial.kNodeType.kBlend: return Localization.LocalizeString("Blend", 0);
+        case MArMaterial.kNodeType.kAngularBlend: return Localization.LocalizeString("Angular blend", 0);
+        default: return Localization.LocalizeString("Procedure", 0);
+      }
+    }
+
+    /// <summary>Moves the material to the node's place and shows the pages of that procedure.</summary>
+    private void ShowProcedure(TreeNode node)
+    {
+      CMaterialTreeNode place = node == null ? null : node.Tag as CMaterialTreeNode;
+      if (place == null || Material == null)
+        return;
+      bool bWasInitialized = m_bFormInitialized;
+      m_bFormInitialized = false;
+      Material.SetMaterialTreePtr(place.Level, place.Path);
+      tabControl1.TabPages.Clear();
+      if (Material.IsLeaf)
+      {
+        tabControl1.TabPages.AddRange(new TabPage[] { tabPageMain, tabPageTransparency, tabPageTextures });
+        LoadMaterial_MainTab();
+        LoadMaterial_TransparencyTab();
+        LoadMaterial_TexturesTab();
+      }
+      else
+      {
+        switch ((MArMaterial.kNodeType)Material.NodeType)
+        {
+          case MArMaterial.kNodeType.kMarble:
+            tabControl1.TabPages.Add(tabPageMarble);
+            LoadMaterial_MarbleTab(false);
+            break;
+          case MArMaterial.kNodeType.kWood:
+            tabControl1.TabPages.Add(tabPageMarble);
+            LoadMaterial_MarbleTab(true);
+            LoadMaterial_WoodTab();
+            break;
+          case MArMaterial.kNodeType.kGranite:
+            tabControl1.TabPages.Add(tabPageGranite);
+            LoadMaterial_GraniteTab();
+            break;
+          case MArMaterial.kNodeType.kTile:
+            tabControl1.TabPages.Add(tabPageTile);
+            LoadMaterial_TileTab();
+            break;
+          case MArMaterial.kNodeType.kBlend:
+            tabControl1.TabPages.Add(tabPageBlend);
+            LoadMaterial_BlendTab();
+            break;
+          case MArMaterial.kNodeType.kAngularBlend:
+            tabControl1.TabPages.Add(tabPageAngularBlend);
+            LoadMaterial_AngularBlendTab();
+            break;
+        }
+      }
+      m_bFormInitialized = bWasInitialized;
+    }
+
+    private void treeViewProcedures_AfterSelect(object sender, TreeViewEventArgs e)
+    {
+      ShowProcedure(e.Node);
+    }
+
+    private void treeViewProcedures_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+    {
+      if (e.Button == MouseButtons.Right)
+        treeViewProcedures.SelectedNode = e.Node;
+    }
+
+    /// <summary>Turns the selected material into a procedure of the given kind mixing two copies of it.</summary>
+    private void AddProcedure(MArMaterial.kNodeType type)
+    {
+      if (Material == null || treeViewProcedures.SelectedNode == null)
+        return;
+      ShowProcedure(treeViewProcedures.SelectedNode);
+      if (!Material.IsLeaf)
+        return;
+      Material.CreateNode((int)type);
+      BuildProcedureTree();
+      UpdatePreviewImage();
+    }
+
+    private void ToolStripMenuItemTreeAngularBlend_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kAngularBlend); }
+    private void ToolStripMenuItemTreeBlend_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kBlend); }
+    private void ToolStripMenuItemTreeGranite_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kGranite); }
+    private void ToolStripMenuItemTreeMarble_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kMarble); }
+    private void ToolStripMenuItemTreeTile_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kTile); }
+    private void ToolStripMenuItemTreeWood_Click(object sender, EventArgs e) { AddProcedure(MArMaterial.kNodeType.kWood); }
+
+    /// <summary>Turns the selected procedure back into a material.</summary>
+    private void ToolStripMenuItemTreeRemove_Click(object sender, EventArgs e)
+    {
+      if (Material == null || treeViewProcedures.SelectedNode == null)
+        return;
+      ShowProcedure(treeViewProcedures.SelectedNode);
+      if (Material.IsLeaf)
+        return;
+      Material.CollapseNode();
+      BuildProcedureTree();
+      UpdatePreviewImage();
+    }
+
+    private void comboBoxTemplate_SelectedIndexChanged(object sender, EventArgs e)
+    {
+      CTemplateTypeComboBoxItem item = comboBoxTemplate.SelectedItem as CTemplateTypeComboBoxItem;
+      if (m_bFormInitialized && item != null && Material != null)
+        Material.Template = (int)item.Template;
+    }
+
+    private void buttonSimple_Click(object sender, EventArgs e)
+    {
+      m_bUseSimpleForm = true;
+      buttonOK_Click(sender, e);
+    }
+
+    /// <summary>
+    /// Keeps the name and closes with a thumbnail once the preview has rendered more than one
+    /// pass; before that the form waits (at most 5 seconds) on its timer.
+    /// </summary>
+    private void buttonOK_Click(object sender, EventArgs e)
+    {
+      m_bOkToClose = false;
+      if (!timerOkayToClose.Enabled && (m_EditMaterialName == null || m_EditMaterialName.ApplyChanges()))
+      {
+        if (controlPreviewImage == null || controlPreviewImage.PassesCompleted > 1)
+        {
+          CloseWithThumbnail();
+        }
+        else
+        {
+          Enabled = false;
+          Cursor.Current = Cursors.WaitCursor;
+          m_iTimerStart = Environment.TickCount;
+          timerOkayToClose.Enabled = true;
+          timerOkayToClose.Start();
+        }
+      }
+    }
+
+    private void CloseWithThumbnail()
+    {
+      if (controlPreviewImage != null)
+      {
+        controlPreviewImage.Stop();
+        Material.ThumbnailImage = controlPreviewImage.GetPreviewBitmap();
+      }
+      m_bOkToClose = true;
+      DialogResult = DialogResult.OK;
+      Close();
+    }
+
+    private void timerOkayToClose_Tick(object sender, EventArgs e)
+    {
+      if (controlPreviewImage.PassesCompleted > 1 || Environment.TickCount - m_iTimerStart > 5000)
+      {
+        timerOkayToClose.Enabled = false;
+        timerOkayToClose.Stop();
+        Cursor.Current = Cursors.Default;
+        Enabled = true;
+        CloseWithThumbnail();
+      }
+    }
+
+    private void buttonCancel_Click(object sender, EventArgs e)
+    {
+      DialogResult = DialogResult.Cancel;
+      m_bOkToClose = true;
+      Close();
+    }
+
+    private void buttonHelp_Click(object sender, EventArgs e)
+    {
+      Rhino.UI.Help.HelpDictionary.Dictionary.DoHelp("IDH_ADVANCED_MATERIAL_EDITOR");
+    }
+
+    /// <summary>A close the OK button started is held back until the preview is ready.</summary>
+    private void FlamingoNXtMaterialEditorAdvancedForm_FormClosing(object sender, FormClosingEventArgs e)
+    {
+      if (m_bOkToClose)
+      {
+        if (controlPreviewImage != null)
+          controlPreviewImage.Stop();
+      }
+      else
+      {
+        m_bOkToClose = true;
+        e.Cancel = true;
+      }
+    }
+
+    #endregion
+
     #region "Angular Blend"
 
     protected void InitializeAngularBlendTabPage()

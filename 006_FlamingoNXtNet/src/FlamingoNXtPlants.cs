@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using TallaVel;
-using kPlantSeason = ArNxtToolkit.MArDoc.kPlantSeason;
+using kPlantSeason = TallaVel.MArDoc.kPlantSeason;
 
 namespace FlamingoNXtNet
 {
@@ -61,19 +61,19 @@ namespace FlamingoNXtNet
         {
             switch ((kPlantSeason)iSeason)
             {
-                case kPlantSeason.kPlantSeason_Autumn: // Early autumn = middle of yellow zone
+                case kPlantSeason.kAutumn: // Early autumn = middle of yellow zone
                     return UI.Localization.LocalizeString("Autumn", 697);
-                case kPlantSeason.kPlantSeason_EarlySpring: // Late winter = early spring
+                case kPlantSeason.kEarlySpring: // Late winter = early spring
                     return UI.Localization.LocalizeString("Early Spring", 698);
-                case kPlantSeason.kPlantSeason_LateSpring: // Early spring = middle of green zone
+                case kPlantSeason.kLateSpring: // Early spring = middle of green zone
                     return UI.Localization.LocalizeString("Late Spring", 699);
-                case kPlantSeason.kPlantSeason_LateSummer: // Late summer = middle of brown zone
+                case kPlantSeason.kLateSummer: // Late summer = middle of brown zone
                     return UI.Localization.LocalizeString("Late Summer", 700);
-                case kPlantSeason.kPlantSeason_Spring: // Obsolete spring = middle of green zone (use now kPlantSeason_LateSpring
+                case kPlantSeason.kSpring: // Obsolete spring = middle of green zone (use now kPlantSeason_LateSpring
                     return UI.Localization.LocalizeString("Spring", 701);
-                case kPlantSeason.kPlantSeason_Summer: // Obsolete summer = middle of brown zone use now kPlantSeason_LateSummer
+                case kPlantSeason.kSummer: // Obsolete summer = middle of brown zone use now kPlantSeason_LateSummer
                     return UI.Localization.LocalizeString("Summer", 702);
-                case kPlantSeason.kPlantSeason_Winter:
+                case kPlantSeason.kWinter:
                     return UI.Localization.LocalizeString("Winter", 703);
                 default:
                     return UI.Localization.LocalizeString("Unknown season", 704);

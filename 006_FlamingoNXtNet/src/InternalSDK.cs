@@ -211,8 +211,8 @@ namespace FlamingoNXtNet
                 (sun.Flags & 0x1) == 0x1,
                 Util.RadianToDegree(sun.Azimuth),
                 Util.RadianToDegree(sun.Altitude),
-                sun.Longitude,
                 sun.Latitude,
+                sun.Longitude,
                 Util.RadianToDegree(sun.North),
                 dateTime,
                 sun.TimeZone,
@@ -409,36 +409,34 @@ namespace FlamingoNXtNet
             MRhinoObject rhinoObject = ObjectFromID(objectId);
             if (rhinoObject != null)
             {
-                // Any mappingType without a case here, None included, leaves kMapNone. In that
+                // Any mappingType without a case here, None included, leaves kUnknown. In that
                 // case nothing is attached and the method returns false.
-                MArMapping.kType type = MArMapping.kType.kMapNone;
+                MArMapping.kType type = MArMapping.kType.kUnknown;
                 switch (mappingType)
                 {
+                    case MaterialMappingType.Default:
+                        type = MArMapping.kType.kDefault;
+                        break;
                     case MaterialMappingType.Box:
-                        type = MArMapping.kType.kMapBox;
-                        break;
-                    case MaterialMappingType.World:
-                        type = MArMapping.kType.kMapWorld;
-                        break;
-                    case MaterialMappingType.Normal:
-                        type = MArMapping.kType.kMapNormal;
-                        break;
-                    case MaterialMappingType.TriPlanar:
-                        type = MArMapping.kType.kMapTriPlanar;
+                        type = MArMapping.kType.kBox;
                         break;
                     case MaterialMappingType.Cylindrical:
-                        type = MArMapping.kType.kMapCylindrical;
+                        type = MArMapping.kType.kCylindrical;
                         break;
-                    case MaterialMappingType.Parametric:
-                        type = MArMapping.kType.kMapParametric;
+                    case MaterialMappingType.Spherical:
+                        type = MArMapping.kType.kTiledSpherical;
                         break;
-                    case  MaterialMappingType.Custom:
-                        // The SDK's Custom mapping is stored as the axis mapping type.
-                        // GetMappingType reads it back as Custom.
-                        type = MArMapping.kType.kMapAxis;
+                    case MaterialMappingType.Planar:
+                        type = MArMapping.kType.kPlanar;
+                        break;
+                    case MaterialMappingType.UV:
+                        type = MArMapping.kType.kUV;
+                        break;
+                    case MaterialMappingType.Equirectangular:
+                        type = MArMapping.kType.kEquirectangular;
                         break;
                 }
-                if (type != MArMapping.kType.kMapNone)
+                if (type != MArMapping.kType.kUnknown)
                 {
                     // A fresh user-data object is filled from the existing one, so that origin,
                     // axes and scale survive and only the type changes.
@@ -472,32 +470,33 @@ namespace FlamingoNXtNet
                 {
                     success = true;
 
-                    // These stored type codes are translated back to the SDK enum. Codes 5 and 8
-                    // both read as Parametric. Any other code leaves mappingType as None while
-                    // still returning true, because mapping user data exists.
-                    switch (mappingUserData.m_iType)
+                    // The stored type code (the toolkit's mapping type) is translated back to the
+                    // SDK enum. Both spherical codes read as Spherical. Any other code leaves
+                    // mappingType as None while still returning true, because mapping user data
+                    // exists.
+                    switch ((MArMapping.kType)mappingUserData.m_iType)
                     {
-                        case 1:
+                        case MArMapping.kType.kDefault:
+                            mappingType = MaterialMappingType.Default;
+                            break;
+                        case MArMapping.kType.kBox:
                             mappingType = MaterialMappingType.Box;
                             break;
-                        case 2:
+                        case MArMapping.kType.kPlanar:
+                            mappingType = MaterialMappingType.Planar;
+                            break;
+                        case MArMapping.kType.kCylindrical:
                             mappingType = MaterialMappingType.Cylindrical;
                             break;
-                        case 3:
-                            mappingType = MaterialMappingType.Custom;
+                        case MArMapping.kType.kAzimuthal:
+                        case MArMapping.kType.kTiledSpherical:
+                            mappingType = MaterialMappingType.Spherical;
                             break;
-                        case 4:
-                            mappingType = MaterialMappingType.TriPlanar;
+                        case MArMapping.kType.kEquirectangular:
+                            mappingType = MaterialMappingType.Equirectangular;
                             break;
-                        case 5:
-                        case 8:
-                            mappingType = MaterialMappingType.Parametric;
-                            break;
-                        case 6:
-                            mappingType = MaterialMappingType.Normal;
-                            break;
-                        case 7:
-                            mappingType = MaterialMappingType.World;
+                        case MArMapping.kType.kUV:
+                            mappingType = MaterialMappingType.UV;
                             break;
                     }
                 }
@@ -950,12 +949,12 @@ namespace FlamingoNXtNet
                                         seed = rand.Next();
                                 }
                                 ud.m_Seed = seed;
-                                // GlobalSetting is stored as a flag rather than as a season.
+                                // FromDocument is stored as a flag rather than as a season.
                                 // m_Season is written only for an explicit season, so with the
                                 // flag set it keeps its default.
-                                ud.m_bGlobalSeason = plantIn.Season == PlantSeason.GlobalSetting;
+                                ud.m_bGlobalSeason = plantIn.Season == PlantSeason.FromDocument;
                                 if (!ud.m_bGlobalSeason)
-                                    ud.m_Season = plantIn.Season;
+                                    ud.m_Season = (TallaVel.MArDoc.kPlantSeason)plantIn.Season;
                                 success = FlamingoNXtOnUserData<CFlamingoNXtPlantOnUserData>.AttachAttributeUserData(rhinoObject, ud);
                                 if (success)
                                 {
@@ -997,7 +996,7 @@ namespace FlamingoNXtNet
                     plant.XAxis = new Point3D(ud.m_Xaxis.x, ud.m_Xaxis.y, ud.m_Xaxis.z);
                     plant.ZAxis = new Point3D(ud.m_Normal.x, ud.m_Normal.y, ud.m_Normal.z);
                     plant.Seed = ud.m_Seed;
-                    plant.Season = ud.m_bGlobalSeason ? PlantSeason.GlobalSetting : ud.m_Season;
+                    plant.Season = ud.m_bGlobalSeason ? PlantSeason.FromDocument : (PlantSeason)ud.m_Season;
                     plant.LegacyLibrary = ud.m_sPlantLegacyLib;
                     plant.LegacyPath = ud.m_sPlantLegacyPath;
                     plant.LegacyName = ud.m_sPlantLegacyName;
@@ -1350,9 +1349,9 @@ namespace FlamingoNXtNet
                     newUserData.CopyFrom(plantUserData);
                     // GlobalSetting is stored as a flag, and m_Season is left as it was in that
                     // case.
-                    newUserData.m_bGlobalSeason = season == PlantSeason.GlobalSetting;
+                    newUserData.m_bGlobalSeason = season == PlantSeason.FromDocument;
                     if (!newUserData.m_bGlobalSeason)
-                        newUserData.m_Season = season;
+                        newUserData.m_Season = (TallaVel.MArDoc.kPlantSeason)season;
 
                     // alter object userdata
                     success = FlamingoNXtOnUserData<CFlamingoNXtPlantOnUserData>.AttachAttributeUserData(rhinoObject, newUserData);
@@ -1420,9 +1419,9 @@ namespace FlamingoNXtNet
                 {
                     // The document's image-size mode corresponds to the SDK's Units mode.
                     case FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kImageSize:
-                        return FlamingoNXtSDK.RenderResolutionMode.Units;
+                        return FlamingoNXtSDK.RenderResolutionMode.ImageSize;
                     case FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kViewportResolution:
-                        return FlamingoNXtSDK.RenderResolutionMode.Viewport;
+                        return FlamingoNXtSDK.RenderResolutionMode.ViewportResolution;
                     default:
                         return FlamingoNXtSDK.RenderResolutionMode.Pixels;
                 }
@@ -1437,10 +1436,10 @@ namespace FlamingoNXtNet
                     case FlamingoNXtSDK.RenderResolutionMode.Pixels:
                         settings.RenderResolutionMode = FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kPixels;
                         break;
-                    case FlamingoNXtSDK.RenderResolutionMode.Units:
+                    case FlamingoNXtSDK.RenderResolutionMode.ImageSize:
                         settings.RenderResolutionMode = FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kImageSize;
                         break;
-                    case FlamingoNXtSDK.RenderResolutionMode.Viewport:
+                    case FlamingoNXtSDK.RenderResolutionMode.ViewportResolution:
                         settings.RenderResolutionMode = FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kViewportResolution;
                         break;
                 }
