@@ -1,0 +1,158 @@
+// Stand-in for the host CAD program's API (Rhino.Commands): commands registered by plug-ins (and the
+// host) and run by name from the command line.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Rhino.PlugIns;
+
+namespace Rhino.Commands
+{
+  public enum Result
+  {
+    Success = 0,
+    Cancel = 1,
+    Nothing = 2,
+    Failure = 3,
+    UnknownCommand = 4,
+    CancelModelessDialog = 5,
+    ExitRhino = 0x0FFFFFFF
+  }
+
+  public enum RunMode
+  {
+    Interactive = 0,
+    Scripted = 1
+  }
+
+  [Flags]
+  public enum Style
+  {
+    None = 0,
+    Hidden = 1,
+    ScriptRunner = 2,
+    Transparent = 4,
+    DoNotRepeat = 8,
+    NotUndoable = 16
+  }
+
+  [AttributeUsage(AttributeTargets.Class)]
+  public sealed class CommandStyleAttribute : Attribute
+  {
+    public CommandStyleAttribute(Style styles)
+    {
+      Styles = styles;
+    }
+
+    public Style Styles { get; }
+  }
+
+  public abstract class Command
+  {
+    static readonly List<Command> g_commands = new List<Command>();
+    static readonly Stack<Command> g_running = new Stack<Command>();
+
+    protected Command()
+    {
+    }
+
+    public abstract string EnglishName { get; }
+
+    public virtual string LocalName => EnglishName;
+
+    public Guid Id => GetType().GUID;
+
+    public PlugIn PlugIn { get; internal set; }
+
+    public Style Styles => GetType().GetCustomAttributes(typeof(CommandStyleAttribute), true).Cast<CommandStyleAttribute>().FirstOrDefault()?.Styles ?? Style.None;
+
+    protected virtual string CommandContextHelpUrl => string.Empty;
+
+    protected abstract Result RunCommand(RhinoDoc doc, RunMode mode);
+
+    protected virtual void OnHelp()
+    {
+    }
+
+    public static bool InCommand()
+    {
+      return g_running.Count > 0;
+    }
+
+    public static Guid[] GetCommandStack()
+    {
+      return g_running.Select(c => c.Id).ToArray();
+    }
+
+    public static IEnumerable<Command> RegisteredCommands => g_commands.ToArray();
+
+    // Registers one command; a second command with the same English name is refused.
+    public static bool Register(Command command, PlugIn plugIn)
+    {
+      if (command == null || Find(command.EnglishName) != null)
+        return false;
+      command.PlugIn = plugIn;
+      g_commands.Add(command);
+      return true;
+    }
+
+    // The public command classes of an assembly, as the host registers them when it loads a plug-in.
+    internal static List<Command> RegisterAll(Assembly assembly, PlugIn plugIn)
+    {
+      var added = new List<Command>();
+      foreach (Type type in assembly.GetExportedTypes())
+      {
+        if (type.IsAbstract || !typeof(Command).IsAssignableFrom(type))
+          continue;
+        ConstructorInfo ctor = type.GetConstructor(Type.EmptyTypes);
+        if (ctor == null)
+          continue;
+        Command command;
+        try
+        {
+          command = (Command)ctor.Invoke(null);
+        }
+        catch (TargetInvocationException e)
+        {
+          RhinoApp.WriteLine("Unable to create command {0}: {1}", type.FullName, e.InnerException?.Message);
+          continue;
+        }
+        if (Register(command, plugIn))
+          added.Add(command);
+      }
+      return added;
+    }
+
+    public static Command Find(string name)
+    {
+      return g_commands.FirstOrDefault(c => string.Equals(c.EnglishName, name, StringComparison.OrdinalIgnoreCase))
+        ?? g_commands.FirstOrDefault(c => string.Equals(c.LocalName, name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    // Runs a command by name, as typed on the command line: "_" and "-" prefixes are dropped, "-"
+    // asks for the scripted form.
+    public static Result Run(string name, RhinoDoc doc)
+    {
+      RunMode mode = RunMode.Interactive;
+      string bare = name;
+      while (bare.Length > 0 && (bare[0] == '_' || bare[0] == '-' || bare[0] == '.'))
+      {
+        if (bare[0] == '-')
+          mode = RunMode.Scripted;
+        bare = bare.Substring(1);
+      }
+      Command command = Find(bare);
+      if (command == null)
+        return Result.UnknownCommand;
+      g_running.Push(command);
+      try
+      {
+        return command.RunCommand(doc, mode);
+      }
+      finally
+      {
+        g_running.Pop();
+      }
+    }
+  }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the host CAD program's API (Rhino.DocObjects.Custom.UserData): plug-in data attached to
+// object attributes or geometry, copied with its owner, told of transforms, and written to the
+// document file through the archive when it asks to be.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Rhino.FileIO;
+using Rhino.Geometry;
+
+namespace Rhino.DocObjects.Custom
+{
+  public abstract class UserData : IDisposable
+  {
+    protected UserData()
+    {
+      Transform = Transform.Identity;
+    }
+
+    // The transform applied to the owner since the data was attached.
+    public Transform Transform { get; set; }
+
+    public virtual string Description => GetType().Name;
+
+    public virtual bool ShouldWrite => false;
+
+    // The attributes or geometry holding this data.
+    public object Parent { get; internal set; }
+
+    protected virtual void OnDuplicate(UserData source)
+    {
+    }
+
+    protected virtual void OnTransform(Transform transform)
+    {
+      Transform = transform * Transform;
+    }
+
+    protected virtual bool Write(BinaryArchiveWriter archive)
+    {
+      return true;
+    }
+
+    protected virtual bool Read(BinaryArchiveReader archive)
+    {
+      return true;
+    }
+
+    internal void DoTransform(Transform transform) => OnTransform(transform);
+
+    internal bool DoWrite(BinaryArchiveWriter archive) => Write(archive);
+
+    internal bool DoRead(BinaryArchiveReader archive) => Read(archive);
+
+    // A new instance of the same class, filled by OnDuplicate; null when the class has no public
+    // constructor without arguments.
+    internal UserData MakeCopy()
+    {
+      if (GetType().GetConstructor(Type.EmptyTypes) == null)
+        return null;
+      var copy = (UserData)Activator.CreateInstance(GetType());
+      copy.Transform = Transform;
+      copy.OnDuplicate(this);
+      return copy;
+    }
+
+    internal static Type FindType(Guid id)
+    {
+      foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+      {
+        if (assembly.IsDynamic)
+          continue;
+        Type[] types;
+        try
+        {
+          types = assembly.GetTypes();
+        }
+        catch (System.Reflection.ReflectionTypeLoadException e)
+        {
+          types = e.Types.Where(t => t != null).ToArray();
+        }
+        foreach (var type in types)
+          if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && type.GUID == id)
+            return type;
+      }
+      return null;
+    }
+
+    public virtual void Dispose()
+    {
+    }
+  }
+
+  public class UserDataList : IEnumerable<UserData>
+  {
+    readonly object m_parent;
+    readonly List<UserData> m_items = new List<UserData>();
+
+    internal UserDataList(object parent)
+    {
+      m_parent = parent;
+    }
+
+    public int Count => m_items.Count;
+
+    public bool Add(UserData userdata)
+    {
+      if (userdata == null || m_items.Contains(userdata))
+        return false;
+      if (m_items.Any(u => u.GetType() == userdata.GetType()))
+        return false;
+      userdata.Parent = m_parent;
+      m_items.Add(userdata);
+      return true;
+    }
+
+    public bool Remove(UserData userdata)
+    {
+      if (!m_items.Remove(userdata))
+        return false;
+      userdata.Parent = null;
+      return true;
+    }
+
+    public void Purge()
+    {
+      m_items.Clear();
+    }
+
+    public UserData Find(Type userdataType)
+    {
+      return m_items.FirstOrDefault(u => userdataType.IsInstanceOfType(u));
+    }
+
+    internal void CopyTo(UserDataList other)
+    {
+      foreach (var item in m_items)
+      {
+        UserData copy = item.MakeCopy();
+        if (copy != null)
+          other.Add(copy);
+      }
+    }
+
+    internal void OnTransform(Transform xform)
+    {
+      foreach (var item in m_items.ToArray())
+        item.DoTransform(xform);
+    }
+
+    // Each piece that asks to be written: its class id and the bytes its Write produced.
+    internal void WriteTo(BinaryWriter writer)
+    {
+      var kept = new List<KeyValuePair<Guid, byte[]>>();
+      foreach (var item in m_items)
+      {
+        if (!item.ShouldWrite)
+          continue;
+        var stream = new MemoryStream();
+        if (item.DoWrite(new BinaryArchiveWriter(stream)))
+          kept.Add(new KeyValuePair<Guid, byte[]>(item.GetType().GUID, stream.ToArray()));
+      }
+      writer.Write(kept.Count);
+      foreach (var item in kept)
+      {
+        writer.Write(item.Key.ToByteArray());
+        writer.Write(item.Value.Length);
+        writer.Write(item.Value);
+      }
+    }
+
+    // Pieces whose class is not loaded are dropped, as are pieces whose Read fails.
+    internal void ReadFrom(BinaryReader reader)
+    {
+      int count = reader.ReadInt32();
+      for (int i = 0; i < count; i++)
+      {
+        var id = new Guid(reader.ReadBytes(16));
+        byte[] bytes = reader.ReadBytes(reader.ReadInt32());
+        Type type = UserData.FindType(id);
+        if (type == null || type.GetConstructor(Type.EmptyTypes) == null)
+          continue;
+        var item = (UserData)Activator.CreateInstance(type);
+        bool read;
+        try
+        {
+          read = item.DoRead(new BinaryArchiveReader(new MemoryStream(bytes)));
+        }
+        catch (Exception e)
+        {
+          RhinoApp.WriteLine("Could not read user data {0}: {1}", type.Name, e.Message);
+          read = false;
+        }
+        if (read)
+          Add(item);
+      }
+    }
+
+    public IEnumerator<UserData> GetEnumerator()
+    {
+      return m_items.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return m_items.GetEnumerator();
+    }
+  }
+}

@@ -1,0 +1,721 @@
+// Stand-in for the host CAD program's API (Rhino.Input, Rhino.Input.Custom): prompts answered from the
+// host's command input, one word at a time (an empty line answers "nothing", the end of input cancels).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Input.Custom;
+using Rhino.UI;
+
+namespace Rhino.Input
+{
+  public enum GetResult
+  {
+    NoResult = 0,
+    Cancel = 1,
+    Nothing = 2,
+    Option = 3,
+    Number = 4,
+    Color = 5,
+    Undo = 6,
+    Miss = 7,
+    Point = 8,
+    Point2d = 9,
+    Line2d = 10,
+    Rectangle2d = 11,
+    Object = 12,
+    String = 13,
+    CustomMessage = 14,
+    Timeout = 15,
+    Circle = 16,
+    Plane = 17,
+    Cylinder = 18,
+    Sphere = 19,
+    Angle = 20,
+    Distance = 21,
+    Direction = 22,
+    Frame = 23,
+    User1 = 0xFFFFFFF,
+    ExitRhino = 0x0FFFFFFF
+  }
+
+  public static class RhinoGet
+  {
+    internal static bool TryParsePoint(string text, out Point3d point)
+    {
+      point = Point3d.Unset;
+      if (string.IsNullOrEmpty(text))
+        return false;
+      string[] parts = text.Split(',');
+      if (parts.Length < 2 || parts.Length > 3)
+        return false;
+      var values = new double[3];
+      for (int i = 0; i < parts.Length; i++)
+        if (!double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]))
+          return false;
+      point = new Point3d(values[0], values[1], values[2]);
+      return true;
+    }
+
+    static Result Answer(string text, bool acceptNothing)
+    {
+      if (text == null)
+        return Result.Cancel;
+      if (text.Length == 0)
+        return acceptNothing ? Result.Nothing : Result.Cancel;
+      return Result.Success;
+    }
+
+    public static Result GetString(string prompt, bool acceptNothing, ref string outputString)
+    {
+      string text = RhinoApp.ReadInput(prompt, outputString);
+      Result rc = Answer(text, acceptNothing);
+      if (rc == Result.Success)
+        outputString = text;
+      return rc;
+    }
+
+    public static Result GetBool(string prompt, bool acceptNothing, string offPrompt, string onPrompt, ref bool boolValue)
+    {
+      string text = RhinoApp.ReadInput(string.Format("{0} ({1}/{2})", prompt, offPrompt, onPrompt), boolValue ? onPrompt : offPrompt);
+      Result rc = Answer(text, acceptNothing);
+      if (rc != Result.Success)
+        return rc;
+      if (string.Equals(text, onPrompt, StringComparison.OrdinalIgnoreCase))
+        boolValue = true;
+      else if (string.Equals(text, offPrompt, StringComparison.OrdinalIgnoreCase))
+        boolValue = false;
+      else
+        return Result.Failure;
+      return Result.Success;
+    }
+
+    public static Result GetInteger(string prompt, bool acceptNothing, ref int outputNumber, int lowerLimit, int upperLimit)
+    {
+      string text = RhinoApp.ReadInput(prompt, outputNumber.ToString(CultureInfo.InvariantCulture));
+      Result rc = Answer(text, acceptNothing);
+      if (rc != Result.Success)
+        return rc;
+      int value;
+      if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) || value < lowerLimit || value > upperLimit)
+        return Result.Failure;
+      outputNumber = value;
+      return Result.Success;
+    }
+
+    public static Result GetInteger(string prompt, bool acceptNothing, ref int outputNumber)
+    {
+      return GetInteger(prompt, acceptNothing, ref outputNumber, int.MinValue, int.MaxValue);
+    }
+
+    public static Result GetNumber(string prompt, bool acceptNothing, ref double outputNumber)
+    {
+      string text = RhinoApp.ReadInput(prompt, outputNumber.ToString(CultureInfo.InvariantCulture));
+      Result rc = Answer(text, acceptNothing);
+      if (rc != Result.Success)
+        return rc;
+      double value;
+      if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+        return Result.Failure;
+      outputNumber = value;
+      return Result.Success;
+    }
+
+    public static Result GetPoint(string prompt, bool acceptNothing, out Point3d point)
+    {
+      var gp = new GetPoint();
+      gp.SetCommandPrompt(prompt);
+      gp.AcceptNothing(acceptNothing);
+      gp.Get();
+      point = gp.Result() == GetResult.Point ? gp.Point() : Point3d.Unset;
+      return gp.CommandResult();
+    }
+
+    public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject)
+    {
+      var go = new GetObject();
+      go.SetCommandPrompt(prompt);
+      go.AcceptNothing(acceptNothing);
+      go.GeometryFilter = filter;
+      go.Get();
+      rhObject = go.ObjectCount > 0 ? go.Object(0) : null;
+      return go.CommandResult();
+    }
+
+    // A view by its name; an empty answer takes the active view.
+    public static Result GetView(string commandPrompt, out RhinoView view)
+    {
+      view = null;
+      RhinoDoc doc = RhinoDoc.ActiveDoc;
+      string text = RhinoApp.ReadInput(commandPrompt, doc?.Views.ActiveView?.MainViewport.Name);
+      if (text == null || doc == null)
+        return Result.Cancel;
+      view = text.Length == 0 ? doc.Views.ActiveView : doc.Views.Find(text, false);
+      return view == null ? Result.Failure : Result.Success;
+    }
+
+    public static string GetFileName(GetFileNameMode mode, string defaultName, string title, IWin32Window parent)
+    {
+      string text = RhinoApp.ReadInput(string.IsNullOrEmpty(title) ? "File name" : title, defaultName);
+      return string.IsNullOrEmpty(text) ? null : text;
+    }
+
+    public static string GetFileNameScripted(GetFileNameMode mode, string defaultName)
+    {
+      return GetFileName(mode, defaultName, "File name", null);
+    }
+  }
+}
+
+namespace Rhino.Input.Custom
+{
+  public enum GetFileNameMode
+  {
+    Open = 0,
+    OpenTemplate = 1,
+    OpenImage = 2,
+    OpenRhinoOnly = 3,
+    Save = 4,
+    SaveSmall = 5,
+    SaveTemplate = 6,
+    SaveImage = 7,
+    Import = 8,
+    Export = 9,
+    ScriptFile = 10,
+    Attach = 11,
+    Open3dm = 12
+  }
+
+  public class OptionToggle
+  {
+    public OptionToggle(bool initialValue, string offValue, string onValue)
+    {
+      CurrentValue = initialValue;
+      OffValue = offValue;
+      OnValue = onValue;
+    }
+
+    public bool CurrentValue { get; set; }
+    public string OffValue { get; }
+    public string OnValue { get; }
+  }
+
+  public class OptionInteger
+  {
+    public OptionInteger(int initialValue, int lowerLimit, int upperLimit)
+    {
+      CurrentValue = initialValue;
+      LowerLimit = lowerLimit;
+      UpperLimit = upperLimit;
+    }
+
+    public OptionInteger(int initialValue) : this(initialValue, int.MinValue, int.MaxValue)
+    {
+    }
+
+    public int CurrentValue { get; set; }
+    public int LowerLimit { get; }
+    public int UpperLimit { get; }
+  }
+
+  public class OptionDouble
+  {
+    public OptionDouble(double initialValue)
+    {
+      CurrentValue = initialValue;
+    }
+
+    public double CurrentValue { get; set; }
+  }
+
+  public class CommandLineOption
+  {
+    internal CommandLineOption(int index, string englishName, string localName)
+    {
+      Index = index;
+      EnglishName = englishName;
+      LocalName = localName;
+    }
+
+    public int Index { get; }
+    public string EnglishName { get; }
+    public string LocalName { get; }
+    internal OptionToggle Toggle { get; set; }
+    internal OptionInteger Integer { get; set; }
+    internal OptionDouble Double { get; set; }
+    internal string[] ListValues { get; set; }
+    internal int ListIndex { get; set; }
+  }
+
+  public abstract class GetBaseClass : IDisposable
+  {
+    readonly List<CommandLineOption> m_options = new List<CommandLineOption>();
+    bool m_accept_nothing;
+    bool m_accept_number;
+    string m_prompt = string.Empty;
+    string m_string_result;
+    double m_number;
+    CommandLineOption m_option;
+
+    public void SetCommandPrompt(string prompt)
+    {
+      m_prompt = prompt ?? string.Empty;
+    }
+
+    public void SetCommandPromptDefault(string defaultValue)
+    {
+      PromptDefault = defaultValue;
+    }
+
+    internal string PromptDefault { get; set; }
+
+    public void AcceptNothing(bool enable)
+    {
+      m_accept_nothing = enable;
+    }
+
+    public void AcceptNumber(bool enable, bool acceptZero)
+    {
+      m_accept_number = enable;
+    }
+
+    public void ClearCommandOptions()
+    {
+      m_options.Clear();
+    }
+
+    CommandLineOption NewOption(LocalizeStringPair name)
+    {
+      var option = new CommandLineOption(m_options.Count + 1, name.English, name.Local);
+      m_options.Add(option);
+      return option;
+    }
+
+    public int AddOption(string englishOption)
+    {
+      return NewOption(new LocalizeStringPair(englishOption, englishOption)).Index;
+    }
+
+    public int AddOption(LocalizeStringPair optionName)
+    {
+      return NewOption(optionName).Index;
+    }
+
+    public int AddOption(string englishOption, string englishOptionValue)
+    {
+      return AddOption(englishOption);
+    }
+
+    public int AddOptionToggle(string englishName, ref OptionToggle toggleValue)
+    {
+      return AddOptionToggle(new LocalizeStringPair(englishName, englishName), ref toggleValue);
+    }
+
+    public int AddOptionToggle(LocalizeStringPair optionName, ref OptionToggle toggleValue)
+    {
+      CommandLineOption option = NewOption(optionName);
+      option.Toggle = toggleValue;
+      return option.Index;
+    }
+
+    public int AddOptionInteger(string englishName, ref OptionInteger intValue)
+    {
+      return AddOptionInteger(new LocalizeStringPair(englishName, englishName), ref intValue);
+    }
+
+    public int AddOptionInteger(LocalizeStringPair optionName, ref OptionInteger intValue)
+    {
+      CommandLineOption option = NewOption(optionName);
+      option.Integer = intValue;
+      return option.Index;
+    }
+
+    public int AddOptionDouble(LocalizeStringPair optionName, ref OptionDouble numberValue)
+    {
+      CommandLineOption option = NewOption(optionName);
+      option.Double = numberValue;
+      return option.Index;
+    }
+
+    public int AddOptionList(LocalizeStringPair optionName, IEnumerable<string> listValues, int listCurrentIndex)
+    {
+      CommandLineOption option = NewOption(optionName);
+      option.ListValues = listValues.ToArray();
+      option.ListIndex = listCurrentIndex;
+      return option.Index;
+    }
+
+    public GetResult Result()
+    {
+      return LastResult;
+    }
+
+    protected GetResult LastResult { get; set; } = GetResult.NoResult;
+
+    public Result CommandResult()
+    {
+      switch (LastResult)
+      {
+        case GetResult.Cancel:
+        case GetResult.NoResult:
+          return Commands.Result.Cancel;
+        case GetResult.Nothing:
+          return Commands.Result.Nothing;
+        default:
+          return Commands.Result.Success;
+      }
+    }
+
+    public CommandLineOption Option()
+    {
+      return m_option;
+    }
+
+    public int OptionIndex()
+    {
+      return m_option?.Index ?? -1;
+    }
+
+    public double Number()
+    {
+      return m_number;
+    }
+
+    public string StringResult()
+    {
+      return m_string_result;
+    }
+
+    // Reads one answer: an option (Name or Name=Value), nothing, a number, or what the derived
+    // class makes of the text.
+    protected GetResult ReadAnswer()
+    {
+      m_option = null;
+      string options = string.Join(" ", m_options.Select(o => o.EnglishName + OptionValueText(o)));
+      string prompt = options.Length > 0 ? m_prompt + " ( " + options + " )" : m_prompt;
+      string text = RhinoApp.ReadInput(prompt, PromptDefault);
+      if (text == null)
+        return LastResult = GetResult.Cancel;
+      if (text.Length == 0)
+        return LastResult = m_accept_nothing ? GetResult.Nothing : GetResult.Cancel;
+      int equals = text.IndexOf('=');
+      string name = equals < 0 ? text : text.Substring(0, equals);
+      CommandLineOption option = m_options.FirstOrDefault(o => string.Equals(o.EnglishName, name, StringComparison.OrdinalIgnoreCase) || string.Equals(o.LocalName, name, StringComparison.OrdinalIgnoreCase));
+      if (option != null)
+      {
+        if (!SetOptionValue(option, equals < 0 ? null : text.Substring(equals + 1)))
+          return LastResult = GetResult.Cancel;
+        m_option = option;
+        return LastResult = GetResult.Option;
+      }
+      m_string_result = text;
+      GetResult parsed = Parse(text);
+      if (parsed == GetResult.NoResult && m_accept_number && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_number))
+        parsed = GetResult.Number;
+      if (parsed == GetResult.NoResult)
+      {
+        RhinoApp.WriteLine("Unknown answer \"{0}\".", text);
+        parsed = GetResult.Cancel;
+      }
+      return LastResult = parsed;
+    }
+
+    static string OptionValueText(CommandLineOption o)
+    {
+      if (o.Toggle != null)
+        return "=" + (o.Toggle.CurrentValue ? o.Toggle.OnValue : o.Toggle.OffValue);
+      if (o.Integer != null)
+        return "=" + o.Integer.CurrentValue.ToString(CultureInfo.InvariantCulture);
+      if (o.Double != null)
+        return "=" + o.Double.CurrentValue.ToString(CultureInfo.InvariantCulture);
+      if (o.ListValues != null && o.ListIndex >= 0 && o.ListIndex < o.ListValues.Length)
+        return "=" + o.ListValues[o.ListIndex];
+      return string.Empty;
+    }
+
+    static bool SetOptionValue(CommandLineOption option, string value)
+    {
+      if (option.Toggle != null)
+      {
+        if (value == null)
+          option.Toggle.CurrentValue = !option.Toggle.CurrentValue;
+        else if (string.Equals(value, option.Toggle.OnValue, StringComparison.OrdinalIgnoreCase))
+          option.Toggle.CurrentValue = true;
+        else if (string.Equals(value, option.Toggle.OffValue, StringComparison.OrdinalIgnoreCase))
+          option.Toggle.CurrentValue = false;
+        else
+          return false;
+        return true;
+      }
+      if (option.Integer != null)
+      {
+        if (value == null)
+          value = RhinoApp.ReadInput(option.EnglishName, option.Integer.CurrentValue.ToString(CultureInfo.InvariantCulture));
+        int number;
+        if (value == null || !int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) || number < option.Integer.LowerLimit || number > option.Integer.UpperLimit)
+          return false;
+        option.Integer.CurrentValue = number;
+        return true;
+      }
+      if (option.Double != null)
+      {
+        if (value == null)
+          value = RhinoApp.ReadInput(option.EnglishName, option.Double.CurrentValue.ToString(CultureInfo.InvariantCulture));
+        double number;
+        if (value == null || !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+          return false;
+        option.Double.CurrentValue = number;
+        return true;
+      }
+      if (option.ListValues != null && value != null)
+      {
+        int index = Array.FindIndex(option.ListValues, v => string.Equals(v, value, StringComparison.OrdinalIgnoreCase));
+        if (index < 0)
+          return false;
+        option.ListIndex = index;
+      }
+      return true;
+    }
+
+    // What a derived getter makes of an answer that is not an option; NoResult when nothing.
+    protected virtual GetResult Parse(string text)
+    {
+      return GetResult.NoResult;
+    }
+
+    public void Dispose()
+    {
+    }
+  }
+
+  public class GetOption : GetBaseClass
+  {
+    public GetResult Get()
+    {
+      return ReadAnswer();
+    }
+  }
+
+  public class GetString : GetBaseClass
+  {
+    public GetResult Get()
+    {
+      return ReadAnswer();
+    }
+
+    protected override GetResult Parse(string text)
+    {
+      return GetResult.String;
+    }
+  }
+
+  public class GetInteger : GetBaseClass
+  {
+    int m_number;
+
+    public GetResult Get()
+    {
+      return ReadAnswer();
+    }
+
+    public new int Number()
+    {
+      return m_number;
+    }
+
+    protected override GetResult Parse(string text)
+    {
+      return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out m_number) ? GetResult.Number : GetResult.NoResult;
+    }
+  }
+
+  public class GetNumber : GetBaseClass
+  {
+    double m_number;
+
+    public GetResult Get()
+    {
+      return ReadAnswer();
+    }
+
+    public new double Number()
+    {
+      return m_number;
+    }
+
+    protected override GetResult Parse(string text)
+    {
+      return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_number) ? GetResult.Number : GetResult.NoResult;
+    }
+  }
+
+  public class GetPointDrawEventArgs : DrawEventArgs
+  {
+    internal GetPointDrawEventArgs(DisplayPipeline display, RhinoViewport viewport, Point3d currentPoint) : base(display, viewport)
+    {
+      CurrentPoint = currentPoint;
+    }
+
+    public Point3d CurrentPoint { get; }
+  }
+
+  public class GetPointMouseEventArgs : EventArgs
+  {
+    internal GetPointMouseEventArgs(Point3d point)
+    {
+      Point = point;
+    }
+
+    public Point3d Point { get; }
+  }
+
+  // A point typed as x,y,z.
+  public class GetPoint : GetBaseClass
+  {
+    Point3d m_point = Point3d.Unset;
+
+    public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
+    public event EventHandler<GetPointMouseEventArgs> MouseMove;
+
+    public GetResult Get()
+    {
+      return ReadAnswer();
+    }
+
+    public GetResult Get(bool onMouseUp)
+    {
+      return ReadAnswer();
+    }
+
+    public Point3d Point()
+    {
+      return m_point;
+    }
+
+    public RhinoView View()
+    {
+      return RhinoDoc.ActiveDoc?.Views.ActiveView;
+    }
+
+    protected virtual void OnDynamicDraw(GetPointDrawEventArgs e)
+    {
+      DynamicDraw?.Invoke(this, e);
+    }
+
+    protected virtual void OnMouseMove(GetPointMouseEventArgs e)
+    {
+      MouseMove?.Invoke(this, e);
+    }
+
+    protected override GetResult Parse(string text)
+    {
+      Point3d point;
+      if (!RhinoGet.TryParsePoint(text, out point))
+        return GetResult.NoResult;
+      m_point = point;
+      OnMouseMove(new GetPointMouseEventArgs(point));
+      return GetResult.Point;
+    }
+  }
+
+  public delegate bool GetObjectGeometryFilter(RhinoObject rhObject, GeometryBase geometry, ComponentIndex componentIndex);
+
+  // Objects given by id or name; "all" takes every object that passes the filter, "selected" the
+  // selected ones.
+  public class GetObject : GetBaseClass
+  {
+    readonly List<ObjRef> m_objects = new List<ObjRef>();
+    GetObjectGeometryFilter m_filter;
+    bool m_multiple;
+
+    public ObjectType GeometryFilter { get; set; } = ObjectType.AnyObject;
+
+    public bool ReferenceObjectSelect { get; set; } = true;
+
+    public bool SubObjectSelect { get; set; }
+
+    public bool GroupSelect { get; set; }
+
+    public int ObjectCount => m_objects.Count;
+
+    public void SetCustomGeometryFilter(GetObjectGeometryFilter filter)
+    {
+      m_filter = filter;
+    }
+
+    public virtual bool CustomGeometryFilter(RhinoObject rhObject, GeometryBase geometry, ComponentIndex componentIndex)
+    {
+      return m_filter == null || m_filter(rhObject, geometry, componentIndex);
+    }
+
+    public GetResult Get()
+    {
+      m_multiple = false;
+      m_objects.Clear();
+      return ReadAnswer();
+    }
+
+    public GetResult GetMultiple(int minimumNumber, int maximumNumber)
+    {
+      m_multiple = true;
+      m_objects.Clear();
+      return ReadAnswer();
+    }
+
+    public ObjRef Object(int index)
+    {
+      return m_objects[index];
+    }
+
+    public ObjRef[] Objects()
+    {
+      return m_objects.ToArray();
+    }
+
+    bool Accepts(RhinoObject obj)
+    {
+      if (obj == null || obj.IsDeleted)
+        return false;
+      if (GeometryFilter != ObjectType.AnyObject && (obj.ObjectType & GeometryFilter) == 0)
+        return false;
+      if (!ReferenceObjectSelect && obj.IsReference)
+        return false;
+      return CustomGeometryFilter(obj, obj.Geometry, new ComponentIndex(ComponentIndexType.InvalidType, -1));
+    }
+
+    protected override GetResult Parse(string text)
+    {
+      RhinoDoc doc = RhinoDoc.ActiveDoc;
+      if (doc == null)
+        return GetResult.NoResult;
+      var all = new List<RhinoObject>(doc.Objects.GetObjectList(new ObjectEnumeratorSettings { IncludeLights = true }));
+      IEnumerable<RhinoObject> picked;
+      Guid id;
+      if (string.Equals(text, "all", StringComparison.OrdinalIgnoreCase))
+        picked = all;
+      else if (string.Equals(text, "selected", StringComparison.OrdinalIgnoreCase))
+        picked = all.Where(o => o.IsSelected(false) > 0);
+      else if (Guid.TryParse(text, out id))
+        picked = all.Where(o => o.Id == id);
+      else
+        picked = all.Where(o => string.Equals(o.Attributes.Name, text, StringComparison.OrdinalIgnoreCase));
+      foreach (RhinoObject obj in picked.Where(Accepts))
+      {
+        m_objects.Add(new ObjRef(obj));
+        if (!m_multiple)
+          break;
+      }
+      if (m_objects.Count == 0)
+      {
+        RhinoApp.WriteLine("No object matches \"{0}\".", text);
+        return GetResult.Cancel;
+      }
+      return GetResult.Object;
+    }
+  }
+}

@@ -1,0 +1,277 @@
+// Stand-in for the host CAD program's API (Rhino.Render materials, environments, textures and their
+// simulations): the kinds of render content and the host's own bitmap texture and basic material.
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+
+namespace Rhino.Render
+{
+  public abstract class RenderMaterial : RenderContent
+  {
+    public enum StandardChildSlots
+    {
+      None = 0,
+      Diffuse = 1,
+      Transparency = 2,
+      Bump = 3,
+      Environment = 4
+    }
+
+    public override RenderContentKind Kind => RenderContentKind.Material;
+
+    public virtual string TextureChildSlotName(StandardChildSlots slot)
+    {
+      switch (slot)
+      {
+        case StandardChildSlots.Diffuse: return "bitmap-texture";
+        case StandardChildSlots.Transparency: return "transparency-texture";
+        case StandardChildSlots.Bump: return "bump-texture";
+        case StandardChildSlots.Environment: return "environment-texture";
+      }
+      return string.Empty;
+    }
+
+    // The plain material that a display or an older renderer uses for this content.
+    public virtual void SimulateMaterial(ref Material simulation, bool isForDataOnly)
+    {
+      if (simulation == null)
+        simulation = new Material();
+      simulation.Name = Name;
+      simulation.RenderMaterialInstanceId = Id;
+      Color4f color;
+      if (Fields.TryGetValue("color", out color) || Fields.TryGetValue("diffuse", out color))
+        simulation.DiffuseColor = color.AsSystemColor();
+    }
+
+    public Material SimulateMaterial(bool isForDataOnly)
+    {
+      var material = new Material();
+      SimulateMaterial(ref material, isForDataOnly);
+      return material;
+    }
+
+    public static RenderMaterial CreateBasicMaterial(Material material)
+    {
+      var basic = new BasicMaterial();
+      if (material != null)
+      {
+        basic.Name = material.Name;
+        basic.Fields.Set("diffuse", material.DiffuseColor);
+      }
+      return basic;
+    }
+  }
+
+  // The host's own plain material.
+  [Guid("ba51ce00-ba51-ce00-ba51-ce00ba51ce00")]
+  public class BasicMaterial : RenderMaterial
+  {
+    public BasicMaterial()
+    {
+      Fields.Add("diffuse", Color.White);
+    }
+
+    public override string TypeName => "Basic Material";
+  }
+
+  public abstract class RenderEnvironment : RenderContent
+  {
+    public enum Usage
+    {
+      None = 0,
+      Background = 1,
+      ReflectionAndRefraction = 2,
+      Skylighting = 4
+    }
+
+    public override RenderContentKind Kind => RenderContentKind.Environment;
+
+    public virtual void SimulateEnvironment(ref SimulatedEnvironment simulation, bool isForDataOnly)
+    {
+      if (simulation == null)
+        simulation = new SimulatedEnvironment();
+      Color4f color;
+      if (Fields.TryGetValue("background-color", out color))
+        simulation.BackgroundColor = color.AsSystemColor();
+    }
+  }
+
+  public abstract class RenderTexture : RenderContent
+  {
+    public enum TextureGeneration
+    {
+      Allow = 0,
+      Disallow = 1,
+      Skip = 2
+    }
+
+    [Flags]
+    public enum TextureEvaluatorFlags
+    {
+      Normal = 0,
+      DisableFiltering = 1,
+      DisableLocalMapping = 2,
+      DisableAdjustment = 4,
+      DisableProjectionChange = 8
+    }
+
+    public override RenderContentKind Kind => RenderContentKind.Texture;
+
+    public virtual TextureEvaluator CreateEvaluator(TextureEvaluatorFlags evaluatorFlags)
+    {
+      return null;
+    }
+
+    public virtual void SimulateTexture(ref SimulatedTexture simulation, TextureGeneration tg, int size = -1, RhinoObject obj = null)
+    {
+      if (simulation == null)
+        simulation = new SimulatedTexture();
+      string file;
+      if (Fields.TryGetValue("filename", out file))
+        simulation.Filename = file;
+    }
+
+    public static RenderTexture NewBitmapTexture(SimulatedTexture texture)
+    {
+      var bitmap = new BitmapTexture();
+      if (texture != null)
+      {
+        bitmap.Fields.Set("filename", texture.Filename ?? string.Empty);
+        bitmap.Fields.Set("repeat", texture.Repeat);
+        bitmap.Fields.Set("offset", texture.Offset);
+        bitmap.Fields.Set("rotation", texture.Rotation);
+      }
+      return bitmap;
+    }
+
+    public static RenderTexture NewBitmapTexture(Texture texture)
+    {
+      var simulation = new SimulatedTexture();
+      if (texture != null)
+        simulation.Filename = texture.FileName;
+      return NewBitmapTexture(simulation);
+    }
+  }
+
+  // The host's own image texture: it reads the pixels of an image file.
+  [Guid("57e0ed08-1907-4529-b01b-0c4a704593ef")]
+  public class BitmapTexture : RenderTexture
+  {
+    public BitmapTexture()
+    {
+      Fields.Add("filename", string.Empty);
+      Fields.Add("repeat", new Vector2d(1, 1));
+      Fields.Add("offset", new Vector2d(0, 0));
+      Fields.Add("rotation", 0.0);
+    }
+
+    public override string TypeName => "Bitmap Texture";
+
+    public override TextureEvaluator CreateEvaluator(TextureEvaluatorFlags evaluatorFlags)
+    {
+      string file;
+      Fields.TryGetValue("filename", out file);
+      return new BitmapTextureEvaluator(file);
+    }
+
+    sealed class BitmapTextureEvaluator : TextureEvaluator
+    {
+      readonly Bitmap m_bitmap;
+
+      public BitmapTextureEvaluator(string file)
+      {
+        if (!string.IsNullOrEmpty(file) && System.IO.File.Exists(file))
+          m_bitmap = new Bitmap(file);
+      }
+
+      public override Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy)
+      {
+        if (m_bitmap == null)
+          return Color4f.Black;
+        double u = uvw.X - Math.Floor(uvw.X);
+        double v = uvw.Y - Math.Floor(uvw.Y);
+        int x = Math.Min(m_bitmap.Width - 1, (int)(u * m_bitmap.Width));
+        int y = Math.Min(m_bitmap.Height - 1, (int)((1 - v) * m_bitmap.Height));
+        return new Color4f(m_bitmap.GetPixel(x, y));
+      }
+
+      public override void Dispose()
+      {
+        m_bitmap?.Dispose();
+        base.Dispose();
+      }
+    }
+  }
+
+  public abstract class TextureEvaluator : IDisposable
+  {
+    protected TextureEvaluator()
+    {
+    }
+
+    public abstract Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy);
+
+    public virtual void Dispose()
+    {
+    }
+  }
+
+  public class SimulatedTexture
+  {
+    public enum ProjectionModes
+    {
+      Mapping = 0,
+      View = 1,
+      Wcs = 2,
+      Emap = 3,
+      WcsBox = 4,
+      Screen = 5
+    }
+
+    public SimulatedTexture()
+    {
+    }
+
+    public string Filename { get; set; } = string.Empty;
+    public Vector2d Repeat { get; set; } = new Vector2d(1, 1);
+    public Vector2d Offset { get; set; }
+    public double Rotation { get; set; }
+    public bool Repeating { get; set; } = true;
+    public int MappingChannel { get; set; } = 1;
+    public ProjectionModes ProjectionMode { get; set; }
+    public double UnitsToMeters { get; set; } = 1.0;
+
+    public Texture Texture()
+    {
+      return new Texture { FileName = Filename, MappingChannelId = MappingChannel };
+    }
+  }
+
+  public class SimulatedEnvironment
+  {
+    public enum BackgroundProjections
+    {
+      Planar = 0,
+      Spherical = 1,
+      Emap = 2,
+      Box = 3,
+      Automatic = 4,
+      LightProbe = 5,
+      CubeMap = 6,
+      VerticalCrossCubeMap = 7,
+      HorizontalCrossCubeMap = 8,
+      Hemispherical = 9
+    }
+
+    public SimulatedEnvironment()
+    {
+    }
+
+    public Color BackgroundColor { get; set; } = Color.Black;
+    public SimulatedTexture BackgroundImage { get; set; }
+    public BackgroundProjections BackgroundProjection { get; set; }
+  }
+}

@@ -1,0 +1,614 @@
+// Stand-in for the host CAD program's API (Rhino.Render scene settings): the sun, the ground plane,
+// render settings, decals, the current renderer, custom render meshes, previews and content
+// serializers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+
+namespace Rhino.Render
+{
+  public class RenderPropertyChangedEvent : EventArgs
+  {
+    public RenderPropertyChangedEvent(RhinoDoc document, int context)
+    {
+      Document = document;
+      Context = context;
+    }
+
+    public RhinoDoc Document { get; }
+    public int Context { get; }
+  }
+
+  // The document's sun: a direction from a place and time, or from angles set by hand.
+  public class Sun : DocumentOrFreeFloatingBase
+  {
+    readonly RhinoDoc m_doc;
+    bool m_enabled;
+    bool m_manual;
+    double m_north = 90.0, m_latitude, m_longitude, m_time_zone, m_azimuth, m_altitude;
+    bool m_daylight_saving;
+    DateTime m_local = new DateTime(DateTime.Today.Year, 6, 21, 12, 0, 0, DateTimeKind.Local);
+
+    internal Sun(RhinoDoc doc)
+    {
+      m_doc = doc;
+    }
+
+    public static event EventHandler<RenderPropertyChangedEvent> Changed;
+
+    void Set<T>(ref T field, T value)
+    {
+      if (Equals(field, value))
+        return;
+      field = value;
+      NotifyChanged();
+    }
+
+    public bool Enabled { get { return m_enabled; } set { Set(ref m_enabled, value); } }
+    public bool ManualControl { get { return m_manual; } set { Set(ref m_manual, value); } }
+    public double North { get { return m_north; } set { Set(ref m_north, value); } }
+    public double Latitude { get { return m_latitude; } set { Set(ref m_latitude, value); } }
+    public double Longitude { get { return m_longitude; } set { Set(ref m_longitude, value); } }
+    public double TimeZone { get { return m_time_zone; } set { Set(ref m_time_zone, value); } }
+    public bool DaylightSaving { get { return m_daylight_saving; } set { Set(ref m_daylight_saving, value); } }
+    public double Azimuth => m_azimuth;
+    public double Altitude => m_altitude;
+
+    public DateTime GetDateTime(DateTimeKind kind)
+    {
+      if (kind == DateTimeKind.Utc)
+        return DateTime.SpecifyKind(m_local.AddHours(-m_time_zone - (m_daylight_saving ? 1 : 0)), DateTimeKind.Utc);
+      return m_local;
+    }
+
+    public void SetDateTime(DateTime time, DateTimeKind kind)
+    {
+      m_local = kind == DateTimeKind.Utc ? time.AddHours(m_time_zone + (m_daylight_saving ? 1 : 0)) : time;
+      if (!m_manual)
+        ComputePosition();
+      NotifyChanged();
+    }
+
+    // Place and local time: the position follows from them.
+    public void SetPosition(DateTime when, double latitudeDegrees, double longitudeDegrees)
+    {
+      m_local = when;
+      m_latitude = latitudeDegrees;
+      m_longitude = longitudeDegrees;
+      ComputePosition();
+      NotifyChanged();
+    }
+
+    public void SetPosition(double compassAngleDegrees, double altitudeDegrees)
+    {
+      m_azimuth = compassAngleDegrees;
+      m_altitude = altitudeDegrees;
+      NotifyChanged();
+    }
+
+    // A plain solar position: declination from the day of the year, hour angle from solar time.
+    void ComputePosition()
+    {
+      DateTime utc = GetDateTime(DateTimeKind.Utc);
+      double day = utc.DayOfYear;
+      double declination = RhinoMath.ToRadians(-23.44 * Math.Cos(2 * Math.PI / 365.0 * (day + 10)));
+      double solar_hours = utc.Hour + utc.Minute / 60.0 + m_longitude / 15.0;
+      double hour_angle = RhinoMath.ToRadians(15.0 * (solar_hours - 12.0));
+      double lat = RhinoMath.ToRadians(m_latitude);
+      double sin_alt = Math.Sin(lat) * Math.Sin(declination) + Math.Cos(lat) * Math.Cos(declination) * Math.Cos(hour_angle);
+      double altitude = Math.Asin(Math.Max(-1, Math.Min(1, sin_alt)));
+      double azimuth = Math.Atan2(-Math.Sin(hour_angle), Math.Tan(declination) * Math.Cos(lat) - Math.Sin(lat) * Math.Cos(hour_angle));
+      m_altitude = RhinoMath.ToDegrees(altitude);
+      m_azimuth = (RhinoMath.ToDegrees(azimuth) + 360.0) % 360.0;
+    }
+
+    // The direction towards the sun in world coordinates, with north along North degrees from +X.
+    public Vector3d Vector
+    {
+      get
+      {
+        double alt = RhinoMath.ToRadians(m_altitude);
+        double bearing = RhinoMath.ToRadians(m_north - m_azimuth);
+        return new Vector3d(Math.Cos(alt) * Math.Cos(bearing), Math.Cos(alt) * Math.Sin(bearing), Math.Sin(alt));
+      }
+    }
+
+    public Light Light
+    {
+      get
+      {
+        var light = new Light { LightStyle = LightStyle.WorldDirectional, IsEnabled = m_enabled, Direction = -Vector, Name = "Sun" };
+        light.IsSunLight = true;
+        return light;
+      }
+    }
+
+    internal override void OnChanged(RenderContent.ChangeContexts context)
+    {
+      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc, (int)context));
+      m_doc?.OnPropertiesChanged();
+    }
+  }
+
+  public class GroundPlane
+  {
+    readonly RhinoDoc m_doc;
+    bool m_enabled;
+    double m_altitude;
+    bool m_auto_altitude;
+    bool m_show_underside;
+    Guid m_material;
+    Vector2d m_offset;
+    Vector2d m_size = new Vector2d(1, 1);
+    double m_rotation;
+
+    internal GroundPlane(RhinoDoc doc)
+    {
+      m_doc = doc;
+    }
+
+    public static event EventHandler<RenderPropertyChangedEvent> Changed;
+
+    void Set<T>(ref T field, T value)
+    {
+      if (Equals(field, value))
+        return;
+      field = value;
+      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc, 0));
+      m_doc?.OnPropertiesChanged();
+    }
+
+    public bool Enabled { get { return m_enabled; } set { Set(ref m_enabled, value); } }
+    public double Altitude { get { return m_altitude; } set { Set(ref m_altitude, value); } }
+    public bool AutoAltitude { get { return m_auto_altitude; } set { Set(ref m_auto_altitude, value); } }
+    public bool ShowUnderside { get { return m_show_underside; } set { Set(ref m_show_underside, value); } }
+    public Guid MaterialInstanceId { get { return m_material; } set { Set(ref m_material, value); } }
+    public Vector2d TextureOffset { get { return m_offset; } set { Set(ref m_offset, value); } }
+    public Vector2d TextureSize { get { return m_size; } set { Set(ref m_size, value); } }
+    public double TextureRotation { get { return m_rotation; } set { Set(ref m_rotation, value); } }
+  }
+
+  public enum BackgroundStyle
+  {
+    SolidColor = 0,
+    WallpaperImage = 1,
+    Gradient = 2,
+    Environment = 3
+  }
+
+  public class RenderSettings
+  {
+    public RenderSettings()
+    {
+    }
+
+    public RenderSettings(RenderSettings source)
+    {
+      if (source == null)
+        return;
+      ImageSize = source.ImageSize;
+      ImageDpi = source.ImageDpi;
+      UseViewportSize = source.UseViewportSize;
+      UseHiddenLights = source.UseHiddenLights;
+      BackgroundStyle = source.BackgroundStyle;
+      BackgroundColorTop = source.BackgroundColorTop;
+      BackgroundColorBottom = source.BackgroundColorBottom;
+      AmbientLight = source.AmbientLight;
+      TransparentBackground = source.TransparentBackground;
+    }
+
+    public Size ImageSize { get; set; } = new Size(640, 480);
+    public double ImageDpi { get; set; } = 72.0;
+    public bool UseViewportSize { get; set; } = true;
+    public bool UseHiddenLights { get; set; }
+    public BackgroundStyle BackgroundStyle { get; set; } = BackgroundStyle.SolidColor;
+    public Color BackgroundColorTop { get; set; } = Color.White;
+    public Color BackgroundColorBottom { get; set; } = Color.White;
+    public Color AmbientLight { get; set; } = Color.Black;
+    public bool TransparentBackground { get; set; }
+
+    internal void WriteTo(BinaryWriter w)
+    {
+      w.Write(ImageSize.Width);
+      w.Write(ImageSize.Height);
+      w.Write(ImageDpi);
+      w.Write(UseViewportSize);
+      w.Write(UseHiddenLights);
+      w.Write((int)BackgroundStyle);
+      w.Write(BackgroundColorTop.ToArgb());
+      w.Write(BackgroundColorBottom.ToArgb());
+      w.Write(AmbientLight.ToArgb());
+      w.Write(TransparentBackground);
+    }
+
+    internal static RenderSettings ReadFrom(BinaryReader r)
+    {
+      return new RenderSettings
+      {
+        ImageSize = new Size(r.ReadInt32(), r.ReadInt32()),
+        ImageDpi = r.ReadDouble(),
+        UseViewportSize = r.ReadBoolean(),
+        UseHiddenLights = r.ReadBoolean(),
+        BackgroundStyle = (BackgroundStyle)r.ReadInt32(),
+        BackgroundColorTop = Color.FromArgb(r.ReadInt32()),
+        BackgroundColorBottom = Color.FromArgb(r.ReadInt32()),
+        AmbientLight = Color.FromArgb(r.ReadInt32()),
+        TransparentBackground = r.ReadBoolean()
+      };
+    }
+  }
+
+  public static class Utilities
+  {
+    static Guid g_default_render_plugin;
+
+    // The renderer that the Render command uses; the host's own one until a plug-in is made current.
+    public static Guid DefaultRenderPlugInId => g_default_render_plugin;
+
+    public static bool SetDefaultRenderPlugIn(Guid pluginId)
+    {
+      var plugin = PlugIns.PlugIn.Find(pluginId) as PlugIns.RenderPlugIn;
+      if (plugin == null)
+        return false;
+      if (g_default_render_plugin == pluginId)
+        return true;
+      var old = PlugIns.PlugIn.Find(g_default_render_plugin) as PlugIns.RenderPlugIn;
+      g_default_render_plugin = pluginId;
+      old?.SetCurrent(false);
+      plugin.SetCurrent(true);
+      return true;
+    }
+  }
+
+  public enum DecalMapping
+  {
+    None = -1,
+    Planar = 0,
+    Cylindrical = 1,
+    Spherical = 2,
+    UV = 3
+  }
+
+  public enum DecalProjection
+  {
+    None = -1,
+    Forward = 0,
+    Backward = 1,
+    Both = 2
+  }
+
+  public class DecalCreateParams
+  {
+    public Guid TextureInstanceId { get; set; }
+    public DecalMapping DecalMapping { get; set; }
+    public DecalProjection DecalProjection { get; set; }
+    public bool MapToInside { get; set; }
+    public double Transparency { get; set; }
+    public Point3d Origin { get; set; }
+    public Vector3d VectorUp { get; set; }
+    public Vector3d VectorAcross { get; set; }
+    public double Height { get; set; }
+    public double Radius { get; set; }
+    public double StartLatitude { get; set; }
+    public double EndLatitude { get; set; }
+    public double StartLongitude { get; set; }
+    public double EndLongitude { get; set; }
+  }
+
+  public class Decal : IDisposable
+  {
+    readonly DecalCreateParams m_params;
+
+    Decal(DecalCreateParams parameters)
+    {
+      m_params = parameters;
+    }
+
+    public static Decal Create(DecalCreateParams createParams)
+    {
+      return createParams == null ? null : new Decal(createParams);
+    }
+
+    public Guid TextureInstanceId => m_params.TextureInstanceId;
+    public DecalMapping DecalMapping => m_params.DecalMapping;
+    public DecalProjection DecalProjection => m_params.DecalProjection;
+    public bool MapToInside => m_params.MapToInside;
+    public double Transparency => m_params.Transparency;
+    public Point3d Origin => m_params.Origin;
+    public Vector3d VectorUp => m_params.VectorUp;
+    public Vector3d VectorAcross => m_params.VectorAcross;
+    public double Height => m_params.Height;
+    public double Radius => m_params.Radius;
+    public double StartLatitude => m_params.StartLatitude;
+    public double EndLatitude => m_params.EndLatitude;
+    public double StartLongitude => m_params.StartLongitude;
+    public double EndLongitude => m_params.EndLongitude;
+
+    internal DecalCreateParams Parameters => m_params;
+
+    public void Dispose()
+    {
+    }
+  }
+
+  public class Decals : IEnumerable<Decal>
+  {
+    readonly List<Decal> m_decals = new List<Decal>();
+
+    public int Count => m_decals.Count;
+
+    // The number of decals after adding.
+    public int Add(Decal decal)
+    {
+      if (decal == null)
+        return 0;
+      m_decals.Add(decal);
+      return m_decals.Count;
+    }
+
+    public bool Remove(Decal decal)
+    {
+      return m_decals.Remove(decal);
+    }
+
+    public void RemoveAllDecals()
+    {
+      m_decals.Clear();
+    }
+
+    public IEnumerator<Decal> GetEnumerator()
+    {
+      return m_decals.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return m_decals.GetEnumerator();
+    }
+  }
+
+  // Meshes a custom mesh provider made for one object, each with an optional render material.
+  public class RenderPrimitiveList : IDisposable
+  {
+    readonly List<Tuple<Mesh, RenderMaterial>> m_meshes = new List<Tuple<Mesh, RenderMaterial>>();
+
+    internal RenderPrimitiveList(RhinoObject obj)
+    {
+      RhinoObject = obj;
+    }
+
+    public RhinoObject RhinoObject { get; }
+
+    public int Count => m_meshes.Count;
+
+    public void Add(Mesh mesh, RenderMaterial material)
+    {
+      m_meshes.Add(Tuple.Create(mesh, material));
+    }
+
+    public void Add(Mesh mesh, RenderMaterial material, Transform xform)
+    {
+      Mesh copy = mesh.DuplicateMesh();
+      copy.Transform(xform);
+      Add(copy, material);
+    }
+
+    public Mesh Mesh(int index)
+    {
+      return m_meshes[index].Item1;
+    }
+
+    public RenderMaterial Material(int index)
+    {
+      return m_meshes[index].Item2;
+    }
+
+    public Mesh[] ToMeshArray()
+    {
+      return m_meshes.Select(m => m.Item1).ToArray();
+    }
+
+    public void Dispose()
+    {
+    }
+  }
+
+  public abstract class CustomRenderMeshProvider
+  {
+    static readonly List<CustomRenderMeshProvider> g_providers = new List<CustomRenderMeshProvider>();
+
+    public abstract string Name { get; }
+
+    public abstract bool WillBuildCustomMeshes(ViewportInfo vp, RhinoObject obj, RhinoDoc doc, Guid requestingPlugIn, DisplayPipelineAttributes attrs);
+
+    public abstract bool BuildCustomMeshes(ViewportInfo vp, RhinoDoc rhinoDoc, RenderPrimitiveList objMeshes, Guid requestingPlugIn, DisplayPipelineAttributes attrs);
+
+    public Guid PlugInId { get; private set; }
+
+    public static void RegisterProviders(Assembly assembly, Guid pluginId)
+    {
+      foreach (Type type in assembly.GetExportedTypes())
+      {
+        if (type.IsAbstract || !typeof(CustomRenderMeshProvider).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+          continue;
+        if (g_providers.Any(p => p.GetType() == type))
+          continue;
+        var provider = (CustomRenderMeshProvider)Activator.CreateInstance(type);
+        provider.PlugInId = pluginId;
+        g_providers.Add(provider);
+      }
+    }
+
+    internal static bool WillBuildFor(ViewportInfo vp, RhinoObject obj, DisplayPipelineAttributes attrs)
+    {
+      return g_providers.Any(p => p.WillBuildCustomMeshes(vp, obj, obj.Document, Utilities.DefaultRenderPlugInId, attrs));
+    }
+
+    internal static void BuildFor(ViewportInfo vp, RhinoObject obj, RenderPrimitiveList list, DisplayPipelineAttributes attrs)
+    {
+      foreach (var provider in g_providers.ToArray())
+        if (provider.WillBuildCustomMeshes(vp, obj, obj.Document, Utilities.DefaultRenderPlugInId, attrs))
+          provider.BuildCustomMeshes(vp, obj.Document, list, Utilities.DefaultRenderPlugInId, attrs);
+    }
+
+    // Tells the host that custom meshes are out of date: its views are drawn again.
+    public static void ObjectChanged(RhinoDoc doc, RhinoObject obj)
+    {
+      obj?.ClearMeshes();
+      doc?.Views.Redraw();
+    }
+
+    public static void AllObjectsChanged(RhinoDoc doc)
+    {
+      doc?.Views.Redraw();
+    }
+  }
+
+  public abstract class CustomRenderMeshProvider2 : CustomRenderMeshProvider
+  {
+  }
+
+  public enum PreviewSceneQuality
+  {
+    None = 0,
+    RealtimeQuick = 1,
+    Draft = 1,
+    IntermediateProgressive = 2,
+    Medium = 2,
+    Full = 3
+  }
+
+  public enum CreatePreviewReason
+  {
+    ContentChanged = 0,
+    ViewChanged = 1,
+    RefreshDisplay = 2,
+    UpdateBitmap = 3,
+    Other = 99
+  }
+
+  public class CreatePreviewEventArgs : EventArgs
+  {
+    public class SceneObject
+    {
+      internal SceneObject(Mesh mesh, RenderMaterial material)
+      {
+        Mesh = mesh;
+        Material = material;
+      }
+
+      public Mesh Mesh { get; }
+      public RenderMaterial Material { get; }
+    }
+
+    readonly List<SceneObject> m_objects = new List<SceneObject>();
+
+    // A preview of one content: a sphere with the material on it, in the given environment.
+    public CreatePreviewEventArgs(RenderContent content, Size imageSize, PreviewSceneQuality quality, CreatePreviewReason reason)
+    {
+      PreviewContent = content;
+      PreviewImageSize = imageSize;
+      Quality = quality;
+      Reason = reason;
+      Environment = content as RenderEnvironment;
+      Viewport = new ViewportInfo { ScreenPort = new Rectangle(System.Drawing.Point.Empty, imageSize) };
+      Viewport.SetCameraTarget(Point3d.Origin);
+      var material = content as RenderMaterial;
+      if (material != null)
+        m_objects.Add(new SceneObject(Mesh.CreateFromSphere(new Sphere(Point3d.Origin, 1.0), 32, 16), material));
+    }
+
+    public RenderContent PreviewContent { get; }
+    public Guid ContentTypeId => PreviewContent?.TypeId ?? Guid.Empty;
+    public Size PreviewImageSize { get; }
+    public PreviewSceneQuality Quality { get; }
+    public CreatePreviewReason Reason { get; }
+    public RenderEnvironment Environment { get; }
+    public ViewportInfo Viewport { get; }
+    public IEnumerable<SceneObject> Objects => m_objects;
+    public Bitmap PreviewImage { get; set; }
+    public bool Cancel { get; set; }
+  }
+
+  public abstract class RenderContentSerializer
+  {
+    static readonly List<RenderContentSerializer> g_serializers = new List<RenderContentSerializer>();
+
+    protected RenderContentSerializer(string fileExtension, RenderContentKind contentKind, bool canRead, bool canWrite)
+    {
+      FileExtension = fileExtension;
+      ContentKind = contentKind;
+      CanRead = canRead;
+      CanWrite = canWrite;
+    }
+
+    public string FileExtension { get; }
+    public RenderContentKind ContentKind { get; }
+    public bool CanRead { get; }
+    public bool CanWrite { get; }
+
+    public abstract string EnglishDescription { get; }
+
+    public virtual string LocalDescription => EnglishDescription;
+
+    public virtual RenderContent Read(string pathToFile)
+    {
+      return null;
+    }
+
+    public virtual bool Write(string pathToFile, RenderContent renderContent, CreatePreviewEventArgs previewArgs)
+    {
+      return false;
+    }
+
+    public static void RegisterSerializers(Assembly assembly, Guid pluginId)
+    {
+      foreach (Type type in assembly.GetExportedTypes())
+        if (!type.IsAbstract && typeof(RenderContentSerializer).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+          g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
+    }
+
+    internal static RenderContentSerializer ForFile(string path)
+    {
+      string extension = Path.GetExtension(path).TrimStart('.');
+      return g_serializers.FirstOrDefault(s => string.Equals(s.FileExtension, extension, StringComparison.OrdinalIgnoreCase));
+    }
+  }
+
+  public class ContentUndoBlocker : IDisposable
+  {
+    public void Dispose()
+    {
+    }
+  }
+
+  public class ImageFileEventArgs : EventArgs
+  {
+    public ImageFileEventArgs(string fileName)
+    {
+      FileName = fileName;
+    }
+
+    public string FileName { get; }
+  }
+
+  // Images the host made for renders; Deleted is raised when one is removed.
+  public static class ImageFile
+  {
+    public static event EventHandler<ImageFileEventArgs> Deleted;
+
+    internal static void Delete(string fileName)
+    {
+      if (File.Exists(fileName))
+        File.Delete(fileName);
+      Deleted?.Invoke(null, new ImageFileEventArgs(fileName));
+    }
+  }
+}

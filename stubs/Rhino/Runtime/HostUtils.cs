@@ -1,0 +1,96 @@
+// Stand-in for the host CAD program's API (Rhino.Runtime.HostUtils, Rhino.ApplicationSettings,
+// Rhino.Collections.Point3dList): what the code asks of the running host.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Rhino.Geometry;
+
+namespace Rhino.Runtime
+{
+  public static class HostUtils
+  {
+    // True once the host program has started (RhinoApp.Start), false when the code runs without it.
+    public static bool RunningInRhino { get; internal set; }
+
+    public static bool RunningOnWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+    public static bool RunningOnOSX => false;
+
+    public static void ExceptionReport(Exception ex)
+    {
+      ExceptionReport(null, ex);
+    }
+
+    public static void ExceptionReport(string source, Exception ex)
+    {
+      if (ex == null)
+        return;
+      RhinoApp.WriteLine("{0}{1}", string.IsNullOrEmpty(source) ? string.Empty : source + ": ", ex);
+    }
+
+    // This host has no native main window: window calls on it have nothing to act on.
+    public static bool EnableWindow(IntPtr handle, bool enable)
+    {
+      return false;
+    }
+
+    public static bool IsWindowEnabled(IntPtr handle)
+    {
+      return handle != IntPtr.Zero;
+    }
+
+    public static bool RestoreAndActivateWindow(IntPtr handle)
+    {
+      return false;
+    }
+
+    public static bool BringWindowToTop(IntPtr handle)
+    {
+      return false;
+    }
+
+    public static bool SetForegroundWindow(IntPtr handle)
+    {
+      return false;
+    }
+  }
+}
+
+namespace Rhino.ApplicationSettings
+{
+  public static class AppearanceSettings
+  {
+    // The host runs in English (1033).
+    public static int LanguageIdentifier => CultureInfo.GetCultureInfo("en-US").LCID;
+  }
+
+  public static class FileSettings
+  {
+    public static bool AutoSaveEnabled { get; set; }
+  }
+}
+
+namespace Rhino.Collections
+{
+  public class Point3dList : List<Point3d>
+  {
+    public Point3dList()
+    {
+    }
+
+    public Point3dList(IEnumerable<Point3d> points) : base(points)
+    {
+    }
+
+    public BoundingBox BoundingBox
+    {
+      get
+      {
+        BoundingBox box = BoundingBox.Empty;
+        foreach (Point3d p in this)
+          box.Union(p);
+        return box;
+      }
+    }
+  }
+}

@@ -1,0 +1,150 @@
+// Stand-in for the host CAD program's API (Rhino.UI.Controls and Rhino.Render.UI): the sections of the
+// host's content editor, the selection they edit, and their data sources.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Rhino.Render;
+
+namespace Rhino.UI.Controls
+{
+  public interface ICollapsibleSection
+  {
+    LocalizeStringPair Caption { get; }
+
+    bool Hidden { get; }
+
+    int SectionHeight { get; }
+
+    bool Shown { get; set; }
+
+    Guid Id { get; }
+  }
+
+  public static class DataSource
+  {
+    public static class ProviderIds
+    {
+      public static Guid ContentSelection => new Guid("f2c7b9a1-3c8e-4d5f-9a0b-7e6d5c4b3a21");
+    }
+
+    public class EventArgs : System.EventArgs
+    {
+      public EventArgs(Guid providerId)
+      {
+        ProviderId = providerId;
+      }
+
+      public Guid ProviderId { get; }
+    }
+  }
+
+  // What the content editor hands its sections: the contents being edited.
+  public class CollapsibleSectionViewModel : INotifyPropertyChanged
+  {
+    RenderContentCollection m_selection = new RenderContentCollection(new RenderContent[0]);
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public event EventHandler<DataSource.EventArgs> DataChanged;
+
+    public object GetData(Guid providerId, bool forWrite, bool fromUi)
+    {
+      return providerId == DataSource.ProviderIds.ContentSelection ? m_selection : null;
+    }
+
+    public void SetSelection(IEnumerable<RenderContent> contents)
+    {
+      m_selection = new RenderContentCollection(contents);
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Selection"));
+      DataChanged?.Invoke(this, new DataSource.EventArgs(DataSource.ProviderIds.ContentSelection));
+    }
+  }
+
+  // The sections shown together in one editor, in their order.
+  public static class CollapsibleSectionImpl
+  {
+    static readonly List<List<ICollapsibleSection>> g_groups = new List<List<ICollapsibleSection>>();
+
+    public static void Group(IEnumerable<ICollapsibleSection> sections)
+    {
+      g_groups.Add(sections.ToList());
+    }
+
+    public static ICollapsibleSection[] GetSiblings(ICollapsibleSection section)
+    {
+      List<ICollapsibleSection> group = g_groups.FirstOrDefault(g => g.Contains(section));
+      return group == null ? new ICollapsibleSection[0] : group.Where(s => s != section).ToArray();
+    }
+
+    public static ICollapsibleSection GetSibling(ICollapsibleSection section, Guid id)
+    {
+      return GetSiblings(section).FirstOrDefault(s => s.Id == id);
+    }
+  }
+}
+
+namespace Rhino.Render
+{
+  public class RenderContentCollection : IEnumerable<RenderContent>
+  {
+    readonly List<RenderContent> m_contents;
+
+    public RenderContentCollection(IEnumerable<RenderContent> contents)
+    {
+      m_contents = contents.ToList();
+    }
+
+    public int Count => m_contents.Count;
+
+    public IEnumerator<RenderContent> GetEnumerator()
+    {
+      return m_contents.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return m_contents.GetEnumerator();
+    }
+  }
+}
+
+namespace Rhino.Render.DataSources
+{
+  public static class ContentFactories
+  {
+  }
+}
+
+namespace Rhino.Render.ChangeQueue
+{
+  public static class ChangeQueueInfo
+  {
+  }
+}
+
+namespace Rhino.Render.UI
+{
+  public class UserInterfaceSection
+  {
+    public UserInterfaceSection(Guid id, RenderContent content)
+    {
+      Id = id;
+      Content = content;
+    }
+
+    public Guid Id { get; }
+
+    public RenderContent Content { get; }
+  }
+
+  public interface IUserInterfaceSection
+  {
+    void UserInterfaceDisplayData(UserInterfaceSection userInterfaceSection, RenderContent[] renderContentList);
+
+    void OnUserInterfaceSectionExpanding(UserInterfaceSection userInterfaceSection, bool expanding);
+
+    bool Hidden { get; }
+  }
+}
