@@ -96,11 +96,20 @@ namespace Rhino.Commands
       return true;
     }
 
-    // The public command classes of an assembly, as the host registers them when it loads a plug-in.
+    // The command classes of an assembly, as the host registers them when it loads a plug-in.
     internal static List<Command> RegisterAll(Assembly assembly, PlugIn plugIn)
     {
       var added = new List<Command>();
-      foreach (Type type in assembly.GetExportedTypes())
+      Type[] types;
+      try
+      {
+        types = assembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException e)
+      {
+        types = e.Types.Where(t => t != null).ToArray();
+      }
+      foreach (Type type in types)
       {
         if (type.IsAbstract || !typeof(Command).IsAssignableFrom(type))
           continue;
@@ -121,6 +130,11 @@ namespace Rhino.Commands
           added.Add(command);
       }
       return added;
+    }
+
+    internal static void Unregister(PlugIn plugIn)
+    {
+      g_commands.RemoveAll(c => c.PlugIn == plugIn);
     }
 
     public static Command Find(string name)

@@ -8,6 +8,20 @@ using Rhino.Render;
 
 namespace Rhino.DocObjects
 {
+  public enum TextureCombineMode
+  {
+    None = 0,
+    Blend = 1,
+    Modulate = 2,
+    Decal = 3
+  }
+
+  public enum TextureUvwWrapping
+  {
+    Repeat = 0,
+    Clamp = 1
+  }
+
   public class Texture : IDisposable
   {
     public Texture()
@@ -19,6 +33,12 @@ namespace Rhino.DocObjects
     public string FileName { get; set; } = string.Empty;
     public bool Enabled { get; set; } = true;
     public int MappingChannelId { get; set; } = 1;
+    public TextureCombineMode TextureCombineMode { get; set; } = TextureCombineMode.Modulate;
+    public bool ApplyUvwTransform { get; set; }
+    public Transform UvwTransform { get; set; } = Transform.Identity;
+    public TextureUvwWrapping WrapU { get; set; } = TextureUvwWrapping.Repeat;
+    public TextureUvwWrapping WrapV { get; set; } = TextureUvwWrapping.Repeat;
+    public TextureUvwWrapping WrapW { get; set; } = TextureUvwWrapping.Repeat;
 
     public Texture Duplicate()
     {

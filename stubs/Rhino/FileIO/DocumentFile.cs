@@ -260,6 +260,7 @@ namespace Rhino.FileIO
           break;
       }
       obj.Geometry.UserData.WriteTo(w);
+      WriteStrings(w, obj.Geometry.UserStrings);
 
       ObjectAttributes a = obj.Attributes;
       w.Write(a.ObjectId.ToByteArray());
@@ -272,13 +273,7 @@ namespace Rhino.FileIO
       w.Write((int)a.Mode);
       w.Write(a.Visible);
       w.Write(a.RenderMaterialId.ToByteArray());
-      var strings = a.UserStrings.ToList();
-      w.Write(strings.Count);
-      foreach (var s in strings)
-      {
-        w.Write(s.Key);
-        w.Write(s.Value);
-      }
+      WriteStrings(w, a.UserStrings);
       a.UserData.WriteTo(w);
       var decals = a.Decals.ToList();
       w.Write(decals.Count);
@@ -367,6 +362,8 @@ namespace Rhino.FileIO
           throw new BinaryArchiveException("Unknown object kind " + kind);
       }
       geometry.UserData.ReadFrom(r);
+      foreach (var s in ReadStrings(r))
+        geometry.SetUserString(s.Key, s.Value);
 
       var a = new ObjectAttributes
       {
@@ -381,9 +378,8 @@ namespace Rhino.FileIO
         Visible = r.ReadBoolean(),
         RenderMaterialId = new Guid(r.ReadBytes(16))
       };
-      int stringCount = r.ReadInt32();
-      for (int i = 0; i < stringCount; i++)
-        a.SetUserString(r.ReadString(), r.ReadString());
+      foreach (var s in ReadStrings(r))
+        a.SetUserString(s.Key, s.Value);
       a.UserData.ReadFrom(r);
       int decalCount = r.ReadInt32();
       for (int i = 0; i < decalCount; i++)
@@ -451,14 +447,34 @@ namespace Rhino.FileIO
         w.Write(t.FileName ?? string.Empty);
         w.Write(t.Enabled);
         w.Write(t.MappingChannelId);
+        w.Write((int)t.TextureCombineMode);
+        w.Write(t.ApplyUvwTransform);
+        ValueArchive.WriteValue(w, t.UvwTransform);
+        w.Write((int)t.WrapU);
+        w.Write((int)t.WrapV);
+        w.Write((int)t.WrapW);
       }
-      var strings = m.UserStrings.ToList();
-      w.Write(strings.Count);
-      foreach (var s in strings)
+      WriteStrings(w, m.UserStrings);
+    }
+
+    static void WriteStrings(BinaryWriter w, IEnumerable<KeyValuePair<string, string>> strings)
+    {
+      var list = strings.ToList();
+      w.Write(list.Count);
+      foreach (var s in list)
       {
         w.Write(s.Key);
         w.Write(s.Value);
       }
+    }
+
+    static List<KeyValuePair<string, string>> ReadStrings(BinaryReader r)
+    {
+      var list = new List<KeyValuePair<string, string>>();
+      int count = r.ReadInt32();
+      for (int i = 0; i < count; i++)
+        list.Add(new KeyValuePair<string, string>(r.ReadString(), r.ReadString()));
+      return list;
     }
 
     static Material ReadMaterial(BinaryReader r)
@@ -484,14 +500,24 @@ namespace Rhino.FileIO
       var textures = new Texture[4];
       for (int i = 0; i < 4; i++)
         if (r.ReadBoolean())
-          textures[i] = new Texture { FileName = r.ReadString(), Enabled = r.ReadBoolean(), MappingChannelId = r.ReadInt32() };
+          textures[i] = new Texture
+          {
+            FileName = r.ReadString(),
+            Enabled = r.ReadBoolean(),
+            MappingChannelId = r.ReadInt32(),
+            TextureCombineMode = (TextureCombineMode)r.ReadInt32(),
+            ApplyUvwTransform = r.ReadBoolean(),
+            UvwTransform = (Transform)ValueArchive.ReadValue(r),
+            WrapU = (TextureUvwWrapping)r.ReadInt32(),
+            WrapV = (TextureUvwWrapping)r.ReadInt32(),
+            WrapW = (TextureUvwWrapping)r.ReadInt32()
+          };
       m.SetBitmapTexture(textures[0]);
       m.SetBumpTexture(textures[1]);
       m.SetTransparencyTexture(textures[2]);
       m.SetEnvironmentTexture(textures[3]);
-      int stringCount = r.ReadInt32();
-      for (int i = 0; i < stringCount; i++)
-        m.SetUserString(r.ReadString(), r.ReadString());
+      foreach (var s in ReadStrings(r))
+        m.SetUserString(s.Key, s.Value);
       return m;
     }
 

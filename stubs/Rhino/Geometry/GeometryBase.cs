@@ -14,7 +14,29 @@ namespace Rhino.Geometry
     [NonSerialized]
     UserDataList m_user_data;
 
+    [NonSerialized]
+    Dictionary<string, string> m_user_strings;
+
     public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList(this));
+
+    internal Dictionary<string, string> UserStrings => m_user_strings ?? (m_user_strings = new Dictionary<string, string>());
+
+    public bool SetUserString(string key, string value)
+    {
+      if (string.IsNullOrEmpty(key))
+        return false;
+      if (value == null)
+        UserStrings.Remove(key);
+      else
+        UserStrings[key] = value;
+      return true;
+    }
+
+    public string GetUserString(string key)
+    {
+      string value;
+      return UserStrings.TryGetValue(key, out value) ? value : null;
+    }
 
     public virtual bool IsValid => true;
 
@@ -39,11 +61,14 @@ namespace Rhino.Geometry
     internal void ResetUserData()
     {
       m_user_data = null;
+      m_user_strings = null;
     }
 
     protected void CopyUserDataTo(GeometryBase copy)
     {
       UserData.CopyTo(copy.UserData);
+      foreach (var item in UserStrings)
+        copy.UserStrings[item.Key] = item.Value;
     }
 
     public void Dispose()
@@ -218,6 +243,18 @@ namespace Rhino.Geometry
     public bool IsLinearLight => LightStyle == LightStyle.WorldLinear;
     public bool IsRectangularLight => LightStyle == LightStyle.WorldRectangular;
     public bool IsSunLight { get; internal set; }
+
+    // A direction square to the light's direction.
+    public Vector3d PerpendicularDirection
+    {
+      get
+      {
+        Vector3d d = Direction;
+        Vector3d p = Math.Abs(d.Z) < 0.9 * d.Length ? Vector3d.CrossProduct(Vector3d.ZAxis, d) : Vector3d.CrossProduct(Vector3d.XAxis, d);
+        p.Unitize();
+        return p;
+      }
+    }
 
     public override GeometryBase Duplicate()
     {

@@ -35,6 +35,14 @@ namespace Rhino.Geometry
 
     public bool IsValid => RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z);
 
+    public int CompareTo(Point3d other)
+    {
+      int c = X.CompareTo(other.X);
+      if (c == 0)
+        c = Y.CompareTo(other.Y);
+      return c != 0 ? c : Z.CompareTo(other.Z);
+    }
+
     public double DistanceTo(Point3d other)
     {
       return (this - other).Length;
@@ -206,6 +214,22 @@ namespace Rhino.Geometry
       this = xform * this;
     }
 
+    public bool Rotate(double angleRadians, Vector3d rotationAxis)
+    {
+      if (!rotationAxis.Unitize())
+        return false;
+      this = Rhino.Geometry.Transform.Rotation(angleRadians, rotationAxis, Point3d.Origin) * this;
+      return true;
+    }
+
+    public int CompareTo(Vector3d other)
+    {
+      int c = X.CompareTo(other.X);
+      if (c == 0)
+        c = Y.CompareTo(other.Y);
+      return c != 0 ? c : Z.CompareTo(other.Z);
+    }
+
     public static Vector3d CrossProduct(Vector3d a, Vector3d b)
     {
       return new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
@@ -278,6 +302,15 @@ namespace Rhino.Geometry
     {
       Vector3d v = xform * new Vector3d(X, Y, Z);
       this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
+    }
+
+    public bool Rotate(double angleRadians, Vector3f rotationAxis)
+    {
+      var v = new Vector3d(this);
+      if (!v.Rotate(angleRadians, new Vector3d(rotationAxis)))
+        return false;
+      this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
+      return true;
     }
 
     public static Vector3f CrossProduct(Vector3f a, Vector3f b)

@@ -115,14 +115,15 @@ namespace Rhino.PlugIns
   public abstract class PlugIn
   {
     static readonly List<PlugIn> g_plugins = new List<PlugIn>();
+    static readonly Dictionary<Guid, string> g_installed = new Dictionary<Guid, string>();
     readonly List<Command> m_commands = new List<Command>();
-    Guid m_id;
 
     protected PlugIn()
     {
     }
 
-    public Guid Id => m_id;
+    // Set by the host when it loads the plug-in (or before, by the older SDK's plug-in class).
+    public Guid Id { get; internal set; }
 
     public string Name { get; private set; }
 
@@ -209,11 +210,21 @@ namespace Rhino.PlugIns
       return g_plugins.FirstOrDefault(p => p.Assembly == pluginAssembly);
     }
 
+    // Installed plug-ins are those loaded once from a file in this session.
     public static bool PlugInExists(Guid id, out bool loaded, out bool loadProtected)
     {
       loaded = Find(id) != null;
       loadProtected = false;
-      return loaded;
+      return loaded || g_installed.ContainsKey(id);
+    }
+
+    public static bool LoadPlugIn(Guid pluginId)
+    {
+      if (Find(pluginId) != null)
+        return true;
+      string path;
+      Guid id;
+      return g_installed.TryGetValue(pluginId, out path) && LoadPlugIn(path, out id) == LoadPlugInResult.Success;
     }
 
     public static Guid IdFromName(string pluginName)
@@ -263,13 +274,20 @@ namespace Rhino.PlugIns
       }
       if (type == null)
         return LoadPlugInResult.ErrorNotDotNet;
-      pluginId = IdOf(type);
-      if (Find(pluginId) != null)
+      PlugIn loaded = g_plugins.FirstOrDefault(p => p.GetType() == type);
+      if (loaded != null)
+      {
+        pluginId = loaded.Id;
         return LoadPlugInResult.SuccessAlreadyLoaded;
-      return Load(type) ? LoadPlugInResult.Success : LoadPlugInResult.ErrorUnknown;
+      }
+      PlugIn plugin = Load(type, Path.GetFullPath(path));
+      if (plugin == null)
+        return LoadPlugInResult.ErrorUnknown;
+      pluginId = plugin.Id;
+      return LoadPlugInResult.Success;
     }
 
-    static bool Load(Type type)
+    static PlugIn Load(Type type, string path)
     {
       PlugIn plugin;
       try
@@ -279,9 +297,16 @@ namespace Rhino.PlugIns
       catch (Exception e)
       {
         RhinoApp.WriteLine("Unable to create plug-in {0}: {1}", type.FullName, (e.InnerException ?? e).Message);
-        return false;
+        return null;
       }
-      plugin.m_id = IdOf(type);
+      if (plugin.Id == Guid.Empty)
+        plugin.Id = IdOf(type);
+      if (Find(plugin.Id) != null)
+      {
+        RhinoApp.WriteLine("A plug-in with the id {0} is loaded already; {1} is not loaded.", plugin.Id, path);
+        return null;
+      }
+      g_installed[plugin.Id] = path;
       plugin.Name = NameOf(type.Assembly);
       plugin.Version = type.Assembly.GetName().Version.ToString();
       g_plugins.Add(plugin);
@@ -301,9 +326,10 @@ namespace Rhino.PlugIns
       {
         RhinoApp.WriteLine("Plug-in {0} failed to load{1}", plugin.Name, string.IsNullOrEmpty(message) ? "." : ": " + message);
         g_plugins.Remove(plugin);
-        return false;
+        Command.Unregister(plugin);
+        return null;
       }
-      return true;
+      return plugin;
     }
 
     // The host closes: every plug-in is told so.

@@ -11,6 +11,17 @@ using Rhino.Geometry;
 
 namespace Rhino.DocObjects.Custom
 {
+  [AttributeUsage(AttributeTargets.Class)]
+  public sealed class ClassIdAttribute : Attribute
+  {
+    public ClassIdAttribute(string id)
+    {
+      Id = new Guid(id);
+    }
+
+    public Guid Id { get; }
+  }
+
   public abstract class UserData : IDisposable
   {
     protected UserData()
@@ -65,6 +76,13 @@ namespace Rhino.DocObjects.Custom
       return copy;
     }
 
+    // The id a class of user data is known by in files: its ClassId attribute, else its Guid.
+    internal static Guid ClassIdOf(Type type)
+    {
+      var attribute = (ClassIdAttribute)Attribute.GetCustomAttribute(type, typeof(ClassIdAttribute));
+      return attribute != null ? attribute.Id : type.GUID;
+    }
+
     internal static Type FindType(Guid id)
     {
       foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -81,7 +99,7 @@ namespace Rhino.DocObjects.Custom
           types = e.Types.Where(t => t != null).ToArray();
         }
         foreach (var type in types)
-          if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && type.GUID == id)
+          if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && ClassIdOf(type) == id)
             return type;
       }
       return null;
@@ -159,7 +177,7 @@ namespace Rhino.DocObjects.Custom
           continue;
         var stream = new MemoryStream();
         if (item.DoWrite(new BinaryArchiveWriter(stream)))
-          kept.Add(new KeyValuePair<Guid, byte[]>(item.GetType().GUID, stream.ToArray()));
+          kept.Add(new KeyValuePair<Guid, byte[]>(UserData.ClassIdOf(item.GetType()), stream.ToArray()));
       }
       writer.Write(kept.Count);
       foreach (var item in kept)

@@ -1,0 +1,5 @@
+// Stand-in for the host CAD program's API: the host's older SDK stand-in (stubs/Rhino_DotNet) wraps the
+// same document and reaches its internal parts.
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Rhino_DotNet")]
