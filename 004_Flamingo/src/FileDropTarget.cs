@@ -11,7 +11,6 @@ using Rhino.Render;
 
 using Flamingo.Windows;
 
-using Flamingo.Rhinoceros;
 
 namespace Flamingo
 {

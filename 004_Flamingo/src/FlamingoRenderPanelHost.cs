@@ -13,7 +13,7 @@ namespace Flamingo
     {
       // The view model comes from the control's own data context; if that is not a ViewModel, it
       // is never given its host.
-      ViewModel dataContext = this.FrameworkElement?.DataContext as ViewModel;
+      ViewModels.Render.ViewModel dataContext = this.FrameworkElement?.DataContext as ViewModels.Render.ViewModel;
       if (dataContext == null)
         return;
       // The view model keeps this host as its tab object.

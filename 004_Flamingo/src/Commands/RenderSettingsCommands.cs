@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 using Flamingo.ViewModels.Farm;
-using Flamingo.ViewModels.Settings;
-using Flamingo.Windows.Setup;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Input;

@@ -4,6 +4,9 @@ using RhinoWindows.Controls;
 
 namespace Flamingo.RDK
 {
+  // Here, not at the top: the namespace Flamingo.ViewModel would otherwise hide this type.
+  using ViewModel = Flamingo.ViewModels.Render.ViewModel;
+
   /// <summary>
   /// Registers the extra save formats; each saver finds the render panel view model by session id
   /// and fails when none is found.

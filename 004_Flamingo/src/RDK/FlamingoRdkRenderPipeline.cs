@@ -5,7 +5,6 @@ using Rhino.UI;
 using Flamingo.ViewModels.Render;
 using Rhino.Render;
 using RhinoWindows.Controls;
-using FlamingoEngine;
 using Rhino.Display;
 using Flamingo.Geometry;
 using Rhino.Commands;
@@ -15,6 +14,9 @@ using nint = System.IntPtr;
 
 namespace Flamingo.RDK
 {
+  // Here, not at the top: the namespace Flamingo.ViewModel would otherwise hide this type.
+  using ViewModel = Flamingo.ViewModels.Render.ViewModel;
+
   /// <summary>
   /// Render pipeline that drives raytracing in the render window and applies the host's pass and
   /// time limits to the view.

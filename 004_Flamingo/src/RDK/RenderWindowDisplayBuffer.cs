@@ -16,6 +16,9 @@ using Rhino.UI;
 
 namespace Flamingo.RDK
 {
+  // Here, not at the top: the namespace Flamingo.ViewModel would otherwise hide this type.
+  using ViewModel = Flamingo.ViewModels.Render.ViewModel;
+
   class RenderWindowDisplayBuffer : IDisposable
   {
     #region Constructors
