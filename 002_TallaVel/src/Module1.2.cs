@@ -116,43 +116,41 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Dispatch rule shared by all CNativeArDoc forwarders: a nonzero byte at offset 1080 means the
+    /// Dispatch rule shared by all CNativeArDoc forwarders: a set call-native flag means the
     /// call came from the managed side wanting native behaviour, so the native base implementation
-    /// runs; otherwise the call goes to the managed MArDoc held by the GCHandle stored at offset
-    /// 1084.
+    /// runs; otherwise the call goes to the managed MArDoc held by the GCHandle in the owner slot.
     /// </summary>
     internal unsafe static int cpt(CNativeArDoc* self)
     {
         int result;
         // The flag is cleared after every call on either path, so it only ever affects one call; a
         // managed override must set it again before each base call.
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = ede((CArDoc*)self);
         }
         else
         {
-            // The int at offset 1084 is a GCHandle cast to a 32-bit value, which only holds on a
-            // 32-bit process.
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            // The owner slot holds the GCHandle of the managed document.
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArDoc)gchandle.Target).Prep();
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static void cpu(CNativeArDoc* self)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             edf((CArDoc*)self);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArDoc)gchandle.Target).RemoveAllGeometry();
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int cpv(CNativeArDoc* self, CArLight* pLight)
@@ -160,7 +158,7 @@ internal partial class Module1
         // -10000 is returned unchanged when the managed path gets a null light, so the managed
         // object is never called with null.
         int num = -10000;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             num = edh((CArDoc*)self, pLight);
         }
@@ -168,82 +166,82 @@ internal partial class Module1
         {
             // The wrapper is built with false as its second argument and with the owning document
             // as its parent.
-            MArLight marLight = new MArLight(pLight, false, (MArDoc)((GCHandle)new IntPtr(*(int*)((uint)self + 1084u))).Target);
+            MArLight marLight = new MArLight(pLight, false, (MArDoc)GCHandle.FromIntPtr(self->m_hOwner).Target);
             // A constructor result is never null in C#, so this test always passes.
             if (marLight != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 num = ((MArDoc)gchandle.Target).AddLight(marLight);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return num;
     }
 
     internal unsafe static int cpw(CNativeArDoc* self, CArLight* pLight)
     {
         int num = -10000;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             num = edi((CArDoc*)self, pLight);
         }
         else if (pLight != null)
         {
-            MArLight marLight = new MArLight(pLight, false, (MArDoc)((GCHandle)new IntPtr(*(int*)((uint)self + 1084u))).Target);
+            MArLight marLight = new MArLight(pLight, false, (MArDoc)GCHandle.FromIntPtr(self->m_hOwner).Target);
             if (marLight != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 num = ((MArDoc)gchandle.Target).AddDaylight(marLight);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return num;
     }
 
     internal unsafe static int cpx(CNativeArDoc* self)
     {
         int result;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = edj((CArDoc*)self);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArDoc)gchandle.Target).AddLuminaire();
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static int cpy(CNativeArDoc* self, int iLum, int iLight)
     {
         int result;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = edk((CArDoc*)self, iLum, iLight);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArDoc)gchandle.Target).AddLightToLuminaire(iLum, iLight);
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static void cpz(CNativeArDoc* self)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             edl((CArDoc*)self);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArDoc)gchandle.Target).LoadAllMaterials();
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int cqa(CNativeArDoc* self, char* pLib, char* pName)
@@ -251,7 +249,7 @@ internal partial class Module1
         // Both strings must be non-null on both paths; otherwise nothing is called and -10000 is
         // returned.
         int num = -10000;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             if (pLib != null && pName != null)
             {
@@ -265,17 +263,17 @@ internal partial class Module1
             // Strings built from non-null pointers are never null, so this test always passes.
             if (libName != null && materialName != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 num = ((MArDoc)gchandle.Target).NewMaterial(libName, materialName);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return num;
     }
 
     internal unsafe static void cqb(CNativeArDoc* self, int iId, char* pLib, char* pName)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             if (pLib != null && pName != null)
             {
@@ -288,75 +286,75 @@ internal partial class Module1
             string materialName = new string(pName);
             if (libName != null && materialName != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 ((MArDoc)gchandle.Target).SetMaterial(iId, libName, materialName);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int cqa(CNativeArDoc* self, CArMaterial* pMaterial)
     {
         int num = -10000;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             num = edm((CArDoc*)self, pMaterial);
         }
         else if (pMaterial != null)
         {
-            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)((GCHandle)new IntPtr(*(int*)((uint)self + 1084u))).Target);
+            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)GCHandle.FromIntPtr(self->m_hOwner).Target);
             if (marMaterial != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 num = ((MArDoc)gchandle.Target).NewMaterial(marMaterial);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return num;
     }
 
     internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             edn((CArDoc*)self, iId, pMaterial);
         }
         else if (pMaterial != null)
         {
-            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)((GCHandle)new IntPtr(*(int*)((uint)self + 1084u))).Target);
+            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)GCHandle.FromIntPtr(self->m_hOwner).Target);
             if (marMaterial != null)
             {
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 ((MArDoc)gchandle.Target).SetMaterial(iId, marMaterial);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             edn((CArDoc*)self, iId, pMaterial, bNewFormat);
         }
         else if (pMaterial != null)
         {
-            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)((GCHandle)new IntPtr(*(int*)((uint)self + 1084u))).Target);
+            MArMaterial marMaterial = new MArMaterial(pMaterial, false, (MArDoc)GCHandle.FromIntPtr(self->m_hOwner).Target);
             if (marMaterial != null)
             {
                 // Any positive value means the new format; zero and negative values both mean
                 // false.
                 bool bNew = bNewFormat > 0;
-                GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+                GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
                 ((MArDoc)gchandle.Target).SetMaterial(iId, marMaterial, bNew);
             }
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void cqc(CNativeArDoc* self, int bEnable)
     {
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             edp((CArDoc*)self, bEnable);
         }
@@ -364,38 +362,38 @@ internal partial class Module1
         {
             // Only values above zero enable the ground plane; a negative bEnable disables it.
             bool flag = bEnable > 0;
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArDoc)gchandle.Target).GroundPlaneEnabled = flag;
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int cqd(CNativeArDoc* self)
     {
         int result;
-        if (*(byte*)((uint)self + 1080u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = edq((CArDoc*)self);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 1084u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             // The bool is mapped back to exactly 1 or 0 for native callers.
             result = ((MArDoc)gchandle.Target).GroundPlaneEnabled ? 1 : 0;
         }
-        *(sbyte*)((uint)self + 1080u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     /// <summary>
-    /// Allocates an empty GCHandle and stores it in the first 4 bytes; cqh sets its target later
+    /// Allocates an empty GCHandle and stores it in the pointer-sized slot; cqh sets its target later
     /// and cqg frees it.
     /// </summary>
     [DebuggerStepThrough]
     internal unsafe static rq* cqf(rq* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int*)self = (int)intPtr;
+        self->m_handle = intPtr;
         return self;
     }
 
@@ -404,25 +402,24 @@ internal partial class Module1
     {
         // Frees the handle and zeroes the slot; calling this twice, or before cqf, frees a zero
         // handle.
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)self);
+        GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
-        *(int*)self = 0;
+        self->m_handle = IntPtr.Zero;
     }
 
     [DebuggerStepThrough]
     internal unsafe static rq* cqh(rq* self, MArDoc t)
     {
         // Replaces the target without allocating, so the handle from cqf must still be live.
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)self);
+        GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
         return self;
     }
 
     internal unsafe static int csu(CStringArray* self)
     {
-        // The element count is stored at offset 8 and the data pointer at offset 4, with 4-byte
-        // elements.
-        return *(int*)((uint)self + 8u);
+        // The element count follows the data pointer; each element is one CString.
+        return self->m_nSize;
     }
 
     internal unsafe static void csv(CStringArray* self)
@@ -435,10 +432,10 @@ internal partial class Module1
     {
         // Indexes outside 0 to count-1 throw through AfxThrowInvalidArgException; the null return
         // after it is never reached in normal flow.
-        if (nIndex >= 0 && nIndex < *(int*)((uint)self + 8u))
+        if (nIndex >= 0 && nIndex < self->m_nSize)
         {
             // For example, index 3 addresses the data pointer plus 12 bytes.
-            return (ATL.ca*)(nIndex * 4 + *(int*)((uint)self + 4u));
+            return self->m_pData + nIndex;
         }
         AfxThrowInvalidArgException();
         return null;
@@ -447,16 +444,16 @@ internal partial class Module1
     internal unsafe static int csx(CStringArray* self, char* newElement)
     {
         // The new element goes at the current count, so the returned index is where it was placed.
-        int num = *(int*)((uint)self + 8u);
+        int num = self->m_nSize;
         eeh(self, num, newElement);
         return num;
     }
 
     internal unsafe static ATL.ca* csy(CStringArray* self, int nIndex)
     {
-        if (nIndex >= 0 && nIndex < *(int*)((uint)self + 8u))
+        if (nIndex >= 0 && nIndex < self->m_nSize)
         {
-            return (ATL.ca*)(nIndex * 4 + *(int*)((uint)self + 4u));
+            return self->m_pData + nIndex;
         }
         AfxThrowInvalidArgException();
         return null;
@@ -464,7 +461,7 @@ internal partial class Module1
 
     internal unsafe static REPARSE_DATA_BUFFER* csz(REPARSE_DATA_BUFFER* self)
     {
-        *(int*)((uint)self + 16u) = 0;
+        *(int*)((byte*)self + 16) = 0;
         return self;
     }
 
@@ -474,35 +471,35 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void ctc(CCheckV2Registry* self)
     {
-        uint num = (uint)(*(int*)self);
-        if (0u != num)
+        IntPtr num = ((IntPtr*)self)[0];
+        if (IntPtr.Zero != num)
         {
             RegCloseKey(num);
         }
-        *(uint*)self = 0u;
-        uint num2 = (uint)(*(int*)((uint)self + 4u));
-        if (0u != num2)
+        ((IntPtr*)self)[0] = IntPtr.Zero;
+        IntPtr num2 = ((IntPtr*)self)[1];
+        if (IntPtr.Zero != num2)
         {
             RegCloseKey(num2);
         }
-        *(int*)((uint)self + 4u) = 0;
-        uint num3 = (uint)(*(int*)((uint)self + 8u));
-        if (0u != num3)
+        ((IntPtr*)self)[1] = IntPtr.Zero;
+        IntPtr num3 = ((IntPtr*)self)[2];
+        if (IntPtr.Zero != num3)
         {
             RegCloseKey(num3);
         }
-        *(int*)((uint)self + 8u) = 0;
-        uint num4 = (uint)(*(int*)((uint)self + 12u));
-        if (0u != num4)
+        ((IntPtr*)self)[2] = IntPtr.Zero;
+        IntPtr num4 = ((IntPtr*)self)[3];
+        if (IntPtr.Zero != num4)
         {
             RegCloseKey(num4);
         }
-        *(int*)((uint)self + 12u) = 0;
+        ((IntPtr*)self)[3] = IntPtr.Zero;
     }
 
     /// <summary>
-    /// Slot selection: bCU with the language key uses offset 12 and without it offset 4; otherwise
-    /// the language key uses offset 8 and the other key offset 0.
+    /// Slot selection: bCU with the language key uses slot 3 and without it slot 1; otherwise
+    /// the language key uses slot 2 and the other key slot 0.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ctd(CCheckV2Registry* self, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
@@ -510,11 +507,11 @@ internal partial class Module1
         bool result;
         if (bCU)
         {
-            result = bLanguageKey ? (*(int*)((uint)self + 12u) != 0) : (*(int*)((uint)self + 4u) != 0);
+            result = bLanguageKey ? (((IntPtr*)self)[3] != IntPtr.Zero) : (((IntPtr*)self)[1] != IntPtr.Zero);
         }
         else
         {
-            result = bLanguageKey ? (*(int*)((uint)self + 8u) != 0) : (*(int*)self != 0);
+            result = bLanguageKey ? (((IntPtr*)self)[2] != IntPtr.Zero) : (((IntPtr*)self)[0] != IntPtr.Zero);
         }
         return result;
     }
@@ -528,19 +525,19 @@ internal partial class Module1
         if (s != null && *(ushort*)s != 0)
         {
             int num2 = 0;
-            int num3 = *(int*)((uint)list + 8u);
+            int num3 = list->m_nSize;
             while (num2 < num3)
             {
-                ATL.ca* ptr = (ATL.ca*)(num2 * 4 + *(int*)((uint)list + 4u));
+                ATL.ca* ptr = list->m_pData + num2;
                 if (0 == _wcsicmp(s, eeb((ATL.du*)ptr)))
                 {
                     return;
                 }
                 num2++;
                 // The count is read again on each pass rather than cached.
-                num3 = *(int*)((uint)list + 8u);
+                num3 = list->m_nSize;
             }
-            eeh(list, *(int*)((uint)list + 8u), s);
+            eeh(list, list->m_nSize, s);
         }
     }
 
@@ -571,7 +568,7 @@ internal partial class Module1
             {
                 *(float*)ptr2 = fm.m_xform[num, num2];
                 num2++;
-                ptr2 = (j.aag*)((uint)ptr2 + 4u);
+                ptr2 = (j.aag*)((byte*)ptr2 + 4);
             }
             while (num2 < 4);
             num++;
@@ -583,19 +580,19 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Unlike the document forwarders, here a set flag at offset 4 skips the managed call, clears
+    /// Unlike the document forwarders, here a set call-native flag skips the managed call, clears
     /// the flag and returns 1.
     /// </summary>
     internal unsafe static int dev(CNativeArModelFilerProgress* self, int iAction, float fComplete)
     {
         int result = 1;
-        if (*(byte*)((uint)self + 4u) != 0)
+        if (self->m_bCallNative != 0)
         {
-            *(sbyte*)((uint)self + 4u) = 0;
+            self->m_bCallNative = 0;
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 8u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArModelFilerProgress)gchandle.Target).Update(iAction, fComplete);
         }
         return result;
@@ -605,22 +602,22 @@ internal partial class Module1
     internal unsafe static ajx* dew(ajx* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int*)self = (int)intPtr;
+        self->m_handle = intPtr;
         return self;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void dex(ajx* self)
     {
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)self);
+        GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
-        *(int*)self = 0;
+        self->m_handle = IntPtr.Zero;
     }
 
     [DebuggerStepThrough]
     internal unsafe static ajx* dey(ajx* self, MArModelFilerProgress t)
     {
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)self);
+        GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
         return self;
     }
@@ -630,16 +627,16 @@ internal partial class Module1
         int result = 1;
         // Progress is passed on only when the flag is clear and the handle has a live target;
         // otherwise 1 is returned.
-        if (*(byte*)((uint)self + 4u) == 0)
+        if (self->m_bCallNative == 0)
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 8u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             if (gchandle.Target != null)
             {
-                GCHandle gchandle2 = (GCHandle)new IntPtr(*(int*)((uint)self + 8u));
+                GCHandle gchandle2 = GCHandle.FromIntPtr(self->m_hOwner);
                 result = ((MArNativeImageProgress)gchandle2.Target).Update(iAction, fComplete);
             }
         }
-        *(sbyte*)((uint)self + 4u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
@@ -649,26 +646,26 @@ internal partial class Module1
     internal unsafe static alo* dgh(alo* self, MArNativeImageProgress t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(t);
-        *(int*)self = (int)intPtr;
+        self->m_handle = intPtr;
         return self;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void dgi(alo* self)
     {
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)self);
+        GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
-        *(int*)self = 0;
+        self->m_handle = IntPtr.Zero;
     }
 
     /// <summary>
-    /// Plant forwarders use offset 16 for the native-call flag and offset 20 for the GCHandle of
-    /// the managed MArPlant.
+    /// Plant forwarders use the plant's call-native flag and the GCHandle of the managed MArPlant
+    /// in its owner slot.
     /// </summary>
     internal unsafe static int dhr(CNativeArPlant* self, char* pFileName)
     {
         int num;
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             // On the native path a null or empty file name returns 0 without calling native Init.
             if (pFileName != null && 0 != (int)(*(ushort*)pFileName))
@@ -693,17 +690,17 @@ internal partial class Module1
             {
                 fileName = null;
             }
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             num = ((MArPlant)gchandle.Target).Init(fileName);
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
         return num;
     }
 
     internal unsafe static int dhr(CNativeArPlant* self, CArXmlReader* pReader)
     {
         int result;
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = ego((CArPlant*)self, pReader);
         }
@@ -713,18 +710,18 @@ internal partial class Module1
             MArXmlReader reader = null;
             if (pReader != null)
             {
-                reader = new MArXmlReader(pReader, false, (MArPlant)((GCHandle)new IntPtr(*(int*)((uint)self + 20u))).Target);
+                reader = new MArXmlReader(pReader, false, (MArPlant)GCHandle.FromIntPtr(self->m_hOwner).Target);
             }
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArPlant)gchandle.Target).Init(reader);
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static void dhs(CNativeArPlant* self, float* pLocation)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egx((CArPlant*)self, pLocation);
         }
@@ -734,15 +731,15 @@ internal partial class Module1
             // Reads three floats from pLocation with no null check, so native callers must pass a
             // valid point.
             value.Set(pLocation);
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Location = value;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dht(CNativeArPlant* self, float* _Z, float* _X)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egy((CArPlant*)self, _Z, _X);
         }
@@ -752,143 +749,143 @@ internal partial class Module1
             z.Set(_Z);
             ArNxt3fVector x = default(ArNxt3fVector);
             x.Set(_X);
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).SetAxes(z, x);
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhu(CNativeArPlant* self, float x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egz((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Diameter = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhv(CNativeArPlant* self, int x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             eha((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Season = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhw(CNativeArPlant* self, int x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             ehb((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Group = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhx(CNativeArPlant* self, float x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             ehc((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Prune = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhy(CNativeArPlant* self, int x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egp((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Seed = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dhz(CNativeArPlant* self, float x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             ehd((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).FoliageDensity = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dia(CNativeArPlant* self, float x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             ehe((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).BranchDensity = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static void dic(CNativeArPlant* self, int x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egq((CArPlant*)self, x);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Age = x;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int did(CNativeArPlant* self)
     {
         int result;
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = egr((CArPlant*)self);
         }
         else
         {
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArPlant)gchandle.Target).Age;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static void die(CNativeArPlant* self, int x)
     {
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             egs((CArPlant*)self, x);
         }
@@ -896,18 +893,18 @@ internal partial class Module1
         {
             // Any nonzero value turns topiary on, including negative values.
             bool topiary = x != 0;
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             ((MArPlant)gchandle.Target).Topiary = topiary;
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
     }
 
     internal unsafe static int dig(CNativeArPlant* self, CArPlantGen* pGen)
     {
         int result;
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
-            *(sbyte*)((uint)self + 16u) = 0;
+            self->m_bCallNative = 0;
             result = egu((CArPlant*)self, pGen);
         }
         else
@@ -915,19 +912,19 @@ internal partial class Module1
             MArPlantGen gen = null;
             if (pGen != null)
             {
-                gen = new MArPlantGen(pGen, false, (MArPlant)((GCHandle)new IntPtr(*(int*)((uint)self + 20u))).Target);
+                gen = new MArPlantGen(pGen, false, (MArPlant)GCHandle.FromIntPtr(self->m_hOwner).Target);
             }
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArPlant)gchandle.Target).Generate(gen);
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 
     internal unsafe static int dih(CNativeArPlant* self, CArXmlWriter* pWriter)
     {
         int result;
-        if (*(byte*)((uint)self + 16u) != 0)
+        if (self->m_bCallNative != 0)
         {
             result = egv((CArPlant*)self, pWriter);
         }
@@ -937,12 +934,12 @@ internal partial class Module1
             MArXmlWriter writer = null;
             if (pWriter != null)
             {
-                writer = new MArXmlWriter(pWriter, false, (MArPlant)((GCHandle)new IntPtr(*(int*)((uint)self + 20u))).Target);
+                writer = new MArXmlWriter(pWriter, false, (MArPlant)GCHandle.FromIntPtr(self->m_hOwner).Target);
             }
-            GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((uint)self + 20u));
+            GCHandle gchandle = GCHandle.FromIntPtr(self->m_hOwner);
             result = ((MArPlant)gchandle.Target).Write(writer);
         }
-        *(sbyte*)((uint)self + 16u) = 0;
+        self->m_bCallNative = 0;
         return result;
     }
 }

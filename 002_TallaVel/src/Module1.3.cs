@@ -10,9 +10,9 @@ internal partial class Module1
 	{
 		int result;
 		MArXmlReader xmlReader;
-		// A nonzero byte at offset 16 asks for the native base implementation instead of the
+		// A set call-native flag asks for the native base implementation instead of the
 		// managed override; it is cleared after either path, so it applies to one call only.
-		if (*((byte*)nativePlant + 16) != 0)
+		if (nativePlant->m_bCallNative != 0)
 		{
 			result = ArPlantRead((CArPlant*)nativePlant, pReader);
 		}
@@ -21,20 +21,20 @@ internal partial class Module1
 			xmlReader = null;
 			if (pReader != null)
 			{
-				// The int at offset 20 holds a GCHandle to the managed wrapper; the cast back to
+				// The owner slot holds a GCHandle to the managed wrapper; the cast back to
 				// GCHandle expects it to still be allocated.
-				IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlant + 20));
+				IntPtr handlePtr = nativePlant->m_hOwner;
 				GCHandle handle = (GCHandle)handlePtr;
 				MArPlant plant = (MArPlant)handle.Target;
 				// The wrapper is built with false and the plant as owner, so it wraps the native
 				// reader for this call without owning it.
 				xmlReader = new MArXmlReader(pReader, false, plant);
 			}
-			IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)nativePlant + 20));
+			IntPtr handlePtr2 = nativePlant->m_hOwner;
 			GCHandle handle2 = (GCHandle)handlePtr2;
 			result = ((MArPlant)handle2.Target).Read(xmlReader);
 		}
-		*((byte*)nativePlant + 16) = 0;
+		nativePlant->m_bCallNative = 0;
 		return result;
 	}
 
@@ -61,19 +61,19 @@ internal partial class Module1
 
 	internal static unsafe void NativeArPlantDefCreate(CNativeArPlantDef* nativePlantDef)
 	{
-		// Indexing as long scales by 8, so index 488 is byte offset 3904; only its low byte is the
-		// flag, and the handle sits right after it at byte 3908.
-		if ((byte)(*((long*)nativePlantDef + 488L) & 255L) != 0)
+		// The call-native flag asks for the native base implementation; the handle of the managed
+		// wrapper follows it.
+		if (nativePlantDef->m_bCallNative != 0)
 		{
 			ArPlantDefCreate((CArPlantDef*)nativePlantDef);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantDef + 3908));
+			IntPtr handlePtr = nativePlantDef->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			((MArPlantDef)handle.Target).Create();
 		}
-		*((long*)nativePlantDef + 488L) = *((long*)nativePlantDef + 488L) & -256L;
+		nativePlantDef->m_bCallNative = 0;
 	}
 
 	internal static unsafe int NativeArPlantGenGenerate(CNativeArPlantGen* nativePlantGen, CArPlant* pPlant, CArPlantDef* pDef)
@@ -82,16 +82,16 @@ internal partial class Module1
 		MArPlantGen plantGen;
 		MArPlant plant;
 		MArPlantDef plantDef;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
-			*((byte*)nativePlantGen + 16) = 0;
+			nativePlantGen->m_bCallNative = 0;
 			result = ArPlantGenGenerate((CArPlantGen*)nativePlantGen, pPlant, pDef);
 		}
 		else
 		{
 			if (pPlant != null)
 			{
-				IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+				IntPtr handlePtr = nativePlantGen->m_hOwner;
 				GCHandle handle = (GCHandle)handlePtr;
 				plantGen = (MArPlantGen)handle.Target;
 				plant = new MArPlant(pPlant, false, plantGen);
@@ -102,7 +102,7 @@ internal partial class Module1
 			}
 			if (pPlant != null)
 			{
-				IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+				IntPtr handlePtr2 = nativePlantGen->m_hOwner;
 				GCHandle handle2 = (GCHandle)handlePtr2;
 				plantGen = (MArPlantGen)handle2.Target;
 				plantDef = new MArPlantDef(pDef, false, plantGen);
@@ -111,45 +111,45 @@ internal partial class Module1
 			{
 				plantDef = null;
 			}
-			IntPtr handlePtr3 = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr3 = nativePlantGen->m_hOwner;
 			GCHandle handle3 = (GCHandle)handlePtr3;
 			result = ((MArPlantGen)handle3.Target).Generate(plant, plantDef);
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenBeginPlant(CNativeArPlantGen* nativePlantGen)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenBeginPlant((CArPlantGen*)nativePlantGen);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).BeginPlant();
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenEndPlant(CNativeArPlantGen* nativePlantGen)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenEndPlant((CArPlantGen*)nativePlantGen);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).EndPlant();
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
@@ -158,7 +158,7 @@ internal partial class Module1
 		int result;
 		MArPlantGen plantGen;
 		MArPlantMesh plantMesh;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenMesh((CArPlantGen*)nativePlantGen, pMesh);
 		}
@@ -166,7 +166,7 @@ internal partial class Module1
 		{
 			if (pMesh != null)
 			{
-				IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+				IntPtr handlePtr = nativePlantGen->m_hOwner;
 				GCHandle handle = (GCHandle)handlePtr;
 				plantGen = (MArPlantGen)handle.Target;
 				plantMesh = new MArPlantMesh(pMesh, false, plantGen);
@@ -175,52 +175,52 @@ internal partial class Module1
 			{
 				plantMesh = null;
 			}
-			IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr2 = nativePlantGen->m_hOwner;
 			GCHandle handle2 = (GCHandle)handlePtr2;
 			result = ((MArPlantGen)handle2.Target).Mesh(plantMesh);
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenBeginBlock(CNativeArPlantGen* nativePlantGen, int iIndex)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenBeginBlock((CArPlantGen*)nativePlantGen, iIndex);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).BeginBlock(iIndex);
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenEndBlock(CNativeArPlantGen* nativePlantGen)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenEndBlock((CArPlantGen*)nativePlantGen);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).EndBlock();
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenInstance(CNativeArPlantGen* nativePlantGen, int iIndex, NativeMath.Matrix4x4f* matrix)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenInstance((CArPlantGen*)nativePlantGen, iIndex, matrix);
 		}
@@ -229,44 +229,44 @@ internal partial class Module1
 			// The native matrix is copied into a managed value before dispatch, so the override
 			// never holds the native pointer.
 			ArNxt4x4fMatrix managedMatrix = new ArNxt4x4fMatrix(matrix);
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).Instance(iIndex, managedMatrix);
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeArPlantGenGetObjectCount(CNativeArPlantGen* nativePlantGen)
 	{
 		int result;
-		if (*((byte*)nativePlantGen + 16) != 0)
+		if (nativePlantGen->m_bCallNative != 0)
 		{
 			result = ArPlantGenGetObjectCount((CArPlantGen*)nativePlantGen);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativePlantGen + 20));
+			IntPtr handlePtr = nativePlantGen->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MArPlantGen)handle.Target).ObjectCount;
 		}
-		*((byte*)nativePlantGen + 16) = 0;
+		nativePlantGen->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe int NativeConvertMaterialLibNotify(CNativeConvertMaterialLibNotify* nativeNotify, int iAction, int iCompleted, int iTotal)
 	{
 		int result;
-		// Here the flag sits at offset 4 and the handle at 8. A set flag is consumed and the call
-		// reports 1 without reaching the managed notifier.
-		if (*((byte*)nativeNotify + 4) != 0)
+		// A set call-native flag is consumed and the call reports 1 without reaching the managed
+		// notifier.
+		if (nativeNotify->m_bCallNative != 0)
 		{
-			*((byte*)nativeNotify + 4) = 0;
+			nativeNotify->m_bCallNative = 0;
 			result = 1;
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeNotify + 8));
+			IntPtr handlePtr = nativeNotify->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			result = ((MConvertMaterialLibNotify)handle.Target).Notify(iAction, iCompleted, iTotal);
 		}
@@ -276,9 +276,9 @@ internal partial class Module1
 	internal static unsafe CArImageLoader* NativeArToolkitCreateLoader(CNativeArToolkit* nativeToolkit, char* pFullPath)
 	{
 		CArImageLoader* loader;
-		// Index 199 as long is byte offset 1592; the low byte is the flag, and the toolkit handle
-		// lies at byte 1596.
-		if ((byte)(*((long*)nativeToolkit + 199) & 255L) != 0)
+		// The toolkit keeps its call-native flag after its own state, and the toolkit's handle
+		// after the flag.
+		if (nativeToolkit->m_bCallNative != 0)
 		{
 			loader = ArToolkitCreateLoader((CArToolkit*)nativeToolkit, pFullPath);
 		}
@@ -287,13 +287,13 @@ internal partial class Module1
 			loader = ArToolkitCreateLoader((CArToolkit*)nativeToolkit, pFullPath);
 			new string(pFullPath);
 		}
-		*((long*)nativeToolkit + 199) = *((long*)nativeToolkit + 199) & -256L;
+		nativeToolkit->m_bCallNative = 0;
 		return loader;
 	}
 
 	internal static unsafe void NativeArToolkitSetArchiving(CNativeArToolkit* nativeToolkit, int bArchive)
 	{
-		if ((byte)(*((long*)nativeToolkit + 199) & 255L) != 0)
+		if (nativeToolkit->m_bCallNative != 0)
 		{
 			ArToolkitSetArchiving((CArToolkit*)nativeToolkit, bArchive);
 		}
@@ -301,16 +301,16 @@ internal partial class Module1
 		{
 			// Any positive value counts as true; zero and negative values both turn archiving off.
 			byte archive = (byte)((bArchive > 0) ? 1 : 0);
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeToolkit + 1596));
+			IntPtr handlePtr = nativeToolkit->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			((MArToolkit)handle.Target).Archiving = archive != 0;
 		}
-		*((long*)nativeToolkit + 199) = *((long*)nativeToolkit + 199) & -256L;
+		nativeToolkit->m_bCallNative = 0;
 	}
 
 	internal static unsafe void NativeArToolkitUnregisterLoader(CNativeArToolkit* nativeToolkit, CArImageLoader* pLoader)
 	{
-		if ((byte)(*((long*)nativeToolkit + 199) & 255L) != 0)
+		if (nativeToolkit->m_bCallNative != 0)
 		{
 			ArToolkitUnregisterLoader((CArToolkit*)nativeToolkit, pLoader);
 		}
@@ -318,7 +318,7 @@ internal partial class Module1
 		{
 			ArToolkitUnregisterLoader((CArToolkit*)nativeToolkit, pLoader);
 		}
-		*((long*)nativeToolkit + 199) = *((long*)nativeToolkit + 199) & -256L;
+		nativeToolkit->m_bCallNative = 0;
 	}
 
 	internal static unsafe int NativeArToolkitConvertMaterialLibrary(CNativeArToolkit* nativeToolkit, CArImageMap* pImage, char* pLinkName, char* pTempFile, char* pResult)
@@ -326,22 +326,21 @@ internal partial class Module1
 		// This always runs the native conversion, but it still clears the flag so the next toolkit
 		// call starts unflagged.
 		int result = ArToolkitConvertMaterialLibrary((CArToolkit*)nativeToolkit, pImage, pLinkName, pTempFile, pResult);
-		*((long*)nativeToolkit + 199) = *((long*)nativeToolkit + 199) & -256L;
+		nativeToolkit->m_bCallNative = 0;
 		return result;
 	}
 
 	internal static unsafe void NativeArViewWriteLogFile(CNativeArView* nativeView, char* message, [MarshalAs(UnmanagedType.U1)] bool prependTab)
 	{
-		// The view's own handle is at offset 1616; offset 1612 holds the handle of its raytrace
-		// notifier.
-		IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeView + 1616));
+		// The view holds its own handle and the handle of its raytrace notifier's wrapper.
+		IntPtr handlePtr = nativeView->m_hOwner;
 		GCHandle handle = (GCHandle)handlePtr;
 		((MArView)handle.Target).WriteLogFile(new string(message), prependTab);
 	}
 
 	internal static unsafe void NativeArViewWriteLogFile(CNativeArView* nativeView, char* message, int result)
 	{
-		IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeView + 1616));
+		IntPtr handlePtr = nativeView->m_hOwner;
 		GCHandle handle = (GCHandle)handlePtr;
 		((MArView)handle.Target).WriteLogFile(new string(message), result);
 	}
@@ -351,10 +350,10 @@ internal partial class Module1
 		// With a null notifier nothing is logged at all.
 		if (pNotify != null)
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeView + 1612));
+			IntPtr handlePtr = nativeView->m_hNotify;
 			GCHandle handle = (GCHandle)handlePtr;
 			MArRaytraceNotify raytraceNotify = (MArRaytraceNotify)handle.Target;
-			IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)nativeView + 1616));
+			IntPtr handlePtr2 = nativeView->m_hOwner;
 			GCHandle handle2 = (GCHandle)handlePtr2;
 			((MArView)handle2.Target).WriteLogFile(raytraceNotify, result);
 		}
@@ -362,36 +361,36 @@ internal partial class Module1
 
 	internal static unsafe uint NativeArViewGetElapsed(CNativeArView* nativeView)
 	{
-		// The view keeps its flag at offset 1608 and follows the same one-shot rule as the plant
+		// The view keeps its own call-native flag and follows the same one-shot rule as the plant
 		// callbacks.
-		if (*((byte*)nativeView + 1608) != 0)
+		if (nativeView->m_bCallNative != 0)
 		{
 			ArViewGetElapsed((CArView*)nativeView);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeView + 1616));
+			IntPtr handlePtr = nativeView->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			_ = ((MArView)handle.Target).Elapsed;
 		}
-		*((byte*)nativeView + 1608) = 0;
+		nativeView->m_bCallNative = 0;
 		// The caller always receives 1, whichever path was taken.
 		return 1u;
 	}
 
 	internal static unsafe int NativeArViewGetPass(CNativeArView* nativeView)
 	{
-		if (*((byte*)nativeView + 1608) != 0)
+		if (nativeView->m_bCallNative != 0)
 		{
 			ArViewGetPass((CArView*)nativeView);
 		}
 		else
 		{
-			IntPtr handlePtr = new IntPtr(*(int*)((byte*)nativeView + 1616));
+			IntPtr handlePtr = nativeView->m_hOwner;
 			GCHandle handle = (GCHandle)handlePtr;
 			_ = ((MArView)handle.Target).Pass;
 		}
-		*((byte*)nativeView + 1608) = 0;
+		nativeView->m_bCallNative = 0;
 		// As with the elapsed time, the caller always receives 1.
 		return 1;
 	}

@@ -128,8 +128,8 @@ internal partial class Module1
         int result = 0;
         if (Module1.TryCreateInternalLockObject() == true)
         {
-            // 128 bytes are sized for 32 entries. Begin equal to end marks the exit list as empty.
-            IntPtr intPtr = Marshal.AllocHGlobal(128);
+            // One pointer for each of 32 entries. Begin equal to end marks the exit list as empty.
+            IntPtr intPtr = Marshal.AllocHGlobal(32 * IntPtr.Size);
             void *onexitbegin_m_optr = Module1._encode_pointer(intPtr.ToPointer());
             Module1.__onexitbegin_m_optr = (delegate*<void>*)onexitbegin_m_optr;
             Module1.__onexitend_m_optr = Module1.__onexitbegin_m_optr;
@@ -148,7 +148,7 @@ internal partial class Module1
     {
         if (Module1.TryCreateInternalLockObject() == true)
         {
-            IntPtr intPtr = Marshal.AllocHGlobal(128);
+            IntPtr intPtr = Marshal.AllocHGlobal(32 * IntPtr.Size);
             Module1.__onexitbegin_app_domain = (delegate*<void>*)Module1._encode_pointer(intPtr.ToPointer());
             Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
             Module1.__exit_list_size_app_domain = 32u;

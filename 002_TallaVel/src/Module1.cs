@@ -26,42 +26,42 @@ internal unsafe partial class Module1
         // The first field is the BSTR pointer, not a length, despite the local's name. It is
         // passed to SysStringByteLen so the copy keeps the exact byte length, embedded nulls
         // included.
-        uint byteLen = (uint)((int*)src)[0];
-        bool isEmpty = byteLen == 0u;
+        char* byteLen = (char*)((IntPtr*)src)[0];
+        bool isEmpty = byteLen == null;
         if (isEmpty)
         {
             bstr = default;
         }
         else
         {
-            bstr = SysAllocStringByteLen(((int*)src)[0], SysStringByteLen(byteLen));
+            bstr = SysAllocStringByteLen(byteLen, SysStringByteLen(byteLen));
         }
-        ((int*)self)[0] = (int)bstr;
+        ((IntPtr*)self)[0] = (IntPtr)bstr;
         // The out-of-memory error is raised only when the source held a string and the copy came
         // back null. A null source copies as null without error. self is already overwritten with
         // the null result before the throw.
-        if (!(((int*)src)[0] == 0 || bstr != null)) cbl(-2147024882);
+        if (!(((IntPtr*)src)[0] == IntPtr.Zero || bstr != null)) cbl(-2147024882);
         return self;
     }
 
     internal static char* cbq(ATL.CComBSTR* self)
     {
-        uint byteLen = (uint)*(int*)self;
-        bool isEmpty = byteLen == 0u;
+        char* byteLen = (char*)*(IntPtr*)self;
+        bool isEmpty = byteLen == null;
         if (isEmpty)
         {
             return default;
         }
         // The caller owns the returned copy. A null result can mean either an empty source or a
         // failed allocation. No error is raised here.
-        return SysAllocStringByteLen(*(int*)self, SysStringByteLen(byteLen));
+        return SysAllocStringByteLen(byteLen, SysStringByteLen(byteLen));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool cbr(ATL.CComBSTR* self)
     {
         // True only when no BSTR is held. An allocated zero-length string counts as non-empty.
-        return *(int*)self == 0;
+        return *(IntPtr*)self == IntPtr.Zero;
     }
 
     [SpecialName]
@@ -245,7 +245,7 @@ internal unsafe partial class Module1
         cdt((CArPlantDef*)self, (CArPlantDef*)source);
         ((int*)self)[848] = ((int*)source)[848];
         // The distance from self to source lets one pointer walk both objects at the same offsets.
-        int num = (int)((nint)source - (nint)self);
+        nint num = (nint)source - (nint)self;
         CArPalmPlantDef* ptr = (CArPalmPlantDef*)((nint)self + 3396);
         // All 260 UTF-16 units (520 bytes, 3396 to 3915) are copied whatever the terminator
         // position. The next field, slot 979, starts at byte 3916.
@@ -317,7 +317,7 @@ internal unsafe partial class Module1
         // 16 orders of 100 bytes fill bytes 3408 to 5007. Each order goes through cer, so each
         // order's slot 0 keeps the destination's value.
         uint num = 16u;
-        int num2 = (int)((nint)source - (nint)self);
+        nint num2 = (nint)source - (nint)self;
         do
         {
             cer((CArTernaryPlantOrder*)ptr, (CArTernaryPlantOrder*)((nint)ptr + num2));
@@ -406,7 +406,7 @@ internal unsafe partial class Module1
         // 256 UTF-16 units run from byte 24 to 535, ending where slot 134 (byte 536) begins. The
         // whole buffer is copied regardless of its terminator.
         uint num = 256u;
-        int num2 = (int)((nint)source - (nint)self);
+        nint num2 = (nint)source - (nint)self;
         do
         {
             ((ushort*)ptr)[0] = ((ushort*)((nint)ptr + num2))[0];
@@ -421,7 +421,7 @@ internal unsafe partial class Module1
         ((int*)self)[138] = ((int*)source)[138];
         // The second buffer runs from byte 556 to 1067, ending where slot 267 (byte 1068) begins.
         num = 256u;
-        int num3 = (int)((nint)source - (nint)self);
+        nint num3 = (nint)source - (nint)self;
         CArDoc* ptr2 = (CArDoc*)((nint)self + 556);
         do
         {
@@ -674,7 +674,7 @@ internal unsafe partial class Module1
         ((int*)self)[13] = ((int*)source)[13];
         ((int*)self)[14] = ((int*)source)[14];
         ((int*)self)[15] = ((int*)source)[15];
-        int num = (int)((nint)source - (nint)self);
+        nint num = (nint)source - (nint)self;
         CArNativeImageFile* ptr = (CArNativeImageFile*)((nint)self + 64);
         // 256 UTF-16 units run from byte 64 to 575, ending where slot 144 (byte 576) begins.
         uint num2 = 256u;
@@ -847,7 +847,7 @@ internal unsafe partial class Module1
         // 512 UTF-16 units (1024 bytes) run from byte 4 to 1027. The second buffer follows at
         // 1028.
         uint num = 512u;
-        int num2 = (int)((nint)source - (nint)self);
+        nint num2 = (nint)source - (nint)self;
         do
         {
             ((ushort*)ptr)[0] = ((ushort*)((nint)ptr + num2))[0];
@@ -859,7 +859,7 @@ internal unsafe partial class Module1
         // The second buffer runs from byte 1028 to 2051, ending where slot 513 (byte 2052) begins.
         // Slot 0 is not copied.
         num = 512u;
-        int num3 = (int)((nint)source - (nint)self);
+        nint num3 = (nint)source - (nint)self;
         do
         {
             ((ushort*)ptr2)[0] = ((ushort*)((nint)ptr2 + num3))[0];
@@ -908,12 +908,12 @@ internal unsafe partial class Module1
     internal static _bstr_t* cjm(_bstr_t* self, _bstr_t* s)
     {
         // The string data is shared, not copied. Both wrappers point at one Data_t, whose count at
-        // byte 8 goes up by one. A null source leaves self null, with no count change.
-        int num = ((int*)s)[0];
-        ((int*)self)[0] = num;
-        if (num != 0)
+        // byte 16 goes up by one. A null source leaves self null, with no count change.
+        IntPtr num = ((IntPtr*)s)[0];
+        ((IntPtr*)self)[0] = num;
+        if (num != IntPtr.Zero)
         {
-            InterlockedIncrement(num + 8);
+            InterlockedIncrement((int*)((byte*)num + 2 * IntPtr.Size));
         }
         return self;
     }
@@ -921,16 +921,16 @@ internal unsafe partial class Module1
     internal static void cjn(_bstr_t* self)
     {
         // Adds a reference to the held Data_t. A null wrapper does nothing.
-        uint num = (uint)((int*)self)[0];
-        if (num != 0)
+        IntPtr num = ((IntPtr*)self)[0];
+        if (num != IntPtr.Zero)
         {
-            InterlockedIncrement(num + 8u);
+            InterlockedIncrement((int*)((byte*)num + 2 * IntPtr.Size));
         }
     }
 
     internal static uint cjo(_bstr_t.Data_t* self)
     {
-        _bstr_t.Data_t* ptr = (_bstr_t.Data_t*)((nint)self + 8);
+        _bstr_t.Data_t* ptr = (_bstr_t.Data_t*)((nint)self + 2 * IntPtr.Size);
         InterlockedIncrement((int*)ptr);
         // Returns the count as read after the increment.
         return (uint)((int*)ptr)[0];

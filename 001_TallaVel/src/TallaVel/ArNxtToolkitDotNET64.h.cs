@@ -60,7 +60,7 @@ namespace TallaVel
     /// </summary>
     public interface IArDoc : IArBase
     {
-        SunSky Sun { get; }
+        MArSun Sun { get; }
         /// <summary>
         /// This is an int, unlike the bool switches that follow, so it does not pass through the
         /// one-byte bool marshaling.

@@ -33,7 +33,7 @@ namespace Rhino
 
         {
           // Allocates 56 bytes of native memory, then constructs the object in place.
-          TelriRioActivationCode* pNewMember = (TelriRioActivationCode*)Module1.@new(56u);
+          TelriRioActivationCode* pNewMember = (TelriRioActivationCode*)Module1.@new((uint)sizeof(TelriRioActivationCode));
           // Becomes true once construction succeeds. From then on the catch must not free the
           // memory, because it is already owned by m_ptr.
           bool disposeOnBadAllocException = false;
@@ -81,7 +81,7 @@ namespace Rhino
         m_bDoDelete = true;
 
         {
-          TelriRioActivationCode* pNewMember = (TelriRioActivationCode*)Module1.@new(56u);
+          TelriRioActivationCode* pNewMember = (TelriRioActivationCode*)Module1.@new((uint)sizeof(TelriRioActivationCode));
           bool disposeOnBadAllocException = false;
           try
           {

@@ -156,7 +156,7 @@ namespace Rhino
                     // Allocates 656 bytes of native memory and constructs the key in place. If
                     // construction throws, the raw block is freed in the catch, before ownership
                     // passes to m_ptr.
-                    FenbeVo3* pNewMember = (FenbeVo3*)Module1.@new(656u);
+                    FenbeVo3* pNewMember = (FenbeVo3*)Module1.@new((uint)sizeof(FenbeVo3));
                     bool disposeOnBadAllocException = false;
                     try
                     {
@@ -207,7 +207,7 @@ namespace Rhino
                 m_bDoDelete = true;
 
                 {
-                    FenbeVo3* pNewMember = (FenbeVo3*)Module1.@new(656u);
+                    FenbeVo3* pNewMember = (FenbeVo3*)Module1.@new((uint)sizeof(FenbeVo3));
                     bool disposeOnBadAllocException = false;
                     try
                     {

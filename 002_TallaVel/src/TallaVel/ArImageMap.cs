@@ -9,7 +9,7 @@ namespace TallaVel {
 /// <summary>
 /// Read-only image map wrapper: its getters use m_cptr, so they also work on const borrows.
 /// </summary>
-public class MArImageMap : IArImageMap, IDisposable {
+public partial class MArImageMap : IArImageMap, IDisposable {
 /// <summary>
 /// kNone means no masking; kColor and kAlpha pick the masking source.
 /// </summary>
@@ -88,24 +88,21 @@ public static unsafe MArImageMap WrapNativePointer(System.IntPtr ptr,[MarshalAsA
   }
   return new MArImageMap((CArImageMap*)ptr.ToPointer(), doDelete, null);
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArImageMap_uC_getHeight0(CArImageMap* pThis);
+private static unsafe int ArNxtToolkit_MArImageMap_uC_getHeight0(CArImageMap* pThis) { return pThis->m_iHeight; }
  
  public unsafe int Height { 
     get {
      return ArNxtToolkit_MArImageMap_uC_getHeight0(m_cptr);
   } 
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArImageMap_uC_getWidth0(CArImageMap* pThis);
+private static unsafe int ArNxtToolkit_MArImageMap_uC_getWidth0(CArImageMap* pThis) { return pThis->m_iWidth; }
  
  public unsafe int Width { 
     get {
      return ArNxtToolkit_MArImageMap_uC_getWidth0(m_cptr);
   } 
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArImageMap_uC_getHasAlpha0(CArImageMap* pThis);
+private static unsafe int ArNxtToolkit_MArImageMap_uC_getHasAlpha0(CArImageMap* pThis) { return pThis->m_bHasAlpha; }
  
  /// <summary>
  /// Any positive native result counts as true.
@@ -115,7 +112,7 @@ private static extern unsafe int ArNxtToolkit_MArImageMap_uC_getHasAlpha0(CArIma
      return ArNxtToolkit_MArImageMap_uC_getHasAlpha0(m_cptr) > 0 ;  
   } 
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
+[DllImport("ArNxtToolkit", EntryPoint = "ArImageMap_Delete", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe void ArNxtToolkit_MArImageMap_uC_Delete0(CArImageMap* pThisPtr);
  
   /// <summary>

@@ -10,7 +10,7 @@ namespace TallaVel {
 /// Light wrapper. On, Visible and Flags work directly on the native _fFlags field rather than
 /// through calls.
 /// </summary>
-public class MArLight : IArLight, IDisposable {
+public partial class MArLight : IArLight, IDisposable {
 public enum kDistribution : int {
 	kIsotropic = 1 ,
 	kSpot = 2,
@@ -42,10 +42,8 @@ public enum kGeometry : int {
     /// </summary>
     kUnknown		= 5
 }
- [MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe CArLight* ArNxtToolkit_MArLight_uC_MArLight0(CArLight* pLight);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe CArLight* ArNxtToolkit_MArLight_uC_MArLight1();
+ private static unsafe CArLight* ArNxtToolkit_MArLight_uC_MArLight0(CArLight* pLight) { return Module1.NewLight(pLight); }
+private static unsafe CArLight* ArNxtToolkit_MArLight_uC_MArLight1() { return Module1.NewLight(null); }
  
 /// <summary>
 /// A null src creates a default light; otherwise the native copy constructor copies src.m_ptr, so a
@@ -183,8 +181,7 @@ public static unsafe MArLight WrapNativePointer(System.IntPtr ptr,[MarshalAsAttr
      }
     pThis->_fFlags = value;
  }}
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe char* unmgdToXMLString(CArLight* l,[MarshalAsAttribute(UnmanagedType.U1)] bool bIncludeHeader);
+private static unsafe char* unmgdToXMLString(CArLight* l,[MarshalAsAttribute(UnmanagedType.U1)] bool bIncludeHeader) { return ArXmlFields.ToXmlString(bIncludeHeader, w => Module1.WriteLight(l, (CArXmlWriter*)w)); }
  
 /// <summary>
 /// Null or empty native output returns String.Empty. The native buffer is freed only after it is
@@ -203,8 +200,7 @@ if (str!=null && (*(char*)(str)) != '\0' ) { r = new string(str); MIROZO.native.
 public string ToXMLString() {
     return ToXMLString(true);
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArLight_uC_Delete0(CArLight* pThisPtr);
+private static unsafe void ArNxtToolkit_MArLight_uC_Delete0(CArLight* pThisPtr) { ArNxtToolkitApi.ArNxt_Free(pThisPtr); }
  
   /// <summary>
   /// Frees only owned mutable lights; pointers are cleared either way.

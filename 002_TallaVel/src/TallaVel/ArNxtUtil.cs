@@ -5,7 +5,7 @@ namespace TallaVel
     
     /// <summary>Provides static utility methods for ActiveReality that are nxt specific.</summary>
     /// <remarks>StaticClass.</remarks>
-    public struct ArNxtUtil
+    public partial struct ArNxtUtil
     {
         #region Nested Types
 

@@ -10,7 +10,7 @@ namespace TallaVel {
 /// Sun settings wrapper. Setters throw ConstException when only the read pointer is set; getters
 /// pass m_ptr straight through.
 /// </summary>
-public class MArSun : IArSun, IDisposable {
+public partial class MArSun : IArSun, IDisposable {
 public enum kFlags : int {
 /// <summary>
 /// When set in Flags, Azimuth and Altitude are presumably used as given rather than derived from
@@ -101,8 +101,7 @@ public unsafe MArSun(MArDoc doc) {
       return ret;
     }
   }
-  [MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_Delete0(CArSun* pThisPtr);
+  private static unsafe void ArNxtToolkit_MArSun_uC_Delete0(CArSun* pThisPtr) { ArNxtToolkitApi.ArNxt_Free(pThisPtr); }
  
   /// <summary>
   /// Frees only when owned and mutable, then clears both pointers so a second Dispose does nothing.
@@ -140,7 +139,7 @@ public static unsafe MArSun WrapNativePointer(System.IntPtr ptr,[MarshalAsAttrib
   }
   return new MArSun((CArSun*)ptr.ToPointer(), doDelete, null);
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
+[DllImport("ArNxtToolkit", EntryPoint = "ArSun_Init", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe void ArNxtToolkit_MArSun_uC_Init0(CArSun* pThisPtr);
  
   /// <summary>
@@ -150,10 +149,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_Init0(CArSun* pThisPtr)
   public unsafe void Init() {
   ArNxtToolkit_MArSun_uC_Init0(m_ptr);
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_isOn0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetOn0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_isOn0(CArSun* pThisPtr) { return pThisPtr->m_bOn; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetOn0(CArSun* pThisPtr,int value) { pThisPtr->m_bOn = value; }
  
   /// <summary>
   /// Native int is true only when greater than zero; the setter sends 1 or 0.
@@ -169,10 +166,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetOn0(CArSun* pThisPtr
   ArNxtToolkit_MArSun_uC_SetOn0(pP, value ? 1 : 0 );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_GetFlags0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetFlags0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_GetFlags0(CArSun* pThisPtr) { return pThisPtr->m_iFlags; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetFlags0(CArSun* pThisPtr,int value) { pThisPtr->m_iFlags = value; }
  
   public unsafe int Flags { get {
   return ArNxtToolkit_MArSun_uC_GetFlags0(m_ptr);  
@@ -185,10 +180,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetFlags0(CArSun* pThis
   ArNxtToolkit_MArSun_uC_SetFlags0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetLatitude0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetLatitude0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetLatitude0(CArSun* pThisPtr) { return pThisPtr->m_fLatitude; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetLatitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fLatitude = value; }
  
   public unsafe float Latitude { get {
   return ArNxtToolkit_MArSun_uC_GetLatitude0(m_ptr);  
@@ -202,10 +195,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetLatitude0(CArSun* pT
   ArNxtToolkit_MArSun_uC_SetLatitude0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetLongitude0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetLongitude0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetLongitude0(CArSun* pThisPtr) { return pThisPtr->m_fLongitude; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetLongitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fLongitude = value; }
  
   public unsafe float Longitude { get {
   return ArNxtToolkit_MArSun_uC_GetLongitude0(m_ptr);  
@@ -218,10 +209,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetLongitude0(CArSun* p
   ArNxtToolkit_MArSun_uC_SetLongitude0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_GetDate0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetDate0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_GetDate0(CArSun* pThisPtr) { return pThisPtr->m_iDate; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetDate0(CArSun* pThisPtr,int value) { pThisPtr->m_iDate = value; }
  
   public unsafe int Date { get {
   return ArNxtToolkit_MArSun_uC_GetDate0(m_ptr);  
@@ -234,10 +223,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetDate0(CArSun* pThisP
   ArNxtToolkit_MArSun_uC_SetDate0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_GetTime0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetTime0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_GetTime0(CArSun* pThisPtr) { return pThisPtr->m_iTime; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetTime0(CArSun* pThisPtr,int value) { pThisPtr->m_iTime = value; }
  
   public unsafe int Time { get {
   return ArNxtToolkit_MArSun_uC_GetTime0(m_ptr);  
@@ -250,10 +237,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetTime0(CArSun* pThisP
   ArNxtToolkit_MArSun_uC_SetTime0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetTimeZone0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetTimeZone0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetTimeZone0(CArSun* pThisPtr) { return pThisPtr->m_fTimeZone; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetTimeZone0(CArSun* pThisPtr,float value) { pThisPtr->m_fTimeZone = value; }
  
   public unsafe float TimeZone { get {
   return ArNxtToolkit_MArSun_uC_GetTimeZone0(m_ptr);  
@@ -266,10 +251,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetTimeZone0(CArSun* pT
   ArNxtToolkit_MArSun_uC_SetTimeZone0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_hasDaylightTime0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetDaylightTime0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_hasDaylightTime0(CArSun* pThisPtr) { return pThisPtr->m_bDaylightTime; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetDaylightTime0(CArSun* pThisPtr,int value) { pThisPtr->m_bDaylightTime = value; }
  
   /// <summary>
   /// Same int-to-bool mapping as On: positive means true.
@@ -285,10 +268,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetDaylightTime0(CArSun
   ArNxtToolkit_MArSun_uC_SetDaylightTime0(pP, value ? 1 : 0 );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetAzimuth0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetAzimuth0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetAzimuth0(CArSun* pThisPtr) { return pThisPtr->m_fAzimuth; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetAzimuth0(CArSun* pThisPtr,float value) { pThisPtr->m_fAzimuth = value; }
  
   public unsafe float Azimuth { get {
   return ArNxtToolkit_MArSun_uC_GetAzimuth0(m_ptr);  
@@ -301,10 +282,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetAzimuth0(CArSun* pTh
   ArNxtToolkit_MArSun_uC_SetAzimuth0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetAltitude0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetAltitude0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetAltitude0(CArSun* pThisPtr) { return pThisPtr->m_fAltitude; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetAltitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fAltitude = value; }
  
   public unsafe float Altitude { get {
   return ArNxtToolkit_MArSun_uC_GetAltitude0(m_ptr);  
@@ -317,10 +296,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetAltitude0(CArSun* pT
   ArNxtToolkit_MArSun_uC_SetAltitude0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetCloudiness0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetCloudiness0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetCloudiness0(CArSun* pThisPtr) { return pThisPtr->m_fCloudiness; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetCloudiness0(CArSun* pThisPtr,float value) { pThisPtr->m_fCloudiness = value; }
  
   public unsafe float Cloudiness { get {
   return ArNxtToolkit_MArSun_uC_GetCloudiness0(m_ptr);  
@@ -333,10 +310,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetCloudiness0(CArSun* 
   ArNxtToolkit_MArSun_uC_SetCloudiness0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetNorth0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetNorth0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetNorth0(CArSun* pThisPtr) { return pThisPtr->m_fNorth; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetNorth0(CArSun* pThisPtr,float value) { pThisPtr->m_fNorth = value; }
  
   public unsafe float North { get {
   return ArNxtToolkit_MArSun_uC_GetNorth0(m_ptr);  
@@ -349,10 +324,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetNorth0(CArSun* pThis
   ArNxtToolkit_MArSun_uC_SetNorth0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetIntensity0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetIntensity0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetIntensity0(CArSun* pThisPtr) { return pThisPtr->m_fIntensity; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetIntensity0(CArSun* pThisPtr,float value) { pThisPtr->m_fIntensity = value; }
  
   public unsafe float Intensity { get {
   return ArNxtToolkit_MArSun_uC_GetIntensity0(m_ptr);  
@@ -365,10 +338,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetIntensity0(CArSun* p
   ArNxtToolkit_MArSun_uC_SetIntensity0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe float ArNxtToolkit_MArSun_uC_GetHighlight0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetHighlight0(CArSun* pThisPtr,float value);
+private static unsafe float ArNxtToolkit_MArSun_uC_GetHighlight0(CArSun* pThisPtr) { return pThisPtr->m_fHighlight; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetHighlight0(CArSun* pThisPtr,float value) { pThisPtr->m_fHighlight = value; }
  
   public unsafe float Highlight { get {
   return ArNxtToolkit_MArSun_uC_GetHighlight0(m_ptr);  
@@ -381,10 +352,8 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetHighlight0(CArSun* p
   ArNxtToolkit_MArSun_uC_SetHighlight0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_GetChannel0(CArSun* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe void ArNxtToolkit_MArSun_uC_SetChannel0(CArSun* pThisPtr,int value);
+private static unsafe int ArNxtToolkit_MArSun_uC_GetChannel0(CArSun* pThisPtr) { return pThisPtr->m_iChannel; }
+private static unsafe void ArNxtToolkit_MArSun_uC_SetChannel0(CArSun* pThisPtr,int value) { pThisPtr->m_iChannel = value; }
  
   public unsafe int Channel { get {
   return ArNxtToolkit_MArSun_uC_GetChannel0(m_ptr);  
@@ -397,8 +366,7 @@ private static extern unsafe void ArNxtToolkit_MArSun_uC_SetChannel0(CArSun* pTh
   ArNxtToolkit_MArSun_uC_SetChannel0(pP,value );
 }
  }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_Write0(CArSun* pThisPtr,CArXmlWriter* pWriter,int b);
+private static unsafe int ArNxtToolkit_MArSun_uC_Write0(CArSun* pThisPtr,CArXmlWriter* pWriter,int b) { ArXmlFields.Write(pWriter, "ArSun", pThisPtr, typeof(CArSun)); return 1; }
  
   /// <summary>
   /// A null writer returns 0 without writing. The writer's m_ptr is passed, so a const writer
@@ -424,8 +392,7 @@ private static extern unsafe int ArNxtToolkit_MArSun_uC_Write0(CArSun* pThisPtr,
   if (pWriter!=null)
   return ArNxtToolkit_MArSun_uC_Write0(pPtr, pWriter.m_ptr, 1); else return 0;
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
-private static extern unsafe int ArNxtToolkit_MArSun_uC_Read0(CArSun* pThisPtr,CArXmlReader* pReader);
+private static unsafe int ArNxtToolkit_MArSun_uC_Read0(CArSun* pThisPtr,CArXmlReader* pReader) { CArXmlNode* node = ArXmlFields.Find(pReader, "ArSun", null); if (node == null) return 0; ArXmlFields.Read(node, pThisPtr, typeof(CArSun)); return 1; }
  
   /// <summary>
   /// A null reader returns 0; the sun must be mutable because reading changes it.

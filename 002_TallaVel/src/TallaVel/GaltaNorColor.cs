@@ -8,7 +8,7 @@ namespace TallaVel
 	/// is passed to native memory.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNorColor
+	public struct ArNxtColor
 	{
 		public float m_r;
 
@@ -21,19 +21,19 @@ namespace TallaVel
 		/// <summary>
 		/// Packed colour with red in the low byte, then green, blue and alpha in the high byte.
 		/// </summary>
-		public GaltaNorColor(uint c)
+		public ArNxtColor(uint c)
 			: this()
 		{
 			SetRGBA(c);
 		}
 
-		public GaltaNorColor(Color c)
+		public ArNxtColor(Color c)
 			: this()
 		{
 			SetRGBA(c);
 		}
 
-		public GaltaNorColor(byte r, byte g, byte b, byte a)
+		public ArNxtColor(byte r, byte g, byte b, byte a)
 			: this()
 		{
 			// The factor is about 1/255, so byte 255 maps to 1.0 and byte 128 to about 0.502.
@@ -41,13 +41,13 @@ namespace TallaVel
 			m_a = (uint)a * 0.003921568859368563f;
 		}
 
-		public GaltaNorColor(byte r, byte g, byte b)
+		public ArNxtColor(byte r, byte g, byte b)
 			: this()
 		{
 			SetRGB((uint)r * 0.003921568859368563f, (uint)g * 0.003921568859368563f, (uint)b * 0.003921568859368563f);
 		}
 
-		public GaltaNorColor(float r, float g, float b, float a)
+		public ArNxtColor(float r, float g, float b, float a)
 		{
 			m_r = r;
 			m_g = g;
@@ -59,7 +59,7 @@ namespace TallaVel
 		/// Alpha is set to 0 here, not 1, so a colour built this way is fully transparent if alpha
 		/// is read.
 		/// </summary>
-		public GaltaNorColor(float r, float g, float b)
+		public ArNxtColor(float r, float g, float b)
 		{
 			m_r = r;
 			m_g = g;
@@ -77,7 +77,7 @@ namespace TallaVel
 		/// unequal.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool op_Equality(GaltaNorColor src)
+		public bool op_Equality(ArNxtColor src)
 		{
 			if (m_r == src.m_r && m_g == src.m_g && m_b == src.m_b && m_a == src.m_a)
 			{
@@ -87,7 +87,7 @@ namespace TallaVel
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool op_Inequality(GaltaNorColor src)
+		public bool op_Inequality(ArNxtColor src)
 		{
 			if (m_r == src.m_r && m_g == src.m_g && m_b == src.m_b && m_a == src.m_a)
 			{
@@ -286,6 +286,28 @@ namespace TallaVel
 			g = (byte)((uint)(m_g * 255.0) & 0xFF);
 			b = (byte)((uint)(m_b * 255.0) & 0xFF);
 			a = (byte)((uint)(m_a * 255.0) & 0xFF);
+		}
+
+		/// <summary>
+		/// The four channels as a native float[4], where this value is stored (a local or a field of a fixed
+		/// object).
+		/// </summary>
+		internal unsafe float* GetPtr()
+		{
+			fixed (ArNxtColor* p = &this)
+			{
+				return (float*)p;
+			}
+		}
+
+		internal unsafe float* GetConstPtr()
+		{
+			return GetPtr();
+		}
+
+		internal unsafe float* op_Implicit()
+		{
+			return GetPtr();
 		}
 	}
 }

@@ -6,19 +6,19 @@ namespace TallaVel
 	/// Two floats in declaration order; sequential layout lets this match a native two-float array.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor2f
+	public struct ArNxt2f
 	{
 		public float m_a;
 
 		public float m_b;
 
-		public GaltaNor2f(double a, double b)
+		public ArNxt2f(double a, double b)
 		{
 			m_a = (float)a;
 			m_b = (float)b;
 		}
 
-		public GaltaNor2f(float a, float b)
+		public ArNxt2f(float a, float b)
 		{
 			m_a = a;
 			m_b = b;
@@ -68,19 +68,19 @@ namespace TallaVel
 	}
 
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor2d
+	public struct ArNxt2d
 	{
 		public double m_a;
 
 		public double m_b;
 
-		public GaltaNor2d(float a, float b)
+		public ArNxt2d(float a, float b)
 		{
 			m_a = a;
 			m_b = b;
 		}
 
-		public GaltaNor2d(double a, double b)
+		public ArNxt2d(double a, double b)
 		{
 			m_a = a;
 			m_b = b;
@@ -120,13 +120,13 @@ namespace TallaVel
 	}
 
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor2i
+	public struct ArNxt2i
 	{
 		public int m_a;
 
 		public int m_b;
 
-		public GaltaNor2i(int a, int b)
+		public ArNxt2i(int a, int b)
 		{
 			m_a = a;
 			m_b = b;
@@ -166,7 +166,7 @@ namespace TallaVel
 	}
 
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor3i
+	public struct ArNxt3i
 	{
 		public int m_a;
 
@@ -174,7 +174,7 @@ namespace TallaVel
 
 		public int m_c;
 
-		public GaltaNor3i(int a, int b, int c)
+		public ArNxt3i(int a, int b, int c)
 		{
 			m_a = a;
 			m_b = b;
@@ -215,6 +215,17 @@ namespace TallaVel
 				p[2] = m_c;
 			}
 		}
+
+		/// <summary>
+		/// The three ints as a native int[3], where this value is stored (a local or a field of a fixed object).
+		/// </summary>
+		internal unsafe int* GetPtr()
+		{
+			fixed (ArNxt3i* p = &this)
+			{
+				return (int*)p;
+			}
+		}
 	}
 
 	/// <summary>
@@ -222,7 +233,7 @@ namespace TallaVel
 	/// array.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor3dPoint
+	public struct ArNxt3dPoint
 	{
 		public double m_x;
 
@@ -230,14 +241,14 @@ namespace TallaVel
 
 		public double m_z;
 
-		public GaltaNor3dPoint(double x, double y, double z)
+		public ArNxt3dPoint(double x, double y, double z)
 		{
 			m_x = x;
 			m_y = y;
 			m_z = z;
 		}
 
-		public GaltaNor3dPoint(float x, float y, float z)
+		public ArNxt3dPoint(float x, float y, float z)
 		{
 			m_x = x;
 			m_y = y;
@@ -278,7 +289,7 @@ namespace TallaVel
 	}
 
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor3fPoint
+	public struct ArNxt3fPoint
 	{
 		public float m_x;
 
@@ -289,21 +300,21 @@ namespace TallaVel
 		/// <summary>
 		/// Narrowing to float loses precision, and values beyond float range become infinity.
 		/// </summary>
-		public GaltaNor3fPoint(GaltaNor3dPoint src)
+		public ArNxt3fPoint(ArNxt3dPoint src)
 		{
 			m_x = (float)src.m_x;
 			m_y = (float)src.m_y;
 			m_z = (float)src.m_z;
 		}
 
-		public GaltaNor3fPoint(double x, double y, double z)
+		public ArNxt3fPoint(double x, double y, double z)
 		{
 			m_x = (float)x;
 			m_y = (float)y;
 			m_z = (float)z;
 		}
 
-		public GaltaNor3fPoint(float x, float y, float z)
+		public ArNxt3fPoint(float x, float y, float z)
 		{
 			m_x = x;
 			m_y = y;
@@ -364,10 +375,10 @@ namespace TallaVel
 	}
 
 	/// <summary>
-	/// Double-precision vector with the same layout and null handling as GaltaNor3dPoint.
+	/// Double-precision vector with the same layout and null handling as ArNxt3dPoint.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor3dVector
+	public struct ArNxt3dVector
 	{
 		public double m_x;
 
@@ -375,14 +386,14 @@ namespace TallaVel
 
 		public double m_z;
 
-		public GaltaNor3dVector(double x, double y, double z)
+		public ArNxt3dVector(double x, double y, double z)
 		{
 			m_x = x;
 			m_y = y;
 			m_z = z;
 		}
 
-		public GaltaNor3dVector(float x, float y, float z)
+		public ArNxt3dVector(float x, float y, float z)
 		{
 			m_x = x;
 			m_y = y;
@@ -416,7 +427,7 @@ namespace TallaVel
 	}
 
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public struct GaltaNor3fVector
+	public struct ArNxt3fVector
 	{
 		public float m_x;
 
@@ -427,21 +438,21 @@ namespace TallaVel
 		/// <summary>
 		/// Each component is narrowed from double to float.
 		/// </summary>
-		public GaltaNor3fVector(GaltaNor3dVector src)
+		public ArNxt3fVector(ArNxt3dVector src)
 		{
 			m_x = (float)src.m_x;
 			m_y = (float)src.m_y;
 			m_z = (float)src.m_z;
 		}
 
-		public GaltaNor3fVector(double x, double y, double z)
+		public ArNxt3fVector(double x, double y, double z)
 		{
 			m_x = (float)x;
 			m_y = (float)y;
 			m_z = (float)z;
 		}
 
-		public GaltaNor3fVector(float x, float y, float z)
+		public ArNxt3fVector(float x, float y, float z)
 		{
 			m_x = x;
 			m_y = y;
@@ -492,11 +503,11 @@ namespace TallaVel
 	/// Reference type; copying the variable shares one underlying array. New instances start as
 	/// identity.
 	/// </summary>
-	public class GaltaNor4x4fMatrix
+	public class ArNxt4x4fMatrix
 	{
 		public float[,] m_xform;
 
-		public GaltaNor4x4fMatrix()
+		public ArNxt4x4fMatrix()
 		{
 			m_xform = new float[4, 4]
 			{
@@ -511,7 +522,7 @@ namespace TallaVel
 		/// The source is read row-major: element (row, col) is at row*4+col, so 16 floats must be
 		/// readable. There is no null check.
 		/// </summary>
-		internal unsafe GaltaNor4x4fMatrix(float* source)
+		internal unsafe ArNxt4x4fMatrix(float* source)
 			: this()
 		{
 			for (int row = 0; row < 4; row++)
@@ -521,6 +532,11 @@ namespace TallaVel
 					m_xform[row, col] = source[row * 4 + col];
 				}
 			}
+		}
+
+		internal unsafe ArNxt4x4fMatrix(NativeMath.Matrix4x4f* source)
+			: this((float*)source)
+		{
 		}
 
 		/// <summary>

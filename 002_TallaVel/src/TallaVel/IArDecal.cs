@@ -140,7 +140,7 @@ public unsafe float Bump
 public unsafe ArNxt3fPoint Location
 {
  	get{ 	ArNxt3fPoint v=new ArNxt3fPoint();
-		ArNative.ArGetLocation(m_ptr,v);
+		ArNative.ArGetLocation(m_ptr,ref v);
 		return v;
 		}
 	set{ 
@@ -155,7 +155,7 @@ public unsafe ArNxt3fPoint Location
 public unsafe ArNxt3fVector XAxis
 {
  	get{ 	ArNxt3fVector v=new ArNxt3fVector();
-		ArNative.ArGetXAxis(m_ptr,v);
+		ArNative.ArGetXAxis(m_ptr,ref v);
 		return v;
 		}
 }
@@ -164,7 +164,7 @@ public unsafe ArNxt3fVector XAxis
 public unsafe ArNxt3fVector YAxis
 {
  	get{ 	ArNxt3fVector v=new ArNxt3fVector();
-		ArNative.ArGetYAxis(m_ptr,v);
+		ArNative.ArGetYAxis(m_ptr,ref v);
 		return v;
 		}
 }

@@ -93,15 +93,15 @@ namespace TallaVel {
 			CArDibSection *p1, p0;
 			// Allocates raw native storage first; the native constructor runs on it next, and if
 			// that throws the storage is freed before rethrowing.
-			p0 = (CArDibSection*) global::TallaVel.Module1.ebv( 1092u );
+			p0 = (CArDibSection*) Module1.ebv( (uint)sizeof(CArDibSection) );
 			try {
 				if (p0==null) {
 				    p1=null;
 				} else {
-				    p1=global::TallaVel.Module1.cfy(p0,iWidth,iHeight,iType);
+				    p1=Module1.cfy(p0,iWidth,iHeight,iType);
 				}
 			} catch {
-				global::TallaVel.Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &global::TallaVel.Module1.ebd ), p0 );
+				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.ebd ), p0 );
 				throw;
 			}
 			m_ptr = p1;
@@ -148,7 +148,7 @@ namespace TallaVel {
 				byte* ptrTmp;
 				// Reads through m_ptr, so a const wrapper passes a null pointer to the native
 				// call.
-				ptrTmp = global::TallaVel.Module1.eda(m_ptr);
+				ptrTmp = Module1.eda(m_ptr);
 				if (ptrTmp!=null) {
 					retVal = new IntPtr(ptrTmp);
 				} else {

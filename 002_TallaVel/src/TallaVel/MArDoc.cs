@@ -4,7 +4,7 @@ namespace TallaVel
 {
 	public partial class MArDoc : IArDoc, System.IDisposable
 	{
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("ArNxtToolkit", EntryPoint = "ArDoc_Delete", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe void _mtDel(void* ptr);
 
 		internal unsafe CArDoc* m_ptr;
@@ -22,13 +22,15 @@ namespace TallaVel
 			{
 				CNativeArDoc* cptr;
 				{
-					CNativeArDoc* temp = (CNativeArDoc*)MallocHelper.Alloc(1088);
+					CNativeArDoc* temp = (CNativeArDoc*)MallocHelper.Alloc(sizeof(CNativeArDoc));
 					bool __moveon = false;
 					try
 					{
 						if (temp != null)
 						{
-							cptr = _cn_ctor(temp, this);
+							cptr = _cn_ctor(temp, System.IntPtr.Zero);
+							Module1.cqh(Module1.cqf((rq*)&cptr->m_hOwner), this);
+							Module1.ArDocDefaults(&cptr->m_Base);
 							__moveon = true;
 						}
 						else
@@ -218,8 +220,8 @@ namespace TallaVel
 		public delegate void EngineChangedEvent(object sender, int oldValue, int newValue);
 		public event EngineChangedEvent EngineChanged;
 		protected void raise_EngineChanged(object value0, int value1, int value2) { EngineChanged?.Invoke(value0, value1, value2); }
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
-		static extern unsafe CNativeArDoc* _cn_ctor(CNativeArDoc* pThis, MArDoc pDOM);
+		[DllImport("ArNxtToolkit", EntryPoint = "ArDoc_Construct", CallingConvention = CallingConvention.Cdecl)]
+		static extern unsafe CNativeArDoc* _cn_ctor(CNativeArDoc* pThis, System.IntPtr pDOM);
 		public unsafe int NewGroup()
 		{
 			CArDoc* pThis = m_ptr;
@@ -234,6 +236,7 @@ namespace TallaVel
 		public unsafe string HdrFilename
 		{
 			get { return new string(_unmg_get_HdrFilename(m_ptr)); }
+			set { Module1.SetChars(Mutable("HdrFilename")->m_szHdrFilename, value, 256); }
 		}
 		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe char* _unmg_get_HdrFilename(CArDoc* pThis);
@@ -343,8 +346,10 @@ namespace TallaVel
 			}
 			return __result0;
 		}
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
-		static extern unsafe char* unmg_ToXMLString(CArDoc* pThis, [MarshalAs(UnmanagedType.I1)] bool bIncludeHeader);
+		static unsafe char* unmg_ToXMLString(CArDoc* pThis, [MarshalAs(UnmanagedType.I1)] bool bIncludeHeader)
+		{
+			return ArXmlFields.ToXmlString(bIncludeHeader, w => Module1.WriteDoc(pThis, (CArXmlWriter*)w));
+		}
 		public string ToXMLString()
 		{
 			return ToXMLString(true);

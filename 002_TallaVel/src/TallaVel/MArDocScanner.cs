@@ -8,7 +8,7 @@ namespace TallaVel
 	/// </summary>
 	public class MArDocScanner : IArDocScanner, System.IDisposable
 	{
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("ArNxtToolkit", EntryPoint = "ArNxt_Free", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe void _mtDel(void* ptr);
 
 		internal unsafe CArDocScanner* m_ptr;

@@ -19,7 +19,7 @@ public class MArHdrImage:IArHdrImage,IDisposable {
         unsafe {
             // The storage size has to match the native object, because Projection and FileName
             // read it by raw offset.
-            CArHdrImage *mem = (CArHdrImage *) NativeMethods.OperatorNew(1052u);
+            CArHdrImage *mem = (CArHdrImage *) NativeMethods.OperatorNew((uint)sizeof(CArHdrImage));
             CArHdrImage *ptr = null;
             bool constructed = false;
             try {
@@ -141,7 +141,7 @@ public class MArHdrImage:IArHdrImage,IDisposable {
     /// <summary>
     /// Requires the writable pointer and throws ConstException on a read-only wrapper.
     /// </summary>
-    public void Color(int x, int y, ref GaltaNorColor color) {
+    public void Color(int x, int y, ref ArNxtColor color) {
         unsafe {
 
             CArHdrImage *p = m_ptr;
@@ -149,7 +149,7 @@ public class MArHdrImage:IArHdrImage,IDisposable {
 
                 throw new ConstException("MArHdrImage", "Color");
             }
-            NativeMethods.CArHdrImage_Color(p, x, y, color);
+            NativeMethods.CArHdrImage_Color(p, x, y, ref color);
         }
     }
 

@@ -8,7 +8,7 @@ namespace TallaVel
 	/// Wraps a native instance with the same const/writable pointer pair and ownership flag as the
 	/// other wrappers.
 	/// </summary>
-	public class MArInstance : IArInstance, IDisposable
+	public partial class MArInstance : IArInstance, IDisposable
 	{
 		internal unsafe CArInstance* m_ptr;
 
@@ -99,7 +99,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArInstance* ptr;
-			CArInstance* ptr2 = (CArInstance*)Module1.ebv(4u);
+			CArInstance* ptr2 = (CArInstance*)Module1.ebv((uint)sizeof(CArInstance));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)

@@ -56,7 +56,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArLegacyLib* ptr;
-			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.ebv(520u);
+			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.ebv((uint)sizeof(CArLegacyLib));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 /// Wraps a native mapping record. m_cptr is used for reads and m_ptr for writes; a null m_ptr marks
 /// the wrapper read-only, so every setter throws ConstException.
 /// </summary>
-public class MArMapping : IArMapping, IDisposable
+public partial class MArMapping : IArMapping, IDisposable
 {
   // Constructor
   public MArMapping()

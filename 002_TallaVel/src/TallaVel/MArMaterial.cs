@@ -29,7 +29,7 @@ public unsafe MArMaterial( MArMaterial mat )
 	m_bDoDelete=true;
 	// Native allocation of a fixed size that has to match the native object's size. The object is
 	// then built in place by Construct.
-	CArMaterial* ptr=(CArMaterial*)libcpp.OperatorNew(564u);
+	CArMaterial* ptr=(CArMaterial*)libcpp.OperatorNew((uint)sizeof(CArMaterial));
 	bool bConstructed=false;
 	try
 	{
@@ -56,7 +56,7 @@ public unsafe MArMaterial( MArMaterial mat )
  public unsafe MArMaterial(  )
  {
 	m_bDoDelete=true;
-	CArMaterial* ptr=(CArMaterial*)libcpp.OperatorNew(564u);
+	CArMaterial* ptr=(CArMaterial*)libcpp.OperatorNew((uint)sizeof(CArMaterial));
 	bool bConstructed=false;
 	try
 	{

@@ -28,7 +28,7 @@ namespace TallaVel
 		public unsafe MArModelFilerProgress()
 		{
 			CNativeArModelFilerProgress* ptr;
-			CNativeArModelFilerProgress* ptr2 = (CNativeArModelFilerProgress*)Module1.ebv(12u);
+			CNativeArModelFilerProgress* ptr2 = (CNativeArModelFilerProgress*)Module1.ebv((uint)sizeof(CNativeArModelFilerProgress));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)

@@ -19,7 +19,7 @@ namespace TallaVel {
 				TallaVel.ArNxtColor retVal;
 				retVal = new TallaVel.ArNxtColor();
 				// Reads through the const pointer, so this also works on read-only wrappers.
-				global::TallaVel.Module1.egn(m_cptr, cLum.GetConstPtr(), retVal.GetPtr());
+				Module1.egn(m_cptr, cLum.GetConstPtr(), retVal.GetPtr());
 				return retVal;
 			}
 		}
@@ -114,9 +114,9 @@ namespace TallaVel {
 		unsafe public MArDibSection ArDibSection {
 			get {
 				MArDibSection retVal;
-				uint val;
+				nint val;
 				// A zero result means no bitmap is attached and null is returned.
-				val = (global::TallaVel.Module1.egi((IntPtr)m_cptr));
+				val = (Module1.egi((IntPtr)m_cptr));
 				if (0==val) {
 					retVal = null;
 				} else {
@@ -445,15 +445,15 @@ namespace TallaVel {
 			CArNativeImageFile *p1, p0;
 			// Allocates the native storage, then runs the native constructor on it; on exception
 			// the storage is released and the exception rethrown.
-			p0 = (CArNativeImageFile*) global::TallaVel.Module1.ebv( 872u );
+			p0 = (CArNativeImageFile*) Module1.ebv( (uint)sizeof(CArNativeImageFile) );
 			try {
 				if (p0==null) {
 				    p1=null;
 				} else {
-				    p1=global::TallaVel.Module1.chu(p0);
+				    p1=Module1.chu(p0);
 				}
 			} catch {
-				global::TallaVel.Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &global::TallaVel.Module1.ebd ), p0 );
+				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.ebd ), p0 );
 				throw;
 			}
 			// A null allocation leaves both pointers null and getters will then dereference null.

@@ -10,7 +10,7 @@ public partial class MArPlant:IArPlant,IDisposable {
     internal Object m_pOwnerObject;
     internal bool m_bDoDelete;
 
-    public delegate int LegacyWireframeLineOutDelegate(object data, GaltaNor3fPoint ptStart, GaltaNor3fPoint ptEnd);
+    public delegate int LegacyWireframeLineOutDelegate(object data, ArNxt3fPoint ptStart, ArNxt3fPoint ptEnd);
     /// <summary>
     /// The native plant is built with a reference to this wrapper, and is tied to the document's
     /// native object when a document is given.
@@ -19,7 +19,7 @@ public partial class MArPlant:IArPlant,IDisposable {
         m_bDoDelete = true;
         unsafe {
             if (null != doc) {
-                CNativeArPlant *cnap = (CNativeArPlant *) NativeMethods.OperatorNew(24u);
+                CNativeArPlant *cnap = (CNativeArPlant *) NativeMethods.OperatorNew((uint)sizeof(CNativeArPlant));
                 CNativeArPlant *cp = null;
                 bool constructed = false;
                 try {
@@ -34,7 +34,7 @@ public partial class MArPlant:IArPlant,IDisposable {
                 m_ptr = (CArPlant *) cp;
             } else {
 
-                CNativeArPlant *cnap = (CNativeArPlant *) NativeMethods.OperatorNew(24u);
+                CNativeArPlant *cnap = (CNativeArPlant *) NativeMethods.OperatorNew((uint)sizeof(CNativeArPlant));
                 CNativeArPlant *cp = null;
                 bool constructed = false;
                 try {
@@ -143,10 +143,9 @@ public partial class MArPlant:IArPlant,IDisposable {
 
                     throw new ConstException("MArPlant", "GetPlantDef");
                 }
-                // Reads a field at a fixed byte offset 12 in the native object, so this depends on
-                // the native layout.
-                uint def = *(uint *)((byte *) m_cptr + 12);
-                if (0u == def) {
+                // Reads the plant's definition pointer from the native object.
+                CArPlantDef *def = m_cptr->m_pPlantDef;
+                if (null == def) {
                     return null;
                 }
                 // The returned definition does not own the handle and keeps this plant referenced

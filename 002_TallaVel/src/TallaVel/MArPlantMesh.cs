@@ -19,7 +19,7 @@ public class MArPlantMesh:IArPlantMesh,IDisposable {
         unsafe {
             // Native storage comes from OperatorNew and is constructed in place; if construction
             // throws, the finally block frees the raw memory so it does not leak.
-            CArPlantMesh *mem = (CArPlantMesh *) NativeMethods.OperatorNew(8u);
+            CArPlantMesh *mem = (CArPlantMesh *) NativeMethods.OperatorNew((uint)sizeof(CArPlantMesh));
             CArPlantMesh *ptr = null;
             bool constructed = false;
             try {
@@ -38,7 +38,7 @@ public class MArPlantMesh:IArPlantMesh,IDisposable {
     public unsafe MArPlantMesh() {
         m_bDoDelete = true;
         unsafe {
-            CArPlantMesh *mem = (CArPlantMesh *) NativeMethods.OperatorNew(8u);
+            CArPlantMesh *mem = (CArPlantMesh *) NativeMethods.OperatorNew((uint)sizeof(CArPlantMesh));
             CArPlantMesh *ptr = null;
             bool constructed = false;
             try {
@@ -250,10 +250,10 @@ public class MArPlantMesh:IArPlantMesh,IDisposable {
     /// <summary>
     /// Fills a freshly created value, so the result does not alias native memory.
     /// </summary>
-    public GaltaNor3i Face(int iIndex) {
+    public ArNxt3i Face(int iIndex) {
         unsafe {
 
-            GaltaNor3i mrhs = new GaltaNor3i();
+            ArNxt3i mrhs = new ArNxt3i();
             CArPlantMesh *p = m_cptr;
 
             NativeMethods.CArPlantMesh_Face(p, iIndex, mrhs.GetPtr());
@@ -261,11 +261,11 @@ public class MArPlantMesh:IArPlantMesh,IDisposable {
         }
     }
 
-    public GaltaNorColor Color {
+    public ArNxtColor Color {
         get {
             unsafe {
 
-                GaltaNorColor mrhs = new GaltaNorColor();
+                ArNxtColor mrhs = new ArNxtColor();
                 CArPlantMesh *p = m_cptr;
 
                 NativeMethods.CArPlantMesh_Color(p, mrhs.GetPtr());

@@ -16,7 +16,7 @@ public class MArPlantTexture:IArPlantTexture,IDisposable {
     public unsafe MArPlantTexture() {
         m_bDoDelete = true;
         // Raw storage with no native constructor call; a null return leaves both pointers null.
-        unsafe {m_ptr = m_cptr = (CArPlantTexture *) NativeMethods.OperatorNew(4u);}
+        unsafe {m_ptr = m_cptr = (CArPlantTexture *) NativeMethods.OperatorNew((uint)sizeof(CArPlantTexture));}
     }
 
     protected unsafe MArPlantTexture(System.ValueType s) {

@@ -4,7 +4,7 @@ namespace TallaVel {
 	/// <summary>
 	/// Wraps the native raytrace notification whose Action carries NotificationCode values.
 	/// </summary>
-	unsafe public class MArRaytraceNotify : IArRaytraceNotify, IDisposable {
+	unsafe public partial class MArRaytraceNotify : IArRaytraceNotify, IDisposable {
 		internal CArRaytraceNotify* m_ptr;
 		/// <summary>
 		/// Read pointer; m_ptr is null for const wrappers, which makes all setters throw.
@@ -92,7 +92,7 @@ namespace TallaVel {
 			// repeated disposal does nothing.
 			CArRaytraceNotify* tmpPtr = m_ptr;
 			if (tmpPtr!=null && m_bDoDelete) { 
-				global::TallaVel.Module1.delete(tmpPtr); 
+				Module1.delete(tmpPtr); 
 			}
 			m_bDoDelete = false; m_ptr = null; m_cptr = null;
 			System.GC.SuppressFinalize(this);
@@ -116,7 +116,7 @@ namespace TallaVel {
 			get {
 				int retVal;
 				// Getters read via m_cptr and work on const wrappers.
-				retVal = (global::TallaVel.Module1.egm((IntPtr)m_cptr));
+				retVal = (Module1.egm((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -126,7 +126,7 @@ namespace TallaVel {
 					// The exception names MArView rather than this class.
 					throw new MIROZO.ConstException("MArView","Action");
 				}
-				global::TallaVel.Module1.ego((IntPtr)pTmpPtr,(value));
+				Module1.ego((IntPtr)pTmpPtr,(value));
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace TallaVel {
 				uint retVal;
 				// The native value is cast to uint; the setter casts back to int, so values above
 				// int.MaxValue wrap negative on the way in.
-				retVal = ((uint)(global::TallaVel.Module1.egq((IntPtr)m_cptr)));
+				retVal = ((uint)(Module1.egq((IntPtr)m_cptr)));
 				return retVal;
 			}
 			set {
@@ -144,14 +144,14 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Elapsed");
 				}
-				global::TallaVel.Module1.egs((IntPtr)pTmpPtr,((int)value));
+				Module1.egs((IntPtr)pTmpPtr,((int)value));
 			}
 		}
 
 		unsafe public int Pass {
 			get {
 				int retVal;
-				retVal = (global::TallaVel.Module1.egu((IntPtr)m_cptr));
+				retVal = (Module1.egu((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -160,14 +160,14 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Pass");
 				}
-				global::TallaVel.Module1.egw((IntPtr)pTmpPtr,(value));
+				Module1.egw((IntPtr)pTmpPtr,(value));
 			}
 		}
 
 		unsafe public int Scanline {
 			get {
 				int retVal;
-				retVal = (global::TallaVel.Module1.egy((IntPtr)m_cptr));
+				retVal = (Module1.egy((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -176,7 +176,7 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Scanline");
 				}
-				global::TallaVel.Module1.ega((IntPtr)pTmpPtr,(value));
+				Module1.ega((IntPtr)pTmpPtr,(value));
 			}
 		}
 
@@ -202,7 +202,7 @@ namespace TallaVel {
 			// Same release as CleanUpDirect but without suppressing finalization.
 			CArRaytraceNotify* tmpPtr = m_ptr;
 			if (tmpPtr!=null && m_bDoDelete) { 
-				global::TallaVel.Module1.delete(tmpPtr); 
+				Module1.delete(tmpPtr); 
 			}
 			m_bDoDelete = false; m_ptr = null; m_cptr = null;
 		}

@@ -7,9 +7,9 @@ namespace TallaVel
 	/// </summary>
 	public class MArTempFolder : IArTempFolder, System.IDisposable
 	{
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("ArNxtToolkit", EntryPoint = "ArNxt_Free", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe void _mtDel(void* ptr);
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("ArNxtToolkit", EntryPoint = "ArTempFolder_Construct", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe CArTempFolder* _cn_ctor(CArTempFolder* pThis);
 		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe void ArToolkit_CArTempFolder_Clear_api(CArTempFolder* pThis);
@@ -27,7 +27,7 @@ namespace TallaVel
 				{
 					// 520 bytes for the native folder. If _cn_ctor throws, the block is released
 					// through _mtDel. If Alloc returns null, both pointers stay null.
-					CArTempFolder* temp = (CArTempFolder*)MallocHelper.Alloc(520);
+					CArTempFolder* temp = (CArTempFolder*)MallocHelper.Alloc(sizeof(CArTempFolder));
 					bool __moveon = false;
 					try
 					{

@@ -4,7 +4,7 @@ namespace TallaVel
 {
 	public partial class MArToolkit : IArToolkit, System.IDisposable
 	{
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("ArNxtToolkit", EntryPoint = "ArToolkit_Delete", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe void _mtDel(void* ptr);
 
 		internal unsafe CArToolkit* m_ptr;
@@ -20,13 +20,13 @@ namespace TallaVel
 				{
 					// 1600 bytes for the native toolkit, which receives this for callbacks. If
 					// _cn_ctor throws, the block is released through _mtDel.
-					CNativeArToolkit* temp = (CNativeArToolkit*)MallocHelper.Alloc(1600);
+					CNativeArToolkit* temp = (CNativeArToolkit*)MallocHelper.Alloc(sizeof(CNativeArToolkit));
 					bool __moveon = false;
 					try
 					{
 						if (temp != null)
 						{
-							cptr = _cn_ctor(temp, this);
+							cptr = _cn_ctor(temp, GCHandle.ToIntPtr(GCHandle.Alloc(this, GCHandleType.Weak)));
 							__moveon = true;
 						}
 						else
@@ -168,8 +168,8 @@ namespace TallaVel
 			// the folder. It must not be used after this toolkit is freed.
 			get { return new MArTempFolder((CArTempFolder*)((nint)m_cptr + 544), false); }
 		}
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
-		static extern unsafe CNativeArToolkit* _cn_ctor(CNativeArToolkit* pThis, MArToolkit pDOM);
+		[DllImport("ArNxtToolkit", EntryPoint = "ArToolkit_Construct", CallingConvention = CallingConvention.Cdecl)]
+		static extern unsafe CNativeArToolkit* _cn_ctor(CNativeArToolkit* pThis, System.IntPtr pDOM);
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
 		{

@@ -81,7 +81,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CNativeArView* ptr;
-			CNativeArView* ptr2 = (CNativeArView*)Module1.ebv(1620u);
+			CNativeArView* ptr2 = (CNativeArView*)Module1.ebv((uint)sizeof(CNativeArView));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)

@@ -10,8 +10,8 @@ namespace TallaVel {
 /// Wraps a native XML writer. m_ptr is the mutable pointer and m_cptr the read pointer; a borrowed
 /// const wrapper has only m_cptr set.
 /// </summary>
-public class MArXmlWriter : IArXmlWriter, IDisposable {
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
+public partial class MArXmlWriter : IArXmlWriter, IDisposable {
+[DllImport("ArNxtToolkit", EntryPoint = "ArXmlWriter_New", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe CArXmlWriter* ArNxtToolkit_MArXmlWriter_uC_MArXmlWriter1();
  
 /// <summary>
@@ -86,9 +86,9 @@ m_cptr=ptr;
       return ret;
     }
   }
-  [MethodImplAttribute(MethodImplOptions.InternalCall)]
+  [DllImport("ArNxtToolkit", EntryPoint = "ArXmlWriter_Destruct", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe void ArNxtToolkit_MArXmlWriter_uC_Dtor0(CArXmlWriter* pThisPtr);
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
+[DllImport("ArNxtToolkit", EntryPoint = "ArNxt_Free", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe void ArNxtToolkit_MArXmlWriter_uC_Delete0(CArXmlWriter* pThisPtr);
  
   /// <summary>
@@ -139,7 +139,7 @@ public static unsafe MArXmlWriter WrapNativePointer(System.IntPtr ptr,[MarshalAs
   }
   return new MArXmlWriter((CArXmlWriter*)ptr.ToPointer(), doDelete, null);
 }
-[MethodImplAttribute(MethodImplOptions.InternalCall)]
+[DllImport("ArNxtToolkit", EntryPoint = "ArXmlWriter_Close", CallingConvention = CallingConvention.Cdecl)]
 private static extern unsafe int ArNxtToolkit_MArXmlWriter_uC_Close0(CArXmlWriter* pThisPtr);
  
   /// <summary>

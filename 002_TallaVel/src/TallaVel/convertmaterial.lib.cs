@@ -8,8 +8,11 @@ namespace TallaVel
 	/// </summary>
 	public abstract class MConvertMaterialLibNotify : System.IDisposable
 	{
-		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
-		static extern unsafe CNativeConvertMaterialLibNotify* _cn_ctor(CNativeConvertMaterialLibNotify* pThis, MConvertMaterialLibNotify pDOM);
+		static unsafe CNativeConvertMaterialLibNotify* _cn_ctor(CNativeConvertMaterialLibNotify* pThis, MConvertMaterialLibNotify pDOM)
+		{
+			pThis->m_hOwner = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(pDOM, System.Runtime.InteropServices.GCHandleType.Weak));
+			return pThis;
+		}
 
 		internal unsafe CConvertMaterialLibNotify* m_ptr;
 		public enum kAction
@@ -25,9 +28,9 @@ namespace TallaVel
 			{
 				CConvertMaterialLibNotify* ptr;
 				{
-					// Allocates 12 bytes with __OpNewAlloc. It must be released with __OpDelete,
+					// Allocates the forwarder with __OpNewAlloc. It must be released with __OpDelete,
 					// as both the finally block and dispose do.
-					CNativeConvertMaterialLibNotify* temp = (CNativeConvertMaterialLibNotify*)CppHelpers.__OpNewAlloc(12);
+					CNativeConvertMaterialLibNotify* temp = (CNativeConvertMaterialLibNotify*)CppHelpers.__OpNewAlloc(sizeof(CNativeConvertMaterialLibNotify));
 					CNativeConvertMaterialLibNotify* __ptr;
 					bool __moveon = false;
 					try

@@ -38,9 +38,9 @@ namespace Rhino.License
         {
             Compat.CheckCallingAssembly(Assembly.GetCallingAssembly());
             this.m_bDoDelete = true;
-            // 0x348 is 840 bytes of raw storage, which the construct call turns into an object.
+            // Raw storage of the record's size, which the construct call turns into an object.
             // The size must match the native layout.
-            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew(0x348u);
+            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew((uint)sizeof(TelriRioLicense));
             // If construction throws, the flag stays false and the finally block frees the raw
             // block, so the allocation is not leaked. After success the object owns it, and
             // dispose frees it instead.
@@ -89,7 +89,7 @@ namespace Rhino.License
         {
             Compat.CheckCallingAssembly(Assembly.GetCallingAssembly());
             this.m_bDoDelete = true;
-            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew(0x348u);
+            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew((uint)sizeof(TelriRioLicense));
             bool constructed = false;
             try
             {
@@ -117,7 +117,7 @@ namespace Rhino.License
         {
             Compat.CheckCallingAssembly(Assembly.GetCallingAssembly());
             this.m_bDoDelete = true;
-            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew(0x348u);
+            TelriRioLicense* p = (TelriRioLicense*)Utilities.gnew((uint)sizeof(TelriRioLicense));
             bool constructed = false;
             try
             {
@@ -589,15 +589,15 @@ namespace Rhino.License
         }
 
         /// <summary>
-        /// This and the string getters below read native CString fields at fixed byte offsets (12,
-        /// 40, 44, 48) through m_cptr, so they also work on const views. Each call returns a new
+        /// This and the string getters below read native CString fields at fixed byte offsets (16,
+        /// 40, 48, 56) through m_cptr, so they also work on const views. Each call returns a new
         /// managed copy.
         /// </summary>
         public unsafe string m_sLicenseFilePath
         {
             get
             {
-                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 12L)));
+                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 16L)));
             }
         }
 
@@ -613,7 +613,7 @@ namespace Rhino.License
         {
             get
             {
-                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 44L)));
+                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 48L)));
             }
         }
 
@@ -621,18 +621,18 @@ namespace Rhino.License
         {
             get
             {
-                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 48L)));
+                return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 56L)));
             }
         }
         /// <summary>
-        /// The int at byte offset 52. Reads go through m_cptr, while writes need the writable
+        /// The int at byte offset 64. Reads go through m_cptr, while writes need the writable
         /// m_ptr.
         /// </summary>
         public unsafe int m_SourceComputerTimeZone
         {
             get
             {
-                return *(int*)(((byte*)this.m_cptr) + 52L);
+                return *(int*)(((byte*)this.m_cptr) + 64L);
             }
             set
             {
@@ -641,7 +641,7 @@ namespace Rhino.License
                 {
                     throw new ConstException("MMirozoLicense", "m_LicenseType::set");
                 }
-                *(int*)(((byte*)ptr1) + 52L) = value;
+                *(int*)(((byte*)ptr1) + 64L) = value;
             }
         }
         /// <summary>
@@ -652,7 +652,7 @@ namespace Rhino.License
         {
             get
             {
-                return (uint)(*(int*)(((byte*)this.m_cptr) + 56L));
+                return (uint)(*(int*)(((byte*)this.m_cptr) + 68L));
             }
             set
             {
@@ -661,18 +661,18 @@ namespace Rhino.License
                 {
                     throw new ConstException("MMirozoLicense", "m_SourceComputerLocaleID::set");
                 }
-                *(int*)(((byte*)ptr1) + 56L) = (int)value;
+                *(int*)(((byte*)ptr1) + 68L) = (int)value;
             }
         }
         /// <summary>
-        /// Returns a non-owning view of the key embedded at byte offset 64 (0x40). Passing this
+        /// Returns a non-owning view of the key embedded at byte offset 72. Passing this
         /// object as owner keeps the licence alive while the view is used.
         /// </summary>
         public unsafe MMirozoCdKey3 m_key
         {
             get
             {
-                return new MMirozoCdKey3((FenbeVo3*)(((byte*)this.m_ptr) + 64L), false, this);
+                return new MMirozoCdKey3((FenbeVo3*)(((byte*)this.m_ptr) + 72L), false, this);
             }
             set
             {
@@ -684,19 +684,19 @@ namespace Rhino.License
                 // A null value leaves the key unchanged.
                 if (null != value)
                 {
-                    Utilities.FenbeVo3_Assign((FenbeVo3*)(((byte*)ptr1) + 0x40L), value.m_ptr);
+                    Utilities.FenbeVo3_Assign((FenbeVo3*)(((byte*)ptr1) + 72L), value.m_ptr);
                 }
             }
         }
 
         /// <summary>
-        /// The int at byte offset 0x334, which is 820, inside the 840-byte object.
+        /// The int at byte offset 928, inside the 936-byte object.
         /// </summary>
         public unsafe uint m_locale_id
         {
             get
             {
-                return (uint)(*(int*)(((byte*)this.m_cptr) + 0x334L));
+                return (uint)(*(int*)(((byte*)this.m_cptr) + 928L));
             }
             set
             {
@@ -705,7 +705,7 @@ namespace Rhino.License
                 {
                     throw new ConstException("MMirozoLicense", "MMirozoLicense::m_locale_id::set");
                 }
-                *(int*)(((byte*)ptr1) + 0x334L) = (int)value;
+                *(int*)(((byte*)ptr1) + 928L) = (int)value;
             }
         }
         /// <summary>
