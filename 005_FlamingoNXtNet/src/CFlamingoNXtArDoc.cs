@@ -69,7 +69,7 @@ namespace FlamingoNXtNet
       // Add this scene data to the AR scene
       this.HdrFilename = "rnl_probe.hdr";
       this.HdrIntensity = 1.0F;
-      this.SetLightingPreset(MArDoc.kPresets.kStudio);
+      this.SetLightingPreset(MArDoc.kPresets.kPresetStudio);
     }
 
     /// <summary>
@@ -1334,19 +1334,19 @@ namespace FlamingoNXtNet
       string presetString = Rhino.UI.Localization.LocalizeString("unknown",168);
       switch ((kPresets)base.Presets)
       {
-        case MArDoc.kPresets.kExterior:
+        case MArDoc.kPresets.kPresetExteriorDaylight:
           presetString = Rhino.UI.Localization.LocalizeString("Exterior",169);
           break;
-        case MArDoc.kPresets.kExteriorNoSun:
+        case MArDoc.kPresets.kPresetInteriorDaylight:
           presetString = Rhino.UI.Localization.LocalizeString("Interior Daylight", 170);
           break;
-        case MArDoc.kPresets.kInterior:
+        case MArDoc.kPresets.kPresetArtificial:
           presetString = Rhino.UI.Localization.LocalizeString("Interior Lighting", 171);
           break;
-        case MArDoc.kPresets.kStudio:
+        case MArDoc.kPresets.kPresetStudio:
           presetString = Rhino.UI.Localization.LocalizeString("Studio",172);
           break;
-        case MArDoc.kPresets.kDaylight:
+        case MArDoc.kPresets.kIdLighting:
           presetString = "Studio Lighting";
           break;
         case MArDoc.kPresets.kCustom:

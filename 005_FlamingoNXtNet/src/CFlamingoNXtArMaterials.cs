@@ -143,7 +143,7 @@ namespace FlamingoNXtNet
               // EndRead3dmChunk to move past the chunk.
               if (1 == ir)
               {
-                byte[] rgByte;
+                byte[] rgByte = null;
                 rc = ArchiveHelper.ReadUuid(archive, ref m_guid)
                      && ArchiveHelper.ReadBool(archive, ref m_bUseAdvancedEditor)
                      && ArchiveHelper.ReadCompressedBuffer(archive, out rgByte);

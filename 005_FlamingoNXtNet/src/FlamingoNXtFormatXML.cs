@@ -905,9 +905,9 @@ namespace FlamingoNXtNet
           rc = ArchiveHelper.ReadFloat(archive, ref this.PlantDefScale);
         }
 
-        // Only values from 0 up to kSeasonWinter are accepted; this assumes the enum values are
+        // Only values from 0 up to kWinter are accepted; this assumes the enum values are
         // contiguous from 0 up to winter.
-        if( (iSeason >= 0) && (iSeason <= (int)MArDoc.kPlantSeason.kSeasonWinter) )
+        if( (iSeason >= 0) && (iSeason <= (int)MArDoc.kPlantSeason.kWinter) )
           this.Season = (MArDoc.kPlantSeason) iSeason;
 
         // A transform that built up while the data was loading is applied once here and then reset
@@ -1194,19 +1194,19 @@ namespace FlamingoNXtNet
     {
       switch (iSeason)
       {
-        case (int)MArDoc.kPlantSeason.kSeasonAutumn:
+        case (int)MArDoc.kPlantSeason.kAutumn:
           return Rhino.UI.Localization.LocalizeString("Autumn", 697);
-        case (int)MArDoc.kPlantSeason.kSeasonEarly:
+        case (int)MArDoc.kPlantSeason.kEarlySpring:
           return Rhino.UI.Localization.LocalizeString("Early Spring", 698);
-        case (int)MArDoc.kPlantSeason.kSeasonLate:
+        case (int)MArDoc.kPlantSeason.kLateSpring:
           return Rhino.UI.Localization.LocalizeString("Late Spring", 699);
-        case (int)MArDoc.kPlantSeason.kSeasonLateSummer:
+        case (int)MArDoc.kPlantSeason.kLateSummer:
           return Rhino.UI.Localization.LocalizeString("Late Summer", 700);
-        case (int)MArDoc.kPlantSeason.kSeasonLegacySpring:
+        case (int)MArDoc.kPlantSeason.kSpring:
           return Rhino.UI.Localization.LocalizeString("Spring", 701);
-        case (int)MArDoc.kPlantSeason.kSeasonSummer:
+        case (int)MArDoc.kPlantSeason.kSummer:
           return Rhino.UI.Localization.LocalizeString("Summer", 702);
-        case (int)MArDoc.kPlantSeason.kSeasonWinter:
+        case (int)MArDoc.kPlantSeason.kWinter:
           return Rhino.UI.Localization.LocalizeString("Winter", 703);
         default: break;
       }
