@@ -104,6 +104,19 @@ namespace Rhino
     public RenderContentTable<RenderTexture> RenderTextures { get; }
     public CurrentEnvironmentSettings CurrentEnvironment { get; }
 
+    // A file named in the document: as given, else beside the document file.
+    public string FindFile(string fileName)
+    {
+      if (string.IsNullOrEmpty(fileName))
+        return null;
+      if (File.Exists(fileName))
+        return System.IO.Path.GetFullPath(fileName);
+      if (string.IsNullOrEmpty(Path))
+        return null;
+      string beside = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Path), System.IO.Path.GetFileName(fileName));
+      return File.Exists(beside) ? beside : null;
+    }
+
     uint m_undo_record;
 
     public uint BeginUndoRecord(string description)

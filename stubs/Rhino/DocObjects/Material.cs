@@ -1,5 +1,5 @@
-// Stand-in for the host CAD program's API (Rhino.DocObjects materials, textures, texture mappings and
-// layers).
+// Stand-in for the host CAD program's API (Rhino.DocObjects materials, textures and layers;
+// Rhino.Render texture mappings).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -121,7 +121,6 @@ namespace Rhino.DocObjects
     public Texture GetTransparencyTexture() => m_transparency;
     public Texture GetEnvironmentTexture() => m_environment;
 
-    public bool SetBitmapTexture(string filename) => SetBitmapTexture(new Texture { FileName = filename });
     public bool SetBitmapTexture(Texture texture) { m_bitmap = texture; return true; }
     public bool SetBumpTexture(Texture texture) { m_bump = texture; return true; }
     public bool SetTransparencyTexture(Texture texture) { m_transparency = texture; return true; }
@@ -155,6 +154,59 @@ namespace Rhino.DocObjects
     }
   }
 
+  public class Layer
+  {
+    public Layer()
+    {
+      Id = Guid.NewGuid();
+    }
+
+    public static Layer GetDefaultLayerProperties()
+    {
+      return new Layer { Name = "Default" };
+    }
+
+    public Guid Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public string FullPath => Name;
+    public int Index { get; internal set; } = -1;
+    public int LayerIndex => Index;
+    public bool IsVisible { get; set; } = true;
+    public bool IsLocked { get; set; }
+    public bool IsDeleted { get; internal set; }
+    public bool IsReference { get; internal set; }
+    public Color Color { get; set; } = Color.Black;
+    public int RenderMaterialIndex { get; set; } = -1;
+
+    // The render material assigned to the layer, by its instance id.
+    internal Guid RenderMaterialId { get; set; }
+
+    public RenderMaterial RenderMaterial
+    {
+      get { return RenderMaterialId == Guid.Empty ? null : RenderContent.FromId(RhinoDoc.ActiveDoc, RenderMaterialId) as RenderMaterial; }
+      set
+      {
+        RenderMaterialId = value?.Id ?? Guid.Empty;
+        if (value != null && value.Document == null)
+          RhinoDoc.ActiveDoc?.RenderMaterials.Add(value);
+      }
+    }
+
+    public Layer Duplicate()
+    {
+      return (Layer)MemberwiseClone();
+    }
+
+    public bool CommitChanges()
+    {
+      RhinoDoc doc = RhinoDoc.ActiveDoc;
+      return doc != null && Index >= 0 && doc.Layers.Modify(this, Index, false);
+    }
+  }
+}
+
+namespace Rhino.Render
+{
   public class TextureMapping
   {
     TextureMapping(TextureMappingType type, Transform primitiveTransform, bool capped)
@@ -251,59 +303,6 @@ namespace Rhino.DocObjects
     }
   }
 
-  public class Layer
-  {
-    public Layer()
-    {
-      Id = Guid.NewGuid();
-    }
-
-    public static Layer GetDefaultLayerProperties()
-    {
-      return new Layer { Name = "Default" };
-    }
-
-    public Guid Id { get; set; }
-    public string Name { get; set; } = string.Empty;
-    public string FullPath => Name;
-    public int Index { get; internal set; } = -1;
-    public int LayerIndex => Index;
-    public bool IsVisible { get; set; } = true;
-    public bool IsLocked { get; set; }
-    public bool IsDeleted { get; internal set; }
-    public bool IsReference { get; internal set; }
-    public Color Color { get; set; } = Color.Black;
-    public int RenderMaterialIndex { get; set; } = -1;
-
-    // The render material assigned to the layer, by its instance id.
-    internal Guid RenderMaterialId { get; set; }
-
-    public RenderMaterial RenderMaterial
-    {
-      get { return RenderMaterialId == Guid.Empty ? null : RenderContent.FromId(RhinoDoc.ActiveDoc, RenderMaterialId) as RenderMaterial; }
-      set
-      {
-        RenderMaterialId = value?.Id ?? Guid.Empty;
-        if (value != null && value.Document == null)
-          RhinoDoc.ActiveDoc?.RenderMaterials.Add(value);
-      }
-    }
-
-    public Layer Duplicate()
-    {
-      return (Layer)MemberwiseClone();
-    }
-
-    public bool CommitChanges()
-    {
-      RhinoDoc doc = RhinoDoc.ActiveDoc;
-      return doc != null && Index >= 0 && doc.Layers.Modify(this, Index, false);
-    }
-  }
-}
-
-namespace Rhino.Render
-{
   public enum TextureMappingType
   {
     None = 0,

@@ -358,6 +358,17 @@ namespace Rhino.DocObjects
     }
   }
 
+  public class ClippingPlaneObject : RhinoObject
+  {
+    internal ClippingPlaneObject(ClippingPlaneSurface plane) : base(plane)
+    {
+    }
+
+    public ClippingPlaneSurface ClippingPlaneGeometry => (ClippingPlaneSurface)Geometry;
+
+    public override ObjectType ObjectType => ObjectType.ClipPlane;
+  }
+
   public class InstanceDefinition
   {
     readonly List<RhinoObject> m_objects = new List<RhinoObject>();

@@ -110,6 +110,42 @@ namespace Rhino.Geometry
     }
   }
 
+  public class ClippingPlaneSurface : GeometryBase
+  {
+    public ClippingPlaneSurface(Plane plane)
+    {
+      Plane = plane;
+    }
+
+    public Plane Plane { get; set; }
+
+    public bool TryGetPlane(out Plane plane)
+    {
+      plane = Plane;
+      return Plane.IsValid;
+    }
+
+    public override GeometryBase Duplicate()
+    {
+      var copy = new ClippingPlaneSurface(Plane);
+      CopyUserDataTo(copy);
+      return copy;
+    }
+
+    public override BoundingBox GetBoundingBox(bool accurate)
+    {
+      return new BoundingBox(Plane.Origin, Plane.Origin);
+    }
+
+    public override bool Transform(Transform xform)
+    {
+      Plane p = Plane;
+      p.Transform(xform);
+      Plane = p;
+      return base.Transform(xform);
+    }
+  }
+
   [Serializable]
   public class PointCloud : GeometryBase
   {

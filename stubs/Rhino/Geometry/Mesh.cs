@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Rhino.DocObjects;
+using Rhino.Geometry.Collections;
 using Rhino.Render;
 
 namespace Rhino.Geometry
@@ -63,144 +64,6 @@ namespace Rhino.Geometry
     public static MeshingParameters DocumentCurrentSetting(RhinoDoc doc)
     {
       return new MeshingParameters();
-    }
-  }
-
-  // A list of items that the mesh owns; the lists below add the helpers the code calls.
-  public class MeshList<T> : IEnumerable<T>
-  {
-    internal readonly List<T> Items = new List<T>();
-
-    public int Count => Items.Count;
-
-    public T this[int index]
-    {
-      get { return Items[index]; }
-      set { Items[index] = value; }
-    }
-
-    public void Clear()
-    {
-      Items.Clear();
-    }
-
-    public IEnumerator<T> GetEnumerator()
-    {
-      return Items.GetEnumerator();
-    }
-
-    IEnumerator IEnumerable.GetEnumerator()
-    {
-      return Items.GetEnumerator();
-    }
-  }
-
-  public class MeshVertexList : MeshList<Point3f>
-  {
-    public int Add(float x, float y, float z)
-    {
-      Items.Add(new Point3f(x, y, z));
-      return Items.Count - 1;
-    }
-
-    public int Add(double x, double y, double z)
-    {
-      return Add((float)x, (float)y, (float)z);
-    }
-
-    public int Add(Point3f vertex)
-    {
-      Items.Add(vertex);
-      return Items.Count - 1;
-    }
-
-    public int Add(Point3d vertex)
-    {
-      return Add(vertex.X, vertex.Y, vertex.Z);
-    }
-  }
-
-  public class MeshFaceList : MeshList<MeshFace>
-  {
-    public int AddFace(MeshFace face)
-    {
-      Items.Add(face);
-      return Items.Count - 1;
-    }
-
-    public int AddFace(int a, int b, int c)
-    {
-      return AddFace(new MeshFace(a, b, c));
-    }
-
-    public int AddFace(int a, int b, int c, int d)
-    {
-      return AddFace(new MeshFace(a, b, c, d));
-    }
-
-    public bool SetFace(int index, MeshFace face)
-    {
-      if (index < 0 || index >= Items.Count)
-        return false;
-      Items[index] = face;
-      return true;
-    }
-
-    public MeshFace GetFace(int index)
-    {
-      return Items[index];
-    }
-  }
-
-  public class MeshVertexNormalList : MeshList<Vector3f>
-  {
-    public int Add(Vector3f normal)
-    {
-      Items.Add(normal);
-      return Items.Count - 1;
-    }
-
-    public int Add(double x, double y, double z)
-    {
-      return Add(new Vector3f((float)x, (float)y, (float)z));
-    }
-
-    public int Add(Vector3d normal)
-    {
-      return Add(normal.X, normal.Y, normal.Z);
-    }
-  }
-
-  public class MeshFaceNormalList : MeshList<Vector3f>
-  {
-    public int AddFaceNormal(Vector3f normal)
-    {
-      Items.Add(normal);
-      return Items.Count - 1;
-    }
-
-    public int AddFaceNormal(Vector3d normal)
-    {
-      return AddFaceNormal(new Vector3f((float)normal.X, (float)normal.Y, (float)normal.Z));
-    }
-  }
-
-  public class MeshTextureCoordinateList : MeshList<Point2f>
-  {
-    public int Add(Point2f tc)
-    {
-      Items.Add(tc);
-      return Items.Count - 1;
-    }
-
-    public int Add(float s, float t)
-    {
-      return Add(new Point2f(s, t));
-    }
-
-    public int Add(double s, double t)
-    {
-      return Add(new Point2f(s, t));
     }
   }
 
@@ -384,6 +247,158 @@ namespace Rhino.Geometry
           mesh.Faces.AddFace(a, a + 1, a + around + 2, a + around + 1);
         }
       return mesh;
+    }
+  }
+}
+
+namespace Rhino.Geometry.Collections
+{
+  // A list of items that the mesh owns; the lists below add the helpers the code calls.
+  public class MeshList<T> : IEnumerable<T>
+  {
+    internal readonly List<T> Items = new List<T>();
+
+    // Setting the count drops items from the end or adds default ones.
+    public int Count
+    {
+      get { return Items.Count; }
+      set
+      {
+        if (value < Items.Count)
+          Items.RemoveRange(value, Items.Count - value);
+        while (Items.Count < value)
+          Items.Add(default(T));
+      }
+    }
+
+    public T this[int index]
+    {
+      get { return Items[index]; }
+      set { Items[index] = value; }
+    }
+
+    public void Clear()
+    {
+      Items.Clear();
+    }
+
+    public IEnumerator<T> GetEnumerator()
+    {
+      return Items.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return Items.GetEnumerator();
+    }
+  }
+
+  public class MeshVertexList : MeshList<Point3f>
+  {
+    public int Add(float x, float y, float z)
+    {
+      Items.Add(new Point3f(x, y, z));
+      return Items.Count - 1;
+    }
+
+    public int Add(double x, double y, double z)
+    {
+      return Add((float)x, (float)y, (float)z);
+    }
+
+    public int Add(Point3f vertex)
+    {
+      Items.Add(vertex);
+      return Items.Count - 1;
+    }
+
+    public int Add(Point3d vertex)
+    {
+      return Add(vertex.X, vertex.Y, vertex.Z);
+    }
+  }
+
+  public class MeshFaceList : MeshList<MeshFace>
+  {
+    public int AddFace(MeshFace face)
+    {
+      Items.Add(face);
+      return Items.Count - 1;
+    }
+
+    public int AddFace(int a, int b, int c)
+    {
+      return AddFace(new MeshFace(a, b, c));
+    }
+
+    public int AddFace(int a, int b, int c, int d)
+    {
+      return AddFace(new MeshFace(a, b, c, d));
+    }
+
+    public bool SetFace(int index, MeshFace face)
+    {
+      if (index < 0 || index >= Items.Count)
+        return false;
+      Items[index] = face;
+      return true;
+    }
+
+    public MeshFace GetFace(int index)
+    {
+      return Items[index];
+    }
+  }
+
+  public class MeshVertexNormalList : MeshList<Vector3f>
+  {
+    public int Add(Vector3f normal)
+    {
+      Items.Add(normal);
+      return Items.Count - 1;
+    }
+
+    public int Add(double x, double y, double z)
+    {
+      return Add(new Vector3f((float)x, (float)y, (float)z));
+    }
+
+    public int Add(Vector3d normal)
+    {
+      return Add(normal.X, normal.Y, normal.Z);
+    }
+  }
+
+  public class MeshFaceNormalList : MeshList<Vector3f>
+  {
+    public int AddFaceNormal(Vector3f normal)
+    {
+      Items.Add(normal);
+      return Items.Count - 1;
+    }
+
+    public int AddFaceNormal(Vector3d normal)
+    {
+      return AddFaceNormal(new Vector3f((float)normal.X, (float)normal.Y, (float)normal.Z));
+    }
+  }
+
+  public class MeshTextureCoordinateList : MeshList<Point2f>
+  {
+    public int Add(Point2f tc)
+    {
+      Items.Add(tc);
+      return Items.Count - 1;
+    }
+
+    public int Add(float s, float t)
+    {
+      return Add(new Point2f(s, t));
+    }
+
+    public int Add(double s, double t)
+    {
+      return Add(new Point2f(s, t));
     }
   }
 }

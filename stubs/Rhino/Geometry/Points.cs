@@ -86,6 +86,11 @@ namespace Rhino.Geometry
 
     public static Point3f Origin => new Point3f(0, 0, 0);
 
+    public double DistanceTo(Point3f other)
+    {
+      return (this - other).Length;
+    }
+
     public static Point3f Unset => new Point3f(RhinoMath.UnsetSingle, RhinoMath.UnsetSingle, RhinoMath.UnsetSingle);
 
     public bool IsValid => RhinoMath.IsValidSingle(X) && RhinoMath.IsValidSingle(Y) && RhinoMath.IsValidSingle(Z);
@@ -222,6 +227,39 @@ namespace Rhino.Geometry
       return true;
     }
 
+    // 1 when parallel, -1 when opposite, 0 otherwise, within the angle tolerance.
+    public int IsParallelTo(Vector3d other, double angleTolerance)
+    {
+      double angle = VectorAngle(this, other);
+      if (!RhinoMath.IsValidDouble(angle))
+        return 0;
+      if (angle <= angleTolerance)
+        return 1;
+      return Math.PI - angle <= angleTolerance ? -1 : 0;
+    }
+
+    public int IsParallelTo(Vector3d other)
+    {
+      return IsParallelTo(other, RhinoMath.ToRadians(1.0));
+    }
+
+    // Makes this vector square to `other`, keeping its length.
+    public bool PerpendicularTo(Vector3d other)
+    {
+      double ax = Math.Abs(other.X), ay = Math.Abs(other.Y), az = Math.Abs(other.Z);
+      Vector3d p;
+      if (ax <= ay && ax <= az)
+        p = new Vector3d(0, -other.Z, other.Y);
+      else if (ay <= az)
+        p = new Vector3d(-other.Z, 0, other.X);
+      else
+        p = new Vector3d(-other.Y, other.X, 0);
+      if (p.IsZero)
+        return false;
+      this = p;
+      return true;
+    }
+
     public int CompareTo(Vector3d other)
     {
       int c = X.CompareTo(other.X);
@@ -302,6 +340,15 @@ namespace Rhino.Geometry
     {
       Vector3d v = xform * new Vector3d(X, Y, Z);
       this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
+    }
+
+    public bool PerpendicularTo(Vector3f other)
+    {
+      var v = new Vector3d(this);
+      if (!v.PerpendicularTo(new Vector3d(other)))
+        return false;
+      this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
+      return true;
     }
 
     public bool Rotate(double angleRadians, Vector3f rotationAxis)

@@ -180,6 +180,7 @@ namespace Rhino.Geometry
 
     public Vector3d Direction => To - From;
     public double Length => Direction.Length;
+    public BoundingBox BoundingBox => BoundingBox.Union(new BoundingBox(From, From), new BoundingBox(To, To));
 
     public Point3d PointAt(double t)
     {

@@ -193,6 +193,10 @@ namespace Rhino.Input.Custom
 
   public class OptionToggle
   {
+    public OptionToggle(bool initialValue, LocalizeStringPair offValue, LocalizeStringPair onValue) : this(initialValue, offValue.English, onValue.English)
+    {
+    }
+
     public OptionToggle(bool initialValue, string offValue, string onValue)
     {
       CurrentValue = initialValue;
@@ -212,6 +216,11 @@ namespace Rhino.Input.Custom
       CurrentValue = initialValue;
       LowerLimit = lowerLimit;
       UpperLimit = upperLimit;
+    }
+
+    // One limit: the lower one when setLowerLimit, else the upper one.
+    public OptionInteger(int initialValue, bool setLowerLimit, int limit) : this(initialValue, setLowerLimit ? limit : int.MinValue, setLowerLimit ? int.MaxValue : limit)
+    {
     }
 
     public OptionInteger(int initialValue) : this(initialValue, int.MinValue, int.MaxValue)

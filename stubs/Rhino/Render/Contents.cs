@@ -174,14 +174,14 @@ namespace Rhino.Render
     {
       string file;
       Fields.TryGetValue("filename", out file);
-      return new BitmapTextureEvaluator(file);
+      return new BitmapTextureEvaluator(file, evaluatorFlags);
     }
 
     sealed class BitmapTextureEvaluator : TextureEvaluator
     {
       readonly Bitmap m_bitmap;
 
-      public BitmapTextureEvaluator(string file)
+      public BitmapTextureEvaluator(string file, TextureEvaluatorFlags flags) : base(flags)
       {
         if (!string.IsNullOrEmpty(file) && System.IO.File.Exists(file))
           m_bitmap = new Bitmap(file);
@@ -198,23 +198,31 @@ namespace Rhino.Render
         return new Color4f(m_bitmap.GetPixel(x, y));
       }
 
-      public override void Dispose()
+      protected override void Dispose(bool disposing)
       {
         m_bitmap?.Dispose();
-        base.Dispose();
+        base.Dispose(disposing);
       }
     }
   }
 
   public abstract class TextureEvaluator : IDisposable
   {
-    protected TextureEvaluator()
+    protected TextureEvaluator(RenderTexture.TextureEvaluatorFlags evaluatorFlags)
     {
+      EvaluatorFlags = evaluatorFlags;
     }
+
+    public RenderTexture.TextureEvaluatorFlags EvaluatorFlags { get; }
 
     public abstract Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy);
 
-    public virtual void Dispose()
+    public void Dispose()
+    {
+      Dispose(true);
+    }
+
+    protected virtual void Dispose(bool disposing)
     {
     }
   }
@@ -242,7 +250,12 @@ namespace Rhino.Render
     public bool Repeating { get; set; } = true;
     public int MappingChannel { get; set; } = 1;
     public ProjectionModes ProjectionMode { get; set; }
-    public double UnitsToMeters { get; set; } = 1.0;
+
+    // A length in the document's units as meters.
+    public double UnitsToMeters(RhinoDoc doc, double value)
+    {
+      return doc == null ? value : value * RhinoMath.UnitScale(doc.ModelUnitSystem, UnitSystem.Meters);
+    }
 
     public Texture Texture()
     {

@@ -184,7 +184,7 @@ namespace Rhino.Render
 
     public RenderContent Parent { get; private set; }
 
-    public string ChildSlotName { get; private set; }
+    public string ChildSlotName { get; set; }
 
     public RenderContent TopLevelParent => Parent == null ? this : Parent.TopLevelParent;
 

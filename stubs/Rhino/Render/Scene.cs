@@ -183,7 +183,7 @@ namespace Rhino.Render
     Environment = 3
   }
 
-  public class RenderSettings
+  public class RenderSettings : IDisposable
   {
     public RenderSettings()
     {
@@ -213,6 +213,10 @@ namespace Rhino.Render
     public Color BackgroundColorBottom { get; set; } = Color.White;
     public Color AmbientLight { get; set; } = Color.Black;
     public bool TransparentBackground { get; set; }
+
+    public void Dispose()
+    {
+    }
 
     internal void WriteTo(BinaryWriter w)
     {
@@ -300,6 +304,10 @@ namespace Rhino.Render
     public double EndLatitude { get; set; }
     public double StartLongitude { get; set; }
     public double EndLongitude { get; set; }
+    public double MinU { get; set; }
+    public double MinV { get; set; }
+    public double MaxU { get; set; } = 1.0;
+    public double MaxV { get; set; } = 1.0;
   }
 
   public class Decal : IDisposable
@@ -332,6 +340,14 @@ namespace Rhino.Render
     public double EndLongitude => m_params.EndLongitude;
 
     internal DecalCreateParams Parameters => m_params;
+
+    public void UVBounds(ref double minU, ref double minV, ref double maxU, ref double maxV)
+    {
+      minU = m_params.MinU;
+      minV = m_params.MinV;
+      maxU = m_params.MaxU;
+      maxV = m_params.MaxV;
+    }
 
     public void Dispose()
     {

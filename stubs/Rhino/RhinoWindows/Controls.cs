@@ -149,10 +149,10 @@ namespace RhinoWindows.Input
 {
   public class DelegateCommand : ICommand
   {
-    readonly Action<object> m_execute;
-    readonly Predicate<object> m_can_execute;
+    readonly Action m_execute;
+    readonly Func<bool> m_can_execute;
 
-    public DelegateCommand(Action<object> execute, Predicate<object> canExecute)
+    public DelegateCommand(Action execute, Func<bool> canExecute = null)
     {
       m_execute = execute;
       m_can_execute = canExecute;
@@ -160,9 +160,9 @@ namespace RhinoWindows.Input
 
     public event EventHandler CanExecuteChanged;
 
-    public bool CanExecute(object parameter) => m_can_execute == null || m_can_execute(parameter);
+    public bool CanExecute(object parameter) => m_can_execute == null || m_can_execute();
 
-    public void Execute(object parameter) => m_execute?.Invoke(parameter);
+    public void Execute(object parameter) => m_execute?.Invoke();
 
     public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
   }

@@ -58,10 +58,24 @@ namespace Rhino.Runtime
 
 namespace Rhino.ApplicationSettings
 {
+  public class AppearanceSettingsState
+  {
+    public System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.Yellow;
+  }
+
   public static class AppearanceSettings
   {
+    static readonly AppearanceSettingsState g_state = new AppearanceSettingsState();
+
     // The host runs in English (1033).
     public static int LanguageIdentifier => CultureInfo.GetCultureInfo("en-US").LCID;
+
+    public static AppearanceSettingsState GetCurrentState()
+    {
+      return g_state;
+    }
   }
 
   public static class FileSettings

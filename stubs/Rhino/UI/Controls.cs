@@ -126,17 +126,27 @@ namespace Rhino.Render.ChangeQueue
 
 namespace Rhino.Render.UI
 {
-  public class UserInterfaceSection
+  // A section of the content editor that a render content added.
+  public class UserInterfaceSection : Rhino.UI.Controls.ICollapsibleSection
   {
-    public UserInterfaceSection(Guid id, RenderContent content)
+    public UserInterfaceSection(Guid id, RenderContent content, Rhino.UI.LocalizeStringPair caption)
     {
       Id = id;
       Content = content;
+      Caption = caption;
     }
 
     public Guid Id { get; }
 
     public RenderContent Content { get; }
+
+    public Rhino.UI.LocalizeStringPair Caption { get; }
+
+    public bool Hidden => !Shown;
+
+    public int SectionHeight => 0;
+
+    public bool Shown { get; set; } = true;
   }
 
   public interface IUserInterfaceSection

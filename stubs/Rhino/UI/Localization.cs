@@ -6,6 +6,16 @@ namespace Rhino.UI
 {
   public static class Localization
   {
+    public static string LocalizeString(string english)
+    {
+      return english;
+    }
+
+    public static string LocalizeString(string english, object assemblyOrObject)
+    {
+      return english;
+    }
+
     public static string LocalizeString(string english, int contextId)
     {
       return english;

@@ -328,6 +328,15 @@ namespace Rhino.UI
       return true;
     }
 
+    public static bool ShowColorDialog(IWin32Window parent, ref Rhino.Display.Color4f color, bool allowAlpha)
+    {
+      Color c = color.AsSystemColor();
+      if (!ShowColorDialog(parent, ref c, allowAlpha))
+        return false;
+      color = new Rhino.Display.Color4f(c);
+      return true;
+    }
+
     public static bool ShowColorDialog(ref Color color)
     {
       return ShowColorDialog(null, ref color, false);

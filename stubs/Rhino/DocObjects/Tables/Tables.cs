@@ -253,9 +253,9 @@ namespace Rhino.DocObjects.Tables
       return ModifyTextureMapping(Find(objId), channel, mapping);
     }
 
-    public RhinoObject[] FindClippingPlanesForViewport(RhinoViewport viewport)
+    public ClippingPlaneObject[] FindClippingPlanesForViewport(RhinoViewport viewport)
     {
-      return m_objects.Where(o => !o.IsDeleted && o.ObjectType == ObjectType.ClipPlane).ToArray();
+      return m_objects.OfType<ClippingPlaneObject>().Where(o => !o.IsDeleted).ToArray();
     }
 
     public IEnumerator<RhinoObject> GetEnumerator()
