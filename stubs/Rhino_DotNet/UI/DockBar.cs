@@ -1,0 +1,130 @@
+// Stand-in for the host's older .NET SDK: MIROZO.UI dock bars, a plug-in's control shown in a window of
+// the host stand-in (floating here; docking is the host's window layout, which the stand-in has not).
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using MIROZO.Rhino;
+
+namespace MIROZO.UI
+{
+  public class MRhinoUiDockBar
+  {
+    public enum DockLocation
+    {
+      left,
+      top,
+      right,
+      bottom,
+      floating
+    }
+
+    [Flags]
+    public enum DockStyle
+    {
+      left = 1,
+      top = 2,
+      right = 4,
+      bottom = 8,
+      floating = 16
+    }
+
+    private readonly Guid m_id;
+    private readonly string m_name;
+    private readonly Control m_control;
+    private Size m_floating_size = new Size(300, 400);
+    private Form m_window;
+
+    public MRhinoUiDockBar()
+    {
+    }
+
+    public MRhinoUiDockBar(Guid id, string name, Control control)
+    {
+      m_id = id;
+      m_name = name;
+      m_control = control;
+    }
+
+    public Guid DockBarID()
+    {
+      return m_id;
+    }
+
+    public string DockBarName()
+    {
+      return m_name;
+    }
+
+    public Control Control()
+    {
+      return m_control;
+    }
+
+    public void SetInitialSizeFloating(Size size)
+    {
+      m_floating_size = size;
+    }
+
+    public bool IsVisible()
+    {
+      return null != m_window && m_window.Visible;
+    }
+
+    /// <summary>Shows the bar's control in its own window, or hides that window.</summary>
+    public void Show(bool bShow)
+    {
+      if (bShow && null == m_window && null != m_control)
+      {
+        m_window = new Form { Text = m_name, ClientSize = m_floating_size, ShowInTaskbar = false };
+        m_control.Dock = System.Windows.Forms.DockStyle.Fill;
+        m_window.Controls.Add(m_control);
+        m_window.FormClosing += (s, e) =>
+        {
+          if (CloseReason.UserClosing == e.CloseReason)
+          {
+            e.Cancel = true;
+            m_window.Hide();
+          }
+        };
+      }
+      if (null != m_window)
+        m_window.Visible = bShow;
+    }
+  }
+
+  public static class MRhinoDockBarManager
+  {
+    private static readonly List<MRhinoUiDockBar> m_bars = new List<MRhinoUiDockBar>();
+
+    /// <summary>Registers the bar (once per id), shown at once if bVisible.</summary>
+    public static bool CreateRhinoDockBar(MRhinoPlugIn plugin, MRhinoUiDockBar dockbar, bool bVisible, MRhinoUiDockBar.DockLocation location, MRhinoUiDockBar.DockStyle allowed)
+    {
+      if (null == dockbar || null != FindDockBar(dockbar.DockBarID()))
+        return false;
+      m_bars.Add(dockbar);
+      if (bVisible)
+        dockbar.Show(true);
+      return true;
+    }
+
+    public static MRhinoUiDockBar FindDockBar(Guid id)
+    {
+      return m_bars.Find(b => b.DockBarID() == id);
+    }
+
+    public static bool ShowDockBar(Guid id, bool bShow)
+    {
+      MRhinoUiDockBar bar = FindDockBar(id);
+      if (null == bar)
+        return false;
+      bar.Show(bShow);
+      return true;
+    }
+
+    public static MRhinoUiDockBar[] DockBars()
+    {
+      return m_bars.ToArray();
+    }
+  }
+}
