@@ -63,6 +63,7 @@ namespace Rhino.ApplicationSettings
     public System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
     public System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
     public System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.Yellow;
+    public System.Drawing.Color LockedObjectColor { get; set; } = System.Drawing.Color.Gray;
   }
 
   public static class AppearanceSettings

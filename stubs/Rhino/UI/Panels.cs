@@ -262,6 +262,30 @@ namespace Rhino.UI
     No = 7
   }
 
+  public enum ShowMessageDefaultButton
+  {
+    Button1 = 0,
+    Button2 = 0x100,
+    Button3 = 0x200
+  }
+
+  [Flags]
+  public enum ShowMessageOptions
+  {
+    None = 0,
+    DefaultDesktopOnly = 0x20000,
+    RightAlign = 0x80000,
+    RtlReading = 0x100000,
+    ServiceNotification = 0x200000
+  }
+
+  public enum ShowMessageMode
+  {
+    ApplicationModal = 0,
+    SystemModal = 0x1000,
+    TaskModal = 0x2000
+  }
+
   public static class Dialogs
   {
     static readonly Dictionary<ShowMessageButton, ShowMessageResult[]> g_answers = new Dictionary<ShowMessageButton, ShowMessageResult[]>
@@ -278,21 +302,33 @@ namespace Rhino.UI
     // command input (an empty answer takes the first button, the end of input cancels).
     public static ShowMessageResult ShowMessage(object parent, string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
     {
+      return ShowMessage(parent, message, title, buttons, icon, 0);
+    }
+
+    static ShowMessageResult ShowMessage(object parent, string message, string title, ShowMessageButton buttons, ShowMessageIcon icon, int defaultIndex)
+    {
       RhinoApp.WriteLine("[{0}] {1}", title, message);
       ShowMessageResult[] answers = g_answers[buttons];
       if (answers.Length == 1)
         return answers[0];
+      ShowMessageResult preset = answers[Math.Min(defaultIndex, answers.Length - 1)];
       while (true)
       {
-        string text = RhinoApp.ReadInput(string.Join("/", answers), answers[0].ToString());
+        string text = RhinoApp.ReadInput(string.Join("/", answers), preset.ToString());
         if (text == null)
           return answers.Contains(ShowMessageResult.Cancel) ? ShowMessageResult.Cancel : answers[answers.Length - 1];
         if (text.Length == 0)
-          return answers[0];
+          return preset;
         foreach (ShowMessageResult answer in answers)
           if (string.Equals(text, answer.ToString(), StringComparison.OrdinalIgnoreCase))
             return answer;
       }
+    }
+
+    // The default button is the answer an empty line gives.
+    public static ShowMessageResult ShowMessage(object parent, string message, string title, ShowMessageButton buttons, ShowMessageIcon icon, ShowMessageDefaultButton defaultButton, ShowMessageOptions options, ShowMessageMode mode)
+    {
+      return ShowMessage(parent, message, title, buttons, icon, (int)defaultButton >> 8);
     }
 
     public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
