@@ -96,14 +96,32 @@ namespace Rhino
       PlugIns.PlugIn.ShutdownAll();
     }
 
+    // Each handler runs on its own: one that throws is reported and the others still run.
+    static void Raise(EventHandler handlers)
+    {
+      if (handlers == null)
+        return;
+      foreach (EventHandler handler in handlers.GetInvocationList())
+      {
+        try
+        {
+          handler(null, EventArgs.Empty);
+        }
+        catch (Exception e)
+        {
+          Runtime.HostUtils.ExceptionReport(e);
+        }
+      }
+    }
+
     public static void RaiseIdle()
     {
-      Idle?.Invoke(null, EventArgs.Empty);
+      Raise(Idle);
     }
 
     public static void RaiseClosing()
     {
-      Closing?.Invoke(null, EventArgs.Empty);
+      Raise(Closing);
     }
 
     // Splits command-line text into words; quotes keep spaces inside one word.
