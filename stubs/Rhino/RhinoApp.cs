@@ -27,9 +27,9 @@ namespace Rhino
     public static bool IsRunningAutomated { get; set; }
 
     // Where answers that no script gave are read from; null means there are none.
-    public static TextReader CommandInput { get; set; }
+    internal static TextReader CommandInput { get; set; }
 
-    public static TextWriter CommandOutput { get; set; } = Console.Out;
+    internal static TextWriter CommandOutput { get; set; } = Console.Out;
 
     public static string CommandPrompt { get; set; } = string.Empty;
 
@@ -82,14 +82,14 @@ namespace Rhino
     }
 
     // The host program starts: answers come from `input` from now on.
-    public static void Start(TextReader input)
+    internal static void Start(TextReader input)
     {
       CommandInput = input;
       Runtime.HostUtils.RunningInRhino = true;
     }
 
     // The host program closes: Closing is raised, the document closed and every plug-in shut down.
-    public static void Exit()
+    internal static void Exit()
     {
       RaiseClosing();
       RhinoDoc.ActiveDoc?.Close();
@@ -114,18 +114,18 @@ namespace Rhino
       }
     }
 
-    public static void RaiseIdle()
+    internal static void RaiseIdle()
     {
       Raise(Idle);
     }
 
-    public static void RaiseClosing()
+    internal static void RaiseClosing()
     {
       Raise(Closing);
     }
 
     // Splits command-line text into words; quotes keep spaces inside one word.
-    public static List<string> SplitWords(string text)
+    internal static List<string> SplitWords(string text)
     {
       var words = new List<string>();
       var word = new StringBuilder();
@@ -157,7 +157,7 @@ namespace Rhino
 
     // The next answer to a prompt: a word of the running script, else a line of the command input
     // (an empty line answers with the default, if any). Null at the end of input.
-    public static string ReadInput(string prompt, string promptDefault)
+    internal static string ReadInput(string prompt, string promptDefault)
     {
       string shown = string.IsNullOrEmpty(promptDefault) ? prompt : prompt + " <" + promptDefault + ">";
       if (g_script.Count > 0)
@@ -182,7 +182,7 @@ namespace Rhino
       return line;
     }
 
-    public static string ReadInput(string prompt)
+    internal static string ReadInput(string prompt)
     {
       return ReadInput(prompt, null);
     }
@@ -215,7 +215,7 @@ namespace Rhino
 
     // Runs one typed line: its first word is the command, the rest answer the command's prompts
     // before the command input is read.
-    public static Result RunCommandLine(string line)
+    internal static Result RunCommandLine(string line)
     {
       List<string> words = SplitWords(line);
       if (words.Count == 0)

@@ -84,10 +84,10 @@ namespace Rhino.Commands
       return g_running.Select(c => c.Id).ToArray();
     }
 
-    public static IEnumerable<Command> RegisteredCommands => g_commands.ToArray();
+    internal static IEnumerable<Command> RegisteredCommands => g_commands.ToArray();
 
     // Registers one command; a second command with the same English name is refused.
-    public static bool Register(Command command, PlugIn plugIn)
+    internal static bool Register(Command command, PlugIn plugIn)
     {
       if (command == null || Find(command.EnglishName) != null)
         return false;
@@ -137,7 +137,7 @@ namespace Rhino.Commands
       g_commands.RemoveAll(c => c.PlugIn == plugIn);
     }
 
-    public static Command Find(string name)
+    internal static Command Find(string name)
     {
       return g_commands.FirstOrDefault(c => string.Equals(c.EnglishName, name, StringComparison.OrdinalIgnoreCase))
         ?? g_commands.FirstOrDefault(c => string.Equals(c.LocalName, name, StringComparison.OrdinalIgnoreCase));
@@ -145,7 +145,7 @@ namespace Rhino.Commands
 
     // Runs a command by name, as typed on the command line: "_" and "-" prefixes are dropped, "-"
     // asks for the scripted form.
-    public static Result Run(string name, RhinoDoc doc)
+    internal static Result Run(string name, RhinoDoc doc)
     {
       RunMode mode = RunMode.Interactive;
       string bare = name;

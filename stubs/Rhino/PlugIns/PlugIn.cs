@@ -145,7 +145,7 @@ namespace Rhino.PlugIns
 
     public virtual PlugInLoadTime LoadTime => PlugInLoadTime.WhenNeeded;
 
-    public static IEnumerable<PlugIn> LoadedPlugIns => g_plugins.ToArray();
+    internal static IEnumerable<PlugIn> LoadedPlugIns => g_plugins.ToArray();
 
     protected virtual LoadReturnCode OnLoad(ref string errorMessage)
     {
@@ -333,7 +333,7 @@ namespace Rhino.PlugIns
     }
 
     // The host closes: every plug-in is told so.
-    public static void ShutdownAll()
+    internal static void ShutdownAll()
     {
       foreach (PlugIn plugin in g_plugins.ToArray())
       {
@@ -490,14 +490,14 @@ namespace Rhino.PlugIns
 
     internal void SetCurrent(bool current) => OnSetCurrent(current);
 
-    public Result RenderDocument(RhinoDoc doc, RunMode mode, bool fastPreview) => Render(doc, mode, fastPreview);
+    internal Result RenderDocument(RhinoDoc doc, RunMode mode, bool fastPreview) => Render(doc, mode, fastPreview);
 
-    public Result RenderViewWindow(RhinoDoc doc, RunMode mode, RhinoView view, Rectangle rect, bool inWindow) => RenderWindow(doc, mode, false, view, rect, inWindow);
+    internal Result RenderViewWindow(RhinoDoc doc, RunMode mode, RhinoView view, Rectangle rect, bool inWindow) => RenderWindow(doc, mode, false, view, rect, inWindow);
 
-    public bool HasFeature(RenderFeature feature) => SupportsFeature(feature);
+    internal bool HasFeature(RenderFeature feature) => SupportsFeature(feature);
 
     // A preview of one render content, as the host's content editor asks for.
-    public Bitmap CreateContentPreview(RenderContent content, Size size, PreviewSceneQuality quality)
+    internal Bitmap CreateContentPreview(RenderContent content, Size size, PreviewSceneQuality quality)
     {
       var args = new CreatePreviewEventArgs(content, size, quality, CreatePreviewReason.ContentChanged);
       CreatePreview(args);

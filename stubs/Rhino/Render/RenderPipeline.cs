@@ -130,7 +130,7 @@ namespace Rhino.Render
     }
 
     // The window that the last render used.
-    public static RenderWindow Last { get; private set; }
+    internal static RenderWindow Last { get; private set; }
 
     public Size Size()
     {

@@ -67,7 +67,7 @@ namespace Rhino.UI.Controls
   {
     static readonly List<List<ICollapsibleSection>> g_groups = new List<List<ICollapsibleSection>>();
 
-    public static void Group(IEnumerable<ICollapsibleSection> sections)
+    internal static void Group(IEnumerable<ICollapsibleSection> sections)
     {
       g_groups.Add(sections.ToList());
     }

@@ -48,9 +48,9 @@ namespace Rhino.UI
       RegisterPanel(plugin, panelType, caption, (Icon)null);
     }
 
-    public static IEnumerable<Guid> RegisteredPanelIds => g_panels.Keys.ToArray();
+    internal static IEnumerable<Guid> RegisteredPanelIds => g_panels.Keys.ToArray();
 
-    public static string PanelCaption(Guid panelId)
+    internal static string PanelCaption(Guid panelId)
     {
       PanelInfo info;
       return g_panels.TryGetValue(panelId, out info) ? info.Caption : null;
@@ -410,7 +410,7 @@ namespace Rhino.UI
     }
 
     // Asks each registered handler for its item's state, as the host does before showing menus.
-    public static IEnumerable<RuiUpdateUi> UpdateAll()
+    internal static IEnumerable<RuiUpdateUi> UpdateAll()
     {
       var states = new List<RuiUpdateUi>();
       foreach (var item in g_items.ToArray())
