@@ -161,7 +161,7 @@ internal static unsafe class ArXmlFields
 
   static string ElementName(string field)
   {
-    int i = field.StartsWith("m_") ? 2 : 0;
+    int i = field.StartsWith("m_") ? 2 : field.StartsWith("_") ? 1 : 0;
     while (i < field.Length && char.IsLower(field[i]))
     {
       i++;

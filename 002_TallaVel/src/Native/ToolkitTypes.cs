@@ -326,9 +326,10 @@ public struct CArNativeImageFloat3
 }
 
 /// <summary>
-/// A file of the toolkit's native image format: the view it was rendered from, its tone values and its bitmap.
+/// A file of the toolkit's native image format: the view it was rendered from, its tone values and its bitmap
+/// (872 bytes, as its copy in Module1 covers).
 /// </summary>
-[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Size = 872)]
 public unsafe struct CArNativeImageFile
 {
   public IntPtr m_vtbl;
@@ -396,6 +397,7 @@ public struct CArNativeImageChannelAdd
 {
 }
 
+[StructLayout(LayoutKind.Sequential, Size = 80)]
 public struct CArModelFiler
 {
 }
@@ -437,6 +439,10 @@ public unsafe struct CArLegacyLib
   public fixed char m_szKey[260];
 }
 
+/// <summary>
+/// A document scanner: a header and 18 float values (as its copy in Module1 covers).
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 80)]
 public struct CArDocScanner
 {
   public IntPtr m_vtbl;
