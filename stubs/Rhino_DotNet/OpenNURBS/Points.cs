@@ -125,9 +125,26 @@ namespace MIROZO.OpenNURBS
 
   public class IOn3dPoint
   {
-    public double x;
-    public double y;
-    public double z;
+    private double m_x, m_y, m_z;
+
+    /// <summary>The coordinates (properties: the host's other API reads them by reflection).</summary>
+    public double x
+    {
+      get { return m_x; }
+      set { m_x = value; }
+    }
+
+    public double y
+    {
+      get { return m_y; }
+      set { m_y = value; }
+    }
+
+    public double z
+    {
+      get { return m_z; }
+      set { m_z = value; }
+    }
 
     /// <summary>Orders by x, then y, then z: -1, 0 or 1.</summary>
     public int CompareTo(IOn3dPoint other)
@@ -250,9 +267,26 @@ namespace MIROZO.OpenNURBS
 
   public class IOn3dVector
   {
-    public double x;
-    public double y;
-    public double z;
+    private double m_x, m_y, m_z;
+
+    /// <summary>The coordinates (properties: the host's other API reads them by reflection).</summary>
+    public double x
+    {
+      get { return m_x; }
+      set { m_x = value; }
+    }
+
+    public double y
+    {
+      get { return m_y; }
+      set { m_y = value; }
+    }
+
+    public double z
+    {
+      get { return m_z; }
+      set { m_z = value; }
+    }
 
     /// <summary>Orders by x, then y, then z: -1, 0 or 1.</summary>
     public int CompareTo(IOn3dVector other)

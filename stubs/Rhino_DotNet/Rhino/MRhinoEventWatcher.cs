@@ -38,7 +38,7 @@ namespace MIROZO.Rhino
       delete,
       undelete,
       modify,
-      light_deleted
+      light_deleted = delete
     }
 
     public enum material_event
@@ -133,6 +133,11 @@ namespace MIROZO.Rhino
 
     private static readonly List<MRhinoEventWatcher> m_registered = new List<MRhinoEventWatcher>();
     private bool m_enabled;
+
+    static MRhinoEventWatcher()
+    {
+      HostEvents.Hook();
+    }
 
     /// <summary>Registers the watcher with the host; it is called once it is also enabled.</summary>
     public void Register()
