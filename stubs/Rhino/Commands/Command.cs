@@ -100,16 +100,7 @@ namespace Rhino.Commands
     internal static List<Command> RegisterAll(Assembly assembly, PlugIn plugIn)
     {
       var added = new List<Command>();
-      Type[] types;
-      try
-      {
-        types = assembly.GetTypes();
-      }
-      catch (ReflectionTypeLoadException e)
-      {
-        types = e.Types.Where(t => t != null).ToArray();
-      }
-      foreach (Type type in types)
+      foreach (Type type in Runtime.HostUtils.LoadableTypes(assembly))
       {
         if (type.IsAbstract || !typeof(Command).IsAssignableFrom(type))
           continue;
@@ -121,9 +112,9 @@ namespace Rhino.Commands
         {
           command = (Command)ctor.Invoke(null);
         }
-        catch (TargetInvocationException e)
+        catch (Exception e)
         {
-          RhinoApp.WriteLine("Unable to create command {0}: {1}", type.FullName, e.InnerException?.Message);
+          RhinoApp.WriteLine("Unable to create command {0}: {1}", type.FullName, (e.InnerException ?? e).Message);
           continue;
         }
         if (Register(command, plugIn))

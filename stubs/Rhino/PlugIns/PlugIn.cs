@@ -265,7 +265,7 @@ namespace Rhino.PlugIns
       Type type;
       try
       {
-        type = assembly.GetExportedTypes().FirstOrDefault(t => !t.IsAbstract && typeof(PlugIn).IsAssignableFrom(t));
+        type = Runtime.HostUtils.LoadableExportedTypes(assembly).FirstOrDefault(t => !t.IsAbstract && typeof(PlugIn).IsAssignableFrom(t));
       }
       catch (Exception e)
       {
@@ -273,7 +273,10 @@ namespace Rhino.PlugIns
         return LoadPlugInResult.ErrorUnknown;
       }
       if (type == null)
+      {
+        RhinoApp.WriteLine("{0} holds no plug-in class.", path);
         return LoadPlugInResult.ErrorNotDotNet;
+      }
       PlugIn loaded = g_plugins.FirstOrDefault(p => p.GetType() == type);
       if (loaded != null)
       {

@@ -327,7 +327,7 @@ namespace Rhino.Render
     // Registration: the content classes of a plug-in assembly, known by their type id.
     public static bool RegisterContent(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in assembly.GetExportedTypes())
+      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
       {
         if (type.IsAbstract || !typeof(RenderContent).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
           continue;

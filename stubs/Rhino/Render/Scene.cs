@@ -450,7 +450,7 @@ namespace Rhino.Render
 
     public static void RegisterProviders(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in assembly.GetExportedTypes())
+      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
       {
         if (type.IsAbstract || !typeof(CustomRenderMeshProvider).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
           continue;
@@ -586,7 +586,7 @@ namespace Rhino.Render
 
     public static void RegisterSerializers(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in assembly.GetExportedTypes())
+      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
         if (!type.IsAbstract && typeof(RenderContentSerializer).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
           g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
     }

@@ -16,6 +16,25 @@ namespace Rhino.Runtime
 
     public static bool RunningOnOSX => false;
 
+    // The types of a plug-in assembly that can be loaded here: those that need an assembly this host
+    // lacks (WPF under Mono, for one) are left out.
+    internal static Type[] LoadableTypes(System.Reflection.Assembly assembly)
+    {
+      try
+      {
+        return assembly.GetTypes();
+      }
+      catch (System.Reflection.ReflectionTypeLoadException e)
+      {
+        return Array.FindAll(e.Types, t => t != null);
+      }
+    }
+
+    internal static Type[] LoadableExportedTypes(System.Reflection.Assembly assembly)
+    {
+      return Array.FindAll(LoadableTypes(assembly), t => t.IsVisible);
+    }
+
     public static void ExceptionReport(Exception ex)
     {
       ExceptionReport(null, ex);

@@ -89,16 +89,7 @@ namespace Rhino.DocObjects.Custom
       {
         if (assembly.IsDynamic)
           continue;
-        Type[] types;
-        try
-        {
-          types = assembly.GetTypes();
-        }
-        catch (System.Reflection.ReflectionTypeLoadException e)
-        {
-          types = e.Types.Where(t => t != null).ToArray();
-        }
-        foreach (var type in types)
+        foreach (var type in Runtime.HostUtils.LoadableTypes(assembly))
           if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && ClassIdOf(type) == id)
             return type;
       }
