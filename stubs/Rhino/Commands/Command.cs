@@ -123,6 +123,12 @@ namespace Rhino.Commands
       return added;
     }
 
+    public static string LookupCommandName(Guid commandId, bool englishName)
+    {
+      Command command = g_commands.FirstOrDefault(c => c.Id == commandId);
+      return command == null ? null : englishName ? command.EnglishName : command.LocalName;
+    }
+
     internal static void Unregister(PlugIn plugIn)
     {
       g_commands.RemoveAll(c => c.PlugIn == plugIn);

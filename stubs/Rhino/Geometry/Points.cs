@@ -370,6 +370,7 @@ namespace Rhino.Geometry
     public static Vector3f operator -(Vector3f a) => new Vector3f(-a.X, -a.Y, -a.Z);
     public static float operator *(Vector3f a, Vector3f b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
     public static Vector3f operator *(Vector3f a, float t) => new Vector3f(a.X * t, a.Y * t, a.Z * t);
+    public static Vector3f operator *(Vector3f a, double t) => new Vector3f((float)(a.X * t), (float)(a.Y * t), (float)(a.Z * t));
     public static Vector3f operator *(float t, Vector3f a) => new Vector3f(a.X * t, a.Y * t, a.Z * t);
     public static bool operator ==(Vector3f a, Vector3f b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
     public static bool operator !=(Vector3f a, Vector3f b) => !(a == b);

@@ -227,7 +227,7 @@ namespace Rhino.Render
     }
   }
 
-  public class SimulatedTexture
+  public class SimulatedTexture : IDisposable
   {
     public enum ProjectionModes
     {
@@ -255,6 +255,10 @@ namespace Rhino.Render
     public double UnitsToMeters(RhinoDoc doc, double value)
     {
       return doc == null ? value : value * RhinoMath.UnitScale(doc.ModelUnitSystem, UnitSystem.Meters);
+    }
+
+    public void Dispose()
+    {
     }
 
     public Texture Texture()

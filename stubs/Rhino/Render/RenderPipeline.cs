@@ -301,11 +301,11 @@ namespace Rhino.Render
     readonly RunMode m_mode;
     readonly RenderPlugIn m_plugin;
     readonly Size m_size;
-    readonly Rhino.Render.RenderWindow.StandardChannels m_channels;
-    Rhino.Render.RenderWindow m_window;
+    readonly RenderWindow.StandardChannels m_channels;
+    RenderWindow m_window;
     RenderReturnCodes m_rc = RenderReturnCodes.Cancel;
 
-    protected RenderPipeline(RhinoDoc doc, RunMode mode, PlugIn plugin, Size sizeRendering, string caption, Rhino.Render.RenderWindow.StandardChannels channels, bool reuseRenderWindow, bool clearLastRendering)
+    protected RenderPipeline(RhinoDoc doc, RunMode mode, PlugIn plugin, Size sizeRendering, string caption, RenderWindow.StandardChannels channels, bool reuseRenderWindow, bool clearLastRendering)
     {
       m_doc = doc;
       m_mode = mode;
@@ -344,12 +344,12 @@ namespace Rhino.Render
 
     protected virtual bool RenderSceneWithNoMeshes() => true;
 
-    public Rhino.Render.RenderWindow GetRenderWindow()
+    public RenderWindow GetRenderWindow()
     {
       if (m_window == null)
       {
-        m_window = new Rhino.Render.RenderWindow(RenderSessionId, m_size, m_channels, m_plugin);
-        Rhino.Render.RenderWindow.SetLast(m_window);
+        m_window = new RenderWindow(RenderSessionId, m_size, m_channels, m_plugin);
+        RenderWindow.SetLast(m_window);
       }
       return m_window;
     }
@@ -393,7 +393,7 @@ namespace Rhino.Render
       return Run(() => OnRenderBeginQuiet(imageSize.IsEmpty ? m_size : imageSize));
     }
 
-    public RenderReturnCodes RenderWindow(RhinoView view, Rectangle rect, bool inWindow)
+    internal RenderReturnCodes RenderInWindow(RhinoView view, Rectangle rect)
     {
       return Run(() => OnRenderWindowBegin(view, rect));
     }
@@ -421,6 +421,16 @@ namespace Rhino.Render
 
     public virtual void Dispose()
     {
+    }
+  }
+
+  // Renders a region of a view into the render window. An extension, so that inside a pipeline class
+  // the name RenderWindow still means the render window type.
+  public static class RenderPipelineExtensions
+  {
+    public static RenderPipeline.RenderReturnCodes RenderWindow(this RenderPipeline pipeline, RhinoView view, Rectangle rect, bool inWindow)
+    {
+      return pipeline.RenderInWindow(view, rect);
     }
   }
 

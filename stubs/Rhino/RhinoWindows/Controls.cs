@@ -15,18 +15,21 @@ using Rhino.UI.Controls;
 
 namespace RhinoWindows.Controls
 {
-  // A WinForms control that carries a WPF element and its view model.
+  // A WinForms control that carries a WPF element and its view model. The element is kept in a field
+  // of type object, so that the control loads where WPF does not (Mono).
   public class WpfElementHostBase : System.Windows.Forms.UserControl
   {
+    readonly object m_element;
+
     public WpfElementHostBase(FrameworkElement element, INotifyPropertyChanged viewModel)
     {
-      FrameworkElement = element;
+      m_element = element;
       ViewModel = viewModel;
       if (element != null && viewModel != null)
         element.DataContext = viewModel;
     }
 
-    public FrameworkElement FrameworkElement { get; }
+    public FrameworkElement FrameworkElement => (FrameworkElement)m_element;
 
     public INotifyPropertyChanged ViewModel { get; }
 
@@ -41,6 +44,10 @@ namespace RhinoWindows.Controls
 
   public class WpfElementHost : WpfElementHostBase
   {
+    public WpfElementHost() : base(null, null)
+    {
+    }
+
     public WpfElementHost(FrameworkElement element, INotifyPropertyChanged viewModel) : base(element, viewModel)
     {
     }
