@@ -248,8 +248,9 @@ namespace MIROZO.Rhino
     /// <summary>Draws the dynamic feedback (a line from the base point).</summary>
     public virtual void DynamicDraw(IntPtr hdc, MRhinoViewport viewport, IOn3dPoint pt)
     {
-      if (null != m_base_point && null != viewport)
-        viewport.DisplayPipeline().DrawLine(m_base_point, pt);
+      MRhinoDisplayPipeline dp = null == viewport ? null : viewport.DisplayPipeline();
+      if (null != m_base_point && null != dp)
+        dp.DrawLine(m_base_point, pt);
     }
 
     /// <summary>
@@ -269,7 +270,7 @@ namespace MIROZO.Rhino
       System.Drawing.Point screen = System.Drawing.Point.Empty;
       OnMouseMove(vp, 0, m_point, screen);
       if (null != vp)
-        DynamicDraw(IntPtr.Zero, vp, m_point);
+        ConduitBridge.DrawOnce(m_view, (p, v) => DynamicDraw(IntPtr.Zero, v, m_point));
       OnMouseDown(vp, 0, m_point, screen);
       return rc;
     }

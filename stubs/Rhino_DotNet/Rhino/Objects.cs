@@ -425,12 +425,9 @@ namespace MIROZO.Rhino
       return true;
     }
 
-    /// <summary>The host attributes with this copy's fields written back.</summary>
-    internal ObjectAttributes ToHost()
+    /// <summary>The host attributes (an object's own are read only through this class).</summary>
+    internal virtual ObjectAttributes ToHost()
     {
-      m_attributes.ObjectColor = HostLink.ToHost(m_color);
-      m_attributes.LayerIndex = m_layer_index;
-      m_attributes.MaterialIndex = m_material_index;
       return m_attributes;
     }
   }
@@ -451,6 +448,15 @@ namespace MIROZO.Rhino
     internal MRhinoObjectAttributes(ObjectAttributes attributes)
       : base(attributes)
     {
+    }
+
+    /// <summary>The host attributes with this copy's fields written back.</summary>
+    internal override ObjectAttributes ToHost()
+    {
+      m_attributes.ObjectColor = HostLink.ToHost(m_color);
+      m_attributes.LayerIndex = m_layer_index;
+      m_attributes.MaterialIndex = m_material_index;
+      return m_attributes;
     }
 
     public void SetMaterialSource(IOn.object_material_source source)

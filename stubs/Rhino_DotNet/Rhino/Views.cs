@@ -389,6 +389,22 @@ namespace MIROZO.Rhino
   internal class ConduitBridge : DisplayConduit
   {
     private static ConduitBridge m_bridge;
+    private static Action<MRhinoDisplayPipeline, MRhinoViewport> m_dynamic;
+
+    /// <summary>Redraws the view with draw run after its objects (a getter's dynamic drawing).</summary>
+    internal static void DrawOnce(MRhinoView view, Action<MRhinoDisplayPipeline, MRhinoViewport> draw)
+    {
+      Enable();
+      m_dynamic = draw;
+      try
+      {
+        view.Redraw();
+      }
+      finally
+      {
+        m_dynamic = null;
+      }
+    }
 
     internal static void Enable()
     {
@@ -436,6 +452,7 @@ namespace MIROZO.Rhino
       MRhinoDisplayConduit.Run(pipeline, MSupportChannels.SC_DRAWOBJECT, null, Objects(e), MaterialOf);
       MRhinoDisplayConduit.Run(pipeline, MSupportChannels.SC_POSTDRAWOBJECTS, null, null, null);
       MRhinoDisplayConduit.Run(pipeline, MSupportChannels.SC_DRAWOVERLAY, null, null, null);
+      m_dynamic?.Invoke(pipeline, MRhinoViewport.Wrap(e.Viewport));
       MRhinoViewport.Wrap(e.Viewport).m_pipeline = null;
     }
   }
