@@ -7,9 +7,11 @@ namespace Flamingo
     IntPtr m_pointer;
     IntPtr m_attached_pointer;
 
-    internal abstract IntPtr NativeNew(IntPtr source);
-    internal abstract IntPtr NativeNewWithDoc(IntPtr pointerToDoc);
-    internal abstract void NativeDelete(IntPtr pointer);
+    // A wrapper overrides the ways it is created and deleted; one that is only ever attached to an
+    // object its document holds (the sun) creates and deletes nothing.
+    internal virtual IntPtr NativeNew(IntPtr source) { throw new NotImplementedException(); }
+    internal virtual IntPtr NativeNewWithDoc(IntPtr pointerToDoc) { throw new NotImplementedException(); }
+    internal virtual void NativeDelete(IntPtr pointer) { throw new NotImplementedException(); }
 
     /// <summary>
     /// The attached pointer takes precedence over the document, and the document over the copy

@@ -9,6 +9,7 @@ using Flamingo.Geometry;
 using Flamingo.Legacy;
 using Flamingo.Render;
 using Rhino;
+using Rhino.Collections;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;

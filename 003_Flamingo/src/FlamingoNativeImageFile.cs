@@ -715,7 +715,7 @@ namespace Flamingo
     /// </summary>
     /// <param name="color"></param>
     /// <returns>The converted Color4f object</returns>
-    public static Color4f ToColor4F(Color color)
+    public static Color4f ToColor4F(this Color color)
     {
       return new Color4f(color);
     }

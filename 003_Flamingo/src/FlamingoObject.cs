@@ -16,7 +16,8 @@ namespace Flamingo
     IntPtr m_const_pointer;
 
     internal abstract IntPtr NativeNew(IntPtr source);
-    internal abstract IntPtr NativeNewWithDoc(IntPtr pointerToDoc);
+    // Only wrappers created inside a document (plants) override this.
+    internal virtual IntPtr NativeNewWithDoc(IntPtr pointerToDoc) { throw new NotImplementedException(); }
     internal abstract void NativeDelete(IntPtr pointer);
 
     internal abstract void NativeToXmlString(IntPtr constPointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr outputString);

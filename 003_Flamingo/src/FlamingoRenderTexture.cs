@@ -334,7 +334,7 @@ namespace Flamingo
     public static bool GetBitmapFileNameDialog(IWin32Window parentWindowHandle, out string fileName)
     {
       // A null parent falls back to the main Rhino window.
-      var hWndParent = parentWindowHandle ?? Windows.MainRhinoWindow();
+      var hWndParent = parentWindowHandle ?? UI.Windows.MainRhinoWindow();
 
       fileName = RhinoGet.GetFileName(GetFileNameMode.OpenImage, string.Empty, Localization.LocalizeString("Bitmap Texture", 173), hWndParent);
 
@@ -363,7 +363,7 @@ namespace Flamingo
     public static bool GetTextureSetFileNamesDialog(IWin32Window parentWindowHandle, out string[] fileNames)
     {
       // A null parent falls back to the main Rhino window.
-      var hWndParent = parentWindowHandle ?? Windows.MainRhinoWindow();
+      var hWndParent = parentWindowHandle ?? UI.Windows.MainRhinoWindow();
 
       fileNames = FileDialog.GetTextureSetFileNames(hWndParent);
       // A null array means the dialog returned nothing. An empty array still counts as success.

@@ -85,7 +85,7 @@ namespace Flamingo
     /// Count is the next free slot, from 0 to 3, and advances only on success; returns false
     /// without side effects on bad arguments.
     /// </summary>
-    internal bool AddMaterialItem(FlamingoRenderTexture renderTexture, string fileName, ref int count, ref float tileWidth, ref float tileHeight, Rhino.Render.RenderContent.ChangeContexts changeContexts)
+    internal bool AddMaterialItem(FlamingoRenderTexture renderTexture, string fileName, ref int count, ref float tileWidth, ref float tileHeight, Rhino.Render.RenderContent.ChangeContexts changeContexts = Rhino.Render.RenderContent.ChangeContexts.UI)
     {
       // Rejects a null texture, a null or empty file name, or a slot number outside 0 to 3.
       if (null == renderTexture || string.IsNullOrEmpty(fileName) || count < 0 || count >= 4)

@@ -122,6 +122,7 @@ partial class UnsafeNativeMethods
 
     internal enum CArMaterial_PtrPos
     {
+      Invalid = -1,
       Root,
       Parent,
       PtrFirstChild,
@@ -129,12 +130,13 @@ partial class UnsafeNativeMethods
     }
 
     /// <summary>
-    /// Empty is -1, Marble to AngularBlend take 0 to 7, and Fractal is pinned at 11, so 8 to 10
-    /// belong to no member.
+    /// Empty (also Color, a plain colour leaf) is -1, Marble to AngularBlend take 0 to 7, Invalid
+    /// is 8 and Fractal is pinned at 11, so 9 and 10 belong to no member.
     /// </summary>
     internal enum ArMaterialNodeType
     {
       Empty = -1,
+      Color = Empty,
 
       Marble = 0,
       Granite,
@@ -144,6 +146,7 @@ partial class UnsafeNativeMethods
       Blend,
       ClearFinish,
       AngularBlend,
+      Invalid,
 
       Fractal = 11
     }
@@ -280,9 +283,9 @@ partial class UnsafeNativeMethods
 
     internal enum kHdrImageProjection
     {
-      UnKnown,
-      LightProbe,
-      EquiRectangular
+      kHdrImageFormatUnknown,
+      kHdrImageFormatLightProbe,
+      kHdrImageFormatEquiRectangular
     };
 
 

@@ -709,9 +709,9 @@ namespace Flamingo.DocObjects
       get
       {
         var e = UnsafeNativeMethods.CArMaterial_HighlightType(ConstPointer);
-        // A native value outside the Metallic..Plastic range is reported as Custom rather than
+        // A native value outside the Plastic..Metallic range is reported as Custom rather than
         // cast directly.
-        return (e >= (int)FlamingoMaterialHighlightType.Metallic && e <= (int)FlamingoMaterialHighlightType.Plastic) ? (FlamingoMaterialHighlightType)e : FlamingoMaterialHighlightType.Custom;
+        return (e >= (int)FlamingoMaterialHighlightType.Plastic && e <= (int)FlamingoMaterialHighlightType.Metallic) ? (FlamingoMaterialHighlightType)e : FlamingoMaterialHighlightType.Custom;
       }
       set { UnsafeNativeMethods.CArMaterial_SetHighlightType(NonConstPointer, (int)value); }
     }

@@ -13,7 +13,7 @@ using Rhino.Geometry;
 using Rhino.Input.Custom;
 using Rhino.Runtime;
 using Rhino.UI;
-using Flamingo.Settings;
+using static Flamingo.Settings;
 
 namespace Flamingo.Geometry
 {
@@ -250,7 +250,7 @@ namespace Flamingo.Geometry
 						{
 							// Success only if the file's last-write time differs from the one read
 							// before launch.
-							rc = File.GetLastWriteTime(normalizedInputInputFilename) != fileTimestamp ? Runtime.RunEditorSuccess.Success : Runtime.RunEditorSuccess.SuccessFileNotModified;
+							rc = File.GetLastWriteTime(normalizedInputInputFilename) != fileTimestamp ? Runtime.RunEditorSuccess.SuccessFileModified : Runtime.RunEditorSuccess.SuccessFileNotModified;
 						}
 					}
 				}

@@ -287,6 +287,33 @@ namespace Flamingo.Imaging
     public delegate bool BitIterator(int x, int y, int height, bool topDown, bool hasAlpha, ref byte r, ref byte g, ref byte b, ref byte a, object data);
 
     /// <summary>
+    /// Hands each pixel of the locked bits, row after row as they lie in memory, to the iterator,
+    /// which may change it; the iterator returning false stops the walk, and false is returned.
+    /// </summary>
+    public unsafe bool Iterate(BitIterator iterator, object data)
+    {
+      var bytes_per_pixel = BitsPerPixel / 8;
+      if (null == iterator || null == m_lock_bits || 0 == bytes_per_pixel)
+        return false;
+      var has_alpha = m_bitmap_data.PixelFormat == PixelFormat.Format32bppArgb || m_bitmap_data.PixelFormat == PixelFormat.Format32bppPArgb;
+      var height = m_bitmap_data.Height;
+      for (var y = 0; y < height; y++)
+      {
+        var row = m_lock_bits + y * m_bitmap_data.Stride;
+        for (var x = 0; x < m_bitmap_data.Width; x++)
+        {
+          var pixel = row + x * bytes_per_pixel;
+          byte alpha = bytes_per_pixel == 4 ? pixel[3] : (byte)255;
+          if (!iterator(x, y, height, TopDown, has_alpha, ref pixel[2], ref pixel[1], ref pixel[0], ref alpha, data))
+            return false;
+          if (bytes_per_pixel == 4)
+            pixel[3] = alpha;
+        }
+      }
+      return true;
+    }
+
+    /// <summary>
     /// Safe to call twice: the first call clears Bitmap, so later calls return at once.
     /// </summary>
     public unsafe void Dispose()

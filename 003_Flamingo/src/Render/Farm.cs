@@ -681,7 +681,7 @@ namespace Flamingo.Render
 
         // The default engine splits the image into horizontal slices. Other engines split the
         // render passes across tasks.
-        var result = (doc.RenderEngine == RenderEngine.Default)
+        var result = (doc.RenderEngine == (int)RenderEngine.Default)
           ? SliceAndSendJobUsingDefaultEngine(jobName, dataFile, jobFolder, prompt, view.Resolution)
           : SliceAndSendJobUsingNonDefaultEngine(jobName, dataFile, jobFolder, prompt);
 

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Flamingo.InteropWrappers.Rhino6SDK;
 using Flamingo.nXt.Common.Annotations;
-using Flamingo.Utilities;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
@@ -408,7 +407,7 @@ namespace Flamingo.ViewModel
     /// <summary>
     /// When a key is added twice, the first type and child slot are kept.
     /// </summary>
-    protected void AddFieldKey(string key, ModelField.FieldDataType fieldDataType, string childContentName)
+    protected void AddFieldKey(string key, ModelField.FieldDataType fieldDataType, string childContentName = null)
     {
       if (m_field_dictionary.ContainsKey(key)) return;
       m_field_dictionary.Add(key, new ModelField(fieldDataType, childContentName));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 
 namespace Flamingo.ViewModel {
@@ -7,8 +8,8 @@ namespace Flamingo.ViewModel {
     /// Raises the change notification only when the value actually changes. A null value is equal
     /// only to a null member.
     /// </summary>
-    protected bool SetProperty<T>(Expression<Func<T>> property, bool? value, ref bool? member) {
-      if (value == member)
+    protected bool SetProperty<T, TValue>(Expression<Func<T>> property, TValue value, ref TValue member) {
+      if (EqualityComparer<TValue>.Default.Equals(value, member))
         return false;
       member = value;
       RaisePropertyChanged(property);

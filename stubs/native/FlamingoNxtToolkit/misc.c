@@ -261,6 +261,13 @@ EXPORT void Interop_GetVersionString(const wch *file, void *holder)
   holder_set8(holder, version);
 }
 
+/* Windows' LoadLibraryEx, with which Runtime.LoadCDll loads the toolkit ahead of its first call:
+ * on Mono kernel32.dll maps to this library (Flamingo.nXt.Common.dll.config). */
+EXPORT void *LoadLibraryEx(const char *file, void *reserved, unsigned flags)
+{
+  return dlopen(file, RTLD_NOW | RTLD_GLOBAL);
+}
+
 /* ---------------------------------------------------------------- FPU and unset values */
 
 static fenv_t g_fpu[16];

@@ -17,6 +17,7 @@
 #include <pthread.h>
 #include <sys/stat.h>
 #include <sys/time.h>
+#include <dlfcn.h>
 
 #pragma GCC visibility push(hidden)   /* only the EXPORT entry points leave the library */
 

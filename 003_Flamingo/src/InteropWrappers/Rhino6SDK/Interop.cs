@@ -31,7 +31,7 @@ namespace Flamingo.InteropWrappers.Rhino6SDK
             }
         }
 
-        public static void InteropAddUserInterfaceSection(this RenderContent content, Type classType, string caption, string englishCaption, bool createExpanded, bool createVisible)
+        public static void InteropAddUserInterfaceSection(this RenderContent content, Type classType, string caption, string englishCaption, bool createExpanded = true, bool createVisible = true)
         {
             // classType must have a constructor taking (englishCaption, caption) in that order.
             // createExpanded and createVisible are not used.
@@ -44,7 +44,7 @@ namespace Flamingo.InteropWrappers.Rhino6SDK
             content.SimulateTexture(ref simulation, isForDataOnly ? RenderTexture.TextureGeneration.Skip : RenderTexture.TextureGeneration.Disallow, -1, null); // null_ok
         }
 
-        public static void InteropBeginChange(this RenderContent content, RenderContent.ChangeContexts changeContext)
+        public static void InteropBeginChange(this RenderContent content, RenderContent.ChangeContexts changeContext = RenderContent.ChangeContexts.UI)
         {
             content?.BeginChange(changeContext);
         }
@@ -73,12 +73,12 @@ namespace Flamingo.InteropWrappers.Rhino6SDK
             content?.SetChild(childContent, childSlotName);
         }
 
-        public static void SetField(this RenderContent content, string key, int value, RenderContent.ChangeContexts changeContext)
+        public static void SetField(this RenderContent content, string key, int value, RenderContent.ChangeContexts changeContext = RenderContent.ChangeContexts.UI)
         {
             content?.Fields.Set(key, value);
         }
 
-        public static void SetField(this RenderContent content, string key, float value, RenderContent.ChangeContexts changeContext)
+        public static void SetField(this RenderContent content, string key, float value, RenderContent.ChangeContexts changeContext = RenderContent.ChangeContexts.UI)
         {
             content?.Fields.Set(key, value);
         }
@@ -93,7 +93,7 @@ namespace Flamingo.InteropWrappers.Rhino6SDK
             content?.Fields.Set(key, value);
         }
 
-        public static void SetField(this RenderContent content, string key, bool value, RenderContent.ChangeContexts changeContext)
+        public static void SetField(this RenderContent content, string key, bool value, RenderContent.ChangeContexts changeContext = RenderContent.ChangeContexts.UI)
         {
             content?.Fields.Set(key, value);
         }
@@ -118,7 +118,7 @@ namespace Flamingo.InteropWrappers.Rhino6SDK
             content?.Fields.Set(key, value);
         }
 
-        public static void SetField(this RenderContent content, string key, Point2d value, RenderContent.ChangeContexts changeContext)
+        public static void SetField(this RenderContent content, string key, Point2d value, RenderContent.ChangeContexts changeContext = RenderContent.ChangeContexts.UI)
         {
             content?.Fields.Set(key, value);
         }

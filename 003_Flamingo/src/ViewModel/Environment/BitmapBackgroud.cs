@@ -1,6 +1,5 @@
 using Rhino.Render;
 using Rhino;
-using UI.Render.RDK.ViewModels;
 
 namespace Flamingo.ViewModel.Environment
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
-using Flamingo.Interop;
 using Flamingo.UI;
 using Rhino;
 using Rhino.Commands;
@@ -14,6 +13,8 @@ using Rhino.UI;
 using Rhino.UI.Controls;
 using Command=Rhino.Commands.Command;
 using SystemColors = System.Drawing.SystemColors;
+using Localization = Rhino.UI.Localization;
+using MessageBox = System.Windows.MessageBox;
 
 namespace Flamingo.ViewModel.Environment
 {

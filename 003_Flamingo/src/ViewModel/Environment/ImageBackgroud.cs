@@ -5,10 +5,6 @@ namespace Flamingo.ViewModel.Environment
     using System.IO;
     using System.Linq.Expressions;
 
-    using Flamingo.Model;
-    using Flamingo.Utilities;
-    using Flamingo.View;
-    using Flamingo.Rhino;
 
     using Rhino;
     using Rhino.DocObjects;
@@ -123,14 +119,14 @@ namespace Flamingo.ViewModel.Environment
             {
                 switch (field.Int)
                 {
-                    case (int)FlamingoRenderEnvironment.Projection.Planar:
-                        m_projection = (int)FlamingoRenderEnvironment.Projection.Planar;
+                    case (int)FlamingoBackgroundProjection.Planar:
+                        m_projection = (int)FlamingoBackgroundProjection.Planar;
                         break;
-                    case (int)FlamingoRenderEnvironment.Projection.Cylindrical:
-                        m_projection = (int)FlamingoRenderEnvironment.Projection.Cylindrical;
+                    case (int)FlamingoBackgroundProjection.Cylindrical:
+                        m_projection = (int)FlamingoBackgroundProjection.Cylindrical;
                         break;
-                    case (int)FlamingoRenderEnvironment.Projection.Spherical:
-                        m_projection = (int)FlamingoRenderEnvironment.Projection.Spherical;
+                    case (int)FlamingoBackgroundProjection.Spherical:
+                        m_projection = (int)FlamingoBackgroundProjection.Spherical;
                         break;
                 }
             }
@@ -191,14 +187,14 @@ namespace Flamingo.ViewModel.Environment
         {
             switch (m_projection)
             {
-                case (int)FlamingoRenderEnvironment.Projection.Planar:
+                case (int)FlamingoBackgroundProjection.Planar:
                     PlanarControlsVisibility = "Visible";
                     CylidricalControlsVisibility = "Collapsed";
                     SphericalControlsVisibility = "Collapsed";
                     CylindricalOrSphericalControlsVisibility = "Collapsed";
                     break;
 
-                case (int)FlamingoRenderEnvironment.Projection.Cylindrical:
+                case (int)FlamingoBackgroundProjection.Cylindrical:
                     PlanarControlsVisibility = "Collapsed";
                     CylidricalControlsVisibility = "Visible";
                     SphericalControlsVisibility = "Collapsed";
@@ -208,7 +204,7 @@ namespace Flamingo.ViewModel.Environment
                     IncludeAngleConeImage = true;
                     break;
 
-                case (int)FlamingoRenderEnvironment.Projection.Spherical:
+                case (int)FlamingoBackgroundProjection.Spherical:
                     PlanarControlsVisibility = "Collapsed";
                     CylidricalControlsVisibility = "Collapsed";
                     SphericalControlsVisibility = "Visible";
@@ -352,14 +348,14 @@ namespace Flamingo.ViewModel.Environment
                 int previous_projection = m_projection;
                 switch (value)
                 {
-                    case (int)FlamingoRenderEnvironment.Projection.Planar:
-                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoRenderEnvironment.Projection.Planar, int.MinValue, int.MaxValue);
+                    case (int)FlamingoBackgroundProjection.Planar:
+                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoBackgroundProjection.Planar, int.MinValue, int.MaxValue);
                         break;
-                    case (int)FlamingoRenderEnvironment.Projection.Cylindrical:
-                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoRenderEnvironment.Projection.Cylindrical, int.MinValue, int.MaxValue);
+                    case (int)FlamingoBackgroundProjection.Cylindrical:
+                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoBackgroundProjection.Cylindrical, int.MinValue, int.MaxValue);
                         break;
-                    case (int)FlamingoRenderEnvironment.Projection.Spherical:
-                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoRenderEnvironment.Projection.Spherical, int.MinValue, int.MaxValue);
+                    case (int)FlamingoBackgroundProjection.Spherical:
+                        SetFieldValue(FlamingoRenderEnvironment.Keys.Projection, () => this.SelectedProjectionIndex, ref m_projection, (int)FlamingoBackgroundProjection.Spherical, int.MinValue, int.MaxValue);
                         break;
                     default:
                         // Negative values reset the projection to -1 (none) and notify the UI.

@@ -3,6 +3,7 @@ using System.Linq.Expressions;
 using Rhino.Render;
 using Rhino.UI;
 using Rhino.UI.Controls;
+using Flamingo.Geometry;
 
 namespace Flamingo.ViewModel.Environment
 {

@@ -119,6 +119,7 @@ namespace Flamingo.ViewModel.MaterialEditor
 
         public enum ImageMapType
         {
+            Unknown = 0,
             Color = 1,
             Bump = 2,
             Normal = 3,
@@ -187,7 +188,7 @@ namespace Flamingo.ViewModel.MaterialEditor
         /// </summary>
         public void BuildToolTipString()
         {
-            ToolTip = FileName + Environment.NewLine + FullPath + Environment.NewLine + LinkStyle + Environment.NewLine + Resolution;
+            ToolTip = FileName + System.Environment.NewLine + FullPath + System.Environment.NewLine + LinkStyle + System.Environment.NewLine + Resolution;
         }
 
         Bitmap m_bitmap;

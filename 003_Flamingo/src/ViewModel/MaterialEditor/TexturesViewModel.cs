@@ -8,7 +8,6 @@ using Rhino.Render;
 //
 using Flamingo.DocObjects;
 //
-using Flamingo.View.MaterialEditor;
 
 namespace Flamingo.ViewModel.MaterialEditor
 {

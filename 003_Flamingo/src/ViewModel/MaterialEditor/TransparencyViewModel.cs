@@ -6,8 +6,6 @@ using Rhino.Render;
 
 namespace Flamingo.ViewModel.MaterialEditor
 {
-    using UI.Render.RDK.ViewModels;
-    using static Element;
 
     /// <summary>
     /// This view model binds the transparency, translucency, scattering, dispersion, glow and

@@ -10,7 +10,6 @@ using RhinoUI = Rhino.UI;
 using RhinoRenderTexture = Rhino.Render.RenderTexture;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
-using Flamingo.Serializable;
 using Flamingo.InteropWrappers.Rhino6SDK;
 
 namespace Flamingo.ViewModel.TextureEditor
@@ -625,7 +624,7 @@ namespace Flamingo.ViewModel.TextureEditor
     /// </summary>
     public float MaxTileSize
     {
-      get { return Convert.ToSingle((decimal.MaxValue)); }
+      get { return System.Convert.ToSingle((decimal.MaxValue)); }
     }
 
     /// <summary>

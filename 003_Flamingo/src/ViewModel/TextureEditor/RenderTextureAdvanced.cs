@@ -10,7 +10,7 @@ namespace Flamingo.ViewModel.TextureEditor
   /// <summary>
   /// An internal render texture specific class to deal with the advanced texture prop
   /// </summary>
-  internal class RenderTextureAdvanced : BaseContentViewModel<RenderTexture, FlamingoRenderTexture>
+  internal class RenderTextureAdvanced : BaseContentViewModel<Rhino.Render.RenderTexture, FlamingoRenderTexture>
   {
     /// <summary>
     /// View model for the advanced texture panel: offset, rotation and the per-channel switches
@@ -46,7 +46,7 @@ namespace Flamingo.ViewModel.TextureEditor
     /// Runs after the selection's field values are collected and pushes them into the backing
     /// fields, raising change notices so the panel redraws.
     /// </summary>
-    private void OnEndDisplayDataAdvanced(List<RenderTexture> contentList)
+    private void OnEndDisplayDataAdvanced(List<Rhino.Render.RenderTexture> contentList)
     {
       InitializeOffsetAndRotation();
       OnEndDisplayDataAdvancedBoolHelper<bool?, bool>(AdvancedField.BaseColorChannelEnabled, FlamingoRenderTexture.Keys.BaseColorChannelEnabled, () => BaseColorChannel, () => BaseColorChannelIsThreeState);

@@ -17,6 +17,7 @@ using Cursors = System.Windows.Input.Cursors;
 using FormsMessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using MediaStretch = System.Windows.Media.Stretch;
 using Point = System.Windows.Point;
+using Localization = Rhino.UI.Localization;
 
 namespace Flamingo.Windows.UserControls
 {

@@ -10,6 +10,7 @@ using System.Windows.Media.Imaging;
 using AppMessageBox = System.Windows.Forms.MessageBox;
 using AppMessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using AppMessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
+using Localization = Rhino.UI.Localization;
 
 namespace Flamingo.Windows.UserControls
 {

@@ -1,0 +1,24 @@
+using System;
+
+namespace Flamingo
+{
+  /// <summary>
+  /// How RenderModel.Initialize builds the scene and its view.
+  /// </summary>
+  [Flags]
+  public enum RenderModelFlags
+  {
+    None = 0,
+    UseActiveView = 1 << 0,
+    UseSpecifiedView = 1 << 1,
+    UseViewportSize = 1 << 2,
+    ManuallyAddMeshes = 1 << 3,
+    PreviewRender = 1 << 4,
+    RenderPreview = 1 << 5,
+    QuickRender = 1 << 6,
+    Quiet = 1 << 7,
+    Scripting = 1 << 8,
+    InWindow = 1 << 9,
+    AutomateRender = 1 << 10
+  }
+}
