@@ -16,10 +16,46 @@ namespace FlamingoNXtNet
     public class CFlamingoNXtArMaterials : IDisposable
     {
         /// <summary>
+        /// The material templates the editors tell apart, as the toolkit stores them in
+        /// MArMaterial.Template.
+        /// </summary>
+        public static class materialTemplates
+        {
+            public const int mtOpaqueDiffuse = (int)MArMaterial.kEditorTemplate.kTemplateFlat;
+            public const int mtMetal = (int)MArMaterial.kEditorTemplate.kTemplateMetal;
+            public const int mtTransparentGlass = (int)MArMaterial.kEditorTemplate.kTemplateGlass;
+            public const int mtTransparentPlastic = (int)MArMaterial.kEditorTemplate.kTemplatePlastic;
+            public const int mtTransparentClearFinish = (int)MArMaterial.kEditorTemplate.kTemplateClear;
+            public const int mtTextured = (int)MArMaterial.kEditorTemplate.kTemplateTextured;
+            public const int mtMarble = (int)MArMaterial.kEditorTemplate.kTemplateMarble;
+            public const int mtGranite = (int)MArMaterial.kEditorTemplate.kTemplateGranite;
+        }
+
+        /// <summary>
+        /// The templates that choose the material's editor: none (the advanced editor), the
+        /// texture set, the texture map and the glossy forms.
+        /// </summary>
+        public enum eFlamingoNXtTemplate
+        {
+            FLAMINGONXT_TEMPLATE_USA_BASIC = (int)MArMaterial.kEditorTemplate.kTemplateNone,
+            FLAMINGONXT_TEMPLATE_USA_TEXTUREMAP = (int)MArMaterial.kEditorTemplate.kTemplateTextured,
+            FLAMINGONXT_TEMPLATE_GLOSSY_METALLIC = (int)MArMaterial.kEditorTemplate.kTemplateGlossy,
+            FLAMINGONXT_TEMPLATE_TEXTURE_SET = (int)MArMaterial.kEditorTemplate.kTemplateTextureSet
+        }
+
+        /// <summary>
         /// Represents a single Flamingo nXt material
         /// </summary>
         public class CArMaterial : MArMaterial, ICArMaterial
         {
+            /// <summary>The highlight types the toolkit stores in HighlightType.</summary>
+            public static class EnumHilightType
+            {
+                public const int eHilightWhite = (int)MArMaterial.ArHighlightType.kWhite;
+                public const int eHilightMatchColor = (int)MArMaterial.ArHighlightType.kMetallic;
+                public const int eHilightCustom = (int)MArMaterial.ArHighlightType.kCustom;
+            }
+
             /// <summary>
             /// export as a ArMaterial include file
             /// </summary>

@@ -428,12 +428,12 @@ namespace FlamingoNXtNet
         return m_Range >= 0;
       }
 
-      private bool MyIterator(int _x, int _y, int height, bool top_down, bool has_alpha, ref byte _r, ref byte _g, ref byte _b, ref byte alpha, object data) 
+      private bool MyIterator(int _x, int _y, int height, bool top_down, bool has_alpha, out byte _r, out byte _g, out byte _b, out byte alpha, object data) 
       {
         int v = 0; 
         // The bitmap's rows can run top-down, so the row is flipped to match the render's row
         // order; on a 480-row bitmap, row 0 reads render row 479.
-        int y = TopDown ? m_Bitmap.Height - _y - 1 : _y;
+        int y = TopDown ? Bitmap.Height - _y - 1 : _y;
         if( m_View.PixelDistanceAndMaterial(_x, y, ref m_Dist, ref m_mat) > 0)
         {
           if (m_Dist >= 0)
@@ -463,9 +463,9 @@ namespace FlamingoNXtNet
         return m_View != null;
       }
 
-      private bool MyIterator(int _x, int _y, int height, bool top_down, bool has_alpha, ref byte _r, ref byte _g, ref byte _b, ref byte alpha, object data) 
+      private bool MyIterator(int _x, int _y, int height, bool top_down, bool has_alpha, out byte _r, out byte _g, out byte _b, out byte alpha, object data) 
       {
-        int y = TopDown ? m_Bitmap.Height - _y - 1 : _y;
+        int y = TopDown ? Bitmap.Height - _y - 1 : _y;
         int v = 255; 
         if( m_View.GetPixelColor(_x, y, ref m_Color))
         {

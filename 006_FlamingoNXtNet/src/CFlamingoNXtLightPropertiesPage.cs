@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using MIROZO.Rhino;
-using MIROZO.Render;
 using MIROZO.UI;
 
 namespace FlamingoNXtNet

@@ -10,7 +10,7 @@ using MIROZO.Rhino;
 using MIROZO.WinForms;
 using Rhino.UI;
 
-using FlamingoNXtNet.FlamingoNXtNetInteropServices;
+using FlamingoNXtNetInteropServices;
 using FlamingoNXtNet.EventWatchers;
 
 namespace FlamingoNXtNet

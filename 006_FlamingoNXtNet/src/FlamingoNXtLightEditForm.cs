@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using Flamingo.Interop;
 using MIROZO.Rhino;
 using MIROZO.OpenNURBS;
 using MIROZO.WinForms;
 using FlamingoNXtNet.UI;
-using kDistribution = ArNxtToolkit.MArLight.kDistribution;
+using kDistribution = TallaVel.MArLight.kDistribution;
 
 namespace FlamingoNXtNet
 {
@@ -187,7 +186,7 @@ namespace FlamingoNXtNet
       else
         SetWattsControlValue(watts);
   
-      if (lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.use_watts_from_file_field))
+      if (lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.brightness_from_file_field))
       {
         checkBoxFromFile.ThreeState = true;
         checkBoxFromFile.CheckState = CheckState.Indeterminate;
@@ -524,7 +523,7 @@ namespace FlamingoNXtNet
                   if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.watts_field)
                     && 0 < watts)
                     onLight.SetPowerWatts(watts);
-                  if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.use_watts_from_file_field))
+                  if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.brightness_from_file_field))
                   {
                     // Only the kUseWattsFromIESFile bit is set or cleared; all other flag bits are
                     // kept as they were.
@@ -623,7 +622,7 @@ namespace FlamingoNXtNet
                 if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.watts_field)
                   && 0 < watts)
                   arLight.Watts = watts;
-                if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.use_watts_from_file_field))
+                if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.brightness_from_file_field))
                 {
                   int dwFlags = arLight.Flags;
                   if (checkBoxFromFile.Checked)
@@ -735,7 +734,7 @@ namespace FlamingoNXtNet
     }
     private void checkBoxFromFile_CheckedChanged(object sender, EventArgs e)
     {
-      if (OnValueChanged(CFlamingoNXtArLightCompare.modify_field.use_watts_from_file_field))
+      if (OnValueChanged(CFlamingoNXtArLightCompare.modify_field.brightness_from_file_field))
         EnableControls();
     }
     private void checkBoxUseIESFile_CheckedChanged(object sender, EventArgs e)

@@ -343,7 +343,7 @@ namespace FlamingoNXtNet
                 if (!((null == m_CompareLightProps.Light) && (null == m_CompareLightProps.LightUserData)))
                 {
                     // ON
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.state))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.on_field))
                     {
                         checkBoxOn.ThreeState = true;
                         checkBoxOn.CheckState = CheckState.Indeterminate;
@@ -355,7 +355,7 @@ namespace FlamingoNXtNet
                     }
 
                     // Visible
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.visible))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.visible_field))
                     {
                         checkBoxVisible.ThreeState = true;
                         checkBoxVisible.CheckState = CheckState.Indeterminate;
@@ -367,13 +367,13 @@ namespace FlamingoNXtNet
                     }
 
                     // Name
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.name))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.name_field))
                         textBoxName.Text = m_sNameVaries;
                     else
                         textBoxName.Text = m_CompareLightProps.Name;
 
                     // Pattern
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.pattern))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.distribution_field))
                     {
                         comboBoxPattern.SelectedIndex = -1;
                     }
@@ -383,7 +383,7 @@ namespace FlamingoNXtNet
                     // Beam Angle
                     if (0 < SpotTotal) // Spot only
                     {
-                        if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.beam_angle))
+                        if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.beam_angle_field))
                         {
                             SetBeamAngleControlValue(0);
                         }
@@ -394,7 +394,7 @@ namespace FlamingoNXtNet
                     // Radius
                     if (0 < SpotlightCount) // no spotlight taged lights
                     {
-                        if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.radius))
+                        if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.radius_field))
                         {
                             SetRadiusControlValue(0);
                         }
@@ -409,7 +409,7 @@ namespace FlamingoNXtNet
                     if (watts <= 0)
                         watts = CFlamingoNXtArLight.DefalultWattsValue;
 
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.watts))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.watts_field))
                     {
                         SetWattsControlValue(0);
                     }
@@ -422,13 +422,13 @@ namespace FlamingoNXtNet
                     if( channel < 0 )
                         channel = 2;
 
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.channel))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.channel_field))
                         SetChannel(2);
                     else
                         SetChannel(channel);
 
                     // Brightness from file ( watts from file )
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.file))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.brightness_from_file_field))
                     {
                         checkBoxFromFile.ThreeState = true;
                         checkBoxFromFile.CheckState = CheckState.Indeterminate;
@@ -440,7 +440,7 @@ namespace FlamingoNXtNet
                     }
 
                     // Color
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.color))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.color_field))
                     {
                         buttonColor.Text = FlamingoNXtNet.UI.Localization.LocalizeString("Color (varies)", 354);
                         buttonColor.BackColor = System.Drawing.SystemColors.ButtonFace;
@@ -457,7 +457,7 @@ namespace FlamingoNXtNet
                     }
 
                     // Use object color ( color from object )
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.use_object_color))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.use_object_color_filed))
                     {
                         checkBoxColor.ThreeState = true;
                         checkBoxColor.CheckState = CheckState.Indeterminate;
@@ -469,7 +469,7 @@ namespace FlamingoNXtNet
                     }
 
                     // Use IES file
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.use_ies_file))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.use_ies_file_field))
                     {
                         checkBoxUseIESFile.ThreeState = true;
                         checkBoxUseIESFile.CheckState = CheckState.Indeterminate;
@@ -481,7 +481,7 @@ namespace FlamingoNXtNet
                     }
 
                     // File name
-                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.ies_file))
+                    if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.ies_file_field))
                         textBoxIESFile.Text = m_sFileNameVaries;
                     else
                         textBoxIESFile.Text = m_CompareLightProps.IESFile;
@@ -857,7 +857,7 @@ namespace FlamingoNXtNet
                                                     {
                                                         if (ud_mod.FlamingoNXtArLight.Beam <= 0)
                                                         {
-                                                            if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.field.beam_angle))
+                                                            if (m_CompareLightProps.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.beam_angle_field))
                                                                 ud_mod.FlamingoNXtArLight.Beam = (float)1;
                                                             else if ((0 < m_CompareLightProps.BeamAngle) && (180 > m_CompareLightProps.BeamAngle))
                                                                 ud_mod.FlamingoNXtArLight.Beam = (float)m_CompareLightProps.BeamAngle;

@@ -2,7 +2,7 @@ using Rhino.UI.Help;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CFlamingoNXtArMaterials;
+using static FlamingoNXtNet.CFlamingoNXtArMaterials;
 using MIROZO.WinForms;
 using MIROZO.OpenNURBS;
 using TallaVel;

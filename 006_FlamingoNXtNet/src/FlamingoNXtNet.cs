@@ -11,7 +11,6 @@ using System.Windows.Forms;
 
 
 
-using ArNxtToolkitDotNET;
 using FlamingoNXtSDK;
 
 using MIROZO.OpenNURBS;

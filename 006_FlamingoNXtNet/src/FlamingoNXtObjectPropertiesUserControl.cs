@@ -508,7 +508,7 @@ namespace FlamingoNXtNet
             // mapping channel. The search stops at the first object that has one.
             if (iTypeMapping == (int) MArMapping.kType.kTypeNone)
             {
-                trd_id id = Util.FlamingoNXt().FlamingoNXtID;
+                Guid id = Util.FlamingoNXt().FlamingoNXtID;
 
                 IOnMappingChannel mapping_channel = null;
                 for (int i = 0, count = m_object_list.Count; i < count && mapping_channel == null; i++)

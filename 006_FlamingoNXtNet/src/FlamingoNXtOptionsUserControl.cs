@@ -40,8 +40,6 @@ namespace FlamingoNXtNet
       Add(Localization.LocalizeString("Insert plants as meshes", 0), s => s.InsertPlantsAsMeshes, (s, b) => s.InsertPlantsAsMeshes = b);
       Add(Localization.LocalizeString("Check the material table when a material is added", 0), s => s.AuditMaterialTableOnAddMaterial, (s, b) => s.AuditMaterialTableOnAddMaterial = b);
       Add(Localization.LocalizeString("Render legacy materials", 0), s => s.RenderLegacyMaterials, (s, b) => s.RenderLegacyMaterials = b);
-      Add(Localization.LocalizeString("Embed material images", 0), s => s.EmbedMaterialImage, (s, b) => s.EmbedMaterialImage = b);
-      Add(Localization.LocalizeString("Link material images", 0), s => s.LinkMaterialImage, (s, b) => s.LinkMaterialImage = b);
       Show(Util.AppSettings);
     }
 

@@ -35,7 +35,7 @@ namespace FlamingoNXtNet
             string sTime = string.Empty, sDate = string.Empty, sPlatform;
             if (FlamingoNXtBuild.GetCompileDate(out sPlatform, out sDate, false, out sTime))
             {
-              Rhino.RhUtil.RhinoApp().Print(string.Format(FlamingoNXtNet.UI.Localization.LocalizeString("Checking web for updates to build {0}-{1}-{2}",743),sTime,sDate,sPlatform));
+              MIROZO.Rhino.RhUtil.RhinoApp().Print(string.Format(FlamingoNXtNet.UI.Localization.LocalizeString("Checking web for updates to build {0}-{1}-{2}",743),sTime,sDate,sPlatform));
             }
 
             // Opens the address with the shell's default handler for the URL.

@@ -127,7 +127,7 @@ namespace FlamingoNXtNet
 
         private void EnableColorBleedTrackBar(CFlamingoNXtArDoc doc)
         {
-            bool enableTrackBar = doc != null && doc.EngineAsRenderEngine == kFlamingoNXtRenderEngine.kFN2NDT_RenderEnhanced &&
+            bool enableTrackBar = doc != null && doc.EngineAsRenderEngine == CFlamingoNXtArDoc.RenderEngine.Path &&
                                     (doc.IndirectLightingOn > 0 || doc.LuminairesOn);
 
             this.labelColorBleed.Enabled = enableTrackBar;
@@ -144,7 +144,7 @@ namespace FlamingoNXtNet
 
                 if (doc != null)
                 {
-                    doc.Presets = kFlamingoNXtPresets.kCustomRendering;
+                    doc.Presets = (int)TallaVel.MArDoc.kPresets.kCustom;
                 }
             }
 

@@ -6,8 +6,6 @@ using System.Drawing;
 
 using MIROZO.OpenNURBS;
 using MIROZO.Rhino;
-using MIROZO.Render;
-using MIROZO.Render.Flamingo;
 using MIROZO.WinForms;
 using Rhino.UI.Help;
 

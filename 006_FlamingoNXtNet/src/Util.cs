@@ -748,7 +748,7 @@ namespace FlamingoNXtNet
     {
       azimuth = altitude = halfWidthAngle = halfHeightAngle = 0.0;
       CFlamingoNXtArDoc doc = ActiveDoc();
-      IOn3dmView view = doc == null ? null : doc.CalculateViewToRender();
+      IOn3dmView view = doc == null ? null : doc.ViewToRender(true);
       string caption = Localization.LocalizeString("Calculate View Angles Error", 14);
       if (view == null)
       {

@@ -1,6 +1,14 @@
 namespace FlamingoNXtNet.EventWatchers
 {
   /// <summary>
+  /// EventWatcher event args a handler can cancel; Cancel starts false.
+  /// </summary>
+  public class EventWatcherArgs : System.EventArgs
+  {
+    public bool Cancel { get; set; }
+  }
+
+  /// <summary>
   /// EventWatcher event args for event with an old and new value.
   /// </summary>
   public class EventWatcherArgs<T> : EventWatcherArgs

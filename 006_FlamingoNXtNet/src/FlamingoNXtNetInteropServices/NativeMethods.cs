@@ -7,6 +7,17 @@ namespace FlamingoNXtNetInteropServices
   /// <summary>A Windows hook procedure (SetWindowsHookEx).</summary>
   public delegate int HookProc(int nCode, int wParam, IntPtr lParam);
 
+  /// <summary>What a low-level keyboard hook receives (KBDLLHOOKSTRUCT).</summary>
+  [StructLayout(LayoutKind.Sequential)]
+  public struct KeyboardHookStruct
+  {
+    public int VirtualKeyCode;
+    public int ScanCode;
+    public int Flags;
+    public int Time;
+    public IntPtr ExtraInfo;
+  }
+
   /// <summary>
   /// The Windows API entry points, COM interfaces and constants the plug-in calls: the shell's
   /// folder browsing (shell32, shlwapi), window enabling and placement, mouse capture and the

@@ -10,7 +10,6 @@ using MIROZO.Rhino;
 using MIROZO.WinForms;
 
 using Rhino;
-using Rhino.UI;
 using Rhino.UI.Help;
 
 namespace FlamingoNXtNet.LicenseManager

@@ -34,6 +34,8 @@ namespace FlamingoNXtNet.Properties
     internal static Bitmap ViewThumbnailsHSLarge { get { return Blank(24, 24); } }
     internal static Bitmap EditCopy { get { return Blank(16, 16); } }
     internal static Bitmap Directory16x16 { get { return Blank(16, 16); } }
+    internal static Bitmap Directory48x48 { get { return Blank(48, 48); } }
+    internal static Bitmap File48x48 { get { return Blank(48, 48); } }
     internal static Bitmap File16x16 { get { return Blank(16, 16); } }
     internal static Bitmap Dropper { get { return Blank(16, 16); } }
     internal static Bitmap DropperDisabled { get { return Blank(16, 16); } }
