@@ -132,25 +132,19 @@ namespace MIROZO.Rhino
     /// <summary>Throws away the render meshes, then redraws.</summary>
     public void Regen()
     {
-      foreach (RhinoObject obj in m_doc.Objects)
+      foreach (RhinoObject obj in m_doc.Objects.All)
         obj.ClearMeshes();
       Redraw();
     }
 
     public MRhinoObject LookupObject(Guid id)
     {
-      RhinoObject obj = m_doc.Objects.Find(id);
-      if (null == obj)
-        obj = m_doc.Lights.FirstOrDefault(l => l.Id == id);
-      return IRhinoObject.Wrap(obj);
+      return IRhinoObject.Wrap(m_doc.Objects.Find(id));
     }
 
     public MRhinoObject LookupObjectByRuntimeSerialNumber(uint serial_number)
     {
-      RhinoObject obj = m_doc.Objects.Find(serial_number);
-      if (null == obj)
-        obj = m_doc.Lights.FirstOrDefault(l => l.RuntimeSerialNumber == serial_number);
-      return IRhinoObject.Wrap(obj);
+      return IRhinoObject.Wrap(m_doc.Objects.Find(serial_number));
     }
 
     internal IEnumerable<MRhinoObject> SelectedObjects()
@@ -475,7 +469,7 @@ namespace MIROZO.Rhino
     /// <summary>The mapping with this id used by an object of the document.</summary>
     public bool GetTextureMapping(ref Guid mapping_id, ref OnTextureMapping mapping)
     {
-      foreach (RhinoObject obj in m_doc.Objects)
+      foreach (RhinoObject obj in m_doc.Objects.All)
       {
         foreach (int channel in obj.GetTextureChannels())
         {

@@ -605,9 +605,7 @@ namespace MIROZO.Rhino
     {
       if (null == m_doc)
         return null;
-      List<RhinoObject> all = m_doc.m_doc.Objects.Cast<RhinoObject>().ToList();
-      all.AddRange(m_doc.m_doc.Lights.Cast<RhinoObject>());
-      m_it = all.Where(Accepts).ToList().GetEnumerator();
+      m_it = m_doc.m_doc.Objects.All.Where(Accepts).ToList().GetEnumerator();
       return Next();
     }
 
