@@ -65,6 +65,43 @@ namespace MIROZO.OpenNURBS
     }
   }
 
+  /// <summary>A growable list of ints.</summary>
+  public class Arrayint : IEnumerable<int>
+  {
+    private readonly List<int> m_a = new List<int>();
+
+    public int Count()
+    {
+      return m_a.Count;
+    }
+
+    public int this[int i]
+    {
+      get { return m_a[i]; }
+      set { m_a[i] = value; }
+    }
+
+    public void Append(int value)
+    {
+      m_a.Add(value);
+    }
+
+    public void Empty()
+    {
+      m_a.Clear();
+    }
+
+    public IEnumerator<int> GetEnumerator()
+    {
+      return m_a.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return m_a.GetEnumerator();
+    }
+  }
+
   public class IOn3dPointArray : OnArray<On3dPoint>
   {
     public On3dPoint this[int i]

@@ -34,7 +34,7 @@ namespace MIROZO.Rhino
     /// Lets the user pick layers of the active document: the given ones are checked at first; the
     /// checked ones come back. The dialog is a checked list box.
     /// </summary>
-    public static bool RhinoSelectMultipleLayersDialog(IWin32Window parent, string title, ref int[] layer_indices, bool bAllowMultiple, bool bShowReferenceLayers)
+    public static bool RhinoSelectMultipleLayersDialog(IWin32Window parent, string title, ref Arrayint layer_indices, bool bAllowMultiple, bool bShowReferenceLayers)
     {
       MRhinoDoc doc = RhinoApp().ActiveDoc();
       if (null == doc)
@@ -54,8 +54,10 @@ namespace MIROZO.Rhino
         }
         if (DialogResult.OK != form.ShowDialog(parent))
           return false;
-        layer_indices = list.CheckedItems.Cast<LayerItem>().Select(l => l.Index).ToArray();
-        return bAllowMultiple || layer_indices.Length <= 1;
+        layer_indices.Empty();
+        foreach (LayerItem item in list.CheckedItems)
+          layer_indices.Append(item.Index);
+        return bAllowMultiple || layer_indices.Count() <= 1;
       }
     }
 

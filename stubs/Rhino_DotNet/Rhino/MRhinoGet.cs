@@ -160,6 +160,10 @@ namespace MIROZO.Rhino
   public class MRhinoGetPoint : MRhinoGet
   {
     private Func<IOn3dPoint, On3dPoint> m_constraint;
+    private readonly On3dPointArray m_snap_points = new On3dPointArray();
+
+    /// <summary>How near (in pixels of the view) a point must come to a snap point to land on it.</summary>
+    private const double SnapRadius = 10.0;
     private On3dPoint m_base_point;
     private bool m_construction_plane;
 
@@ -178,6 +182,39 @@ namespace MIROZO.Rhino
     {
       if (null == m_base_point)
         m_base_point = new On3dPoint(start_point);
+    }
+
+    public void ClearSnapPoints()
+    {
+      m_snap_points.Empty();
+    }
+
+    public void AddSnapPoints(On3dPointArray points)
+    {
+      foreach (On3dPoint p in points)
+        m_snap_points.Append(p);
+    }
+
+    /// <summary>The snap point nearest point on the screen within SnapRadius pixels, else point.</summary>
+    private On3dPoint Snap(On3dPoint point)
+    {
+      if (null == m_view || 0 == m_snap_points.Count())
+        return point;
+      OnXform w2s = new OnXform();
+      m_view.ActiveViewport().VP().GetXform(IOn.coordinate_system.world_cs, IOn.coordinate_system.screen_cs, ref w2s);
+      On3dPoint s = w2s * point, best = point;
+      double dist = SnapRadius;
+      foreach (On3dPoint p in m_snap_points)
+      {
+        On3dPoint q = w2s * p;
+        double d = Math.Sqrt((q.x - s.x) * (q.x - s.x) + (q.y - s.y) * (q.y - s.y));
+        if (d <= dist)
+        {
+          dist = d;
+          best = new On3dPoint(p);
+        }
+      }
+      return best;
     }
 
     public void PermitObjectSnap(bool bPermit)
@@ -266,6 +303,7 @@ namespace MIROZO.Rhino
         m_point = m_constraint(m_point);
       else if (m_construction_plane && null != m_view)
         m_point = m_view.ActiveViewport().m_v.m_cplane.ClosestPointTo(m_point);
+      m_point = Snap(m_point);
       MRhinoViewport vp = null == m_view ? null : m_view.ActiveViewport();
       System.Drawing.Point screen = System.Drawing.Point.Empty;
       OnMouseMove(vp, 0, m_point, screen);
