@@ -61,7 +61,7 @@ namespace Rhino.DocObjects
 
   public class ObjectAttributes
   {
-    readonly Dictionary<string, string> m_user_strings = new Dictionary<string, string>();
+    Dictionary<string, string> m_user_strings = new Dictionary<string, string>();
     UserDataList m_user_data;
     Decals m_decals;
 
@@ -125,6 +125,7 @@ namespace Rhino.DocObjects
       var copy = (ObjectAttributes)MemberwiseClone();
       copy.m_user_data = null;
       copy.m_decals = null;
+      copy.m_user_strings = new Dictionary<string, string>();
       UserData.CopyTo(copy.UserData);
       foreach (var decal in Decals)
         copy.Decals.Add(decal);

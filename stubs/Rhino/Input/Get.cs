@@ -400,6 +400,23 @@ namespace Rhino.Input.Custom
       return m_string_result;
     }
 
+    double? m_default_number;
+    string m_default_string;
+
+    // An empty answer then gives this number.
+    public void SetDefaultNumber(double defaultNumber)
+    {
+      m_default_number = defaultNumber;
+      PromptDefault = defaultNumber.ToString(CultureInfo.InvariantCulture);
+    }
+
+    // An empty answer then gives this string.
+    public void SetDefaultString(string defaultValue)
+    {
+      m_default_string = defaultValue;
+      PromptDefault = defaultValue;
+    }
+
     // Reads one answer: an option (Name or Name=Value), nothing, a number, or what the derived
     // class makes of the text.
     protected GetResult ReadAnswer()
@@ -410,6 +427,16 @@ namespace Rhino.Input.Custom
       string text = RhinoApp.ReadInput(prompt, PromptDefault);
       if (text == null)
         return LastResult = GetResult.Cancel;
+      if (text.Length == 0 && m_default_number.HasValue)
+      {
+        m_number = m_default_number.Value;
+        return LastResult = GetResult.Number;
+      }
+      if (text.Length == 0 && m_default_string != null)
+      {
+        m_string_result = m_default_string;
+        return LastResult = GetResult.String;
+      }
       if (text.Length == 0)
         return LastResult = m_accept_nothing ? GetResult.Nothing : GetResult.Cancel;
       int equals = text.IndexOf('=');
@@ -583,10 +610,39 @@ namespace Rhino.Input.Custom
     public Point3d Point { get; }
   }
 
-  // A point typed as x,y,z.
+  // A point typed as x,y,z; with a constraint plane it is moved onto the plane.
   public class GetPoint : GetBaseClass
   {
     Point3d m_point = Point3d.Unset;
+    Point3d m_base_point = Point3d.Unset;
+    Plane? m_constraint;
+
+    public void SetBasePoint(Point3d basePoint, bool showDistanceInStatusBar)
+    {
+      m_base_point = basePoint;
+    }
+
+    public bool TryGetBasePoint(out Point3d basePoint)
+    {
+      basePoint = m_base_point;
+      return m_base_point.IsValid;
+    }
+
+    // The host draws a rubber band from the point while the user picks; typed points need none.
+    public void DrawLineFromPoint(Point3d startPoint, bool showDistanceInStatusBar)
+    {
+    }
+
+    public bool Constrain(Plane plane, bool allowElevator)
+    {
+      m_constraint = plane;
+      return plane.IsValid;
+    }
+
+    public void ClearConstraints()
+    {
+      m_constraint = null;
+    }
 
     public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
     public event EventHandler<GetPointMouseEventArgs> MouseMove;
@@ -626,6 +682,8 @@ namespace Rhino.Input.Custom
       Point3d point;
       if (!RhinoGet.TryParsePoint(text, out point))
         return GetResult.NoResult;
+      if (m_constraint.HasValue)
+        point = m_constraint.Value.ClosestPoint(point);
       m_point = point;
       OnMouseMove(new GetPointMouseEventArgs(point));
       return GetResult.Point;

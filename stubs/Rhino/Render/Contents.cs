@@ -22,6 +22,9 @@ namespace Rhino.Render
 
     public override RenderContentKind Kind => RenderContentKind.Material;
 
+    // The size of the preview geometry, in model units.
+    public double DefaultPreviewSize { get; set; } = 1.0;
+
     public virtual string TextureChildSlotName(StandardChildSlots slot)
     {
       switch (slot)

@@ -270,6 +270,17 @@ namespace Rhino.Render
       return true;
     }
 
+    public bool DeleteChild(string childSlotName, ChangeContexts changeContexts)
+    {
+      RenderContent child = FindChild(childSlotName);
+      if (child == null)
+        return false;
+      m_children.Remove(child);
+      child.Parent = null;
+      NotifyChanged();
+      return true;
+    }
+
     internal void OnFieldChanged(Field field)
     {
       ContentFieldChanged?.Invoke(this, new RenderContentFieldChangedEventArgs(this, field.Name, ChangeContexts.Program));

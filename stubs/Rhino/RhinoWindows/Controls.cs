@@ -53,6 +53,43 @@ namespace RhinoWindows.Controls
     }
   }
 
+  public class ColorButton : Button
+  {
+    public static readonly DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Color), typeof(ColorButton), new FrameworkPropertyMetadata(Colors.White, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+    public Color Color
+    {
+      get { return (Color)GetValue(ColorProperty); }
+      set { SetValue(ColorProperty, value); }
+    }
+  }
+
+  public class DecimalTextBox : TextBox
+  {
+    public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(DecimalTextBox), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
+
+    public double Value
+    {
+      get { return (double)GetValue(ValueProperty); }
+      set { SetValue(ValueProperty, value); }
+    }
+
+    static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      ((DecimalTextBox)d).Text = ((double)e.NewValue).ToString(CultureInfo.CurrentCulture);
+    }
+  }
+
+  public class LabelSeparator : Label
+  {
+  }
+}
+
+// The content editor's section hosts: in the namespace of the sections they are.
+namespace Rhino.UI.Controls
+{
+  using RhinoWindows.Controls;
+
   public class WpfCollapsibleSectionHost : WpfElementHost, ICollapsibleSection
   {
     readonly CollapsibleSectionViewModel m_view_model;
@@ -87,37 +124,6 @@ namespace RhinoWindows.Controls
     }
 
     public RenderContentCollection SelectedRenderContent => ViewModel.GetData(DataSource.ProviderIds.ContentSelection, false, false) as RenderContentCollection;
-  }
-
-  public class ColorButton : Button
-  {
-    public static readonly DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Color), typeof(ColorButton), new FrameworkPropertyMetadata(Colors.White, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-
-    public Color Color
-    {
-      get { return (Color)GetValue(ColorProperty); }
-      set { SetValue(ColorProperty, value); }
-    }
-  }
-
-  public class DecimalTextBox : TextBox
-  {
-    public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(DecimalTextBox), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
-
-    public double Value
-    {
-      get { return (double)GetValue(ValueProperty); }
-      set { SetValue(ValueProperty, value); }
-    }
-
-    static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-    {
-      ((DecimalTextBox)d).Text = ((double)e.NewValue).ToString(CultureInfo.CurrentCulture);
-    }
-  }
-
-  public class LabelSeparator : Label
-  {
   }
 }
 
