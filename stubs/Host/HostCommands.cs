@@ -54,6 +54,7 @@ namespace Host
       Add("Render", Render);
       Add("SaveRenderWindowAs", SaveRenderWindowAs);
       Add("ShowPanel", ShowPanel);
+      Add("ShowPage", ShowPage);
       Add("Exit", (doc, mode) =>
       {
         ExitRequested = true;
@@ -223,6 +224,54 @@ namespace Host
       if (!window.SaveRenderImageAs(path, false))
         return Result.Failure;
       RhinoApp.WriteLine("Saved the render window's image as {0}.", path);
+      return Result.Success;
+    }
+
+    // A page of the plug-ins' options, document properties (render options) or object properties
+    // (for the selected objects) by its title, shown in a window.
+    static Result ShowPage(RhinoDoc doc, RunMode mode)
+    {
+      var pages = new System.Collections.Generic.List<Tuple<string, Func<object>>>();
+      foreach (PlugIn plugin in PlugIn.LoadedPlugIns)
+      {
+        foreach (OptionsDialogPage page in plugin.GetOptionsPages())
+          pages.Add(Tuple.Create(page.EnglishPageTitle, (Func<object>)(() => page.OnActivate(true) ? page.PageControlAsObject : null)));
+        OptionsDialogPage render = (plugin as RenderPlugIn)?.GetRenderOptionsPage(doc);
+        if (render != null)
+          pages.Add(Tuple.Create(render.EnglishPageTitle, (Func<object>)(() => render.OnActivate(true) ? render.PageControlAsObject : null)));
+        foreach (ObjectPropertiesPage page in plugin.GetObjectPropertiesPages())
+        {
+          pages.Add(Tuple.Create(page.EnglishPageTitle, (Func<object>)(() =>
+          {
+            var args = new ObjectPropertiesPageEventArgs(page, doc, doc.Objects.GetSelectedObjects(true, false).ToArray());
+            if (!page.ShouldDisplay(args))
+              return null;
+            page.UpdatePage(args);
+            return page.PageControl;
+          })));
+        }
+      }
+      string title = null;
+      Result rc = RhinoGet.GetString("Page (" + string.Join(", ", pages.Select(p => p.Item1)) + ")", false, ref title);
+      if (rc != Result.Success)
+        return rc;
+      var found = pages.FirstOrDefault(p => string.Equals(p.Item1, title, StringComparison.OrdinalIgnoreCase));
+      if (found == null)
+      {
+        RhinoApp.WriteLine("No page named {0}.", title);
+        return Result.Failure;
+      }
+      var control = found.Item2() as System.Windows.Forms.Control;
+      if (control == null)
+      {
+        RhinoApp.WriteLine("Page {0} has nothing to show here.", title);
+        return Result.Failure;
+      }
+      control.Dock = System.Windows.Forms.DockStyle.Fill;
+      var window = new System.Windows.Forms.Form { Text = title, Width = 500, Height = 600 };
+      window.Controls.Add(control);
+      window.Show();
+      RhinoApp.WriteLine("Showing page {0}.", title);
       return Result.Success;
     }
 
