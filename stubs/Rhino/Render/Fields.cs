@@ -211,13 +211,14 @@ namespace Rhino.Render.Fields
       return null;
     }
 
-    // Sets the value of an existing field, converted to the field's type.
+    // Sets the value of a field, converted to the field's type; a field that is not there yet is added.
     void SetValue(string key, object value)
     {
       Field field = GetField(key);
       if (field == null)
-        throw new InvalidOperationException("No field named " + key);
-      field.SetValue(ConvertTo(value, field.ValueAsObject().GetType()));
+        AddField(key, value, key);
+      else
+        field.SetValue(ConvertTo(value, field.ValueAsObject().GetType()));
     }
 
     public void Set(string key, bool value) => SetValue(key, value);
