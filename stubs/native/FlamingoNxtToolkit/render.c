@@ -558,7 +558,7 @@ EXPORT u8bool CArView_ReadFile(void *p, const wch *file)
 }
 
 EXPORT void CArView_SetNotifyProc(notify_proc f) { g_notify = f; }
-EXPORT uint32_t CArView_Id(void *p) { return VD(p)->id; }
+EXPORT uint32_t CArView_Id(void *p) { return p ? VD(p)->id : 0; }   /* 0 once the view is deleted */
 EXPORT void *CArView_Doc(void *p) { return VD(p)->doc; }
 EXPORT int CArView_StartRaytracing(void *p) { return start(p, 0); }
 EXPORT int CArView_ResumeRaytracing(void *p) { return start(p, VD(p)->im.passes > 0); }
