@@ -277,16 +277,6 @@ namespace MIROZO.OpenNURBS
   public class OnMeshFace
   {
     public int[] vi = new int[4];
-
-    public bool IsTriangle()
-    {
-      return vi[2] == vi[3];
-    }
-
-    public bool IsQuad()
-    {
-      return vi[2] != vi[3];
-    }
   }
 
   public class ArrayOnMeshFace : OnArray<OnMeshFace>

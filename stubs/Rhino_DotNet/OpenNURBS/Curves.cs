@@ -133,20 +133,6 @@ namespace MIROZO.OpenNURBS
     public void Dispose()
     {
     }
-
-    public bool Flip()
-    {
-      On3dVector t = xaxis;
-      xaxis = yaxis;
-      yaxis = t;
-      zaxis.Reverse();
-      return true;
-    }
-
-    public static OnPlane World_xy
-    {
-      get { return new OnPlane(); }
-    }
   }
 
   public class IOnLine
@@ -237,11 +223,6 @@ namespace MIROZO.OpenNURBS
       return radius;
     }
 
-    public double Circumference()
-    {
-      return 2.0 * OnUtil.On_PI * Math.Abs(radius);
-    }
-
     public bool IsValid()
     {
       return radius > 0.0 && plane.IsValid();
@@ -250,13 +231,6 @@ namespace MIROZO.OpenNURBS
     public On3dPoint PointAt(double t)
     {
       return plane.PointAt(radius * Math.Cos(t), radius * Math.Sin(t));
-    }
-
-    public On3dVector TangentAt(double t)
-    {
-      On3dVector v = plane.yaxis * Math.Cos(t) - plane.xaxis * Math.Sin(t);
-      v.Unitize();
-      return v;
     }
 
     /// <summary>The angle in [0, 2pi) of the point's projection.</summary>
@@ -359,21 +333,6 @@ namespace MIROZO.OpenNURBS
       return m_angle.Length();
     }
 
-    public On3dPoint StartPoint()
-    {
-      return PointAt(m_angle.m_t0);
-    }
-
-    public On3dPoint EndPoint()
-    {
-      return PointAt(m_angle.m_t1);
-    }
-
-    public On3dPoint MidPoint()
-    {
-      return PointAt(m_angle.ParameterAt(0.5));
-    }
-
     public double Length()
     {
       return Math.Abs(AngleRadians() * radius);
@@ -426,12 +385,6 @@ namespace MIROZO.OpenNURBS
     public bool SetAngleRadians(double angle_radians)
     {
       m_angle = new OnInterval(m_angle.m_t0, m_angle.m_t0 + angle_radians);
-      return true;
-    }
-
-    public bool SetAngleIntervalRadians(OnInterval angle_radians)
-    {
-      m_angle = new OnInterval(angle_radians.m_t0, angle_radians.m_t1);
       return true;
     }
 
@@ -747,14 +700,6 @@ namespace MIROZO.OpenNURBS
       }
       Set(box.m_min, true);
       Set(box.m_max, true);
-      return true;
-    }
-
-    public bool IsPointIn(IOn3dPoint point)
-    {
-      for (int i = 0; i < 3; i++)
-        if (point[i] < m_min[i] || point[i] > m_max[i])
-          return false;
       return true;
     }
 

@@ -115,10 +115,9 @@ namespace MIROZO.OpenNURBS
     }
   }
 
+  /// <summary>Which part of an object (the stand-in's objects are picked whole).</summary>
   public class IOnCOMPONENT_INDEX
   {
-    public int m_type;
-    public int m_index = -1;
   }
 
   public class OnCOMPONENT_INDEX : IOnCOMPONENT_INDEX
@@ -142,11 +141,6 @@ namespace MIROZO.OpenNURBS
     public int FaceCount()
     {
       return m_F.Count();
-    }
-
-    public bool HasVertexNormals()
-    {
-      return m_N.Count() == m_V.Count() && 0 < m_N.Count();
     }
 
     public bool HasTextureCoordinates()

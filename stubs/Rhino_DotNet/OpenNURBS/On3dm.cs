@@ -62,11 +62,6 @@ namespace MIROZO.OpenNURBS
       return m_near;
     }
 
-    public double FrustumFar()
-    {
-      return m_far;
-    }
-
     public bool GetFrustum(ref double left, ref double right, ref double bottom, ref double top)
     {
       left = m_left;
@@ -429,16 +424,6 @@ namespace MIROZO.OpenNURBS
     public void SetRenderMaterialIndex(int index)
     {
       m_material_index = index;
-    }
-
-    public void SetColor(IOnColor color)
-    {
-      m_color = new OnColor(color);
-    }
-
-    public void SetVisible(bool bVisible)
-    {
-      m_bVisible = bVisible;
     }
   }
 

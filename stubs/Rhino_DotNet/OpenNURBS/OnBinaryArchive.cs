@@ -27,11 +27,6 @@ namespace MIROZO.OpenNURBS
         m_reader = new BinaryReader(stream);
     }
 
-    public bool Archive3dmVersion()
-    {
-      return true;
-    }
-
     private bool Write(Action<BinaryWriter> write)
     {
       if (null == m_writer)

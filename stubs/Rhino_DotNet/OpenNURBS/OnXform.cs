@@ -51,39 +51,6 @@ namespace MIROZO.OpenNURBS
       return r;
     }
 
-    public double Determinant()
-    {
-      double[,] a = (double[,])m.Clone();
-      double det = 1.0;
-      for (int c = 0; c < 4; c++)
-      {
-        int p = c;
-        for (int r = c + 1; r < 4; r++)
-          if (Math.Abs(a[r, c]) > Math.Abs(a[p, c]))
-            p = r;
-        if (0.0 == a[p, c])
-          return 0.0;
-        if (p != c)
-        {
-          for (int k = 0; k < 4; k++)
-          {
-            double t = a[p, k];
-            a[p, k] = a[c, k];
-            a[c, k] = t;
-          }
-          det = -det;
-        }
-        det *= a[c, c];
-        for (int r = c + 1; r < 4; r++)
-        {
-          double f = a[r, c] / a[c, c];
-          for (int k = c; k < 4; k++)
-            a[r, k] -= f * a[c, k];
-        }
-      }
-      return det;
-    }
-
     public static On3dPoint operator *(IOnXform xform, IOn3dPoint p)
     {
       double[] r = xform.Apply(p.x, p.y, p.z, 1.0);
@@ -147,11 +114,6 @@ namespace MIROZO.OpenNURBS
     {
       get { return m[row, column]; }
       set { m[row, column] = value; }
-    }
-
-    public void set_m_xform(int row, int column, double value)
-    {
-      m[row, column] = value;
     }
 
     public void Set(IOnXform xform)
@@ -354,17 +316,6 @@ namespace MIROZO.OpenNURBS
       }
       m = inv;
       return true;
-    }
-
-    public void Transpose()
-    {
-      for (int i = 0; i < 4; i++)
-        for (int j = i + 1; j < 4; j++)
-        {
-          double t = m[i, j];
-          m[i, j] = m[j, i];
-          m[j, i] = t;
-        }
     }
 
     public void Dispose()

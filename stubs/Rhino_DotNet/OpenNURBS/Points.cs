@@ -315,11 +315,6 @@ namespace MIROZO.OpenNURBS
       return OnUtil.ON_IsValid(x) && OnUtil.ON_IsValid(y) && OnUtil.ON_IsValid(z);
     }
 
-    public bool IsZero()
-    {
-      return 0.0 == x && 0.0 == y && 0.0 == z;
-    }
-
     public bool IsTiny(double tolerance)
     {
       return Math.Abs(x) <= tolerance && Math.Abs(y) <= tolerance && Math.Abs(z) <= tolerance;
@@ -349,12 +344,6 @@ namespace MIROZO.OpenNURBS
     public int IsParallelTo(IOn3dVector v)
     {
       return IsParallelTo(v, OnUtil.On_PI / 180.0);
-    }
-
-    public bool IsPerpendicularTo(IOn3dVector v)
-    {
-      double l = Length() * v.Length();
-      return l > 0.0 && Math.Abs(OnUtil.ON_DotProduct(this, v) / l) <= Math.Sin(OnUtil.On_PI / 180.0);
     }
 
     public static On3dVector operator +(IOn3dVector a, IOn3dVector b)

@@ -236,11 +236,6 @@ namespace MIROZO.OpenNURBS
       return m_watts;
     }
 
-    public double PowerLumens()
-    {
-      return m_watts * LumensPerWatt;
-    }
-
     public double SpotAngleRadians()
     {
       return m_spot_angle;
@@ -327,18 +322,6 @@ namespace MIROZO.OpenNURBS
     public bool SetDirection(IOn3dVector direction)
     {
       m_direction = new On3dVector(direction);
-      return true;
-    }
-
-    public bool SetLength(IOn3dVector length)
-    {
-      m_length = new On3dVector(length);
-      return true;
-    }
-
-    public bool SetWidth(IOn3dVector width)
-    {
-      m_width = new On3dVector(width);
       return true;
     }
 
@@ -468,15 +451,6 @@ namespace MIROZO.OpenNURBS
       return m_transparency;
     }
 
-    /// <summary>The index of the first texture of this type (and file, if given), or -1.</summary>
-    public int FindTexture(string filename, IOnTexture.TYPE type)
-    {
-      for (int i = 0; i < m_textures.Count(); i++)
-        if (m_textures[i].m_type == type && (null == filename || string.Equals(filename, m_textures[i].m_filename, StringComparison.OrdinalIgnoreCase)))
-          return i;
-      return -1;
-    }
-
     public bool GetUserString(string key, ref string value)
     {
       return m_user_strings.GetUserString(key, ref value);
@@ -511,29 +485,9 @@ namespace MIROZO.OpenNURBS
       material.CopyUserDataTo(this);
     }
 
-    public void SetMaterialName(string name)
-    {
-      m_material_name = name ?? string.Empty;
-    }
-
     public void SetDiffuse(IOnColor color)
     {
       m_diffuse = new OnColor(color);
-    }
-
-    public void SetSpecular(IOnColor color)
-    {
-      m_specular = new OnColor(color);
-    }
-
-    public void SetShine(double shine)
-    {
-      m_shine = Math.Max(0.0, Math.Min(MaxShine(), shine));
-    }
-
-    public void SetTransparency(double transparency)
-    {
-      m_transparency = Math.Max(0.0, Math.Min(1.0, transparency));
     }
 
     public bool SetUserString(string key, string value)

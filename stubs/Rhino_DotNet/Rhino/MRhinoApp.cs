@@ -93,7 +93,6 @@ namespace MIROZO.Rhino
     /// <summary>The language of the host's user interface (a Windows locale id).</summary>
     public uint m_language_identifier = (uint)System.Globalization.CultureInfo.CurrentUICulture.LCID;
     internal bool m_grid_snap;
-    internal double m_grid_snap_spacing = 1.0;
 
     public OnColor ActiveLayerColor()
     {

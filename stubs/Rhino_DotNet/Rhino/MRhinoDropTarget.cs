@@ -58,19 +58,9 @@ namespace MIROZO.Rhino
       m_deselect_all_on_drag = bEnable;
     }
 
-    internal static MRhinoDropTarget[] Targets
-    {
-      get { return m_targets.ToArray(); }
-    }
-
     protected void SetDragImageIndex(int index)
     {
       m_drag_image_index = index;
-    }
-
-    public int DragImageIndex()
-    {
-      return m_drag_image_index;
     }
 
     public virtual bool SupportDataObject(DataObject data)

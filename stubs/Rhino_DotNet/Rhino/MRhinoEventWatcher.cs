@@ -147,11 +147,6 @@ namespace MIROZO.Rhino
       HostEvents.Hook();
     }
 
-    public void UnRegister()
-    {
-      m_registered.Remove(this);
-    }
-
     public void Enable(bool bEnable = true)
     {
       m_enabled = bEnable;
@@ -160,11 +155,6 @@ namespace MIROZO.Rhino
     public bool IsEnabled()
     {
       return m_enabled;
-    }
-
-    public bool IsRegistered()
-    {
-      return m_registered.Contains(this);
     }
 
     public virtual void OnCloseRhino(ref MRhinoApp app)

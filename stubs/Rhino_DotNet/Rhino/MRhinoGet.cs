@@ -89,11 +89,6 @@ namespace MIROZO.Rhino
       return m_options.Count;
     }
 
-    public void ClearCommandOptions()
-    {
-      m_options.Clear();
-    }
-
     public IRhinoGet.result GetResult()
     {
       return m_result;
@@ -317,18 +312,11 @@ namespace MIROZO.Rhino
   public class MRhinoGetObject : MRhinoGet
   {
     private readonly List<MRhinoObjRef> m_objects = new List<MRhinoObjRef>();
-    private IOn.object_type m_filter;
-
-    public void SetGeometryFilter(IOn.object_type filter)
-    {
-      m_filter = filter;
-    }
 
     /// <summary>Which objects may be picked; the default takes any visible, undeleted object.</summary>
     public virtual bool CustomGeometryFilter(IRhinoObject rh_object, IOnGeometry geometry, OnCOMPONENT_INDEX component_index)
     {
-      return null != rh_object && !rh_object.IsDeleted() && rh_object.IsVisible() &&
-        (0 == m_filter || 0 != (m_filter & rh_object.ObjectType()));
+      return null != rh_object && !rh_object.IsDeleted() && rh_object.IsVisible();
     }
 
     /// <summary>

@@ -326,7 +326,6 @@ namespace MIROZO.Rhino
   public class OnClippingPlane
   {
     public OnPlane m_plane = new OnPlane();
-    public List<Guid> m_viewport_ids = new List<Guid>();
   }
 
   public class MRhinoClippingPlaneObject : MRhinoObject

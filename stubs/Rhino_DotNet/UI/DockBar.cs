@@ -51,11 +51,6 @@ namespace MIROZO.UI
       return m_id;
     }
 
-    public string DockBarName()
-    {
-      return m_name;
-    }
-
     public Control Control()
     {
       return m_control;
@@ -111,20 +106,6 @@ namespace MIROZO.UI
     public static MRhinoUiDockBar FindDockBar(Guid id)
     {
       return m_bars.Find(b => b.DockBarID() == id);
-    }
-
-    public static bool ShowDockBar(Guid id, bool bShow)
-    {
-      MRhinoUiDockBar bar = FindDockBar(id);
-      if (null == bar)
-        return false;
-      bar.Show(bShow);
-      return true;
-    }
-
-    public static MRhinoUiDockBar[] DockBars()
-    {
-      return m_bars.ToArray();
     }
   }
 }
