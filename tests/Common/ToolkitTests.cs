@@ -1,0 +1,81 @@
+using System;
+using System.Drawing;
+using System.Threading;
+using Flamingo.DocObjects;
+using Flamingo.Geometry;
+using Rhino.Collections;
+using Rhino.Display;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Flamingo.Tests.Common
+{
+  /// <summary>
+  /// The library's document and view, through the native toolkit stand-in.
+  /// </summary>
+  public class ToolkitTests
+  {
+    [Fact]
+    public void DocumentWithMaterialAndLightReadsBackEqual()
+    {
+      var doc = FlamingoDoc.CreateTemporaryDoc();
+      using (var material = new FlamingoMaterial())
+      {
+        material.Name = "Red";
+        material.Color = new Color4f(1f, 0f, 0f, 1f);
+        Assert.Equal(0, doc.AddRenderTimeMaterial(material));
+      }
+      using (var light = new FlamingoPointLight())
+      {
+        light.Location = new Point3f(1f, 2f, 3f);
+        Assert.Equal(0, doc.AddLight(light));
+      }
+      var dictionary = new ArchivableDictionary();
+      doc.Write(dictionary);
+
+      var read = FlamingoDoc.CreateTemporaryDoc();
+      read.Read(dictionary);
+
+      Assert.True(read.DocumentRead);
+      Assert.Equal(1, read.NumberOfMaterials);
+      Assert.Equal(1, read.NumberOfLights);
+      Assert.Equal(doc.ToByteArray(), read.ToByteArray());
+    }
+
+    [Fact]
+    public void ViewRendersTheSceneUntilItsPassLimit()
+    {
+      var doc = FlamingoDoc.CreateTemporaryDoc();
+      var mesh = doc.NewMesh();
+      mesh.Begin(4);
+      var normal = new Vector3f(0f, 0f, 1f);
+      var uv = new Point2f(0f, 0f);
+      var tangent = new Point3f(0f, 0f, 0f);
+      var corners = new[] { new Point3f(-1f, -1f, 0f), new Point3f(1f, -1f, 0f), new Point3f(1f, 1f, 0f), new Point3f(-1f, 1f, 0f) };
+      for (var i = 0; i < corners.Length; i++)
+        mesh.AddVertex(i, ref corners[i], ref normal, ref uv, ref uv, ref tangent);
+      var face = new MeshFace(0, 1, 2, 3);
+      mesh.AddFace(ref face);
+      mesh.End();
+      mesh.SetMaterialColor(new Color4f(0f, 1f, 0f, 1f));
+
+      var view = new FlamingoView(doc) { Resolution = new Size(64, 48), MaxPasses = 2 };
+      view.SetGeneralPurposePerspectiveCamera(new Point3f(0f, 0f, 5f), new Vector3f(0f, 0f, -1f), new Vector3f(0f, 1f, 0f), 1f, -0.4f, 0.4f, -0.3f, 0.3f);
+      var done = new ManualResetEvent(false);
+      view.OnNotify += e => { if (e.Action == FlamingoViewNotifyAction.Done) done.Set(); };
+
+      Assert.True(view.StartRaytracing() > 0);
+      Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)));
+      while (view.IsRaytracing)
+        Thread.Sleep(10);
+
+      Assert.Equal(2, view.Pass);
+      using (var bitmap = view.ToBitmap(false))
+      {
+        var middle = bitmap.GetPixel(32, 24);
+        Assert.True(middle.G > 0 && middle.R == 0);
+        Assert.Equal(Color.FromArgb(255, 0, 0, 0), bitmap.GetPixel(0, 0));
+      }
+    }
+  }
+}
