@@ -240,8 +240,8 @@ namespace MIROZO.OpenNURBS
       ChangeBasis(plane1, plane0);
     }
 
-    /// <summary>Changes coordinates from plane0's frame into plane1's frame... as the world point of
-    /// plane1.origin + x * plane1.xaxis + ... for a point with coordinates x, y, z in plane0.</summary>
+    /// <summary>A point with coordinates (x, y, z) in plane0's frame goes to plane1.origin + x * plane1.xaxis
+    /// + y * plane1.yaxis + z * plane1.zaxis (with plane1 the world plane: world to plane0 coordinates).</summary>
     public bool ChangeBasis(IOnPlane plane1, IOnPlane plane0)
     {
       OnXform from0 = new OnXform(), to1 = new OnXform();
