@@ -830,7 +830,7 @@ internal unsafe partial class Module1
   /// Reads the first material named pName from the material library file pLib (a material is an ArMaterial
   /// element whose Name is pName).
   /// </summary>
-  static int ReadLibraryMaterial(char* pLib, char* pName, CArMaterial* material)
+  internal static int ReadLibraryMaterial(char* pLib, char* pName, CArMaterial* material)
   {
     material->Construct();
     CArXmlReader reader;
@@ -898,7 +898,7 @@ internal unsafe partial class Module1
       s->m_fBgHdrIntensity[i] = 1f;
       s->m_fBgHdrSaturation[i] = 1f;
     }
-    for (int i = 0; i < 32; i++)
+    for (int i = 0; i < 48; i++)
     {
       s->m_fBackgroundColor[i] = 1f;
     }

@@ -48,6 +48,8 @@ internal static unsafe class ArNxtToolkitApi
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern long ArDoc_RaysCast(CArDoc* doc);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern int ArDoc_MakePlant(CArDoc* doc, CArPlant* plant, float* defValues, int count);
+  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern char* ArDoc_GetString(CArDoc* doc, int kind, int which);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void ArDoc_SetString(CArDoc* doc, int kind, int which, char* value);
@@ -107,6 +109,8 @@ internal static unsafe class ArNxtToolkitApi
   internal static extern void ArView_SetFloat(CArView* view, int which, float value);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int ArView_Display(CArView* view, byte* bits, int width, int height, int linelen, int bitmapType, int alphaOnly);
+  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern int ArView_WriteNativeFile(CArView* view, char* fileName);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int ArView_RawPixel(CArView* view, int x, int y, float* alpha, float* rgb);
 

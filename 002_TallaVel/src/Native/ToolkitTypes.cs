@@ -50,7 +50,7 @@ public struct CArTempFolder
 /// name at 24); the scene itself (meshes, materials, lights, background file names) is kept by the toolkit behind
 /// m_pScene; the settings from 1088 on are read and written here only.
 /// </summary>
-[StructLayout(LayoutKind.Explicit, Size = 1728)]
+[StructLayout(LayoutKind.Explicit, Size = 1792)]
 public unsafe struct CArDoc
 {
   [FieldOffset(4)] public int m_iEngine;
@@ -104,11 +104,11 @@ public unsafe struct CArDocSettings
   public float m_fColorBleed;
   public int m_iMaxPass;
   public float m_fSkylightSaturation;
-  // Per background (kWhich: visible, reflected, refracted, lighting).
+  // Per background (kWhich: visible, reflected, refracted, lighting); three colours each (bottom, middle, top).
   public fixed int m_iBackgroundType[4];
   public fixed float m_fBgMultiplier[4];
   public fixed int m_iBackgroundColorType[4];
-  public fixed float m_fBackgroundColor[32];
+  public fixed float m_fBackgroundColor[48];
   public fixed float m_fGradientAngle[8];
   public fixed int m_bUseBackgroundImage[4];
   public fixed int m_iBackgroundProjection[4];
@@ -127,14 +127,14 @@ public unsafe struct CArDocSettings
 }
 
 /// <summary>
-/// The document with its call-native flag (1728) and the handle of its managed wrapper (1736).
+/// The document with its call-native flag (1792) and the handle of its managed wrapper (1800).
 /// </summary>
-[StructLayout(LayoutKind.Explicit, Size = 1744)]
+[StructLayout(LayoutKind.Explicit, Size = 1808)]
 public struct CNativeArDoc
 {
   [FieldOffset(0)] public CArDoc m_Base;
-  [FieldOffset(1728)] public byte m_bCallNative;
-  [FieldOffset(1736)] public IntPtr m_hOwner;
+  [FieldOffset(1792)] public byte m_bCallNative;
+  [FieldOffset(1800)] public IntPtr m_hOwner;
 }
 
 /// <summary>

@@ -142,7 +142,7 @@ namespace TallaVel
       set { Mutable("MonteCarloReflectionsOn")->m_Settings.m_bMonteCarloReflectionsOn = value ? 1 : 0; }
     }
 
-    public unsafe bool SunOn
+    public virtual unsafe bool SunOn
     {
       get { return m_cptr->m_Settings.m_bSunOn != 0; }
       set { Mutable("SunOn")->m_Settings.m_bSunOn = value ? 1 : 0; }
@@ -467,17 +467,20 @@ namespace TallaVel
         ptr->m_Settings.m_fBgImageAngle[2 * iWhich + iIndex] = value;
       }
     }
+    /// <summary>
+    /// Colour Index (V4RtKernel.BACKGROUNDCOLORINDEX: bottom, middle, top) of background iWhich (kWhich).
+    /// </summary>
     public unsafe void GetBackgroundColor(ref ArNxtColor color, int Index, int iWhich)
     {
-      int i = 2 * iWhich + Index;
-      color = InRange(i, 8) ? *(ArNxtColor*)(m_cptr->m_Settings.m_fBackgroundColor + 4 * i) : default(ArNxtColor);
+      int i = 3 * iWhich + Index;
+      color = InRange(Index, 3) && InRange(i, 12) ? *(ArNxtColor*)(m_cptr->m_Settings.m_fBackgroundColor + 4 * i) : default(ArNxtColor);
     }
 
-    public unsafe void SetBackgroundColor(ArNxtColor color, int Index, int iWhich)
+    public unsafe void SetBackgroundColor(ref ArNxtColor color, int Index, int iWhich)
     {
       CArDoc* ptr = Mutable("SetBackgroundColor");
-      int i = 2 * iWhich + Index;
-      if (InRange(i, 8))
+      int i = 3 * iWhich + Index;
+      if (InRange(Index, 3) && InRange(i, 12))
       {
         *(ArNxtColor*)(ptr->m_Settings.m_fBackgroundColor + 4 * i) = color;
       }
@@ -536,13 +539,13 @@ namespace TallaVel
       }
     }
 
-    public unsafe int NumLights
+    public unsafe int NumLights()
     {
-      get { return ArNxtToolkitApi.ArDoc_NumLights(m_cptr); }
+      return ArNxtToolkitApi.ArDoc_NumLights(m_cptr);
     }
 
     /// <summary>
-    /// Light iIndex of the scene, borrowed from the document; null outside 0 to NumLights - 1.
+    /// Light iIndex of the scene, borrowed from the document; null outside 0 to NumLights() - 1.
     /// </summary>
     public unsafe MArLight Light(int iIndex)
     {

@@ -8,7 +8,7 @@ namespace TallaVel
     /// Wraps a native registry checker. It uses the same const/writable pointer and ownership rules
     /// as the licence wrapper.
     /// </summary>
-    public class MCheckV2Registry : ICheckV2Registry, IDisposable
+    public partial class MCheckV2Registry : ICheckV2Registry, IDisposable
     {
         internal unsafe CCheckV2Registry* m_ptr;
         internal unsafe CCheckV2Registry* m_cptr;

@@ -32,7 +32,7 @@ namespace TallaVel
     /// The full path of the file sName: as given when it exists, else found in the toolkit's texture path. Null
     /// when it is nowhere.
     /// </summary>
-    public unsafe string FindFile(string sName)
+    public virtual unsafe string FindFile(string sName)
     {
       char* result = stackalloc char[1024];
       fixed (char* name = sName)

@@ -49,7 +49,7 @@ namespace TallaVel
       int passes = 1;
       if (null != doc)
       {
-        ArNxtToolkitApi.ArView_SetBackground(ptr, doc->m_Settings.m_fBackgroundColor + 4 * 2 * (int)MArDoc.kWhich.kBgVisible);
+        ArNxtToolkitApi.ArView_SetBackground(ptr, doc->m_Settings.m_fBackgroundColor + 4 * 3 * (int)MArDoc.kWhich.kBgVisible);
         passes = Math.Max(1, doc->m_Settings.m_iMaxPass);
       }
       return ArNxtToolkitApi.ArView_StartRaytracing(ptr, m_notify.m_ptr, passes);

@@ -48,13 +48,13 @@ typedef struct {
   uint8_t reserved[512];
   int32_t glowChannel, skyChannel, numLightingChannels;
   struct ArScene* scene;
-  uint8_t settings[640]; /* read and written by the assembly only */
+  uint8_t settings[704]; /* read and written by the assembly only */
 } CArDoc;
 CHECK(CArDoc, presets, 16); CHECK(CArDoc, hdrFilename, 24); CHECK(CArDoc, ambientType, 536);
-CHECK(CArDoc, glowChannel, 1068); CHECK(CArDoc, scene, 1080); SIZE(CArDoc, 1728);
+CHECK(CArDoc, glowChannel, 1068); CHECK(CArDoc, scene, 1080); SIZE(CArDoc, 1792);
 
 typedef struct { CArDoc base; uint8_t callNative; uint8_t pad[7]; void* owner; } CNativeArDoc;
-CHECK(CNativeArDoc, callNative, 1728); CHECK(CNativeArDoc, owner, 1736); SIZE(CNativeArDoc, 1744);
+CHECK(CNativeArDoc, callNative, 1792); CHECK(CNativeArDoc, owner, 1800); SIZE(CNativeArDoc, 1808);
 
 /* The first fields of a material (its colour) and of a light (flags, location, colour). */
 typedef struct { void* vtbl; ArColor color; } CArMaterialPrefix;

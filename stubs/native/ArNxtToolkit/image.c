@@ -333,3 +333,21 @@ EXPORT uint8_t* ArNxt_Thumbnail(const float* rgba, int size, int* length)
   *length = n;
   return b;
 }
+
+/* The view's rendered image as a native image file (a 24-bit bitmap; the file's view values are left empty). 1
+ * when written, 0 before a render, -1 when the file cannot be written. */
+EXPORT int ArView_WriteNativeFile(CArView* view, const wchar16* fileName)
+{
+  extern int ArView_Display(CArView*, uint8_t*, int, int, int, int, int);
+  if (!view || !view->rendered) return 0;
+  CArNativeImageFile file;
+  memset(&file, 0, sizeof file);
+  CArDibSection dib;
+  memset(&dib, 0, sizeof dib);
+  ArDibSection_Create(&dib, view->width, view->height, 24);
+  ArView_Display(view, dib.bits, dib.width, dib.height, dib.linelen, 24, 0);
+  file.dib = &dib;
+  int rc = ArNativeImageFile_Write(&file, fileName, NULL);
+  ArDibSection_Destroy(&dib);
+  return rc;
+}

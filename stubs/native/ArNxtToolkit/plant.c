@@ -273,3 +273,37 @@ EXPORT int ArPlant_LegacyWireframe(CArPlant* plant, void* data)
     }
   return 1;
 }
+
+/* Grows the plant as meshes of doc's scene (the trunk and, except in winter, the crown, each coloured as its part).
+ * The number of meshes added. */
+EXPORT int ArDoc_MakePlant(CArDoc* doc, CArPlant* plant, const float* values, int count)
+{
+  extern CArMesh* ArDoc_NewMesh(CArDoc*, int);
+  extern int ArMesh_Begin(CArMesh*, int, int);
+  extern int ArMesh_AddVertex(CArMesh*, int, const float*, const float*, const float*);
+  extern int ArMesh_AddFace(CArMesh*, int, int, int);
+  extern int ArMesh_End(CArMesh*);
+  float scale = count > 0 && values[0] > 0 ? values[0] : 1;
+  float height = (count > 1 && values[1] > 0 ? values[1] : 2) * scale;
+  float thickness = (count > 2 && values[2] > 0 ? values[2] : 0.2f) * scale;
+  float length = (count > 3 && values[3] > 0 ? values[3] : 3) * scale;
+  float fullness = count > 4 ? values[4] : 0.5f;
+  float radius = 0.5f * length * (plant->diameter > 0 ? plant->diameter : 1) * (plant->foliageDensity > 0 ? plant->foliageDensity : 1);
+  int parts = plant->season == 6 ? 1 : 2;
+  Frame f;
+  frameOf(plant, &f);
+  for (int i = 0; i < parts; i++) {
+    PlantNode n = { 0 };
+    if (i == 0) trunk(&n, &f, height + (parts > 1 ? 0.5f * radius : 0), 0.5f * thickness);
+    else crown(&n, &f, height + 0.5f * radius, radius, fullness, plant->season, plant->seed);
+    CArMesh* m = ArDoc_NewMesh(doc, plant->group);
+    ArMesh_Begin(m, n.numVerts, 1);
+    for (int v = 0; v < n.numVerts; v++) ArMesh_AddVertex(m, v, n.verts + 8 * v, n.verts + 8 * v + 3, n.verts + 8 * v + 6);
+    for (int k = 0; k < n.numFaces; k++) ArMesh_AddFace(m, n.faces[3 * k], n.faces[3 * k + 1], n.faces[3 * k + 2]);
+    ArMesh_End(m);
+    m->color = n.color;
+    free(n.verts);
+    free(n.faces);
+  }
+  return parts;
+}
