@@ -24,7 +24,6 @@ namespace MIROZO.Rhino
     {
       m_object = obj;
       m_runtime_object_serial_number = obj.RuntimeSerialNumber;
-      m_user_data = new HostUserDataStore(obj.Attributes.UserData);
     }
 
     /// <summary>The one wrapper of a host object (null for null).</summary>
