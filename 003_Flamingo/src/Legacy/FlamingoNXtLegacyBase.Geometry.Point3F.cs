@@ -11,7 +11,7 @@ namespace Flamingo.Legacy
   internal class ArNxt3FPoint : FlamingoNXtLegacyBase
   {
     #region Private Constants
-    private const string LEGACY_TYPE_STRING = "ArNxtToolkit.ArNxt3fPoint";
+    private const string LEGACY_TYPE_STRING = "TallaVel.ArNxt3fPoint";
     #endregion
 
     #region Constructors

@@ -11,7 +11,7 @@ namespace Flamingo.Legacy
   internal class ArNxt3FVector : FlamingoNXtLegacyBase
   {
     #region Private Constants
-    private const string LEGACY_TYPE_STRING = "ArNxtToolkit.ArNxt3fVector";
+    private const string LEGACY_TYPE_STRING = "TallaVel.ArNxt3fVector";
     #endregion
 
     #region Constructors

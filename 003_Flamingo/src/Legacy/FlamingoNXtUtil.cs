@@ -152,7 +152,7 @@ namespace Flamingo.Legacy {
           if (string.IsNullOrWhiteSpace(file_name))
             continue;
 
-          if (!file_name.StartsWith("ArNxtToolkitDotNET", StringComparison.InvariantCultureIgnoreCase) ||
+          if (!file_name.StartsWith("TallaVel", StringComparison.InvariantCultureIgnoreCase) ||
             !file_name.EndsWith(".dll", StringComparison.InvariantCultureIgnoreCase))
             continue;
 
@@ -305,7 +305,7 @@ namespace Flamingo.Legacy {
         var a = ArNxtToolkitDotNetAssembly;
 
         if (null != a)
-          g_arnxt_3_f_point_type = a.GetType("ArNxtToolkit.ArNxt3fPoint");
+          g_arnxt_3_f_point_type = a.GetType("TallaVel.ArNxt3fPoint");
 
         return g_arnxt_3_f_point_type;
       }
@@ -319,7 +319,7 @@ namespace Flamingo.Legacy {
         var a = ArNxtToolkitDotNetAssembly;
 
         if (null != a)
-          g_arnxt3_f_vector_type = a.GetType("ArNxtToolkit.ArNxt3fVector");
+          g_arnxt3_f_vector_type = a.GetType("TallaVel.ArNxt3fVector");
 
         return g_arnxt3_f_vector_type;
       }

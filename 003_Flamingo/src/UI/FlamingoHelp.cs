@@ -14,7 +14,7 @@ namespace Flamingo.UI
   public static class FlamingoHelp
   {
     public const string Product = "Flamingo";
-    public const int ProductVersion = 5;
+    public const string ProductVersion = "5.5";
     public const string WebLinksPrefix = "https://help.example/flamingo/5/";
 
     /// <summary>

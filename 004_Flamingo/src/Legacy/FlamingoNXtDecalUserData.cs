@@ -45,7 +45,7 @@ namespace Flamingo.Legacy
         if (null == dataType) return g_generic_decal_user_data_type;
         // The backtick-1 suffix is the CLR name of a generic type with one type parameter, closed
         // below over the decal data type.
-        Type type = dataType.Assembly.GetType("FlamingoNXtNet.FlamingoNXtOnUserData`1");
+        Type type = dataType.Assembly.GetType("FlamingoNXtNet.FlamingoNXtOnUserData`1") ?? dataType.Assembly.GetType("FlamingoNXtNet.FlamingoNXtCommonUserData`1");
         if (null == type || !type.IsGenericType) return g_generic_decal_user_data_type;
         Type[] args = type.GetGenericArguments();
         if (args.Length == 1)
