@@ -45,7 +45,7 @@ namespace FlamingoNXtNet
 		public CFlamingoNXtArToolkit()
 		{
 			TransportModelPath = "";
-			m_windows_folder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System)) + "\\";
+			m_windows_folder = Environment.GetFolderPath(Environment.SpecialFolder.Windows) + "\\"; // the parent of System32
 			EventWatchers.Document.NewDocument += Document_NewDocument;
 		}
 		protected void Document_NewDocument(object sender, EventArgs e)
