@@ -28,11 +28,7 @@ using Rhino.Render.DataSources;
 using Rhino.UI;
 using Rhino.ApplicationSettings;
 
-using FlamingoProgressBar;
-using Flamingo.Settings;
-using Flamingo.Nxt.Windows;
-using Flamingo.Nxt.DocObjects.Material;
-using Flamingo.Collections;
+using static Flamingo.Settings;
 
 namespace Flamingo.Render.Realtime
 {
@@ -119,10 +115,10 @@ namespace Flamingo.Render.Realtime
       RhinoView.Destroy += OnRhinoViewDestroy;
       RenderContent.ContentChanged += RenderContentContentChanged;
       RenderContent.ContentAdded += RenderContentContentAdded;
-      Flamingo.DocObjects.FlamingoDoc.RemovingAllGeometry += FlamingoDocRemovingAllGeometry;
-      Flamingo.DocObjects.FlamingoDoc.DocumentDisposing += OnFlamingoDocDisposing;
-      Flamingo.DocObjects.FlamingoDoc.RenderEngineChanging += FlamingoDocRenderEngineChanging;
-      Flamingo.DocObjects.FlamingoDoc.PropertyChanged += FlamingoDocPropertyChanged;
+      Flamingo.FlamingoDoc.RemovingAllGeometry += FlamingoDocRemovingAllGeometry;
+      Flamingo.FlamingoDoc.DocumentDisposing += OnFlamingoDocDisposing;
+      Flamingo.FlamingoDoc.RenderEngineChanging += FlamingoDocRenderEngineChanging;
+      Flamingo.FlamingoDoc.PropertyChanged += FlamingoDocPropertyChanged;
       FlamingoDocumentProperties.PropertyChanged += FlamingoDocumentPropertiesPropertyChanged;
       FlamingoDocumentProperties.Background.PropertyChanged += FlamingoDocumentPropertiesBackgroundChanged;
       FlamingoDocumentProperties.SkyProperties.PropertyChanged += FlamingoSkyPropertyChanged;
@@ -154,10 +150,10 @@ namespace Flamingo.Render.Realtime
       RhinoView.Destroy -= OnRhinoViewDestroy;
       RenderContent.ContentChanged -= RenderContentContentChanged;
       RenderContent.ContentAdded -= RenderContentContentAdded;
-      Flamingo.DocObjects.FlamingoDoc.RemovingAllGeometry -= FlamingoDocRemovingAllGeometry;
-      Flamingo.DocObjects.FlamingoDoc.DocumentDisposing -= OnFlamingoDocDisposing;
-      Flamingo.DocObjects.FlamingoDoc.RenderEngineChanging -= FlamingoDocRenderEngineChanging;
-      Flamingo.DocObjects.FlamingoDoc.PropertyChanged -= FlamingoDocPropertyChanged;
+      Flamingo.FlamingoDoc.RemovingAllGeometry -= FlamingoDocRemovingAllGeometry;
+      Flamingo.FlamingoDoc.DocumentDisposing -= OnFlamingoDocDisposing;
+      Flamingo.FlamingoDoc.RenderEngineChanging -= FlamingoDocRenderEngineChanging;
+      Flamingo.FlamingoDoc.PropertyChanged -= FlamingoDocPropertyChanged;
       FlamingoDocumentProperties.PropertyChanged -= FlamingoDocumentPropertiesPropertyChanged;
       FlamingoDocumentProperties.Background.PropertyChanged -= FlamingoDocumentPropertiesBackgroundChanged;
       FlamingoDocumentProperties.SkyProperties.PropertyChanged -= FlamingoSkyPropertyChanged;
@@ -423,7 +419,7 @@ namespace Flamingo.Render.Realtime
         var be = g_model.m_top_level_inst_objects.Items[g_top_level_instance_index];
         // Only blocks referenced at least MinInstanceReferenceCount times get a shared definition.
         // Their references are then added individually in the next loops.
-        if (be.RhinoInstanceReferenceList.Count >= Flamingo.Settings.Settings.MinInstanceReferenceCount)
+        if (be.RhinoInstanceReferenceList.Count >= Flamingo.Settings.MinInstanceReferenceCount)
         {
           var index = g_model.m_instance_obj_ref_list.AddBlockDefinition(g_model.FlamingoDoc, be.InstanceDefinitionId);
 

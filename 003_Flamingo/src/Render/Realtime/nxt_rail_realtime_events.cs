@@ -11,10 +11,6 @@ using Rhino.Render;
 
 using Flamingo.Imaging;
 using Flamingo.Input;
-using Flamingo.Nxt.Commands;
-using Flamingo.Export;
-using Flamingo.Memory;
-using Flamingo.Display;
 
 namespace Flamingo.Render.Realtime
 {
