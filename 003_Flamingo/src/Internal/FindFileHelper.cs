@@ -33,8 +33,9 @@ namespace Flamingo.Internal
     public FindFileHelper()
     {
       // The parent of the system folder plus a trailing separator; the recursive search skips any
-      // path that starts with it.
-      WindowsFolder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System)) + Path.DirectorySeparatorChar;
+      // path that starts with it. Mono on Linux has no system folder, and then nothing is skipped.
+      var system_folder = Environment.GetFolderPath(Environment.SpecialFolder.System);
+      WindowsFolder = system_folder.Length == 0 ? string.Empty : Path.GetDirectoryName(system_folder) + Path.DirectorySeparatorChar;
       FlamingoDoc.DocumentCreated += FlamingoDocumentCreated;
       FlamingoDoc.DocumentDisposing += FlamingoDocumentDisposing;
     }
@@ -234,7 +235,7 @@ namespace Flamingo.Internal
             return null; // path in bogus folder list
           }
           // Ignore file and folders in the Windows folder.
-          if (path.Length >= WindowsFolder.Length && string.Compare(WindowsFolder, path.Substring(0, WindowsFolder.Length), StringComparison.OrdinalIgnoreCase) == 0)
+          if (WindowsFolder.Length > 0 && path.Length >= WindowsFolder.Length && string.Compare(WindowsFolder, path.Substring(0, WindowsFolder.Length), StringComparison.OrdinalIgnoreCase) == 0)
           {
             return null;
           }
