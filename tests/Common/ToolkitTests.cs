@@ -77,5 +77,57 @@ namespace Flamingo.Tests.Common
         Assert.Equal(Color.FromArgb(255, 0, 0, 0), bitmap.GetPixel(0, 0));
       }
     }
+
+    [Fact]
+    public void DocumentSettingsTravelWithTheDocument()
+    {
+      var doc = FlamingoDoc.CreateTemporaryDoc();
+      doc.Properties.GlowChannel = 3;
+      doc.Properties.Sky.SkyType = FlamingoSkyType.Hdr;
+      doc.Properties.GetBackground(FlamingoBackgroundChannel.Reflected).ImageFile = "sky.bmp";
+      var dictionary = new ArchivableDictionary();
+      doc.Write(dictionary);
+
+      var read = FlamingoDoc.CreateTemporaryDoc();
+      read.Read(dictionary);
+
+      Assert.Equal(3, read.Properties.GlowChannel);
+      Assert.Equal(FlamingoSkyType.Hdr, read.Properties.Sky.SkyType);
+      Assert.Equal("sky.bmp", read.Properties.ReflectedBackground.ImageFile);
+      Assert.Equal(string.Empty, read.Properties.VisibleBackground.ImageFile);
+    }
+
+    [Fact]
+    public void MaterialKeepsItsHighlightType()
+    {
+      using (var material = new FlamingoMaterial())
+      {
+        material.HighlightType = FlamingoMaterialHighlightType.Metallic;
+        Assert.Equal(FlamingoMaterialHighlightType.Metallic, material.HighlightType);
+        material.HighlightType = FlamingoMaterialHighlightType.Custom;
+        Assert.Equal(FlamingoMaterialHighlightType.Custom, material.HighlightType);
+      }
+    }
+
+    [Fact]
+    public void ToolkitAsksTheFindFileHandlerForNamesItCannotOpen()
+    {
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "found by the handler.bmp");
+      Toolkit.FindFileEvent handler = (string name, ref string found) =>
+      {
+        if (name == "wood.bmp")
+          found = path;
+        return true;
+      };
+      Toolkit.OnFindFile += handler;
+      try
+      {
+        Assert.Equal(path, Toolkit.FindFile("wood.bmp"));
+      }
+      finally
+      {
+        Toolkit.OnFindFile -= handler;
+      }
+    }
   }
 }
