@@ -1,0 +1,103 @@
+extern alias Legacy;
+using System;
+using System.IO;
+using System.Reflection;
+using Legacy::FlamingoNXtNet;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.PlugIns;
+using TallaVel;
+using Xunit;
+
+namespace Flamingo.Tests.Legacy
+{
+  /// <summary>
+  /// The legacy-data plug-in (005, Flamingo.Legacy) in the host stand-in: its document chunks,
+  /// materials, light and object user data through the host's document file.
+  /// </summary>
+  public class LegacyDocumentTests
+  {
+    static readonly string g_plugin_path = Path.Combine(Path.GetDirectoryName(typeof(LegacyDocumentTests).Assembly.Location), "Legacy", "Flamingo.Legacy.dll");
+
+    static LegacyDocumentTests()
+    {
+      // The plug-in sits in Legacy/ beside 004, where the host loads it from.
+      AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => new AssemblyName(e.Name).Name == "Flamingo.Legacy" ? Assembly.LoadFrom(g_plugin_path) : null;
+    }
+
+    // A new host document with the plug-in loaded; the plug-in makes its document for it.
+    static RhinoDoc NewDocument()
+    {
+      RhinoDoc doc = RhinoDoc.Create(null);
+      Guid id;
+      LoadPlugInResult rc = PlugIn.LoadPlugIn(g_plugin_path, out id);
+      Assert.True(rc == LoadPlugInResult.Success || rc == LoadPlugInResult.SuccessAlreadyLoaded, rc.ToString());
+      Assert.Equal(new Guid("8008880f-8d13-4b2d-92b0-727e12878a4c"), id);
+      return doc;
+    }
+
+    static string TempFile()
+    {
+      return Path.Combine(Path.GetTempPath(), "legacy-" + Guid.NewGuid().ToString("N") + ".3dm");
+    }
+
+    [Fact]
+    public void DocumentWithMaterialLightAndObjectUserDataReadsBackEqual()
+    {
+      RhinoDoc doc = NewDocument();
+      var material = new CFlamingoNXtArMaterials.CArMaterial { Name = "Legacy red", Shininess = 0.25f, Color = new ArNxtColor(1f, 0f, 0f, 1f) };
+      Util.ActiveDoc().Materials.AddMaterial(material);
+      // The plug-in's document disposes its materials when the host document closes.
+      Guid material_id = material.ID;
+      string material_xml = material.ToXMLString(false);
+      Util.ActiveDoc().ViewBrightness = 1.5f;
+
+      var light_data = new CFlamingoNXtLightUserData { UseIESFile = true, RotateXAxis = 15.0 };
+      light_data.FlamingoNXtArLight = new CFlamingoNXtArSpotLight { Name = "Key", Zone = "Hall", Watts = 60f, Radius = 0.5f };
+      var light = new Light { LightStyle = LightStyle.WorldSpot, Location = new Point3d(1, 2, 3), Direction = new Vector3d(0, 0, -1), Name = "Key" };
+      light.SetUserString(light_data.UserStringKey(), light_data.XMLString());
+      doc.Lights.Add(light);
+
+      var object_data = new CFlamingoNXtObjectUserData { Glow = true, Thin = true, DontShadow = true };
+      var attributes = new ObjectAttributes();
+      attributes.SetUserString(object_data.UserStringKey(), object_data.XMLString());
+      Guid point_id = doc.Objects.AddPoint(new Point3d(4, 5, 6), attributes);
+      var mapping = new CFlamingoNXtMappingOnUserData { MappingType = 2, Origin = new Point3d(1, 0, 0), Scale = new ArNxt3fVector(2, 3, 4) };
+      Assert.True(FlamingoNXtCommonUserData<CFlamingoNXtMappingOnUserData>.AttachAttributeUserData(doc.Objects.Find(point_id), mapping));
+
+      string file = TempFile();
+      try
+      {
+        Assert.True(doc.SaveAs(file));
+        RhinoDoc.Create(null);
+        bool was_open;
+        RhinoDoc read = RhinoDoc.Open(file, out was_open);
+
+        CFlamingoNXtArDoc fdoc = Util.ActiveDoc();
+        Assert.True(fdoc.DocumentDataWasReadFrom3DmFile);
+        Assert.Equal(1.5f, fdoc.ViewBrightness);
+        Assert.Equal(1, fdoc.Materials.Count);
+        var read_material = (CFlamingoNXtArMaterials.CArMaterial)fdoc.Materials.Material(0);
+        Assert.Equal(material_id, read_material.ID);
+        Assert.Equal(material_xml, read_material.ToXMLString(false));
+
+        CFlamingoNXtLightUserData read_light = Util.GetLightUserData(read.Lights[0]);
+        Assert.True(read_light.UseIESFile);
+        Assert.Equal(15.0, read_light.RotateXAxis);
+        Assert.Equal(CFlamingoNXtArLight.LightType.Spot, read_light.FlamingoNXtArLight.FlamingoLightType);
+        Assert.Equal("Hall", read_light.FlamingoNXtArLight.Zone);
+        Assert.Equal(light_data.FlamingoNXtArLight.ToXMLString(false), read_light.FlamingoNXtArLight.ToXMLString(false));
+
+        RhinoObject point = read.Objects.Find(point_id);
+        Assert.Equal(object_data.XMLString(), Util.GetObjectUserData(new ObjRef(point)).XMLString());
+        Assert.True(mapping.PropertiesAreEqual(FlamingoNXtCommonUserData<CFlamingoNXtMappingOnUserData>.GetAttributeUserData(point)));
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+  }
+}
