@@ -112,6 +112,12 @@ internal static unsafe class ArNxtToolkitApi
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int ArView_WriteNativeFile(CArView* view, char* fileName);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern int ArView_PixelDistance(CArView* view, int x, int y, float* distance, int* material);
+  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern void ArView_SetClippingPlane(CArView* view, float* normal, float* point);
+  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern void ArView_Meter(CArView* view);
+  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int ArView_RawPixel(CArView* view, int x, int y, float* alpha, float* rgb);
 
   // Image maps, high dynamic range images, bitmaps and native image files.

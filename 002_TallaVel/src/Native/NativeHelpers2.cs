@@ -206,7 +206,7 @@ internal static unsafe class Utilities
     return true;
   }
 
-  static void SetString(ATL.CString* s, string value)
+  internal static void SetString(ATL.CString* s, string value)
   {
     FreeString(s);
     s->m_pszData = Marshal.StringToHGlobalUni(value ?? string.Empty);

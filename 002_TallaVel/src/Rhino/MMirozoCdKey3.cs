@@ -7,7 +7,7 @@ namespace Rhino
         /// <summary>
         /// Class for parsing Rhinoceros CD keys.
         /// </summary>
-        public class MMirozoCdKey3 : IMirozoCdKey3, IDisposable
+        public partial class MMirozoCdKey3 : IMirozoCdKey3, IDisposable
         {
 
             /// <summary>

@@ -374,12 +374,5 @@ namespace TallaVel
       set { MutableImage("Rotation")->m_fRotation = value; }
     }
 
-    /// <summary>
-    /// The colour of pixel x, y (from the top left) as bytes.
-    /// </summary>
-    public void Pixel(int x, int y, ref byte r, ref byte g, ref byte b)
-    {
-      Pixel(x, y).GetRGB(ref r, ref g, ref b);
-    }
   }
 }

@@ -26,7 +26,7 @@ namespace TallaVel
   {
   }
 
-  public interface IArMaterialImage : IArBase
+  public partial interface IArMaterialImage : IArBase
   {
   }
 

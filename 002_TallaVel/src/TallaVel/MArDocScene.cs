@@ -459,7 +459,7 @@ namespace TallaVel
       return InRange(2 * iWhich + iIndex, 8) ? m_cptr->m_Settings.m_fBgImageAngle[2 * iWhich + iIndex] : default(float);
     }
 
-    public unsafe void SetBgImageAngle(float value, int iIndex, int iWhich)
+    public unsafe void SetBgImageAngle(int iIndex, float value, int iWhich)
     {
       CArDoc* ptr = Mutable("SetBgImageAngle");
       if (InRange(2 * iWhich + iIndex, 8))
@@ -499,6 +499,14 @@ namespace TallaVel
       {
         ArNxtToolkitApi.ArDoc_SetString(ptr, 1, iWhich, name);
       }
+    }
+
+    /// <summary>
+    /// Background iWhich shows the image map's file.
+    /// </summary>
+    public void SetBackgroundImage(MArImageMap map, int iWhich)
+    {
+      SetBackgroundImage(null == map ? null : map.Name, iWhich);
     }
 
     public unsafe void SetBgHdrFilename(string sFileName, int iWhich)

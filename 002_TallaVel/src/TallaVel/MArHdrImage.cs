@@ -7,7 +7,7 @@ namespace TallaVel {
 /// Wraps a native high-dynamic-range environment image with the same const and ownership scheme as
 /// the other wrappers.
 /// </summary>
-public class MArHdrImage:IArHdrImage,IDisposable {
+public partial class MArHdrImage:IArHdrImage,IDisposable {
 
     internal unsafe CArHdrImage *m_ptr;
     internal unsafe CArHdrImage *m_cptr;

@@ -129,14 +129,33 @@ namespace TallaVel
     }
 
     /// <summary>
-    /// Loads the image file sFileName. 1 when loaded, else a negative error code.
+    /// Loads the image file sFileName. True when loaded.
     /// </summary>
-    public unsafe int Init(string sFileName)
+    public unsafe bool Init(string sFileName)
     {
       CArImageMap* ptr = MutableMap("Init");
       Module1.SetChars(ptr->m_szName, sFileName, 260);
       Module1.SetChars(ptr->m_szMapName, System.IO.Path.GetFileName(sFileName ?? string.Empty), 260);
-      return ArNxtToolkitApi.ArImageMap_Load(ptr, ptr->m_szName);
+      return 0 < ArNxtToolkitApi.ArImageMap_Load(ptr, ptr->m_szName);
+    }
+
+    /// <summary>
+    /// The colour of pixel x, y (from the top left) as bytes, with its alpha. False outside the image.
+    /// </summary>
+    public bool Pixel(int x, int y, ref byte r, ref byte g, ref byte b, ref byte a)
+    {
+      if (x < 0 || y < 0 || x >= Width || y >= Height)
+      {
+        return false;
+      }
+      Pixel(x, y).GetRGBA(ref r, ref g, ref b, ref a);
+      return true;
+    }
+
+    public bool Pixel(int x, int y, ref byte r, ref byte g, ref byte b)
+    {
+      byte a = 0;
+      return Pixel(x, y, ref r, ref g, ref b, ref a);
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace TallaVel
 	/// Browses the legacy library tree by node index. Navigation calls move the current node and so
 	/// need the writable pointer.
 	/// </summary>
-	public class MArLegacyLib : IArLegacyLib, IDisposable
+	public partial class MArLegacyLib : IArLegacyLib, IDisposable
 	{
 		internal unsafe CArLegacyLib* m_ptr;
 

@@ -446,7 +446,7 @@ namespace TallaVel
       return (uint)n < 4u ? m_cptr->Current()->m_fAngle[n] : 0f;
     }
 
-    public unsafe void SetAngle(int n, float f)
+    public unsafe void SetAngle(float f, int n)
     {
       CArMaterial* node = Mutable("SetAngle")->Current();
       if ((uint)n < 4u)
@@ -599,6 +599,70 @@ namespace TallaVel
     public unsafe int Read(MArXmlReader pReader)
     {
       return Read(pReader, null);
+    }
+
+    /// <summary>
+    /// Reads the material from the material file sFileName (its XML). 1 when read.
+    /// </summary>
+    public int Read(string sFileName)
+    {
+      using (MArXmlReader reader = new MArXmlReader())
+      {
+        return reader.InitFromFile(sFileName) ? Read(reader) : 0;
+      }
+    }
+
+    public int Write(string sFileName)
+    {
+      return Write(sFileName, true);
+    }
+
+    /// <summary>
+    /// Writes the material to the material file sFileName (its XML). 1 when written.
+    /// </summary>
+    public int Write(string sFileName, bool bRoot)
+    {
+      using (MArXmlWriter writer = new MArXmlWriter())
+      {
+        return 0 < writer.Init(sFileName) && 0 < Write(writer, bRoot) ? writer.Close() : 0;
+      }
+    }
+
+    /// <summary>
+    /// Image slot iIndex takes a copy of image (its pixels and settings). 1 when set. (Generic, so that a null image
+    /// goes to SetImage(int, string), which empties the slot.)
+    /// </summary>
+    public unsafe int SetImage<TImage>(int iIndex, TImage image) where TImage : MArMaterialImage
+    {
+      CArMaterial* ptr = Mutable("SetImage");
+      if (null == image || (uint)iIndex >= (uint)kMapping.kMaxImages)
+      {
+        return 0;
+      }
+      ptr->SetImage(iIndex, (CArImageMap*)image.m_cptr);
+      CArMaterialImage* slot = ptr->Image(iIndex);
+      CArImageMap map = slot->m_Map;
+      *slot = *image.m_cptr;
+      slot->m_Map = map;
+      return 1;
+    }
+
+    /// <summary>
+    /// The thumbnail becomes the bytes of the image file sFileName. False when it cannot be read.
+    /// </summary>
+    public unsafe bool SetThumbnail(string sFileName)
+    {
+      CArMaterial* ptr = Mutable("SetThumbnail");
+      if (!File.Exists(sFileName))
+      {
+        return false;
+      }
+      byte[] bytes = File.ReadAllBytes(sFileName);
+      fixed (byte* p = bytes)
+      {
+        ptr->SetThumbnail(p, bytes.Length);
+      }
+      return true;
     }
 
     public int Write(MArXmlWriter pWriter)

@@ -7,7 +7,7 @@ namespace TallaVel {
 /// Wraps a native plant mesh; m_cptr serves reads and m_ptr serves mutation, so a wrapper with only
 /// m_cptr set is read-only and mutators throw ConstException.
 /// </summary>
-public class MArPlantMesh:IArPlantMesh,IDisposable {
+public partial class MArPlantMesh:IArPlantMesh,IDisposable {
 
     internal unsafe CArPlantMesh *m_ptr;
     internal unsafe CArPlantMesh *m_cptr;

@@ -102,6 +102,17 @@ namespace TallaVel
     {
     }
 
+    /// <summary>
+    /// A copy of decal (its image, values and material) that this wrapper owns.
+    /// </summary>
+    public unsafe MArDecal(MArDecal decal) : this(NewDecal(), true, null)
+    {
+      if (null != decal)
+      {
+        ArNative.ArCopy(m_ptr, decal.m_cptr);
+      }
+    }
+
     internal unsafe MArDecal(CArDecal* ptr, object owner) : base((CArImageMap*)ptr, owner)
     {
       m_cptr = ptr;
@@ -153,6 +164,19 @@ namespace TallaVel
     /// </summary>
     public unsafe MArMaterialImage() : this(NewImage(), true, null)
     {
+    }
+
+    /// <summary>
+    /// A copy of image (its pixels and settings) that this wrapper owns.
+    /// </summary>
+    public unsafe MArMaterialImage(MArMaterialImage image) : this(NewImage(), true, null)
+    {
+      if (null != image)
+      {
+        *m_ptr = *image.m_cptr;
+        m_ptr->m_Map.m_pPixels = null;
+        ArNxtToolkitApi.ArImageMap_Copy(&m_ptr->m_Map, &image.m_cptr->m_Map);
+      }
     }
 
     internal unsafe MArMaterialImage(CArMaterialImage* ptr, object owner) : base((CArImageMap*)ptr, owner)

@@ -113,7 +113,11 @@ typedef struct {
   float* pixels; /* width * height * 4 (rgba) */
   int32_t pass, elapsed, stop, rendered;
   float values[16]; /* 0 world average luminance, 1 maximum luminance, 2 tone lock, 8.. channel multipliers */
-  uint8_t pad[1604 - 192];
+  float* depth;       /* width * height distances, -1 for the background */
+  int32_t* materials; /* width * height material ids */
+  float clip[6];      /* clipping plane: normal, point */
+  int32_t hasClip;
+  uint8_t pad[1604 - 236];
   uint8_t startCalled, pad1605, pad1606, stopCalled;
 } CArView;
 CHECK(CArView, pixels, 104); CHECK(CArView, values, 128); CHECK(CArView, startCalled, 1604);

@@ -304,7 +304,11 @@ EXPORT CNativeArView* ArView_Construct(CNativeArView* view, CArDoc* doc)
 EXPORT void ArView_Destruct(CArView* v)
 {
   free(v->pixels);
+  free(v->depth);
+  free(v->materials);
   v->pixels = NULL;
+  v->depth = NULL;
+  v->materials = NULL;
 }
 
 EXPORT CArDoc* ArView_Doc(CArView* v) { return v ? v->doc : NULL; }
@@ -371,8 +375,9 @@ static int hitBox(const float* o, const float* d, const float* box, float tmax)
   return 1;
 }
 
-/* The nearest triangle the ray o + t d meets: its mesh and geometric normal; t, or -1. */
-static float castRay(ArScene* s, const float* o, const float* d, CArMesh** hitMesh, float* normal)
+/* The nearest triangle the ray o + t d meets (on the kept side of the clipping plane): its mesh and geometric
+ * normal; t, or -1. */
+static float castRay(ArScene* s, const CArView* view, const float* o, const float* d, CArMesh** hitMesh, float* normal)
 {
   float best = 1e30f;
   *hitMesh = NULL;
@@ -397,6 +402,11 @@ static float castRay(ArScene* s, const float* o, const float* d, CArMesh** hitMe
       float v = (d[0] * q[0] + d[1] * q[1] + d[2] * q[2]) * inv;
       if (v < 0 || u + v > 1) continue;
       float t = (e2[0] * q[0] + e2[1] * q[1] + e2[2] * q[2]) * inv;
+      if (t > 1e-6f && t < best && view->hasClip) {
+        float side = 0;
+        for (int k = 0; k < 3; k++) side += (o[k] + t * d[k] - view->clip[3 + k]) * view->clip[k];
+        if (side > 0) continue;
+      }
       if (t > 1e-6f && t < best) {
         best = t;
         *hitMesh = m;
@@ -435,7 +445,11 @@ EXPORT int ArView_StartRaytracing(CArView* v, CArRaytraceNotify* notify, int pas
   v->raytracing = 1;
   int w = v->width, h = v->height;
   free(v->pixels);
+  free(v->depth);
+  free(v->materials);
   v->pixels = calloc((size_t)w * h * 4, sizeof(float));
+  v->depth = calloc((size_t)w * h, sizeof(float));
+  v->materials = calloc((size_t)w * h, sizeof(int32_t));
   float fwd[3] = { v->dir[0], v->dir[1], v->dir[2] }, right[3], up[3];
   normalize(fwd);
   cross(fwd, v->up, right);
@@ -459,7 +473,10 @@ EXPORT int ArView_StartRaytracing(CArView* v, CArRaytraceNotify* notify, int pas
         CArMesh* m;
         float n[3];
         float* px = v->pixels + 4 * ((size_t)y * w + x);
-        if (castRay(s, o, d, &m, n) < 0) {
+        float t = castRay(s, v, o, d, &m, n);
+        v->depth[(size_t)y * w + x] = t;
+        v->materials[(size_t)y * w + x] = m ? m->material : -1;
+        if (t < 0) {
           memcpy(px, v->background, 3 * sizeof(float));
           px[3] = 0;
           continue;
@@ -512,6 +529,41 @@ EXPORT int ArView_Display(CArView* v, uint8_t* bits, int width, int height, int 
     }
   }
   return 1;
+}
+
+/* The distance to what pixel x, y (from the top left) shows and its mesh's material id. 1 when it shows the scene. */
+EXPORT int ArView_PixelDistance(CArView* v, int x, int y, float* distance, int32_t* material)
+{
+  *distance = -1;
+  *material = -1;
+  if (!v->rendered || !v->depth || x < 0 || y < 0 || x >= v->width || y >= v->height) return 0;
+  *distance = v->depth[(size_t)y * v->width + x];
+  *material = v->materials[(size_t)y * v->width + x];
+  return *distance >= 0;
+}
+
+/* Clips what lies in front of (on the normal's side of) the plane through point; a zero normal removes it. */
+EXPORT void ArView_SetClippingPlane(CArView* v, const float* normal, const float* point)
+{
+  memcpy(v->clip, normal, 3 * sizeof(float));
+  memcpy(v->clip + 3, point, 3 * sizeof(float));
+  v->hasClip = normal[0] != 0 || normal[1] != 0 || normal[2] != 0;
+}
+
+/* The rendered image's average and maximum luminance become the view's tone values. */
+EXPORT void ArView_Meter(CArView* v)
+{
+  if (!v->rendered || !v->pixels) return;
+  double sum = 0, max = 0;
+  size_t n = (size_t)v->width * v->height;
+  for (size_t i = 0; i < n; i++) {
+    const float* p = v->pixels + 4 * i;
+    double l = 0.2126 * p[0] + 0.7152 * p[1] + 0.0722 * p[2];
+    sum += l;
+    if (l > max) max = l;
+  }
+  v->values[0] = (float)(sum / (n ? n : 1));
+  v->values[1] = (float)max;
 }
 
 EXPORT int ArView_RawPixel(CArView* v, int x, int y, float* alpha, float* rgb)

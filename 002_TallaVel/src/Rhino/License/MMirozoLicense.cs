@@ -10,7 +10,7 @@ namespace Rhino.License
     /// null m_ptr with a non-null m_cptr marks a const view: reads work, but every mutating call
     /// throws ConstException. m_bDoDelete decides whether this wrapper frees the native memory.
     /// </summary>
-    public class MMirozoLicense : IMirozoLicense, IDisposable
+    public partial class MMirozoLicense : IMirozoLicense, IDisposable
     {
         /// <summary>
         /// Null for const views, after dispose, or when the native allocation failed. Mutators and
