@@ -99,5 +99,54 @@ namespace Flamingo.Tests.Legacy
         File.Delete(file);
       }
     }
+
+    [Fact]
+    public void SavingSelectedObjectsKeepsOnlyTheirFlamingoMaterials()
+    {
+      RhinoDoc doc = NewDocument();
+      CFlamingoNXtArMaterials materials = Util.ActiveDoc().Materials;
+      Guid used = materials.AddMaterial(new CFlamingoNXtArMaterials.CArMaterial { Name = "Used" }).ID;
+      materials.AddMaterial(new CFlamingoNXtArMaterials.CArMaterial { Name = "Unused" });
+      // The host material is linked to the Flamingo one by the ID in its user string, not by name.
+      var host_material = new Material { Name = "Host name", RenderPlugInId = Util.FlamingoNXt().FlamingoNxtId };
+      host_material.SetUserString(CFlamingoNXtArMaterials.MaterialDataUserStringId, used.ToString());
+      var attributes = new ObjectAttributes { MaterialSource = ObjectMaterialSource.MaterialFromObject, MaterialIndex = doc.Materials.Add(host_material) };
+      doc.Objects.Find(doc.Objects.AddPoint(new Point3d(0, 0, 0), attributes)).Select(true);
+      doc.Objects.AddPoint(new Point3d(1, 0, 0));
+
+      string file = TempFile();
+      try
+      {
+        Assert.True(doc.Write3dmFile(file, new FileWriteOptions { WriteSelectedObjectsOnly = true }));
+        RhinoDoc.Create(null);
+        bool was_open;
+        RhinoDoc.Open(file, out was_open);
+
+        materials = Util.ActiveDoc().Materials;
+        Assert.Equal(1, materials.Count);
+        Assert.Equal(used, materials.Material(0).ID);
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+
+    [Fact]
+    public void LightUserStringWithTextAfterItsLightIsRepairedWhenRead()
+    {
+      RhinoDoc doc = NewDocument();
+      var light_data = new CFlamingoNXtLightUserData();
+      light_data.FlamingoNXtArLight = new CFlamingoNXtArPointLight { Name = "Lamp", Watts = 40f };
+      // A light fixture made of an object keeps its light in the attributes; a broken tail between
+      // </ArLight> and </flArLight> is cut out before the string is read again.
+      var attributes = new ObjectAttributes();
+      attributes.SetUserString(light_data.UserStringKey(), light_data.XMLString().Replace("</ArLight></flArLight>", "</ArLight><Mesh </flArLight>"));
+      RhinoObject fixture = doc.Objects.Find(doc.Objects.AddPoint(new Point3d(0, 0, 0), attributes));
+
+      CFlamingoNXtLightUserData read = Util.GetLightUserData(fixture);
+      Assert.Equal("Lamp", read.FlamingoNXtArLight.Name);
+      Assert.Equal(light_data.FlamingoNXtArLight.ToXMLString(false), read.FlamingoNXtArLight.ToXMLString(false));
+    }
   }
 }
