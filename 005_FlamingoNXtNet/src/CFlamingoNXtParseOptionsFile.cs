@@ -112,8 +112,8 @@ namespace FlamingoNXtNet
    // Applied once after all children are read, because the embed and link flags arrive as separate
    // elements and are set together.
    CFlamingoNXtNetApp.App.AppSettings.SetLinkEmbedMaterialImage(
-    m_embed_material_image,
-    m_link_material_image);
+    m_link_material_image,
+    m_embed_material_image);
   }// end of ParseMainNodes
  
   /// <summary>

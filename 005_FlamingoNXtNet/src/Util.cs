@@ -574,9 +574,8 @@ namespace FlamingoNXtNet
 			if (texture == null || materailImage == null)
 				return;
 			texture.ApplyUvwTransform = true;
-			// The tiling scale is built with Translation taking three values, not Scale. Zero
-			// tiling gives infinite values.
-			Transform scale = Rhino.Geometry.Transform.Translation(1.0/materailImage.TileX, 1.0/materailImage.TileY, 1);
+			// Zero tiling gives infinite values.
+			Transform scale = Rhino.Geometry.Transform.Scale(Plane.WorldXY, 1.0/materailImage.TileX, 1.0/materailImage.TileY, 1);
 			Transform offset = Rhino.Geometry.Transform.Identity;
 			if (materailImage.OffsetX != 0.0 || materailImage.OffsetY != 0.0)
 				offset = Transform.Translation(materailImage.OffsetX, materailImage.OffsetY, 0.0);
