@@ -130,11 +130,8 @@ using System.Reflection;
         }
       }
 
-      // Settings are saved when Rhino closes, not at unload.
-      Rhino.RhinoApp.Closing += (sender, args) =>
-      {
-        AppSettings.SaveSettings();
-      };
+      // Unloading runs when Rhino closes, and the settings are saved then.
+      AppSettings.SaveSettings();
     }
 
     public CFlamingoNXtNetSettings AppSettings { get; protected set; }
