@@ -83,15 +83,36 @@ namespace Rhino.DocObjects.Custom
       return attribute != null ? attribute.Id : type.GUID;
     }
 
+    static readonly Dictionary<Guid, Type> g_types = new Dictionary<Guid, Type>();
+
+    // The loaded user data class with that id. Types that do not load here (a base class from an
+    // assembly this host lacks) are passed over.
     internal static Type FindType(Guid id)
     {
+      Type found;
+      if (g_types.TryGetValue(id, out found))
+        return found;
       foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
       {
         if (assembly.IsDynamic)
           continue;
         foreach (var type in Runtime.HostUtils.LoadableTypes(assembly))
-          if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && ClassIdOf(type) == id)
-            return type;
+        {
+          try
+          {
+            if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && ClassIdOf(type) == id)
+            {
+              g_types[id] = type;
+              return type;
+            }
+          }
+          catch (TypeLoadException)
+          {
+          }
+          catch (System.IO.FileNotFoundException)
+          {
+          }
+        }
       }
       return null;
     }
