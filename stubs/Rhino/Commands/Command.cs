@@ -100,13 +100,9 @@ namespace Rhino.Commands
     internal static List<Command> RegisterAll(Assembly assembly, PlugIn plugIn)
     {
       var added = new List<Command>();
-      foreach (Type type in Runtime.HostUtils.LoadableTypes(assembly))
+      foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(Command), false))
       {
-        if (type.IsAbstract || !typeof(Command).IsAssignableFrom(type))
-          continue;
         ConstructorInfo ctor = type.GetConstructor(Type.EmptyTypes);
-        if (ctor == null)
-          continue;
         Command command;
         try
         {

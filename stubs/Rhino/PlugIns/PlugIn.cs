@@ -265,7 +265,7 @@ namespace Rhino.PlugIns
       Type type;
       try
       {
-        type = Runtime.HostUtils.LoadableExportedTypes(assembly).FirstOrDefault(t => !t.IsAbstract && typeof(PlugIn).IsAssignableFrom(t));
+        type = Runtime.HostUtils.ClassesOf(assembly, typeof(PlugIn), true).FirstOrDefault();
       }
       catch (Exception e)
       {

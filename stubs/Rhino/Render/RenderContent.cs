@@ -338,10 +338,8 @@ namespace Rhino.Render
     // Registration: the content classes of a plug-in assembly, known by their type id.
     public static bool RegisterContent(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
+      foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(RenderContent), true))
       {
-        if (type.IsAbstract || !typeof(RenderContent).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
-          continue;
         g_registered[type.GUID] = type;
         g_plugin_of_type[type.GUID] = pluginId;
       }

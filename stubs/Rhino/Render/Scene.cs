@@ -450,10 +450,8 @@ namespace Rhino.Render
 
     public static void RegisterProviders(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
+      foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(CustomRenderMeshProvider), true))
       {
-        if (type.IsAbstract || !typeof(CustomRenderMeshProvider).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
-          continue;
         if (g_providers.Any(p => p.GetType() == type))
           continue;
         var provider = (CustomRenderMeshProvider)Activator.CreateInstance(type);
@@ -586,9 +584,8 @@ namespace Rhino.Render
 
     public static void RegisterSerializers(Assembly assembly, Guid pluginId)
     {
-      foreach (Type type in Runtime.HostUtils.LoadableExportedTypes(assembly))
-        if (!type.IsAbstract && typeof(RenderContentSerializer).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-          g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
+      foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(RenderContentSerializer), true))
+        g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
     }
 
     internal static RenderContentSerializer ForFile(string path)

@@ -30,9 +30,29 @@ namespace Rhino.Runtime
       }
     }
 
-    internal static Type[] LoadableExportedTypes(System.Reflection.Assembly assembly)
+    // The classes of an assembly derived from baseType that can be made here (not abstract, with a
+    // public constructor without arguments); those whose base does not load are passed over.
+    internal static List<Type> ClassesOf(System.Reflection.Assembly assembly, Type baseType, bool exportedOnly)
     {
-      return Array.FindAll(LoadableTypes(assembly), t => t.IsVisible);
+      var classes = new List<Type>();
+      foreach (Type type in LoadableTypes(assembly))
+      {
+        try
+        {
+          if ((exportedOnly && !type.IsVisible) || type.IsAbstract || !baseType.IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+            continue;
+        }
+        catch (TypeLoadException)
+        {
+          continue;
+        }
+        catch (System.IO.FileNotFoundException)
+        {
+          continue;
+        }
+        classes.Add(type);
+      }
+      return classes;
     }
 
     public static void ExceptionReport(Exception ex)

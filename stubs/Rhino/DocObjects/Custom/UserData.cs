@@ -96,21 +96,12 @@ namespace Rhino.DocObjects.Custom
       {
         if (assembly.IsDynamic)
           continue;
-        foreach (var type in Runtime.HostUtils.LoadableTypes(assembly))
+        foreach (var type in Runtime.HostUtils.ClassesOf(assembly, typeof(UserData), false))
         {
-          try
+          if (ClassIdOf(type) == id)
           {
-            if (!type.IsAbstract && typeof(UserData).IsAssignableFrom(type) && ClassIdOf(type) == id)
-            {
-              g_types[id] = type;
-              return type;
-            }
-          }
-          catch (TypeLoadException)
-          {
-          }
-          catch (System.IO.FileNotFoundException)
-          {
+            g_types[id] = type;
+            return type;
           }
         }
       }
