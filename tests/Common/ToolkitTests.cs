@@ -3,8 +3,11 @@ using System.Drawing;
 using System.Threading;
 using Flamingo.DocObjects;
 using Flamingo.Geometry;
+using Flamingo.Render;
+using Rhino;
 using Rhino.Collections;
 using Rhino.Display;
+using Rhino.DocObjects;
 using Rhino.Geometry;
 using Xunit;
 
@@ -75,6 +78,33 @@ namespace Flamingo.Tests.Common
         var middle = bitmap.GetPixel(32, 24);
         Assert.True(middle.G > 0 && middle.R == 0);
         Assert.Equal(Color.FromArgb(255, 0, 0, 0), bitmap.GetPixel(0, 0));
+      }
+    }
+
+    [Fact]
+    public void RenderModelRendersTheHostDocument()
+    {
+      var doc = RhinoDoc.Create(null);
+      doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(10, 10, 10)), 1, 1, 1));
+      doc.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(0, 0, 20) });
+      var model = new RenderModel(FlamingoDoc.FromRhinoDoc(doc));
+
+      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, new ViewportInfo(doc.Views.ActiveView.ActiveViewport), Rectangle.Empty, FlamingoIds.PlugIn));
+      Assert.Equal(1, model.FlamingoDoc.NumberOfLights);
+      var view = model.FlamingoView;
+      view.Resolution = new Size(64, 48);
+      view.MaxPasses = 1;
+      Assert.True(view.StartRaytracing() > 0);
+      for (var i = 0; i < 3000 && view.IsRaytracing; i++)
+        Thread.Sleep(10);
+
+      using (var bitmap = view.ToBitmap(false))
+      {
+        var lit = 0;
+        for (var y = 0; y < bitmap.Height; y++)
+          for (var x = 0; x < bitmap.Width; x++)
+            lit += bitmap.GetPixel(x, y).GetBrightness() > 0.5f ? 1 : 0;
+        Assert.True(lit > 0);
       }
     }
 

@@ -72,8 +72,9 @@ static view_data *VD(void *p) { return SELF(p)->extra; }
 
 /* ---------------------------------------------------------------- scene */
 
-typedef struct { float p0[3], e1[3], e2[3], n[3]; float color[3]; int material; } tri;
-typedef struct { tri *t; int n, cap; float lo[3], hi[3]; } scene;
+typedef struct { float p0[3], e1[3], e2[3], n[3]; float color[3]; int material, emits; } tri;
+typedef struct { int first, count; float lo[3], hi[3]; } part;   /* the triangles of one mesh */
+typedef struct { tri *t; int n, cap; part *parts; int nparts; float lo[3], hi[3]; } scene;
 
 static void sub(const float *a, const float *b, float *r) { r[0] = a[0] - b[0]; r[1] = a[1] - b[1]; r[2] = a[2] - b[2]; }
 static float dot(const float *a, const float *b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
@@ -121,6 +122,20 @@ static void add_mesh(scene *s, obj *doc, obj *mesh, const double *xf, int materi
     return;
   float color[3];
   mesh_color(doc, mesh, material, color);
+  /* the mesh of a light shows in the light's colour, lit by nothing */
+  int light = (int)getd(mesh, "LightSource", -1);
+  obj *lamp = light >= 0 ? obj_nth(doc, K_LIGHT, light) : NULL;
+  if (lamp)
+  {
+    float c[4] = { 1, 1, 1, 1 };
+    getv(lamp, "Color", c, 4);
+    memcpy(color, c, sizeof(color));
+  }
+  s->parts = realloc(s->parts, (s->nparts + 1) * sizeof(part));
+  part *pt = &s->parts[s->nparts++];
+  pt->first = s->n;
+  for (int d = 0; d < 3; d++)
+    pt->lo[d] = 1e30f, pt->hi[d] = -1e30f;
   const double *vd = v->data, *fd = f->data;
   int nv = v->n / 3;
   for (int i = 0; i + 3 < f->n + 1; i += 4)
@@ -145,6 +160,8 @@ static void add_mesh(scene *s, obj *doc, obj *mesh, const double *xf, int materi
         {
           s->lo[d] = fminf(s->lo[d], p[j][d]);
           s->hi[d] = fmaxf(s->hi[d], p[j][d]);
+          pt->lo[d] = fminf(pt->lo[d], p[j][d]);
+          pt->hi[d] = fmaxf(pt->hi[d], p[j][d]);
         }
       }
       if (s->n == s->cap)
@@ -157,8 +174,10 @@ static void add_mesh(scene *s, obj *doc, obj *mesh, const double *xf, int materi
       unit(t->n);
       memcpy(t->color, color, sizeof(color));
       t->material = material;
+      t->emits = lamp != NULL;
     }
   }
+  pt->count = s->n - pt->first;
 }
 
 static int is_proto_group(obj *doc, int group)
@@ -204,19 +223,41 @@ static void build_scene(scene *s, obj *doc)
 
 typedef struct { float dir[3], color[3]; float pos[3]; int point; } lamp;
 
+/* a light given by its geometry sits at the middle of the meshes that emit it */
+static void light_mesh_center(obj *doc, int light, float *pos)
+{
+  double sum[3] = { 0, 0, 0 };
+  long count = 0;
+  for (int i = 0; i < doc->nkids; i++)
+  {
+    obj *m = doc->kids[i];
+    prop *v = m->kind == K_MESH && (int)getd(m, "LightSource", -1) == light ? prop_find(m, "V") : NULL;
+    for (int k = 0; v && k + 2 < v->n; k += 3, count++)
+      for (int d = 0; d < 3; d++)
+        sum[d] += ((double *)v->data)[k + d];
+  }
+  for (int d = 0; d < 3 && count; d++)
+    pos[d] = (float)(sum[d] / count);
+}
+
 /* the lights that are on, the sun when it is on; a head light when there are none */
 static int collect_lamps(obj *doc, lamp *out, int cap)
 {
-  int n = 0;
+  int n = 0, index = -1;
   for (int i = 0; i < doc->nkids && n < cap - 1; i++)
   {
     obj *l = doc->kids[i];
-    if (l->kind != K_LIGHT || !((int)getd(l, "Flags", 1) & 1))
+    if (l->kind != K_LIGHT)
+      continue;
+    index++;
+    if (!((int)getd(l, "Flags", 1) & 1))
       continue;
     float c[4] = { 1, 1, 1, 1 }, dir[3] = { 0, 0, -1 }, pos[3] = { 0, 0, 0 };
     getv(l, "Color", c, 4);
     getv(l, "Direction", dir, 3);
     getv(l, "Location", pos, 3);
+    if (!prop_find(l, "Location"))
+      light_mesh_center(doc, index, pos);
     lamp *m = &out[n++];
     memcpy(m->color, c, sizeof(m->color));
     m->point = (int)getd(l, "Distribution", 1) != 4;
@@ -243,28 +284,43 @@ static int hit(const scene *s, const float *o, const float *d, float *t_out, con
 {
   float best = 1e30f;
   *which = NULL;
-  for (int i = 0; i < s->n; i++)
+  for (int k = 0; k < s->nparts; k++)
   {
-    const tri *t = &s->t[i];
-    float p[3], q[3], tv[3];
-    cross(d, t->e2, p);
-    float det = dot(t->e1, p);
-    if (fabsf(det) < 1e-12f)
-      continue;
-    float inv = 1 / det;
-    sub(o, t->p0, tv);
-    float u = dot(tv, p) * inv;
-    if (u < 0 || u > 1)
-      continue;
-    cross(tv, t->e1, q);
-    float v = dot(d, q) * inv;
-    if (v < 0 || u + v > 1)
-      continue;
-    float dist = dot(t->e2, q) * inv;
-    if (dist > 1e-5f && dist < best)
+    /* a mesh whose box the ray misses is skipped */
+    const part *pt = &s->parts[k];
+    float near = 0, far = best;
+    for (int a = 0; a < 3 && near <= far; a++)
     {
-      best = dist;
-      *which = t;
+      float inv = 1.f / (fabsf(d[a]) > 1e-20f ? d[a] : 1e-20f);
+      float t0 = (pt->lo[a] - o[a]) * inv, t1 = (pt->hi[a] - o[a]) * inv;
+      near = fmaxf(near, fminf(t0, t1));
+      far = fminf(far, fmaxf(t0, t1));
+    }
+    if (near > far)
+      continue;
+    for (int i = pt->first; i < pt->first + pt->count; i++)
+    {
+      const tri *t = &s->t[i];
+      float p[3], q[3], tv[3];
+      cross(d, t->e2, p);
+      float det = dot(t->e1, p);
+      if (fabsf(det) < 1e-30f)
+        continue;
+      float inv = 1 / det;
+      sub(o, t->p0, tv);
+      float u = dot(tv, p) * inv;
+      if (u < 0 || u > 1)
+        continue;
+      cross(tv, t->e1, q);
+      float v = dot(d, q) * inv;
+      if (v < 0 || u + v > 1)
+        continue;
+      float dist = dot(t->e2, q) * inv;
+      if (dist > 1e-7f && dist < best)
+      {
+        best = dist;
+        *which = t;
+      }
     }
   }
   *t_out = best;
@@ -378,6 +434,14 @@ static void shade(const scene *s, obj *view, const lamp *lamps, int nlamps, cons
   float p[3] = { o[0] + d[0] * t, o[1] + d[1] * t, o[2] + d[2] * t };
   if (clipped(view, p))
     return;
+  if (tr->emits)
+  {
+    memcpy(rgba, tr->color, 3 * sizeof(float));
+    rgba[3] = 1;
+    *depth = t;
+    *material = tr->material;
+    return;
+  }
   float n[3] = { tr->n[0], tr->n[1], tr->n[2] };
   if (dot(n, d) > 0)
     n[0] = -n[0], n[1] = -n[1], n[2] = -n[2];
@@ -466,6 +530,7 @@ static void *render_thread(void *arg)
   }
   setd(v->doc, "RaysCast", getd(v->doc, "RaysCast", 0) + rays);
   free(s.t);
+  free(s.parts);
   notify(v, ACTION_DONE, im->passes, im->h);
   v->running = 0;
   return NULL;
