@@ -66,7 +66,7 @@ namespace FlamingoNXtNet
 
 			// The preset is applied last, so the lighting fields set above are overwritten by the
 			// studio preset where it sets them.
-			SetLightingPreset(kPresets.k_ST);
+			SetLightingPreset(kPresets.kPresetStudio);
 		}
 
 	    protected override void Dispose(bool doDispose)
@@ -2228,28 +2228,28 @@ namespace FlamingoNXtNet
             string pLightingPresetInfo = Localization.LocalizeString("unknown", 168);
 			switch (Presets)
 			{
-				case (int)kPresets.k_XT:
+				case (int)kPresets.kPresetExteriorDaylight:
 					pLightingPresetInfo = Localization.LocalizeString("Exterior", 169);
 					break;
-				case (int)kPresets.k_DY:
+				case (int)kPresets.kPresetInteriorDaylight:
 					pLightingPresetInfo = Localization.LocalizeString("Interior Daylight", 170);
 					break;
-				case (int)kPresets.k_NY:
+				case (int)kPresets.kPresetArtificial:
 					pLightingPresetInfo = Localization.LocalizeString("Interior Lighting", 171);
 					break;
-				case (int)kPresets.k_ST:
+				case (int)kPresets.kPresetStudio:
 					pLightingPresetInfo = Localization.LocalizeString("Studio", 172);
 					break;
-				case (int)kPresets.k_ST2:
+				case (int)kPresets.kIdLighting:
 					pLightingPresetInfo = "Studio Lighting";
 					break;
-				case (int)kPresets.k_C:
+				case (int)kPresets.kCustom:
 					pLightingPresetInfo = Localization.LocalizeString("Custom", 173);
 					break;
-				case (int)kPresets.k_ST3:
+				case (int)kPresets.kIdQuick:
 
 					break;
-                case (int)kPresets.k_FL:
+                case (int)kPresets.kArchSkyOnly:
                     break;
 			}
 
@@ -2344,7 +2344,7 @@ namespace FlamingoNXtNet
 			Presets = (int)preset;
 			SetLightingFromPreset();
 			// The exterior preset uses HDR intensity 20, and every other preset uses 1.
-			HdrIntensity = (int)kPresets.k_XT == Presets ? 20f : 1.0f;
+			HdrIntensity = (int)kPresets.kPresetExteriorDaylight == Presets ? 20f : 1.0f;
 			ModifiedFlags.SetLightFlags(true);
 		}
 

@@ -9,7 +9,7 @@ namespace FlamingoNXtNet
     /// <summary>
     /// The kDistIES default is always overwritten by the only constructor.
     /// </summary>
-    TallaVel.MArLight.kDistribution m_Distriution = TallaVel.MArLight.kDistribution.kDistIES;
+    TallaVel.MArLight.kDistribution m_Distriution = TallaVel.MArLight.kDistribution.kGoniometric;
 
     public CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution kDist)
     {

@@ -15,7 +15,7 @@ namespace FlamingoNXtNet
    {
     internal class ProjectionComboBoxItem
      {
-      private TallaVel.MArDecal.kProjection m_Projection = TallaVel.MArDecal.kProjection.PLANAR_GEO;
+      private TallaVel.MArDecal.kProjection m_Projection = TallaVel.MArDecal.kProjection.kSpherical;
 
       public ProjectionComboBoxItem(TallaVel.MArDecal.kProjection projection)
        {
@@ -94,11 +94,11 @@ namespace FlamingoNXtNet
        {
         switch (MaskingType)
          {
-          case TallaVel.MArImageMap.kMaskingType.kMaskByColor:
+          case TallaVel.MArImageMap.kMaskingType.kColor:
            return FlamingoNXtNet.UI.Localization.LocalizeString("Color", 0xfc);
-          case TallaVel.MArImageMap.kMaskingType.kMaskByAlpha:
+          case TallaVel.MArImageMap.kMaskingType.kAlpha:
            return FlamingoNXtNet.UI.Localization.LocalizeString("Alpha channel", 0xfd);
-          case TallaVel.MArImageMap.kMaskingType.kMaskNone:
+          case TallaVel.MArImageMap.kMaskingType.kNone:
            return FlamingoNXtNet.UI.Localization.LocalizeString("None", 0xfe);
           default:
            return FlamingoNXtNet.UI.Localization.LocalizeString("Unknown masking type", 0xff);
@@ -187,9 +187,9 @@ namespace FlamingoNXtNet
       InitializeComponent();
 
       // Projection type
-      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.PLANAR_FBR));
-      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.PLANAR));
-      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.PLANAR_GEO));
+      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.kCylindrical));
+      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.kPlanar));
+      comboBoxProjection.Items.Add(new ProjectionComboBoxItem(TallaVel.MArDecal.kProjection.kSpherical));
       // The loop stops at the first matching item. If the decal's projection matches none of the
       // three, nothing is selected, and OK leaves Decal.Projection unchanged.
       for (int i = 0; comboBoxProjection.SelectedIndex < 0 && i < comboBoxProjection.Items.Count; i++)
@@ -218,15 +218,15 @@ namespace FlamingoNXtNet
       checkBoxMetallic.Checked = (null != material && (1 == material.HighlightType));
 
       // Masking type
-      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kMaskNone));
-      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kMaskByColor));
-      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kMaskByAlpha));
+      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kNone));
+      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kColor));
+      comboBoxMaskType.Items.Add(new MaskTypeComboBoxItem(TallaVel.MArImageMap.kMaskingType.kAlpha));
 
       // An unknown mask type leaves the combo with no selection.
       SetMaskingTypeComboSelection(Decal.MaskType);
 
       // Masking color
-      checkBoxDropper.Checked = ((int) TallaVel.MArImageMap.kMaskingType.kMaskByColor == Decal.MaskType);
+      checkBoxDropper.Checked = ((int) TallaVel.MArImageMap.kMaskingType.kColor == Decal.MaskType);
       // The designer's back colour is captured before it is overwritten. SetMaskControls restores
       // it whenever the mask type is not colour.
       m_DefaultButtonColor = buttonMaskColor.BackColor;
@@ -426,8 +426,8 @@ namespace FlamingoNXtNet
      {
       // Mask type none disables every masking control. Alpha keeps reverse and transparent enabled
       // but disables the colour, sensitivity and blur controls.
-      bool bMaskNone = (TallaVel.MArImageMap.kMaskingType.kMaskNone == (TallaVel.MArImageMap.kMaskingType) iMaskType);
-      bool bMaskByColor = (TallaVel.MArImageMap.kMaskingType.kMaskByColor == (TallaVel.MArImageMap.kMaskingType) iMaskType);
+      bool bMaskNone = (TallaVel.MArImageMap.kMaskingType.kNone == (TallaVel.MArImageMap.kMaskingType) iMaskType);
+      bool bMaskByColor = (TallaVel.MArImageMap.kMaskingType.kColor == (TallaVel.MArImageMap.kMaskingType) iMaskType);
       checkBoxDropper.Enabled = bMaskByColor;
       buttonMaskColor.Enabled = bMaskByColor;
       if (bMaskByColor)

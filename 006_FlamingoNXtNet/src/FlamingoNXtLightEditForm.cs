@@ -38,9 +38,9 @@ namespace FlamingoNXtNet
 
       // SelectPatternFromDistribution matches items by distribution value, so the order of these
       // items does not affect which one gets selected.
-      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.Point));
-      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.Directional));
-      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.Spot));
+      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.kIsotropic));
+      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.kDirectional));
+      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(kDistribution.kSpot));
 
       // The caller should have weeded out any bogus item lists.
       if (null == doc || null == edit_items || edit_items.Count < 1)
@@ -275,14 +275,14 @@ namespace FlamingoNXtNet
       bool iesfilemode = checkBoxUseIESFile.Checked;
       this.checkBoxFromFile.Enabled = checkBoxUseIESFile.Checked;
 
-      this.numericUpDownBeamAngle.Enabled = (TotalSpotCount > 0 || (int)kDistribution.Spot == Distribution) && 
+      this.numericUpDownBeamAngle.Enabled = (TotalSpotCount > 0 || (int)kDistribution.kSpot == Distribution) && 
         (false == iesfilemode || false == checkBoxFromFile.Checked);
       this.labelBeamAngle.Enabled = this.numericUpDownBeamAngle.Enabled;
 
       // SpotCount counts only Rhino spot lights. Tagged spots enable the radius only through a
       // Spot pattern chosen in the combo.
       this.numericUpDownRadius.Enabled = (SpotCount > 0 ||
-        ((int)kDistribution.Spot == Distribution)) && (false == iesfilemode || false == checkBoxFromFile.Checked)
+        ((int)kDistribution.kSpot == Distribution)) && (false == iesfilemode || false == checkBoxFromFile.Checked)
         && 0 != this.numericUpDownRadius.Value;
       this.labelRadius.Enabled = this.numericUpDownRadius.Enabled;
 
@@ -352,13 +352,13 @@ namespace FlamingoNXtNet
       {
         switch (arlight.Distribution)
         {
-          case (int)kDistribution.Spot:
+          case (int)kDistribution.kSpot:
             m_iSpotTaggedCount++;
             break;
-          case (int)kDistribution.Point:
+          case (int)kDistribution.kIsotropic:
             m_iPointTaggedCount++;
             break;
-          case (int)kDistribution.Directional:
+          case (int)kDistribution.kDirectional:
             m_iDirectionalTaggedCount++;
             break;
           default:
@@ -617,7 +617,7 @@ namespace FlamingoNXtNet
                   arLight.Distribution = Distribution;
                 // Few IOnLights have beam angle
                 if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.beam_angle_field)
-                  && kDistribution.Spot == (kDistribution)arLight.Distribution && 0 < beam_angle && beam_angle < 180.0f)
+                  && kDistribution.kSpot == (kDistribution)arLight.Distribution && 0 < beam_angle && beam_angle < 180.0f)
                   arLight.Beam = (float)beam_angle;
                 if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.watts_field)
                   && 0 < watts)

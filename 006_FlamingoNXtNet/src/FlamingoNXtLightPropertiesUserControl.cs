@@ -102,9 +102,9 @@ namespace FlamingoNXtNet
 
             SetBeamAngleControlValue(0);
             SetRadiusControlValue(0);
-            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kArLightDistPoint));
-            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kArLightDistOmni));
-            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kArLightDistSpot));
+            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kIsotropic));
+            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kDirectional));
+            comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(TallaVel.MArLight.kDistribution.kSpot));
 
             MRhinoEventWatcher.LightTableChange += new MRhinoEventWatcher.LightTableEventHandler(MRhinoEventWatcher_LightTableChange);
             MRhinoEventWatcher.ModifyObjectAttributes += new MRhinoEventWatcher.ModifyObjectAttributesEventHandler(MRhinoEventWatcher_ModifyObjectAttributes);
@@ -244,13 +244,13 @@ namespace FlamingoNXtNet
                                 // DirectionalCount; any other value is listed but not counted.
                                 switch( arLight.Distribution)
                                 {
-                                    case (int)TallaVel.MArLight.kDistribution.kArLightDistSpot:
+                                    case (int)TallaVel.MArLight.kDistribution.kSpot:
                                         m_iSpotTaggedCount += 1;
                                         break;
-                                    case (int)TallaVel.MArLight.kDistribution.kArLightDistPoint:
+                                    case (int)TallaVel.MArLight.kDistribution.kIsotropic:
                                         m_iPointCount += 1;
                                         break;
-                                    case (int)TallaVel.MArLight.kDistribution.kArLightDistOmni:
+                                    case (int)TallaVel.MArLight.kDistribution.kDirectional:
                                         m_iDirectionalCount += 1;
                                         break;
                                     default:
@@ -596,7 +596,7 @@ namespace FlamingoNXtNet
             labelDistribution.Enabled = comboBoxPattern.Enabled;
 
             CFlamingoNXtLightDistributionComboItem item = (comboBoxPattern.SelectedItem as CFlamingoNXtLightDistributionComboItem);
-            TallaVel.MArLight.kDistribution value = TallaVel.MArLight.kDistribution.kArLightDistPoint;
+            TallaVel.MArLight.kDistribution value = TallaVel.MArLight.kDistribution.kIsotropic;
             if( null != item )
                 value = item.Distribution;
 
@@ -649,7 +649,7 @@ namespace FlamingoNXtNet
         {
             int iDist = Util.DistributionFromOnLight(light);
             if (iDist < 0)
-                return TallaVel.MArLight.kDistribution.kArLightDistPoint;
+                return TallaVel.MArLight.kDistribution.kIsotropic;
             return (TallaVel.MArLight.kDistribution)iDist;
         }
         /// <summary>
@@ -661,15 +661,15 @@ namespace FlamingoNXtNet
             if (null != light)
             {
                 if (light.IsSpotLight())
-                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kArLightDistSpot);
+                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kSpot);
                 else if (light.IsPointLight())
-                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kArLightDistPoint);
+                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kIsotropic);
                 else if (light.IsLinearLight())
-                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kArLightDistPoint);
+                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kIsotropic);
                 else if (light.IsDirectionalLight())
-                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kArLightDistDir);
+                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kDirectional);
                 else if (light.IsRectangularLight())
-                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kArLightDistSpot);
+                    SelectPatternFromDistribution((int)TallaVel.MArLight.kDistribution.kSpot);
                 else
                     comboBoxPattern.SelectedIndex = -1;
             }
@@ -866,9 +866,9 @@ namespace FlamingoNXtNet
                                                         }
                                                     }
                                                 }
-                                                if ((TallaVel.MArLight.kDistribution.kArLightDistSpot == item.Distribution) ||
-                                                        (TallaVel.MArLight.kDistribution.kArLightDistOmni == item.Distribution) ||
-                                                        (TallaVel.MArLight.kDistribution.kArLightDistDir == item.Distribution))
+                                                if ((TallaVel.MArLight.kDistribution.kSpot == item.Distribution) ||
+                                                        (TallaVel.MArLight.kDistribution.kDirectional == item.Distribution) ||
+                                                        (TallaVel.MArLight.kDistribution.kDirectional == item.Distribution))
                                                     if ((null == ud_attributes_old) && (null == ud_attributes))
                                                         ud_attributes = new CFlamingoNXtLightOnUserData();
                                                 bResetDefaults = bRedraw = bReinitControls = true;
@@ -878,7 +878,7 @@ namespace FlamingoNXtNet
                             case modify_field.beam_angle_field:
                                     int iDistribution = (null == light) ? ((null == arLight) ? -1 : arLight.Distribution) :
                                         (int)DistributionFromOnLight(light);
-                                    if ((int)TallaVel.MArLight.kDistribution.kArLightDistSpot == iDistribution)
+                                    if ((int)TallaVel.MArLight.kDistribution.kSpot == iDistribution)
                                     {
                                         // The light's spot angle is read doubled and written
                                         // halved. Example: a beam of 1.2 radians is stored with
@@ -913,7 +913,7 @@ namespace FlamingoNXtNet
                             case modify_field.radius_field:
                                 iDistribution = (null == light) ? ((null == arLight) ? -1 : arLight.Distribution) :
                                     (int)DistributionFromOnLight(light);
-                                if ((int)TallaVel.MArLight.kDistribution.kArLightDistSpot == iDistribution)
+                                if ((int)TallaVel.MArLight.kDistribution.kSpot == iDistribution)
                                 {
                                     // A light's current radius is taken as one tenth of its
                                     // direction length. Example: length 50 gives 5.

@@ -153,7 +153,7 @@ namespace FlamingoNXtNet
 
 			// Only non-light objects count as tagged; objects of type 256 go through the
 			// light-mesh path in CalcTaggedLightObjectBoundingBox instead.
-			if (null != obj && 256 != obj.ObjectType())// not a light
+			if (null != obj && 256 != (int)obj.ObjectType())// not a light
 			{
 				CFlamingoNXtLightUserData lud = Util.GetLightUserData(obj);
 

@@ -270,25 +270,25 @@ namespace FlamingoNXtNet
                     // Templates without a case keep the values NewTempMaterial gave them.
                     switch (iEditorTemplate)
                     {
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Matte:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplateFlat:
                         {
                             newMaterial.Color = new TallaVel.ArNxtColor(.75f, .75f, .75f);
                             break;
                         }
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Metal:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplateMetal:
                         {
                             newMaterial.HighlightIntensity = 1f;
                             newMaterial.HighlightType = 1;
                             break;
                         }
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glass:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplateGlass:
                         {
                             newMaterial.Color = new TallaVel.ArNxtColor(.95f, .95f, .95f);
                             newMaterial.HighlightIntensity = 1f;
                             newMaterial.Transparency = 1f;
                             break;
                         }
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glossy:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplateGlossy:
                         {
                             newMaterial.Color = new TallaVel.ArNxtColor(.75f, .75f, .75f);
                             newMaterial.HighlightIntensity = 0.4f;
@@ -296,14 +296,14 @@ namespace FlamingoNXtNet
                             newMaterial.ReflectiveShader = 1;
                             break;
                         }
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Plastic:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplatePlastic:
                         {
                             newMaterial.Color = new TallaVel.ArNxtColor(.75f, .75f, .75f);
                             newMaterial.HighlightIntensity = 0.15f;
                             newMaterial.Shininess = 0.19f;
                             break;
                         }
-                    case TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glazed:
+                    case TallaVel.MArMaterial.kEditorTemplate.kTemplateClear:
                         {
                             newMaterial.Color = new TallaVel.ArNxtColor(.75f, .75f, .75f);
                             newMaterial.HighlightIntensity = 0.15f;
@@ -322,32 +322,32 @@ namespace FlamingoNXtNet
 
 		private void toolStripMenuItemSimpleMat_Click( object sender, EventArgs e )
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Solid Color", 1257), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Matte);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Solid Color", 1257), TallaVel.MArMaterial.kEditorTemplate.kTemplateFlat);
         }
 
         private void toolStripMenuItemMetalMat_Click(object sender, EventArgs e)
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Metal", 1100), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Metal);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Metal", 1100), TallaVel.MArMaterial.kEditorTemplate.kTemplateMetal);
         }
 
         private void toolStripMenuItemGlassMat_Click(object sender, EventArgs e)
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Glass", 1258), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glass);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Glass", 1258), TallaVel.MArMaterial.kEditorTemplate.kTemplateGlass);
         }
 
         private void toolStripMenuItemPlasticMat_Click(object sender, EventArgs e)
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Plastic", 1259), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Plastic);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Plastic", 1259), TallaVel.MArMaterial.kEditorTemplate.kTemplatePlastic);
         }
 
         private void toolStripMenuItemGlazedMat_Click(object sender, EventArgs e)
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("ClearFinish", 1049), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glazed);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("ClearFinish", 1049), TallaVel.MArMaterial.kEditorTemplate.kTemplateClear);
         }
 
         private void toolStripMenuItemGlossyMat_Click(object sender, EventArgs e)
         {
-            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Glossy", 1261), TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Glossy);
+            DoSimpleMaterialButton(FlamingoNXtNet.UI.Localization.LocalizeString("Glossy", 1261), TallaVel.MArMaterial.kEditorTemplate.kTemplateGlossy);
         }
 
         private void toolStripMenuItemTextureMat_Click(object sender, EventArgs e)
@@ -360,7 +360,7 @@ namespace FlamingoNXtNet
                             = ArDoc.Materials.NewTempMaterial(FlamingoNXtNet.UI.Localization.LocalizeString("Textured", 1262));
                 if (null != newMaterial)
                 {
-                    newMaterial.Template = (int)TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_Image;
+                    newMaterial.Template = (int)TallaVel.MArMaterial.kEditorTemplate.kTemplateTextured;
                     newMaterial.UseAdvancedEditor = false;
                     string sBitmapFilename = "";
                     // Keep reopening the file dialog until an image loads and is set in slot 0.
@@ -404,7 +404,7 @@ namespace FlamingoNXtNet
                             = ArDoc.Materials.NewTempMaterial(FlamingoNXtNet.UI.Localization.LocalizeString("Texture Set", 1265));
                 if (null != newMaterial)
                 {
-                    newMaterial.Template = (int)TallaVel.MArMaterial.kEditorTemplate.kEditorTemplate_ImageSet;
+                    newMaterial.Template = (int)TallaVel.MArMaterial.kEditorTemplate.kTemplateTextureSet;
                     newMaterial.UseAdvancedEditor = false;
                     string[] saTextureFileNames = FlamingoNXtMaterialEditorSimpleTextureSetForm.GetTextureFileNames(this);
                     // A null or empty choice does nothing.

@@ -31,27 +31,27 @@ namespace FlamingoNXtNet
             {
                 switch (m_Template)
                 {
-                    case (MArMaterial.kEditorTemplate.kTemplate_Advanced):
+                    case (MArMaterial.kEditorTemplate.kTemplateNone):
                         return Localization.LocalizeString("Advanced", 405);
-                    case (MArMaterial.kEditorTemplate.kTemplate_ClearFinish):
+                    case (MArMaterial.kEditorTemplate.kTemplateClear):
                         return Localization.LocalizeString("Clear Finish", 406);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Color):
+                    case (MArMaterial.kEditorTemplate.kTemplateFlat):
                         return Localization.LocalizeString("Solid color", 407);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Glass):
+                    case (MArMaterial.kEditorTemplate.kTemplateGlass):
                         return Localization.LocalizeString("Glass", 408);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Glossy):
+                    case (MArMaterial.kEditorTemplate.kTemplateGlossy):
                         return Localization.LocalizeString("Glossy", 409);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Granite):
+                    case (MArMaterial.kEditorTemplate.kTemplateGranite):
                         return Localization.LocalizeString("Granite", 410);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Marble):
+                    case (MArMaterial.kEditorTemplate.kTemplateMarble):
                         return Localization.LocalizeString("Marble", 411);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Metal):
+                    case (MArMaterial.kEditorTemplate.kTemplateMetal):
                         return Localization.LocalizeString("Metal", 412);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Plastic):
+                    case (MArMaterial.kEditorTemplate.kTemplatePlastic):
                         return Localization.LocalizeString("Plastic", 413);
-                    case (MArMaterial.kEditorTemplate.kTemplate_Textured):
+                    case (MArMaterial.kEditorTemplate.kTemplateTextured):
                         return Localization.LocalizeString("Textured", 414);
-                    case (MArMaterial.kEditorTemplate.kTemplate_TextureSet):
+                    case (MArMaterial.kEditorTemplate.kTemplateTextureSet):
                         return Localization.LocalizeString("Texture set", 415);
                     default:
                         return Localization.LocalizeString("Unknown template type", 416);

@@ -25,13 +25,13 @@ namespace FlamingoNXtNet
       {
         switch (m_MapType)
         {
-          case MArMaterialImage.kMapType.kmtColor:
+          case MArMaterialImage.kMapType.kStandard:
             return UI.Localization.LocalizeString("Standard",467);
 
-          case MArMaterialImage.kMapType.kmtNormal:
+          case MArMaterialImage.kMapType.kNormal:
             return UI.Localization.LocalizeString("Normal",468);
 
-          case MArMaterialImage.kMapType.kmtDisplacement:
+          case MArMaterialImage.kMapType.kDisplacement:
             return UI.Localization.LocalizeString("Displacement",469);
 
           default:
@@ -100,13 +100,13 @@ namespace FlamingoNXtNet
     {
       if (null != MaterialImage)
       {
-        bool bIsStandard = (int)TallaVel.MArMaterialImage.kMapType.kmtColor == MaterialImage.MapType;
+        bool bIsStandard = (int)TallaVel.MArMaterialImage.kMapType.kStandard == MaterialImage.MapType;
         numericUpDownStrength.Enabled = bIsStandard;
         labelStrength.Enabled = bIsStandard;
         numericUpDownBump.Enabled = bIsStandard;
         labelBump.Enabled = bIsStandard;
 
-        bool bIsDisplacement = (int)TallaVel.MArMaterialImage.kMapType.kmtDisplacement == MaterialImage.MapType;
+        bool bIsDisplacement = (int)TallaVel.MArMaterialImage.kMapType.kDisplacement == MaterialImage.MapType;
         rmauiSeparatorLabelDisplacement.Enabled = bIsDisplacement;
         numericUpDownHeightMM.Enabled = bIsDisplacement;
         labelHeightMM.Enabled = bIsDisplacement;
@@ -215,7 +215,7 @@ namespace FlamingoNXtNet
         buttonLockTiles.Checked = null == MaterialImage || MaterialImage.LockAspectRatio;
         checkBoxMirrorTiles.Checked = MaterialImage.MirrorTilesOn;
 
-        if ((int)TallaVel.MArMaterialImage.kMapType.kmtNormal == MaterialImage.MapType)
+        if ((int)TallaVel.MArMaterialImage.kMapType.kNormal == MaterialImage.MapType)
         {
           Util.InitNumericUpDownControl(this.numericUpDownStrength, 0, 1.0f, MaterialImage.NormalMapStrength);
         }
@@ -233,13 +233,13 @@ namespace FlamingoNXtNet
         Util.InitNumericUpDownControl(this.numericUpDownZOffset, -1, 0, MaterialImage.DispZ);
         Util.InitNumericUpDownControl(this.numericUpDownFacetSize, 0.01f, Util.MaxFloat * 0.001f, MaterialImage.EdgeLength * 1000.0f);
 
-        comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kmtColor));
-        comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kmtNormal));
+        comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kStandard));
+        comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kNormal));
         // Without the displacement entry, a displacement image finds no entry and the combo is
         // left with no selection.
         if (m_bIncludeDisplacementMap)
         {
-          comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kmtDisplacement));
+          comboBoxMapType.Items.Add(new CMapTypeComboItem(MArMaterialImage.kMapType.kDisplacement));
         }
         // Matched by search rather than by the enum value, because the displacement entry may be
         // absent.

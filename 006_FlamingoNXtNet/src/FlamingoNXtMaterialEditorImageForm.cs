@@ -175,7 +175,7 @@ namespace FlamingoNXtNet
           if (i != m_iIndex)
           {
             TallaVel.MArMaterialImage image = m_Material.GetImage(i);
-            if ((null != image) && (image.MapType == (int)TallaVel.MArMaterialImage.kMapType.kmtDisplacement))
+            if ((null != image) && (image.MapType == (int)TallaVel.MArMaterialImage.kMapType.kDisplacement))
             {
               m_bIncludeDisplacementMap = false;
             }
@@ -1395,7 +1395,7 @@ namespace FlamingoNXtNet
     {
       if (m_bMainTabValueChangedEnabled && (null != MaterialImage))
       {
-        if ((int)TallaVel.MArMaterialImage.kMapType.kmtNormal == MaterialImage.MapType)
+        if ((int)TallaVel.MArMaterialImage.kMapType.kNormal == MaterialImage.MapType)
         {
           MaterialImage.NormalMapStrength = Decimal.ToSingle(numericUpDownStrength.Value);
         }

@@ -248,7 +248,7 @@ namespace FlamingoNXtNet
                 float fBrightness = color.GetBrightness();
 
                 // With match-color highlights, the highlight follows every base color change.
-                if (Material.HighlightType == CArMaterial.EnumHilightType.eHilightMatchColor)
+                if (Material.HighlightType == CFlamingoNXtArMaterials.CArMaterial.EnumHilightType.eHilightMatchColor)
                 {
                     this.Material.HighlightColor = this.Material.Color;
                 }

@@ -67,12 +67,12 @@ namespace FlamingoNXtNet
             m_HelpComponent = Rhino.UI.Help.HelpComponent.New(this, "IDH_OBJECT_PROPERTIES", true, components);
 
             // Add map types to combo box.
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypeDefault));
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypePlanar));
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypeCube));
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypeCylindrical));
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypeSpherical));
-            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kTypeSurface));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kDefault));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kPlanar));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kBox));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kCylindrical));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kAzimuthal));
+            comboBoxMapping.Items.Add(new CMappingComboItem(MArMapping.kType.kUV));
         }
 
 
@@ -127,22 +127,22 @@ namespace FlamingoNXtNet
                   // Unlisted types fall through to the None label. Sphere shares the Spherical
                   // label.
                   default:
-                  case MArMapping.kType.kTypeNone:
+                  case MArMapping.kType.kUnknown:
                     return Localization.LocalizeString("Unknown", 659);
-                  case MArMapping.kType.kTypeDefault:
+                  case MArMapping.kType.kDefault:
                     return Localization.LocalizeString("Default", 652);
-                  case MArMapping.kType.kTypeCylindrical:
+                  case MArMapping.kType.kCylindrical:
                     return Localization.LocalizeString("Cylindrical", 655);
-                  case MArMapping.kType.kTypeCube:
+                  case MArMapping.kType.kBox:
                     return Localization.LocalizeString("Cube", 654);
-                  case MArMapping.kType.kTypePlanar:
+                  case MArMapping.kType.kPlanar:
                     return Localization.LocalizeString("Planar", 653);
-                  case MArMapping.kType.kTypeSpherical:
-                  case MArMapping.kType.kTypeSphere:
+                  case MArMapping.kType.kAzimuthal:
+                  case MArMapping.kType.kTiledSpherical:
                     return Localization.LocalizeString("Spherical", 656);
-                  case MArMapping.kType.kTypeSurface:
+                  case MArMapping.kType.kUV:
                     return Localization.LocalizeString("Surface", 657);
-                  case MArMapping.kType.kTypeEquirectangular:
+                  case MArMapping.kType.kEquirectangular:
                     return Localization.LocalizeString("Equirectangular", 658);
                 }
             }
@@ -503,10 +503,10 @@ namespace FlamingoNXtNet
           }
           else
           {
-            iTypeMapping = m_mapping_user_data == null ? (int) MArMapping.kType.kTypeDefault : m_mapping_user_data.m_iType;
+            iTypeMapping = m_mapping_user_data == null ? (int) MArMapping.kType.kDefault : m_mapping_user_data.m_iType;
             // No stored mapping type is shown as Surface when any selected object has a default
             // mapping channel. The search stops at the first object that has one.
-            if (iTypeMapping == (int) MArMapping.kType.kTypeNone)
+            if (iTypeMapping == (int) MArMapping.kType.kUnknown)
             {
                 Guid id = Util.FlamingoNXt().FlamingoNXtID;
 
@@ -522,7 +522,7 @@ namespace FlamingoNXtNet
 
                 if (mapping_channel != null)
                 {
-                    iTypeMapping = (int) MArMapping.kType.kTypeSurface;
+                    iTypeMapping = (int) MArMapping.kType.kUV;
                 }
             }
 
@@ -557,8 +557,8 @@ namespace FlamingoNXtNet
 
             // No mapping type is shown as Default. A mode with no matching item, such as
             // Equirectangular, leaves the combo with no selection.
-            if (iMode == (int) MArMapping.kType.kTypeNone)
-                iMode = (int) MArMapping.kType.kTypeDefault;
+            if (iMode == (int) MArMapping.kType.kUnknown)
+                iMode = (int) MArMapping.kType.kDefault;
 
             int iIndex = -1;
             for (int i = 0; iIndex < 0 && i < comboBoxMapping.Items.Count; i++)
@@ -871,11 +871,11 @@ namespace FlamingoNXtNet
                 {
                     switch (map_ud.m_iType)
                     {
-                      case (int) MArMapping.kType.kTypeCube:
-                      case (int) MArMapping.kType.kTypePlanar:
-                      case (int) MArMapping.kType.kTypeCylindrical:
-                      case (int) MArMapping.kType.kTypeSpherical:
-                      case (int) MArMapping.kType.kTypeSphere:
+                      case (int) MArMapping.kType.kBox:
+                      case (int) MArMapping.kType.kPlanar:
+                      case (int) MArMapping.kType.kCylindrical:
+                      case (int) MArMapping.kType.kAzimuthal:
+                      case (int) MArMapping.kType.kTiledSpherical:
                         break;
                       default:
                         map_ud = null;
@@ -898,11 +898,11 @@ namespace FlamingoNXtNet
 
             switch (iMapMode)
             {
-                case (int) MArMapping.kType.kTypeCube:
-                case (int) MArMapping.kType.kTypePlanar:
-                case (int) MArMapping.kType.kTypeCylindrical:
-                case (int) MArMapping.kType.kTypeSpherical:
-                case (int) MArMapping.kType.kTypeSphere:
+                case (int) MArMapping.kType.kBox:
+                case (int) MArMapping.kType.kPlanar:
+                case (int) MArMapping.kType.kCylindrical:
+                case (int) MArMapping.kType.kAzimuthal:
+                case (int) MArMapping.kType.kTiledSpherical:
                     CFlamingoNXtMappingOnUserData map_ud = CheckFormModifyMappingUserData();
                     // Edit Placement is enabled only for projection types that already have
                     // placement data. Place is enabled for every projection type, and both stay
@@ -936,7 +936,7 @@ namespace FlamingoNXtNet
                 }
 
                 // The buttons follow the chosen type even when no objects changed.
-                EnableButtonOrientation(mci == null ? (int) MArMapping.kType.kTypeNone : (int) mci.MapMode);
+                EnableButtonOrientation(mci == null ? (int) MArMapping.kType.kUnknown : (int) mci.MapMode);
             }
         }
 
@@ -976,16 +976,16 @@ namespace FlamingoNXtNet
 
                     switch (kType)
                     {
-                        case MArMapping.kType.kTypeCube:
-                        case MArMapping.kType.kTypePlanar:
+                        case MArMapping.kType.kBox:
+                        case MArMapping.kType.kPlanar:
                             // Cube uses the planar editor with its cube flag set, and cylindrical
                             // uses the sphere editor with its cylinder flag set.
-                            edit_map_data = new FlamingoNXtMapEditPlanarData(ptOrigin, vWidth, vHeight, (kType == MArMapping.kType.kTypeCube), bPlace);
+                            edit_map_data = new FlamingoNXtMapEditPlanarData(ptOrigin, vWidth, vHeight, (kType == MArMapping.kType.kBox), bPlace);
                             break;
-                        case MArMapping.kType.kTypeCylindrical:
-                        case MArMapping.kType.kTypeSpherical:
-                        case MArMapping.kType.kTypeSphere:
-                            edit_map_data = new FlamingoNXtMapEditSphereData(ptOrigin, vWidth, vHeight, (kType == MArMapping.kType.kTypeCylindrical), bPlace);
+                        case MArMapping.kType.kCylindrical:
+                        case MArMapping.kType.kAzimuthal:
+                        case MArMapping.kType.kTiledSpherical:
+                            edit_map_data = new FlamingoNXtMapEditSphereData(ptOrigin, vWidth, vHeight, (kType == MArMapping.kType.kCylindrical), bPlace);
                             break;
                     }
 
@@ -1156,11 +1156,11 @@ namespace FlamingoNXtNet
                 {
                     switch (mci.MapMode)
                     {
-                        case MArMapping.kType.kTypeCube:
-                        case MArMapping.kType.kTypeCylindrical:
-                        case MArMapping.kType.kTypePlanar:
-                        case MArMapping.kType.kTypeSpherical:
-                        case MArMapping.kType.kTypeSphere:
+                        case MArMapping.kType.kBox:
+                        case MArMapping.kType.kCylindrical:
+                        case MArMapping.kType.kPlanar:
+                        case MArMapping.kType.kAzimuthal:
+                        case MArMapping.kType.kTiledSpherical:
                             // Which button was clicked decides between placing a new map and
                             // editing the current one.
                             OrientateMap(mci.MapMode, sender == buttonPlace);
@@ -1174,7 +1174,7 @@ namespace FlamingoNXtNet
                 m_bChangeEventOK = true;
 
                 // Placement may now exist, so Edit Placement is checked again.
-                EnableButtonOrientation(mci == null ? (int) MArMapping.kType.kTypeNone : (int) mci.MapMode);
+                EnableButtonOrientation(mci == null ? (int) MArMapping.kType.kUnknown : (int) mci.MapMode);
             }
         }
 

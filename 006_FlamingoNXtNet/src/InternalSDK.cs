@@ -424,7 +424,7 @@ namespace FlamingoNXtNet
                         type = MArMapping.kType.kCylindrical;
                         break;
                     case MaterialMappingType.Spherical:
-                        type = MArMapping.kType.kTiledSpherical;
+                        type = MArMapping.kType.kAzimuthal;
                         break;
                     case MaterialMappingType.Planar:
                         type = MArMapping.kType.kPlanar;

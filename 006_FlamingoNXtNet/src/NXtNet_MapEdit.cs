@@ -59,7 +59,7 @@ namespace FlamingoNXtNet
                     if (rc != IRhinoCommand.result.success) { return rc; }
                     break;
 
-                case MArMapping.kType.kSpherical:
+                case MArMapping.kType.kAzimuthal:
                     rc = RotateAxisControlPoint(m_Data.XAxisPointArrayIndex, true);
                     if (rc != IRhinoCommand.result.success) { return rc; }
                     // Spherical maps orient their second axis from Z rather than Y. In edit mode
@@ -68,7 +68,7 @@ namespace FlamingoNXtNet
                     if (rc != IRhinoCommand.result.success) { return rc; }
                     break;
 
-                case MArMapping.kType.kEnvironment:
+                case MArMapping.kType.kEquirectangular:
                 // Environment maps get no axis step, so success from the origin move is returned
                 // as is.
                 default:

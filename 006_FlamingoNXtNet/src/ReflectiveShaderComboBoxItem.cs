@@ -22,12 +22,12 @@ namespace FlamingoNXtNet
         public static void InitComboBox(ComboBox combo)
         {
             combo.Items.Clear();
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_Balanced));
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_Glossy));
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_MonteCarlo));
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_NoHighlight));
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_NoLSReflectionsOrHighlight));
-            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kShader_NoLSReflections));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kBalanced));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kGlossy));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kMonteCarlo));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kNoHighlights));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kNoLightSourceReflectionOrHighlights));
+            combo.Items.Add(new ReflectiveShaderComboBoxItem(MArMaterial.kReflectiveShader.kNoLightSourceReflections));
         }
         /// <summary>
         /// Selects the first item whose shader equals the given integer; if none match,
@@ -51,17 +51,17 @@ namespace FlamingoNXtNet
         {
             switch (m_kShader)
             {
-                case (MArMaterial.kReflectiveShader.kShader_Balanced):
+                case (MArMaterial.kReflectiveShader.kBalanced):
                     return Localization.LocalizeString("Balanced", 855);
-                case (MArMaterial.kReflectiveShader.kShader_Glossy):
+                case (MArMaterial.kReflectiveShader.kGlossy):
                     return Localization.LocalizeString("Glossy", 856);
-                case (MArMaterial.kReflectiveShader.kShader_MonteCarlo):
+                case (MArMaterial.kReflectiveShader.kMonteCarlo):
                     return Localization.LocalizeString("Monte Carlo", 857);
-                case (MArMaterial.kReflectiveShader.kShader_NoHighlight):
+                case (MArMaterial.kReflectiveShader.kNoHighlights):
                     return Localization.LocalizeString("No Highlight", 858);
-                case (MArMaterial.kReflectiveShader.kShader_NoLSReflectionsOrHighlight):
+                case (MArMaterial.kReflectiveShader.kNoLightSourceReflectionOrHighlights):
                     return Localization.LocalizeString("No Light Source Reflection or Highlight", 859);
-                case (MArMaterial.kReflectiveShader.kShader_NoLSReflections):
+                case (MArMaterial.kReflectiveShader.kNoLightSourceReflections):
                     return Localization.LocalizeString("No Light Source Reflections", 860);
                 default:
                     // A shader value not listed here is shown as its number, so it stays visible
