@@ -1127,9 +1127,9 @@ namespace Flamingo
             if (quiet)
               flags |= RenderModelFlags.Quiet;
             if (flamingo_doc.AutomateRender.Enabled)
-              flags |= RenderModelFlags.Automate;
+              flags |= RenderModelFlags.AutomateRender;
             if (fastPreview)
-              flags |= RenderModelFlags.FastPreview;
+              flags |= RenderModelFlags.QuickRender;
 
             if (model.Initialize(flags, null, System.Drawing.Rectangle.Empty, this.Id))
             {
@@ -1173,7 +1173,7 @@ namespace Flamingo
         {
           fpu_sloppy_call.Start();
 
-          if (model.Initialize(RenderModelFlags.Quiet | RenderModelFlags.Batch, viewportInfo, Rectangle.Empty, this.Id))
+          if (model.Initialize(RenderModelFlags.Quiet | RenderModelFlags.UseSpecifiedView, viewportInfo, Rectangle.Empty, this.Id))
           {
             FlamingoView flamingoView = model.FlamingoView;
             flamingoView.MaxPasses = (int)passess;
@@ -1241,7 +1241,7 @@ namespace Flamingo
 
             RenderModelFlags flags = RenderModelFlags.None;
             if (fastPreview)
-              flags |= RenderModelFlags.FastPreview;
+              flags |= RenderModelFlags.QuickRender;
             if (inWindow)
               flags |= RenderModelFlags.InWindow;
 

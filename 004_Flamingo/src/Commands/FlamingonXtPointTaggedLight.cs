@@ -134,7 +134,7 @@ namespace Flamingo.Commands
 				doc.Views.Redraw();
 			}
 
-			return rc;
+			return Rhino.Commands.Result.Success;
 		}
 		#region Private support classes
 		/// <summary>

@@ -7,6 +7,8 @@ using System.Diagnostics;
 using System.ComponentModel;
 
 using Application = System.Windows.Application;
+// System.Windows has a Localization class too.
+using Localization = Rhino.UI.Localization;
 
 namespace Flamingo.Internal
 {

@@ -128,17 +128,17 @@ namespace Flamingo.RDK
 
       switch (e.PropertyChanged)
       {
-        case RenderConstraintPropertyChanged.ConstraintTypeAndValue:
+        case RenderConstraintPropertyChanged.Constraint:
           // A limit of 0 means no limit, both for passes and for time.
           RenderModel.FlamingoView.MaxPasses = render_constraints.UsePassConstraint ? render_constraints.Passes : 0;
           RenderModel.FlamingoView.MaxTime = (uint)(render_constraints.UseTimeConstraint ? render_constraints.Time : 0);
           break;
 
-        case RenderConstraintPropertyChanged.ConstraintValue:
+        case RenderConstraintPropertyChanged.Passes:
           RenderModel.FlamingoView.MaxPasses = render_constraints.UsePassConstraint ? render_constraints.Passes : 0;
           break;
 
-        case RenderConstraintPropertyChanged.TimeLimitValue:
+        case RenderConstraintPropertyChanged.Time:
           RenderModel.FlamingoView.MaxTime = (uint)(render_constraints.UseTimeConstraint ? render_constraints.Time : 0);
           break;
       }

@@ -300,9 +300,9 @@ namespace Flamingo.RDK
       if (vm != null)
       {
         vm.FlamingoViewOnNotify(e);
-        if (e.Action == FlamingoViewNotifyAction.PassCompleted
+        if (e.Action == FlamingoViewNotifyAction.PassComplete
             ||
-            e.Action == FlamingoViewNotifyAction.RaytraceCompleted)
+            e.Action == FlamingoViewNotifyAction.Done)
         {
           // Show last raycasting speed
           long rays_per_second = 0;
@@ -327,14 +327,14 @@ namespace Flamingo.RDK
       var render_pipeline = FlamingoRdkRenderPipeline.FromRenderSessionId(m_session_id);
       var should_signal_completed =
         render_pipeline != null &&
-        e.Action == FlamingoViewNotifyAction.PassCompleted &&
+        e.Action == FlamingoViewNotifyAction.PassComplete &&
         render_pipeline.StopWhenPassComplete;
 
-      if (e.Action == FlamingoViewNotifyAction.RaytraceCompleted
+      if (e.Action == FlamingoViewNotifyAction.Done
           ||
           should_signal_completed)
       {
-        if (e.Action == FlamingoViewNotifyAction.PassCompleted)
+        if (e.Action == FlamingoViewNotifyAction.PassComplete)
           e.Cancel = true;
         FinalizeRendering(true);
         return;
@@ -381,11 +381,11 @@ namespace Flamingo.RDK
 
     bool ShouldUpdateView(FlamingoViewNotifyEventArgs e)
     {
-      if (e.Action == FlamingoViewNotifyAction.PassCompleted)
+      if (e.Action == FlamingoViewNotifyAction.PassComplete)
         return View.RaytraceImageExists;
 
       // Refresh raytraced image every x seconds
-      if (e.Action == FlamingoViewNotifyAction.LastPassFinished)
+      if (e.Action == FlamingoViewNotifyAction.Update)
       {
         if ((DateTime.Now - LastUpdate).TotalMilliseconds > Settings.RenderDisplayRefreshRate)
           return LastUpdate != DateTime.MinValue;

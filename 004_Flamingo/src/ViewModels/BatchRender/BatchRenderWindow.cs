@@ -498,10 +498,10 @@ namespace Flamingo.ViewModels.BatchRender
         m_flamingo_doc.BatchRenderTaskList.RaytraceOnNotify += OnRaytraceOnNotify;
 
         DateTime end_time = default(DateTime);
-        // Render fills m_start_time and end_time by ref; OnRaytraceOnNotify reads m_start_time
+        // Render fills m_start_time and end_time; OnRaytraceOnNotify reads m_start_time
         // during the batch to show total elapsed time, so it has to be a field rather than a
         // local.
-        var result = m_flamingo_doc.BatchRenderTaskList.Render(tasks, true, SetMessageTextCallback, ref m_start_time, ref end_time);
+        var result = m_flamingo_doc.BatchRenderTaskList.Render(tasks, true, SetMessageTextCallback, out m_start_time, out end_time);
         if (result == Result.Success)
         {
           // Only Hours, Minutes and Seconds are shown, so a batch of 1 day 2 h 3 min 4 s reports
@@ -582,13 +582,13 @@ namespace Flamingo.ViewModels.BatchRender
     {
       switch (e.Action)
       {
-        case FlamingoViewNotifyAction.PassStarted:
+        case FlamingoViewNotifyAction.Start:
           // A new pass resets both counters to "0" before any scanline arrives.
           ScanLinetring = PassString = "0";
           break;
 
-        case FlamingoViewNotifyAction.Pass:
-        case FlamingoViewNotifyAction.Scanline:
+        case FlamingoViewNotifyAction.PassComplete:
+        case FlamingoViewNotifyAction.Update:
           // Invariant culture keeps the counters free of culture-specific group separators.
           PassString = e.Pass.ToString(System.Globalization.CultureInfo.InvariantCulture);
           ScanLinetring = e.ScanLine.ToString(System.Globalization.CultureInfo.InvariantCulture);

@@ -127,7 +127,7 @@ namespace Flamingo.ViewModels.DocumentProperties
 
         public void OnHelp()
         {
-            Help.DisplayHelpForKey("Flamingo.Windows.UserControls.DocumentProperties.RenderPropertiesUserControl", "DocumentProperties/Render(Flamingo) page", this);
+            Flamingo.UI.Help.DisplayHelpForKey("Flamingo.Windows.UserControls.DocumentProperties.RenderPropertiesUserControl", "DocumentProperties/Render(Flamingo) page", this);
         }
 
         public Result RunScript(RhinoDoc doc, RunMode mode)

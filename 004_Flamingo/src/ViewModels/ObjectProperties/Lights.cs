@@ -87,7 +87,7 @@ namespace Flamingo.ViewModels.ObjectProperties
 				case FlamingoLightDistribution.Spot:
 					++m_counts[(int)LightTypeCount.SpotTagged];
 					break;
-				case FlamingoLightDistribution.Point:
+				case FlamingoLightDistribution.Isotropic:
 					++m_counts[(int)LightTypeCount.Point];
 					break;
 				case FlamingoLightDistribution.Daylight:
@@ -168,7 +168,7 @@ namespace Flamingo.ViewModels.ObjectProperties
 						CheckFieldValue(Field.BeamAngle, light, flamingoLight.Beam, ref m_beam_angle, m_beam_angle);
 						CheckFieldValue(Field.Radius, light, flamingoLight.Radius, ref m_radius, m_radius);
 						var lightSettingsDistribution = flamingoLight.Distribution;
-						if (lightSettingsDistribution == FlamingoLightDistribution.Point || lightSettingsDistribution == FlamingoLightDistribution.Directional || lightSettingsDistribution == FlamingoLightDistribution.Spot)
+						if (lightSettingsDistribution == FlamingoLightDistribution.Isotropic || lightSettingsDistribution == FlamingoLightDistribution.Directional || lightSettingsDistribution == FlamingoLightDistribution.Spot)
 						{
 							// Only Point, Directional and Spot have combo entries. Other
 							// distributions leave the local distribution at its Spot default.
@@ -1120,7 +1120,7 @@ namespace Flamingo.ViewModels.ObjectProperties
 				// Don't change order of distribution, since items are stored by indexes
 				m_distribution_collection = new ObservableCollection<DistributionComboBoxItem>()
 				{
-					new DistributionComboBoxItem(FlamingoLightDistribution.Point),
+					new DistributionComboBoxItem(FlamingoLightDistribution.Isotropic),
 					new DistributionComboBoxItem(FlamingoLightDistribution.Directional),
 					new DistributionComboBoxItem(FlamingoLightDistribution.Spot)
 				};

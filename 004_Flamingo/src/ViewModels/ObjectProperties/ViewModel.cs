@@ -42,7 +42,7 @@ namespace Flamingo.ViewModels.ObjectProperties
 
         protected override bool ShouldDisplayObject(RhinoObject obj)
         {
-            return RenderModel.ObjectIsRenderable(obj);
+            return RenderModel.ObjectIsRenderable(obj, null);
         }
 
         /// <summary>

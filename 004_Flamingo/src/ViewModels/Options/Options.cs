@@ -14,6 +14,9 @@ using Rhino.UI;
 
 namespace Flamingo.ViewModels.Options
 {
+  // Here, not at the top: the namespace Flamingo.ViewModels.Farm would otherwise hide this type.
+  using Farm = Flamingo.Render.Farm;
+
   /// <summary>
   /// View model for the options page: OnActivate loads current settings once, OnApply writes them
   /// back, OnDefaults reloads factory values, and OnCancel only restores the render folder.

@@ -434,9 +434,9 @@ namespace Flamingo.Windows.Legacy
 
     private void ButtonAnglesFromViewClick(object sender, EventArgs e)
     {
-      // The angles are written by reference into the fields. Only on success are the numeric
+      // The angles are written into the fields. Only on success are the numeric
       // controls refilled and re-bounded from them.
-      if (FlamingoView.AltitudeAnglesFromView(null, false, ref m_top_ang, ref m_mid_ang, ref m_bot_ang))
+      if (FlamingoView.AltitudeAnglesFromView((FlamingoDoc) null, false, out m_top_ang, out m_mid_ang, out m_bot_ang))
         InitNumericControlValues();
     }
     #region data fields

@@ -223,7 +223,7 @@ namespace Flamingo.Windows.Legacy
                                             if (!HasName) Name = flamLight.Name;
                                             HasName = true;
                                             if (Pattern < 0) Pattern = (int)flamLight.Distribution;
-                                            if (UnsetValue(BeamAngle) && flamLight.Distribution == FlamingoLightDistribution.Spotlight)
+                                            if (UnsetValue(BeamAngle) && flamLight.Distribution == FlamingoLightDistribution.Spot)
                                             {
                                                 BeamAngle = flamLight.Beam;
                                             }

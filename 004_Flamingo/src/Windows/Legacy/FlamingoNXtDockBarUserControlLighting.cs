@@ -1488,8 +1488,8 @@ namespace Flamingo.Windows.Legacy
       LightList.GridList_EditComboBox.Items.Clear();
       m_distribution_items = new[]
         {
-          new CDistributionComboBoxItem(FlamingoLightDistribution.Rectangular),
-          new CDistributionComboBoxItem(FlamingoLightDistribution.Linear),
+          new CDistributionComboBoxItem(FlamingoLightDistribution.Isotropic),
+          new CDistributionComboBoxItem(FlamingoLightDistribution.Directional),
           new CDistributionComboBoxItem(FlamingoLightDistribution.Spot)
         };
 
@@ -1778,7 +1778,7 @@ namespace Flamingo.Windows.Legacy
         if (light.LightType == FlamingoLightType.Rectangular)
         {
           if (FlamingoLightDistribution.Spot      == light.Distribution ||
-              FlamingoLightDistribution.Linear    == light.Distribution)
+              FlamingoLightDistribution.Directional    == light.Distribution)
              lightAim = Localization.LocalizeString("Aim >>", this, 70);
         }
         // Invariant culture, so the channel text round-trips through int.TryParse in
@@ -2157,7 +2157,7 @@ namespace Flamingo.Windows.Legacy
       using (FlamingoLight light = ud.GetFlamingoLight())
       {
         ldist = light.Distribution;
-        if (ldist != FlamingoLightDistribution.Spot && ldist != FlamingoLightDistribution.Linear)
+        if (ldist != FlamingoLightDistribution.Spot && ldist != FlamingoLightDistribution.Directional)
           return null;
         return tag.RhinoObject;
       }
@@ -2600,7 +2600,7 @@ namespace Flamingo.Windows.Legacy
     }
     internal class CDistributionComboBoxItem
     {
-      readonly FlamingoLightDistribution  m_distribution = FlamingoLightDistribution.Linear;
+      readonly FlamingoLightDistribution  m_distribution = FlamingoLightDistribution.Directional;
       public CDistributionComboBoxItem( FlamingoLightDistribution distribution ) { m_distribution = distribution; }
       public override string ToString()
       {

@@ -41,7 +41,7 @@ namespace Flamingo.Windows.Legacy
       NameVaries = Rhino.UI.Localization.LocalizeString("Name (varies)", this, 83);
       FileNameVaries = Rhino.UI.Localization.LocalizeString("IES file (varies)", this, 84);
 
-      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(FlamingoLightDistribution.Spherical));
+      comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(FlamingoLightDistribution.Isotropic));
       comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(FlamingoLightDistribution.Directional));
       comboBoxPattern.Items.Add(new CFlamingoNXtLightDistributionComboItem(FlamingoLightDistribution.Spot));
 
@@ -341,7 +341,7 @@ namespace Flamingo.Windows.Legacy
         switch (arlight.Distribution)
         {
           case FlamingoLightDistribution.Spot:       SpotTaggedCount += 1; break;
-          case FlamingoLightDistribution.Spherical:  PointTaggedCount += 1; break;
+          case FlamingoLightDistribution.Isotropic:  PointTaggedCount += 1; break;
           case FlamingoLightDistribution.Directional: DirectionalTaggedCount += 1; break;
         }
       }  

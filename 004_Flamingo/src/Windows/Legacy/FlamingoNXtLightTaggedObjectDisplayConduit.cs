@@ -124,7 +124,7 @@ namespace Flamingo.Windows.Legacy
         // is rebuilt on the next draw.
         default:
           if (null == lmd)
-            RhinoLightMeshes[id] = new LightMesh(e.NewState);
+            RhinoLightMeshes[id] = new LightMesh(e.Document.Objects.Find(id));
           else
             lmd.ClearMesh();
           break;
@@ -300,7 +300,7 @@ namespace Flamingo.Windows.Legacy
       {
         if (null == fl) return false;
 
-        if (fl.Distribution == FlamingoLightDistribution.SpotLight ||
+        if (fl.Distribution == FlamingoLightDistribution.Spot ||
             fl.Distribution == FlamingoLightDistribution.Directional)
           return GetLightPoints(obj, fl, userData, out taggedLightObject);
       }
@@ -406,7 +406,7 @@ namespace Flamingo.Windows.Legacy
     {
       // Only spot lights have a beam angle. Half the beam tilts the normal to form the cone's side
       // ray.
-      if (null == light || light.Distribution != FlamingoLightDistribution.SpotLight) return false;
+      if (null == light || light.Distribution != FlamingoLightDistribution.Spot) return false;
 
       var v = new Vector3d(plane.Normal);
       v.Rotate(light.Beam * 0.5, plane.YAxis);

@@ -85,7 +85,7 @@ namespace Flamingo.Windows.Legacy
       }
       // The indirect and ambient controls apply only to the native engine. For any other engine
       // they are disabled and the message is shown.
-      bool flag = FlamingoRenderEngine.FlamingoNativeRenderEngine == e.NewValue;
+      bool flag = (int) RenderEngine.Default == e.NewValue;
       rmauiSeparatorLabelIndirect.Enabled = flag;
       label20.Enabled = flag;
       Indirect.Enabled = flag;

@@ -158,7 +158,7 @@ namespace Flamingo.Windows.Legacy
       }
 
       // Info for the gradient button
-      buttonColorGradient.TwoColorGradient = bg.ColorType == FlamingoBackgroundColorType.TwoColorGradient;
+      buttonColorGradient.TwoColorGradient = bg.ColorType == FlamingoBackgroundColorType.TwoColor;
 
       // We also need to update the values of the controls, i.e., so user can't
       // set bottom angle above top angle
@@ -372,7 +372,7 @@ namespace Flamingo.Windows.Legacy
       }
       bg.ColorType = (FlamingoBackgroundColorType)typeDropdown.SelectedIndex;
 
-      buttonColorGradient.TwoColorGradient = (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.TwoColorGradient);
+      buttonColorGradient.TwoColorGradient = (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.TwoColor);
 
       // A type change alters which rows are shown, so the layout is rebuilt through ResetControls.
       DoPostValueChanged(doc, true);
@@ -396,7 +396,7 @@ namespace Flamingo.Windows.Legacy
       var angle = Decimal.ToSingle(topAngle.Value) * (float)Math.PI / 180f;
       bg.TopGradientAngle = angle;
 
-      if (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.ThreeColorGradient)
+      if (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.ThreeColor)
         middleAngle.Maximum = topAngle.Value;
       else if (bg.MiddleGradientAngle > bg.TopGradientAngle)
         bg.MiddleGradientAngle = (bg.TopGradientAngle + bg.BottomGradientAngle) * 0.5f;
@@ -442,7 +442,7 @@ namespace Flamingo.Windows.Legacy
       var angle = Decimal.ToSingle(bottomAngle.Value) * (float)Math.PI / 180f; // rads
       bg.BottomGradientAngle = angle;
 
-      if (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.ThreeColorGradient)
+      if (typeDropdown.SelectedIndex == (int)FlamingoBackgroundColorType.ThreeColor)
         middleAngle.Minimum = bottomAngle.Value;
       else if (bg.MiddleGradientAngle < bg.BottomGradientAngle)
         bg.MiddleGradientAngle = (bg.TopGradientAngle + bg.BottomGradientAngle) * 0.5f;
