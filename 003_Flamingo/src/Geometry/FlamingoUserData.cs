@@ -109,6 +109,22 @@ namespace Flamingo.Geometry
     }
 
     /// <summary>
+    /// Takes the object's data of this class off it and commits the object's attributes.
+    /// </summary>
+    public bool RemoveFrom(RhinoObject rhinoObject)
+    {
+      if (null == rhinoObject || null == rhinoObject.Document)
+        return false;
+      var attributes = rhinoObject.Attributes.Duplicate();
+      var old = attributes.UserData.Find(GetType());
+      if (null == old || !attributes.UserData.Remove(old) || !rhinoObject.Document.Objects.ModifyAttributes(rhinoObject, attributes, true))
+        return false;
+      if (null != RemovedFrom)
+        RemovedFrom(this, new UserDataEventArgs(rhinoObject.Document.Objects.Find(rhinoObject.Id) ?? rhinoObject, old as FlamingoUserData));
+      return true;
+    }
+
+    /// <summary>
     /// Replaces the light's data of this class by this data.
     /// </summary>
     public bool AttachTo(Rhino.Geometry.Light light)

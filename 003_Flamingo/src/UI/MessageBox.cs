@@ -15,6 +15,11 @@ namespace Flamingo.UI
       return Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
     }
 
+    public static DialogResult Show(IWin32Window owner, string text)
+    {
+      return Show(owner, text, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.None);
+    }
+
     public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
     {
       return Show(null, text, caption, buttons, icon);
