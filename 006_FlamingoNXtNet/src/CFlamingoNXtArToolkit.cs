@@ -80,9 +80,9 @@ namespace FlamingoNXtNet
         //
         public CFlamingoNXtArToolkit( CFlamingoNXtNetApp app )
         {
-            // Parent of the system folder plus a trailing backslash, used as a case-insensitive
-            // prefix to keep the walk out of that tree.
-            m_sWindowsFolder = Path.GetDirectoryName( Environment.GetFolderPath( Environment.SpecialFolder.System ) ) + "\\"; // C:\WINDOWS\.
+            // The Windows folder (the parent of the system folder) plus a trailing backslash, used
+            // as a case-insensitive prefix to keep the walk out of that tree.
+            m_sWindowsFolder = Environment.GetFolderPath( Environment.SpecialFolder.Windows ) + "\\"; // C:\WINDOWS\.
 
             // Track the new document.  Need to clear out the "file search cache"
             //
