@@ -351,20 +351,27 @@ namespace Rhino.PlugIns
       }
     }
 
-    // The host's licence service: no licence can be had here, so every request is refused.
+    // The host's licence service: no licence can be had here, so every request is refused, as the
+    // host's licence dialog would show.
+    bool RefuseLicense()
+    {
+      RhinoApp.WriteLine("{0}: no license (the host stand-in has no license service).", Name);
+      return false;
+    }
+
     protected bool GetLicense(LicenseCapabilities licenseCapabilities, string textMask, ValidateProductKeyDelegate validateProductKeyDelegate, OnLeaseChangedDelegate leaseChangedDelegate)
     {
-      return false;
+      return RefuseLicense();
     }
 
     protected bool GetLicense(LicenseBuildType productBuildType, ValidateProductKeyDelegate validateProductKeyDelegate)
     {
-      return false;
+      return RefuseLicense();
     }
 
     protected bool AskUserForLicense(LicenseBuildType productBuildType, bool standAlone, string textMask, object parentWindow, ValidateProductKeyDelegate validateProductKeyDelegate, OnLeaseChangedDelegate onLeaseChangedDelegate)
     {
-      return false;
+      return RefuseLicense();
     }
 
     public bool GetLicenseOwner(out string registeredOwner, out string registeredOrganization)
