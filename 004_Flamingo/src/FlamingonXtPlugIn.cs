@@ -149,13 +149,13 @@ namespace Flamingo
         if ((startupOptions & FlamingoStartUp.StartUpOptions.Libraries) == FlamingoStartUp.StartUpOptions.Libraries)
         {
           Log.WriteLine("Download and install the libraries for the current language version");
-          Flamingo.Internal.Libraries.Load();
+          RunApart(LoadLibraries);
         }
 
         if ((startupOptions & FlamingoStartUp.StartUpOptions.CreateShorcuts) == FlamingoStartUp.StartUpOptions.CreateShorcuts)
         {
           Log.WriteLine("Create Flamingo content folder shortcuts");
-          CreateShortcuts();
+          RunApart(CreateShortcuts);
         }
 
         if ((startupOptions & FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn) == FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn)
@@ -179,7 +179,7 @@ namespace Flamingo
         if ((startupOptions & FlamingoStartUp.StartUpOptions.Splash) == FlamingoStartUp.StartUpOptions.Splash)
         {
           Log.WriteLine("Display Flamingo splash screen");
-          ShowSplashScreen();
+          RunApart(ShowSplashScreen);
         }
       }
       catch (Exception ex)
@@ -190,6 +190,26 @@ namespace Flamingo
       }
 
       return rc;
+    }
+
+    // Runs a start-up step whose classes may not load here (WPF is absent under Mono): its failure
+    // is logged like the legacy loader's, and the steps after it still run.
+    static void RunApart(Action step)
+    {
+      try
+      {
+        step();
+      }
+      catch (Exception ex)
+      {
+        Log.WriteLine(ex.Message);
+        Log.WriteLine(ex.StackTrace);
+      }
+    }
+
+    static void LoadLibraries()
+    {
+      Flamingo.Internal.Libraries.Load();
     }
 
     public void UnInstall()
