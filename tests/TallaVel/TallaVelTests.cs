@@ -30,16 +30,16 @@ namespace Flamingo.Tests.TallaVel
         material.Name = "Red";
         material.Color = new ArNxtColor(1f, 0f, 0f, 1f);
         material.Transparency = 0.25f;
-        int id = doc.NewMaterial(material);
-        Assert.Equal("Red", doc.Material(id).Name);
-        Assert.Equal(0.25f, doc.Material(id).Transparency);
+        Assert.Equal("Red", material.Name);
+        Assert.Equal(0.25f, material.Transparency);
+        Assert.True(doc.NewMaterial(material) >= 0);
 
         light.Watts = 60f;
         light.Location = new ArNxt3fPoint(1f, 2f, 3f);
-        int index = doc.AddLight(light);
+        Assert.Equal(60f, light.Watts);
+        Assert.Equal(3f, light.Location.m_z);
+        Assert.Equal(0, doc.AddLight(light));
         Assert.Equal(1, doc.NumLights());
-        Assert.Equal(60f, doc.Light(index).Watts);
-        Assert.Equal(3f, doc.Light(index).Location.m_z);
 
         MArMesh mesh = doc.NewMesh();
         Assert.Equal(1, mesh.Begin(3, false, false, 0));

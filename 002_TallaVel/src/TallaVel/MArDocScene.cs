@@ -61,7 +61,6 @@ namespace TallaVel
     public unsafe int Season
     {
       get { return m_cptr->m_iSeason; }
-      set { Mutable("Season")->m_iSeason = value; }
     }
 
     public unsafe int GroundPlaneMaterial
@@ -85,7 +84,6 @@ namespace TallaVel
     public unsafe int NumLightingChannels
     {
       get { return m_cptr->m_iNumLightingChannels; }
-      set { Mutable("NumLightingChannels")->m_iNumLightingChannels = value; }
     }
 
     public unsafe int IndirectLightingOn
@@ -103,37 +101,31 @@ namespace TallaVel
     public unsafe int CustomReflectedSkyOn
     {
       get { return m_cptr->m_Settings.m_iCustomReflectedSkyOn; }
-      set { Mutable("CustomReflectedSkyOn")->m_Settings.m_iCustomReflectedSkyOn = value; }
     }
 
     public unsafe int CustomRefractedSkyOn
     {
       get { return m_cptr->m_Settings.m_iCustomRefractedSkyOn; }
-      set { Mutable("CustomRefractedSkyOn")->m_Settings.m_iCustomRefractedSkyOn = value; }
     }
 
     public unsafe int RefractiveBounces
     {
       get { return m_cptr->m_Settings.m_iRefractiveBounces; }
-      set { Mutable("RefractiveBounces")->m_Settings.m_iRefractiveBounces = value; }
     }
 
     public unsafe int ReflectiveBounces
     {
       get { return m_cptr->m_Settings.m_iReflectiveBounces; }
-      set { Mutable("ReflectiveBounces")->m_Settings.m_iReflectiveBounces = value; }
     }
 
     public unsafe int LightsPerPass
     {
       get { return m_cptr->m_Settings.m_iLightsPerPass; }
-      set { Mutable("LightsPerPass")->m_Settings.m_iLightsPerPass = value; }
     }
 
     public unsafe int MaxPass
     {
       get { return m_cptr->m_Settings.m_iMaxPass; }
-      set { Mutable("MaxPass")->m_Settings.m_iMaxPass = value; }
     }
 
     public unsafe bool MonteCarloReflectionsOn
@@ -181,19 +173,16 @@ namespace TallaVel
     public unsafe bool SoftShadowsOn
     {
       get { return m_cptr->m_Settings.m_bSoftShadowsOn != 0; }
-      set { Mutable("SoftShadowsOn")->m_Settings.m_bSoftShadowsOn = value ? 1 : 0; }
     }
 
     public unsafe bool BlurryReflectionsOn
     {
       get { return m_cptr->m_Settings.m_bBlurryReflectionsOn != 0; }
-      set { Mutable("BlurryReflectionsOn")->m_Settings.m_bBlurryReflectionsOn = value ? 1 : 0; }
     }
 
     public unsafe bool ShadowsOff
     {
       get { return m_cptr->m_Settings.m_bShadowsOff != 0; }
-      set { Mutable("ShadowsOff")->m_Settings.m_bShadowsOff = value ? 1 : 0; }
     }
 
     public unsafe bool CustomVisibleSkyOn
@@ -211,7 +200,6 @@ namespace TallaVel
     public unsafe bool AutoDaylightPortalsOn
     {
       get { return m_cptr->m_Settings.m_bAutoDaylightPortalsOn != 0; }
-      set { Mutable("AutoDaylightPortalsOn")->m_Settings.m_bAutoDaylightPortalsOn = value ? 1 : 0; }
     }
 
     public unsafe float SkyIntensity
@@ -241,7 +229,6 @@ namespace TallaVel
     public unsafe float SkylightSaturation
     {
       get { return m_cptr->m_Settings.m_fSkylightSaturation; }
-      set { Mutable("SkylightSaturation")->m_Settings.m_fSkylightSaturation = value; }
     }
 
     public unsafe int GetBackgroundType(int iWhich)
@@ -289,15 +276,6 @@ namespace TallaVel
     public unsafe bool GetUseBackgroundImage(int iWhich)
     {
       return InRange(iWhich, 4) ? m_cptr->m_Settings.m_bUseBackgroundImage[iWhich] != 0 : default(bool);
-    }
-
-    public unsafe void SetUseBackgroundImage(bool value, int iWhich)
-    {
-      CArDoc* ptr = Mutable("SetUseBackgroundImage");
-      if (InRange(iWhich, 4))
-      {
-        ptr->m_Settings.m_bUseBackgroundImage[iWhich] = value ? 1 : 0;
-      }
     }
 
     public unsafe int GetBackgroundProjection(int iWhich)
@@ -415,15 +393,6 @@ namespace TallaVel
     public unsafe float GetBgHdrIntensity(int iWhich)
     {
       return InRange(iWhich, 4) ? m_cptr->m_Settings.m_fBgHdrIntensity[iWhich] : default(float);
-    }
-
-    public unsafe void SetBgHdrIntensity(float value, int iWhich)
-    {
-      CArDoc* ptr = Mutable("SetBgHdrIntensity");
-      if (InRange(iWhich, 4))
-      {
-        ptr->m_Settings.m_fBgHdrIntensity[iWhich] = value;
-      }
     }
 
     public unsafe bool GetBgHdrMirrored(int iWhich)
@@ -550,29 +519,6 @@ namespace TallaVel
     public unsafe int NumLights()
     {
       return ArNxtToolkitApi.ArDoc_NumLights(m_cptr);
-    }
-
-    /// <summary>
-    /// Light iIndex of the scene, borrowed from the document; null outside 0 to NumLights() - 1.
-    /// </summary>
-    public unsafe MArLight Light(int iIndex)
-    {
-      CArLight* light = ArNxtToolkitApi.ArDoc_Light(m_cptr, iIndex);
-      return null == light ? null : new MArLight(light, false, this);
-    }
-
-    public unsafe int NumMaterials
-    {
-      get { return ArNxtToolkitApi.ArDoc_NumMaterials(m_cptr); }
-    }
-
-    /// <summary>
-    /// Material id iID of the scene, borrowed from the document; null when there is none.
-    /// </summary>
-    public unsafe MArMaterial Material(int iID)
-    {
-      CArMaterial* material = ArNxtToolkitApi.ArDoc_Material(m_cptr, iID);
-      return null == material ? null : new MArMaterial(material, false, this);
     }
 
     public unsafe int NumMeshes
