@@ -34,13 +34,11 @@ namespace TallaVel
     public unsafe string Name
     {
       get { return 0 == m_cptr->m_szName[0] ? null : new string(m_cptr->m_szName); }
-      set { Module1.SetChars(MutableMap("Name")->m_szName, value, 260); }
     }
 
     public unsafe string MapName
     {
       get { return 0 == m_cptr->m_szMapName[0] ? null : new string(m_cptr->m_szMapName); }
-      set { Module1.SetChars(MutableMap("MapName")->m_szMapName, value, 260); }
     }
 
     public unsafe int MaskType
@@ -64,7 +62,6 @@ namespace TallaVel
     public unsafe bool NoColorMaskOn
     {
       get { return m_cptr->m_bNoColorMaskOn != 0; }
-      set { MutableMap("NoColorMaskOn")->m_bNoColorMaskOn = value ? 1 : 0; }
     }
 
     public unsafe ArNxtColor MaskColor
@@ -88,13 +85,11 @@ namespace TallaVel
     public unsafe float AlphaMin
     {
       get { return m_cptr->m_fAlphaMin; }
-      set { MutableMap("AlphaMin")->m_fAlphaMin = value; }
     }
 
     public unsafe float AlphaMax
     {
       get { return m_cptr->m_fAlphaMax; }
-      set { MutableMap("AlphaMax")->m_fAlphaMax = value; }
     }
 
     public unsafe bool Embedded
@@ -112,13 +107,11 @@ namespace TallaVel
     public unsafe bool LinkResolved
     {
       get { return m_cptr->m_bLinkResolved != 0; }
-      set { MutableMap("LinkResolved")->m_bLinkResolved = value ? 1 : 0; }
     }
 
     public unsafe bool LinkInUse
     {
       get { return m_cptr->m_bLinkInUse != 0; }
-      set { MutableMap("LinkInUse")->m_bLinkInUse = value ? 1 : 0; }
     }
     /// <summary>
     /// The time the image file was last written (when it was loaded).

@@ -44,7 +44,6 @@ namespace TallaVel
     public unsafe ArNxt3fPoint Target
     {
       get { return m_cptr->m_Target; }
-      set { Mutable("Target")->m_Target = value; }
     }
 
     public unsafe ArNxt3fVector XAxis
@@ -56,7 +55,6 @@ namespace TallaVel
     public unsafe float Flux
     {
       get { return m_cptr->m_fFlux; }
-      set { Mutable("Flux")->m_fFlux = value; }
     }
 
     public unsafe float Watts
@@ -68,7 +66,6 @@ namespace TallaVel
     public unsafe float ColorTemp
     {
       get { return m_cptr->m_fColorTemp; }
-      set { Mutable("ColorTemp")->m_fColorTemp = value; }
     }
 
     public unsafe ArNxtColor Color
@@ -92,13 +89,11 @@ namespace TallaVel
     public unsafe float Field
     {
       get { return m_cptr->m_fField; }
-      set { Mutable("Field")->m_fField = value; }
     }
 
     public unsafe float Diffuser
     {
       get { return m_cptr->m_fDiffuser; }
-      set { Mutable("Diffuser")->m_fDiffuser = value; }
     }
 
     public unsafe float Radius
@@ -122,7 +117,6 @@ namespace TallaVel
     public unsafe int Luminaire
     {
       get { return m_cptr->m_iLuminaire; }
-      set { Mutable("Luminaire")->m_iLuminaire = value; }
     }
 
     public unsafe string FileName
@@ -134,7 +128,6 @@ namespace TallaVel
     public unsafe int Symmetry
     {
       get { return m_cptr->m_iSymmetry; }
-      set { Mutable("Symmetry")->m_iSymmetry = value; }
     }
 
     public unsafe int Channel
@@ -149,11 +142,6 @@ namespace TallaVel
     {
       CArLight* ptr = Mutable("FromXMLString");
       return 0 < ArXmlFields.FromXmlString(sXml, r => Module1.ReadLight(ptr, (CArXmlReader*)r, null));
-    }
-
-    public unsafe int Write(MArXmlWriter pWriter)
-    {
-      return null == pWriter ? 0 : Module1.WriteLight(m_cptr, pWriter.m_ptr);
     }
 
     public unsafe int Read(MArXmlReader pReader, MArXmlNode pParent)

@@ -46,13 +46,11 @@ namespace TallaVel
     public unsafe int Octaves
     {
       get { return m_cptr->Current()->m_iOctaves; }
-      set { Mutable("Octaves")->Current()->m_iOctaves = value; }
     }
 
     public unsafe int AbsoluteValue
     {
       get { return m_cptr->Current()->m_iAbsoluteValue; }
-      set { Mutable("AbsoluteValue")->Current()->m_iAbsoluteValue = value; }
     }
 
     public unsafe int ReflectiveShader
@@ -64,7 +62,6 @@ namespace TallaVel
     public unsafe int ReflectiveBounces
     {
       get { return m_cptr->Current()->m_iReflectiveBounces; }
-      set { Mutable("ReflectiveBounces")->Current()->m_iReflectiveBounces = value; }
     }
 
     public unsafe float HighlightIntensity
@@ -82,7 +79,6 @@ namespace TallaVel
     public unsafe float ShininessY
     {
       get { return m_cptr->Current()->m_fShininessY; }
-      set { Mutable("ShininessY")->Current()->m_fShininessY = value; }
     }
 
     public unsafe float Fresnel
@@ -178,13 +174,11 @@ namespace TallaVel
     public unsafe float Scale
     {
       get { return m_cptr->Current()->m_fScale; }
-      set { Mutable("Scale")->Current()->m_fScale = value; }
     }
 
     public unsafe float Exponent
     {
       get { return m_cptr->Current()->m_fExponent; }
-      set { Mutable("Exponent")->Current()->m_fExponent = value; }
     }
 
     public unsafe float Offset
@@ -196,13 +190,11 @@ namespace TallaVel
     public unsafe float Bump
     {
       get { return m_cptr->Current()->m_fBump; }
-      set { Mutable("Bump")->Current()->m_fBump = value; }
     }
 
     public unsafe float Lacunarity
     {
       get { return m_cptr->Current()->m_fLacunarity; }
-      set { Mutable("Lacunarity")->Current()->m_fLacunarity = value; }
     }
 
     public unsafe float Glow
@@ -214,7 +206,6 @@ namespace TallaVel
     public unsafe bool ShininessYOn
     {
       get { return m_cptr->Current()->m_bShininessYOn != 0; }
-      set { Mutable("ShininessYOn")->Current()->m_bShininessYOn = value ? 1 : 0; }
     }
 
     public unsafe bool BlendUseImage
@@ -244,7 +235,6 @@ namespace TallaVel
     public unsafe bool NoDaylightSource
     {
       get { return m_cptr->Current()->m_bNoDaylightSource != 0; }
-      set { Mutable("NoDaylightSource")->Current()->m_bNoDaylightSource = value ? 1 : 0; }
     }
 
     public unsafe bool BlurryTransparency
@@ -274,7 +264,6 @@ namespace TallaVel
     public unsafe ArNxt3fVector ScaleXYZ
     {
       get { return m_cptr->Current()->m_ScaleXYZ; }
-      set { Mutable("ScaleXYZ")->Current()->m_ScaleXYZ = value; }
     }
 
     public unsafe float ScaleX
@@ -316,7 +305,6 @@ namespace TallaVel
     public unsafe float SandpaperScale
     {
       get { return m_cptr->Current()->m_fBumpScale[0]; }
-      set { Mutable("SandpaperScale")->Current()->m_fBumpScale[0] = value; }
     }
 
     public unsafe ArNxt3fVector SandpaperScaleXYZ
@@ -340,7 +328,6 @@ namespace TallaVel
     public unsafe float RubbleScale
     {
       get { return m_cptr->Current()->m_fBumpScale[1]; }
-      set { Mutable("RubbleScale")->Current()->m_fBumpScale[1] = value; }
     }
 
     public unsafe ArNxt3fVector RubbleScaleXYZ
@@ -364,7 +351,6 @@ namespace TallaVel
     public unsafe float WrinkledScale
     {
       get { return m_cptr->Current()->m_fBumpScale[2]; }
-      set { Mutable("WrinkledScale")->Current()->m_fBumpScale[2] = value; }
     }
 
     public unsafe ArNxt3fVector WrinkledScaleXYZ
@@ -388,7 +374,6 @@ namespace TallaVel
     public unsafe float MarbledScale
     {
       get { return m_cptr->Current()->m_fBumpScale[3]; }
-      set { Mutable("MarbledScale")->Current()->m_fBumpScale[3] = value; }
     }
 
     public unsafe ArNxt3fVector MarbledScaleXYZ
@@ -663,11 +648,6 @@ namespace TallaVel
         ptr->SetThumbnail(p, bytes.Length);
       }
       return true;
-    }
-
-    public int Write(MArXmlWriter pWriter)
-    {
-      return Write(pWriter, true);
     }
 
     /// <summary>
