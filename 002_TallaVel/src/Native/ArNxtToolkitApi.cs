@@ -71,10 +71,6 @@ internal static unsafe class ArNxtToolkitApi
   internal static extern int ArMesh_AddDecal(CArMesh* mesh, CArDecal* decal);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int ArMesh_AddSphere(CArMesh* mesh, float* center, float radius);
-  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern int ArMesh_Vertex(CArMesh* mesh, int index, float* point);
-  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern int ArMesh_Face(CArMesh* mesh, int index, int* face);
 
   // Views and rendering.
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
@@ -160,8 +156,6 @@ internal static unsafe class ArNxtToolkitApi
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void ArXmlWriter_Value(CArXmlWriter* writer, char* tag, char* value);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern int ArXmlWriter_Close(CArXmlWriter* writer);
-  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern char* ArXmlWriter_Text(CArXmlWriter* writer, int includeHeader);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern CArXmlReader* ArXmlReader_Construct(CArXmlReader* reader);
@@ -179,8 +173,6 @@ internal static unsafe class ArNxtToolkitApi
   internal static extern CArXmlNode* ArXmlNode_Child(CArXmlNode* node, char* name);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern CArXmlNode* ArXmlNode_Parent(CArXmlNode* node);
-  [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern char* ArXmlNode_Name(CArXmlNode* node);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern char* ArXmlNode_Text(CArXmlNode* node);
 

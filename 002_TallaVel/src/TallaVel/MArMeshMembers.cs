@@ -92,20 +92,6 @@ namespace TallaVel
       return AddSphere(ref v_centerFloat, (float)dRadius);
     }
 
-    public unsafe ArNxt3fPoint Vertex(int iIndex)
-    {
-      ArNxt3fPoint p = default(ArNxt3fPoint);
-      ArNxtToolkitApi.ArMesh_Vertex(m_cptr, iIndex, (float*)&p);
-      return p;
-    }
-
-    public unsafe ArNxt3i Face(int iIndex)
-    {
-      ArNxt3i f = default(ArNxt3i);
-      ArNxtToolkitApi.ArMesh_Face(m_cptr, iIndex, (int*)&f);
-      return f;
-    }
-
     /// <summary>
     /// The mesh's material: material id iID of the document, or kParent (-2) the block instance's, or -1 the
     /// object's colour color.
@@ -118,11 +104,6 @@ namespace TallaVel
       {
         ptr->m_Color = color.Value;
       }
-    }
-
-    public unsafe int Material
-    {
-      get { return m_cptr->m_iMaterial; }
     }
 
     public unsafe ArNxtColor Color

@@ -41,16 +41,6 @@ namespace TallaVel
       }
     }
 
-    public unsafe void SetTexturePath(string sPath)
-    {
-      CArToolkit* ptr = m_ptr;
-      if (null == ptr)
-      {
-        throw new MIROZO.ConstException("MArToolkit", "SetTexturePath");
-      }
-      Module1.SetChars(ptr->m_szTexturePath, sPath, 260);
-    }
-
     /// <summary>
     /// Converts the legacy material library sLibrary into the toolkit's material library sResult (its XML), using
     /// sTempFile, reporting to pNotify. 1 when converted, else a negative error code.
@@ -357,21 +347,6 @@ namespace TallaVel
       byte[] bytes = Encoding.UTF8.GetBytes(new string(text));
       ArNxtToolkitApi.ArNxt_Free(text);
       return bytes;
-    }
-
-    /// <summary>
-    /// The text written so far.
-    /// </summary>
-    public unsafe string Text(bool bIncludeHeader)
-    {
-      char* text = null == m_cptr ? null : ArNxtToolkitApi.ArXmlWriter_Text(m_cptr, bIncludeHeader ? 1 : 0);
-      if (null == text)
-      {
-        return string.Empty;
-      }
-      string s = new string(text);
-      ArNxtToolkitApi.ArNxt_Free(text);
-      return s;
     }
   }
 

@@ -113,11 +113,6 @@ namespace TallaVel
       Module1.dht(CallNative("SetAxes"), (float*)&z, (float*)&x);
     }
 
-    public unsafe ArNxt3fVector ZAxis
-    {
-      get { return m_cptr->m_ZAxis; }
-    }
-
     public unsafe ArNxt3fVector XAxis
     {
       get { return m_cptr->m_XAxis; }
@@ -351,19 +346,6 @@ namespace TallaVel
         throw new MIROZO.ConstException("MArPlantDef", "Read");
       }
       return null == pReader ? 0 : Module1.ReadPlantDef(ptr, pReader.m_cptr, null);
-    }
-
-    public unsafe void SetThumbnail(byte[] bytes)
-    {
-      CArPlantDef* ptr = m_ptr;
-      if (null == ptr)
-      {
-        throw new MIROZO.ConstException("MArPlantDef", "SetThumbnail");
-      }
-      fixed (byte* p = bytes)
-      {
-        Module1.SetPlantDefThumbnail(ptr, p, null == bytes ? 0 : bytes.Length);
-      }
     }
 
     /// <summary>

@@ -227,20 +227,6 @@ EXPORT int ArMesh_End(CArMesh* m)
   return m->faceCount > 0 ? m->faceCount : -10000;
 }
 
-EXPORT int ArMesh_Vertex(CArMesh* m, int index, float* point)
-{
-  if (index < 0 || index >= m->numVerts) return 0;
-  memcpy(point, m->verts + 3 * index, 3 * sizeof(float));
-  return 1;
-}
-
-EXPORT int ArMesh_Face(CArMesh* m, int index, int32_t* face)
-{
-  if (index < 0 || index >= m->faceCount) return 0;
-  memcpy(face, m->faces + 3 * index, 3 * sizeof(int32_t));
-  return 1;
-}
-
 /* Adds a sphere (16 rings of 24 segments) around center. The number of faces of the mesh. */
 EXPORT int ArMesh_AddSphere(CArMesh* m, const float* center, float radius)
 {

@@ -356,5 +356,4 @@ EXPORT CArXmlNode* ArXmlNode_Child(CArXmlNode* node, const wchar16* name)
 }
 
 EXPORT CArXmlNode* ArXmlNode_Parent(CArXmlNode* node) { return node ? node->parent : NULL; }
-EXPORT wchar16* ArXmlNode_Name(CArXmlNode* node) { return node ? node->name : NULL; }
 EXPORT wchar16* ArXmlNode_Text(CArXmlNode* node) { return node ? node->text : NULL; }
