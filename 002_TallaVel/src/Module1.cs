@@ -1412,7 +1412,7 @@ internal partial class Module1
         // after it is never reached in normal flow.
         if (nIndex >= 0 && nIndex < self->m_nSize)
         {
-            // For example, index 3 addresses the data pointer plus 12 bytes.
+            // For example, index 3 addresses the data pointer plus 24 bytes.
             return self->m_pData + nIndex;
         }
         AfxThrowInvalidArgException();

@@ -32,7 +32,7 @@ namespace Rhino
         m_bDoDelete = true;
 
         {
-          // Allocates 56 bytes of native memory, then constructs the object in place.
+          // Allocates 96 bytes of native memory, then constructs the object in place.
           TelriRioActivationCode* pNewMember = (TelriRioActivationCode*)Module1.@new((uint)sizeof(TelriRioActivationCode));
           // Becomes true once construction succeeds. From then on the catch must not free the
           // memory, because it is already owned by m_ptr.

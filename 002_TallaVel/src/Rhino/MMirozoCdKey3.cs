@@ -153,7 +153,7 @@ namespace Rhino
                 m_bDoDelete = true;
 
                 {
-                    // Allocates 656 bytes of native memory and constructs the key in place. If
+                    // Allocates 672 bytes of native memory and constructs the key in place. If
                     // construction throws, the raw block is freed in the catch, before ownership
                     // passes to m_ptr.
                     FenbeVo3* pNewMember = (FenbeVo3*)Module1.@new((uint)sizeof(FenbeVo3));

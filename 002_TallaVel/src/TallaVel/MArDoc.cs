@@ -42,7 +42,7 @@ namespace TallaVel
 					finally
 					{
 						// __moveon is still false only when _cn_ctor threw, and in that case the
-						// raw 1088-byte block is released here. If Alloc returned null, both
+						// raw 1808-byte block is released here. If Alloc returned null, both
 						// pointers stay null, and every member that checks m_ptr throws
 						// ConstException.
 						if (!__moveon)

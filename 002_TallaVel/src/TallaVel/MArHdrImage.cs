@@ -197,7 +197,7 @@ public partial class MArHdrImage:IArHdrImage,IDisposable {
 
                 CArHdrImage *p = m_cptr;
 
-                // Reads a field at a fixed byte offset 1032, inside the 1052-byte allocation; the
+                // Reads a field at a fixed byte offset 1032, inside the 1056-byte allocation; the
                 // value maps to kProjection.
                 return *(int *)((byte *) p + 1032);
             }

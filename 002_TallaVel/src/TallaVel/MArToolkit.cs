@@ -18,7 +18,7 @@ namespace TallaVel
 			{
 				CNativeArToolkit* cptr;
 				{
-					// 1600 bytes for the native toolkit, which receives this for callbacks. If
+					// 1608 bytes for the native toolkit, which receives a handle to this for callbacks. If
 					// _cn_ctor throws, the block is released through _mtDel.
 					CNativeArToolkit* temp = (CNativeArToolkit*)MallocHelper.Alloc(sizeof(CNativeArToolkit));
 					bool __moveon = false;
