@@ -4,6 +4,7 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using TallaVel;
+using Keys = System.Windows.Forms.Keys;
 
 /// <summary>
 /// Memory of the toolkit's heap, zero-filled, for objects built in place.
@@ -86,14 +87,15 @@ internal static class Compat
 }
 
 /// <summary>
-/// The key state of the Windows API: the host stand-in's input, which has no keyboard of its own, reports every
-/// key up.
+/// The key state of the Windows API for the modifier keys (shift 0x10, control 0x11, alt 0x12): the high bit is
+/// set while the key is down.
 /// </summary>
 internal static class Win32
 {
   internal static short GetKeyState(int nVirtKey)
   {
-    return 0;
+    Keys key = 0x10 == nVirtKey ? Keys.Shift : 0x11 == nVirtKey ? Keys.Control : 0x12 == nVirtKey ? Keys.Alt : Keys.None;
+    return (short)(Keys.None != key && key == (System.Windows.Forms.Control.ModifierKeys & key) ? -0x8000 : 0);
   }
 }
 
