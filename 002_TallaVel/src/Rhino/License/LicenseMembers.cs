@@ -64,6 +64,8 @@ namespace Rhino.License
     /// </summary>
     public unsafe MMirozoCdKey3(string sKey) : this()
     {
+      // this() sees this assembly as its caller; the caller of this constructor is checked here.
+      Module1.CheckCallingAssembly(System.Reflection.Assembly.GetCallingAssembly());
       Module1.SetChars(m_ptr->m_szKey, sKey, 64);
     }
 
