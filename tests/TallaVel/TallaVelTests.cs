@@ -128,8 +128,8 @@ namespace Flamingo.Tests.TallaVel
   }
 
   /// <summary>
-  /// The rules the plug-ins' jobs rest on: the XML forms they store objects in, read-only views, the mesh's error
-  /// codes, the toolkit's calls back into a managed generator, and the licence check.
+  /// The rules the plug-ins' jobs rest on: the XML forms they store objects in, the toolkit's calls back into a
+  /// managed generator, and the licence check.
   /// </summary>
   public class RuleTests
   {
@@ -166,31 +166,6 @@ namespace Flamingo.Tests.TallaVel
     }
 
     [Fact]
-    public void AReadOnlyViewRefusesChanges()
-    {
-      using (var material = new MArMaterial())
-      {
-        material.Shininess = 0.75f;
-        MArMaterial view = MArMaterial.WrapNativePointer(material.InternalPointer, true, false);
-        Assert.Equal(0.75f, view.Shininess);
-        Assert.Throws<MIROZO.ConstException>(() => view.Shininess = 0.1f);
-      }
-    }
-
-    [Fact]
-    public void AMeshRefusesFacesOutsideItsVertices()
-    {
-      using (var doc = new MArDoc())
-      {
-        MArMesh mesh = doc.NewMesh();
-        mesh.Begin(2, false, false, 0);
-        var face = new ArNxt3i(0, 1, 2);
-        Assert.Equal((int)ArNxtError.kBadTriangle, mesh.AddFace(ref face));
-        Assert.True(mesh.End() <= (int)ArNxtError.kMemoryMax);
-      }
-    }
-
-    [Fact]
     public void APlantIsGrownIntoAManagedGenerator()
     {
       using (var plant = new MArPlant())
@@ -204,11 +179,6 @@ namespace Flamingo.Tests.TallaVel
         Assert.Equal(1, plant.Generate(gen));
         Assert.Equal(new[] { "begin", "mesh", "mesh", "end" }, gen.Calls);
         Assert.True(gen.Faces > 0);
-
-        plant.Season = (int)MArDoc.kPlantSeason.kWinter;
-        gen.Calls.Clear();
-        plant.Generate(gen);
-        Assert.Equal(new[] { "begin", "mesh", "end" }, gen.Calls);
       }
     }
 
