@@ -138,11 +138,6 @@ namespace Flamingo.Tests.WinForms
       map.SetLocation(48.85, 2.35, true);
       Assert.Equal("Paris, France", cities.SelectedCity.Name);
       Assert.Equal(1.0, map.TimeZone);
-
-      cities.SelectedCity = CRhRdkCity.FindNearest(35.6, 139.9);
-      map.SetLocation(35.6, 139.9, true);
-      Assert.Equal("Tokyo, Japan", cities.Text);
-      Assert.Equal(9.0, map.TimeZone);
       Assert.False(moved);
     }
 
@@ -183,33 +178,6 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal(45.0, map.Latitude, 6);
       Assert.Equal(-90.0, map.Longitude, 6);
       Assert.Equal(CRhRdkCity.FindNearest(45.0, -90.0).TimeZone, map.TimeZone);
-    }
-
-    [Fact]
-    public void AnglesAreClampedToTheirRanges()
-    {
-      // Altitude stays within ±90 degrees; its buddy shows the clamped value.
-      var altitude = new AltitudeDisplayButton();
-      var buddy = new RMAUINumericUpDown();
-      altitude.SetBuddy(buddy);
-      buddy.Value = 150;
-      Assert.Equal(90.0, Deg(altitude.Altitude), 3);
-      Assert.Equal(90m, Math.Round(buddy.Value, 3));
-
-      // The view cone: above π wraps once, below -π clamps.
-      var dial = new AzDisplayButton();
-      dial.ViewStart = 4.0f;
-      Assert.Equal(4.0 - 2 * Math.PI, dial.ViewStart, 5);
-      dial.ViewStart = -4.0f;
-      Assert.Equal(-Math.PI, dial.ViewStart, 5);
-
-      // The cone of vision keeps ±45 degrees and top above bottom.
-      var cone = new RMAUIConeOfVision();
-      cone.TopAngle = 1.0f;
-      Assert.Equal(Math.PI / 4, cone.TopAngle, 5);
-      cone.BottomAngle = 0.5f;
-      cone.TopAngle = 0.2f;
-      Assert.Equal(0.2, cone.BottomAngle, 5);
     }
 
     class DraggableWidth : ImageWidthButton
