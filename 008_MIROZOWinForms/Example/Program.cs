@@ -129,7 +129,7 @@ namespace MIROZO.WinForms.Example
       ExpandPanelButton expand = new ExpandPanelButton { Text = "File browser", Size = new Size(140, 24), Expanded = true };
       expand.Click += (s, e) => expand.Expanded = !expand.Expanded;
       TrackBar track = new TrackBar { Maximum = 100, TickFrequency = 10, Value = 40, Width = 150 };
-      RAMUITrackBarOnUpdateComponent trackUpdate = new RAMUITrackBarOnUpdateComponent { TrackBar = track };
+      RAMUITrackBarOnUpdateComponent trackUpdate = new RAMUITrackBarOnUpdateComponent(new System.ComponentModel.Container()) { TrackBar = track };
       trackUpdate.TrackBarValueChanged += (s, e) => Show("Track bar {0}", track.Value);
       flow.Controls.Add(Cell("Lock, expand, track bar", 180, lockBox, expand, track));
       return form;

@@ -4,7 +4,7 @@ namespace MIROZO.WinForms
 {
   /// <summary>
   /// Localization hook: the plug-in that uses these controls sets the two events to its host's
-  /// localization; unset, forms stay as built and strings come back as given.
+  /// localization; unset, forms stay as built.
   /// </summary>
   public static class Localize
   {
@@ -18,11 +18,6 @@ namespace MIROZO.WinForms
     {
       if (DoLocalizeForm != null)
         DoLocalizeForm(form);
-    }
-
-    public static string LocalizeString(string english, int contextId)
-    {
-      return DoLocalizeString != null ? DoLocalizeString(english, contextId) : english;
     }
   }
 }

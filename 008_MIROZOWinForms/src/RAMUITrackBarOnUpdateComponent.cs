@@ -17,10 +17,6 @@ namespace MIROZO.WinForms
 
     public event EventHandler TrackBarValueChanged;
 
-    public RAMUITrackBarOnUpdateComponent()
-    {
-    }
-
     public RAMUITrackBarOnUpdateComponent(IContainer container)
     {
       container.Add(this);

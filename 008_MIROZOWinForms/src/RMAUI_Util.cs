@@ -84,11 +84,6 @@ namespace MIROZO.WinForms
       return (f * 180.0f) / (float)Math.PI;
     }
 
-    public static double RadianToDegree(double d)
-    {
-      return (d * 180.0) / Math.PI;
-    }
-
     public static float DegreeToRadian(float f)
     {
       return (f * (float)Math.PI) / 180.0f;
