@@ -14,7 +14,7 @@ internal static unsafe class ArNxtToolkitApi
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void ArNxt_Free(void* p);
 
-  // Callbacks into the managed wrappers, registered once (see Module1.RegisterCallbacks).
+  // Callbacks into the managed wrappers, registered once (see Module1.EnsureCallbacks).
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void ArNxt_SetCallbacks(IntPtr[] callbacks, int count);
   [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
