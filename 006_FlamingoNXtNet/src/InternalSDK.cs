@@ -388,7 +388,7 @@ namespace FlamingoNXtNet
             // Reading the scheme changes both lights and materials, so both modified flags are
             // raised.
             MArXmlReader xmlReader = new MArXmlReader();
-            if (xmlReader != null && xmlReader.Init(fileName))
+            if (xmlReader != null && xmlReader.InitFromFile(fileName))
             {
                 flamingoDoc.ReadLightingScheme(xmlReader);
                 flamingoDoc.ModifiedFlags.SetLightFlags(true);
@@ -1116,7 +1116,7 @@ namespace FlamingoNXtNet
         public MArXmlReader GetPlantDefFromFile(string filename)
         {
             MArXmlReader reader = new MArXmlReader();
-            if (reader.Init(filename))
+            if (reader.InitFromFile(filename))
             {
                 using (var def = new MArPlantDef())
                 {
