@@ -48,10 +48,6 @@ namespace FlamingoNXtNet
       /// at the start of an add sequence.
       /// </summary>
       protected int m_iNewMaterialIndex = -1;
-      /// <summary>
-      /// Back reference to the owning collection, set by AddMaterial.
-      /// </summary>
-      internal CFlamingoNXtArMaterials m_materials = null;
       public CArMaterial()
       {
         // New materials take their preview scale from the application settings.
@@ -479,7 +475,6 @@ namespace FlamingoNXtNet
           RhinoApp.WriteLine(string.Format(Rhino.UI.Localization.LocalizeString("Attempting to add material \"{0}\" with ID of {1}, the ID is currently in use by material \"{2}\"\nPlease contact tech@teltera.com and let us know", 739), mat.Name, mat.ID, mat2.Name));
       }
       m_materials.Add(mat);
-      mat.m_materials = this;
       if (Doc != null)
         Doc.SetRhinoDocModifiedFlag(true);
       m_bLocked = false;
