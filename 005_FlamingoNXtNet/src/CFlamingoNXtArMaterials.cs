@@ -79,7 +79,6 @@ namespace FlamingoNXtNet
       public bool UseAdvancedEditor
       {
         get { return m_bUseAdvancedEditor; }
-        set { m_bUseAdvancedEditor = value; }
       }
 
       /// <summary>
@@ -198,18 +197,6 @@ namespace FlamingoNXtNet
       /// The material's ID
       /// </summary>
       Guid ID { get; }
-      /// <summary>
-      /// If true, then the advanced editor dlg is used when editing this material
-      /// </summary>
-      bool UseAdvancedEditor { get; }
-      /// <summary>
-      /// The index in m_RhinoDoc.Materials of a new material (or -1 if this is not a new material)
-      /// </summary>
-      int NewMaterialIndex { get; }
-      /// <summary>
-      /// true if this material is preceded by "Reference material | "
-      /// </summary>
-      bool IsReference { get; }
     }
 
     /// <summary>
