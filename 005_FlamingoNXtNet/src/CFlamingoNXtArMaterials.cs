@@ -223,17 +223,6 @@ namespace FlamingoNXtNet
         m_materials[i].Dispose();
       m_materials.Clear();
     }
-    public CFlamingoNXtArDoc Doc
-    {
-      get { return m_doc; }
-    }
-    /// <summary>
-    /// If true, no changes can be made to the material array
-    /// </summary>
-    public bool Locked
-    {
-      get { return m_bLocked; }
-    }
 
     /// <summary>
     /// Collection chunk version 1.1: a legacy-scan flag, a count, then one chunk per material.
@@ -438,7 +427,7 @@ namespace FlamingoNXtNet
     /// </summary>
     public ICArMaterial AddMaterial(CArMaterial mat)
     {
-      if (Locked)
+      if (m_bLocked)
         return null;
       // The lock stops re-entrant changes while a material is added.
       m_bLocked = true;
@@ -462,8 +451,8 @@ namespace FlamingoNXtNet
           RhinoApp.WriteLine(string.Format(Rhino.UI.Localization.LocalizeString("Attempting to add material \"{0}\" with ID of {1}, the ID is currently in use by material \"{2}\"\nPlease contact tech@teltera.com and let us know", 739), mat.Name, mat.ID, mat2.Name));
       }
       m_materials.Add(mat);
-      if (Doc != null)
-        Doc.SetRhinoDocModifiedFlag(true);
+      if (m_doc != null)
+        m_doc.SetRhinoDocModifiedFlag(true);
       m_bLocked = false;
       return mat;
     }
