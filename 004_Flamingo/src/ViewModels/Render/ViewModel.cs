@@ -1,16 +1,18 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq.Expressions;
 using Flamingo.Geometry;
-using Flamingo.ViewModel;
+using RhinoWindows;
 
 namespace Flamingo.ViewModels.Render
 {
   /// <summary>
   /// The view model of the plug-in's render window tab (FlamingoRenderPanelHost): the render
   /// session it is attached to, the tone of its image (kept by the FlamingoView), the render's
-  /// progress and histogram, the constraints of the render kind shown, and the image's export.
+  /// progress and histogram, the constraints of the render kind shown, and the image's export. It
+  /// holds no window, so the render pipeline that keeps it loads where WPF does not (Mono).
   /// </summary>
-  public class ViewModel : BaseViewModel
+  public class ViewModel : NotificationObject
   {
     FlamingoDoc m_doc;
     FlamingoView m_view;
@@ -21,6 +23,14 @@ namespace Flamingo.ViewModels.Render
     bool m_enable_export_menu_items;
     int m_pass;
     ObservableCollection<long> m_observable_histogram = new ObservableCollection<long>();
+
+    void SetProperty<T>(Expression<Func<T>> property, T value, ref T member)
+    {
+      if (Equals(value, member))
+        return;
+      member = value;
+      RaisePropertyChanged(property);
+    }
 
     /// <summary>The host object (the render tab) that shows this view model.</summary>
     public object TabObject { get; set; }
