@@ -85,12 +85,18 @@ namespace Flamingo.Tests.Plugin
 
     static string Run(string line, Result expected)
     {
+      return Run(() => RhinoApp.RunCommandLine(line), expected);
+    }
+
+    // What the run printed on the host's command line.
+    static string Run(Func<Result> run, Result expected)
+    {
       var output = new StringWriter();
       var old = RhinoApp.CommandOutput;
       RhinoApp.CommandOutput = output;
       try
       {
-        Assert.Equal(expected, RhinoApp.RunCommandLine(line));
+        Assert.Equal(expected, run());
       }
       finally
       {
@@ -114,6 +120,10 @@ namespace Flamingo.Tests.Plugin
       Assert.True(FlamingonXtPlugIn.IsCurrentRenderPlugIn);
       Assert.Contains("license", refused, StringComparison.OrdinalIgnoreCase);
       Assert.Contains("license", Run("FlamingoAbout", Result.Failure), StringComparison.OrdinalIgnoreCase);
+
+      // Rendering goes through the same gate.
+      string render = Run(() => LoadedPlugIn.Instance.RenderDocument(RhinoDoc.ActiveDoc, RunMode.Scripted, false), Result.Failure);
+      Assert.Contains("license", render, StringComparison.OrdinalIgnoreCase);
     }
 
     [Fact]
