@@ -128,8 +128,8 @@ namespace FlamingoNXtNet
         }
 
         /// <summary>
-        /// True only for the installation types listed below, which are then excused from check-in
-        /// and check-out.
+        /// True only for the installation types excused from check-in and check-out; none of them
+        /// is among TallaVel's key types, so it is false.
         /// </summary>
         public bool DuplicateLicenseOkay()
         {
@@ -138,14 +138,8 @@ namespace FlamingoNXtNet
                 MMirozoCdKey3.InstallationType iType = new MMirozoCdKey3.InstallationType();
                 if (Key.GetInstallationTypeNumber(ref iType))
                 {
-                    switch (iType)
-                    {
-                        case MMirozoCdKey3.InstallationType.NFRNet:
-                        case MMirozoCdKey3.InstallationType.EducationNonCollege:
-                        case MMirozoCdKey3.InstallationType.NonCommercialAcademic:
-                        case MMirozoCdKey3.InstallationType.StudentLabNet:
-                            return true;
-                    }
+                    // The types excused here (NFRNet, EducationNonCollege, NonCommercialAcademic,
+                    // StudentLabNet) have no counterpart in TallaVel's key, so none is excused.
                 }
             }
             return false;
@@ -203,11 +197,11 @@ namespace FlamingoNXtNet
 
             if (MirozoLicense.ReadFromFile())
             {
-                MMirozoLicense.NodeType nt = MMirozoLicense.NodeType.Standalone;
+                MMirozoLicense.NodeType nt = MMirozoLicense.NodeType.node_stand_alone;
                 MirozoLicense.GetNodeType(ref nt);
                 // A key file that records a network node is accepted at once. Its license is
                 // fetched later by GetNetworkLicenseEx.
-                if (nt == MMirozoLicense.NodeType.Network)
+                if (nt == MMirozoLicense.NodeType.node_network_node)
                     return true;
             }
             else
@@ -217,7 +211,7 @@ namespace FlamingoNXtNet
                 if (IsNetworkNodeEx)
                 {
                     MirozoLicense.SetCDKey("NETWORK_NODE_CD_KEY_PLACEHOLDER");
-                    MirozoLicense.InstallNewLicense(MMirozoLicense.NodeType.Network, "", 5, true);
+                    MirozoLicense.InstallNewLicense(MMirozoLicense.NodeType.node_network_node, "", 5, true);
                     return true;
                 }
             }
@@ -268,9 +262,9 @@ namespace FlamingoNXtNet
         {
             try
             {
-                MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.Standalone;
+                MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.node_stand_alone;
                 MirozoLicense.GetNodeType(ref eNT);
-                if (eNT != MMirozoLicense.NodeType.Network)
+                if (eNT != MMirozoLicense.NodeType.node_network_node)
                     return false;
 
                 if (m_has_a_node_license)
@@ -340,9 +334,9 @@ namespace FlamingoNXtNet
                             SetWorkgroupNode(true);
                             using (MMirozoLicense thelicense = new MMirozoLicense())
                             {
-                                thelicense.m_node_type = MMirozoLicense.NodeType.Network;
+                                thelicense.m_node_type = MMirozoLicense.NodeType.node_network_node;
                                 thelicense.SetLicenseFilePath(KeyFileName);
-                                return thelicense.InstallNewLicense(MMirozoLicense.NodeType.Network, "", 0, true);
+                                return thelicense.InstallNewLicense(MMirozoLicense.NodeType.node_network_node, "", 0, true);
                             }
                     }
                     continue;
@@ -353,7 +347,7 @@ namespace FlamingoNXtNet
                 if (IsValidFlamingo3Key(cd_key) && MirozoLicense.SetCDKey(cd_key))
                 {
                     SetWorkgroupNode(false);
-                    if (MirozoLicense.InstallNewLicense(MMirozoLicense.NodeType.Standalone, cd_key, 5, true) &&
+                    if (MirozoLicense.InstallNewLicense(MMirozoLicense.NodeType.node_stand_alone, cd_key, 5, true) &&
                         MirozoLicense.IsValid(true))
                     {
                         return true;
@@ -379,9 +373,9 @@ namespace FlamingoNXtNet
             if (DuplicateLicenseOkay())
                 return true;
 
-            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.Standalone;
+            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.node_stand_alone;
             MirozoLicense.GetNodeType(ref eNT);
-            if (MMirozoLicense.NodeType.Network == eNT)
+            if (MMirozoLicense.NodeType.node_network_node == eNT)
                 return false;
 
             request_result eResult = RequestLicenseCheckIn();
@@ -393,7 +387,7 @@ namespace FlamingoNXtNet
                     return false;
                 case request_result.request_ok:
                     SetWorkgroupNode(true);
-                    MirozoLicense.SetNodeType((int)MMirozoLicense.NodeType.Network);
+                    MirozoLicense.SetNodeType((int)MMirozoLicense.NodeType.node_network_node);
                     // The node type is changed in memory before being written, so if WriteToFile
                     // fails the file and memory disagree.
                     return MirozoLicense.WriteToFile();
@@ -462,9 +456,9 @@ namespace FlamingoNXtNet
             if (DuplicateLicenseOkay())
                 return true;
 
-            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.Standalone;
+            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.node_stand_alone;
             MirozoLicense.GetNodeType(ref eNT);
-            if (MMirozoLicense.NodeType.Network != eNT)
+            if (MMirozoLicense.NodeType.node_network_node != eNT)
                 return false;
 
             request_result eResult = RequestLicenseCheckOut();
@@ -476,7 +470,7 @@ namespace FlamingoNXtNet
                     return false;
                 case request_result.request_ok:
                     SetWorkgroupNode(false);
-                    MirozoLicense.SetNodeType((int)MMirozoLicense.NodeType.Workgroup);
+                    MirozoLicense.SetNodeType((int)MMirozoLicense.NodeType.node_network_node_checked_out);
                     return MirozoLicense.WriteToFile();
             }
             return false;
@@ -486,25 +480,21 @@ namespace FlamingoNXtNet
         {
             // internet computers aren't allowed to check out
             // rhino network license, so don't bother
-            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.Standalone;
+            MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.node_stand_alone;
             MirozoLicense.GetNodeType(ref eNT);
             // Only standalone installs can be excluded. Network and workgroup nodes always go
             // ahead.
-            if (eNT == MMirozoLicense.NodeType.Standalone)
+            if (eNT == MMirozoLicense.NodeType.node_stand_alone)
             {
                 MMirozoCdKey3.InstallationType eInstallType =
                   new MMirozoCdKey3.InstallationType();
                 MirozoLicense.m_key.GetInstallationTypeNumber(ref eInstallType);
                 switch (eInstallType)
                 {
-                    case MMirozoCdKey3.InstallationType.Beta:
-                    case MMirozoCdKey3.InstallationType.NFRNet:
-                    case MMirozoCdKey3.InstallationType.EducationOnly:
-                    case MMirozoCdKey3.InstallationType.EducationNonCollege:
-                    case MMirozoCdKey3.InstallationType.NonCommercialAcademic:
-                    case MMirozoCdKey3.InstallationType.StudentLabNet:
-                    case MMirozoCdKey3.InstallationType.StudentKitNet:
-                    case MMirozoCdKey3.InstallationType.EducationInternetSchool:
+                    // NFRNet, EducationNonCollege, NonCommercialAcademic, StudentLabNet,
+                    // StudentKitNet and EducationInternetSchool have no counterpart in TallaVel's key.
+                    case MMirozoCdKey3.InstallationType.installation_Beta:
+                    case MMirozoCdKey3.InstallationType.installation_Educational:
                         return false;
                 }
             }
@@ -515,9 +505,9 @@ namespace FlamingoNXtNet
         {
             get
             {
-                MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.Standalone;
+                MMirozoLicense.NodeType eNT = MMirozoLicense.NodeType.node_stand_alone;
                 MirozoLicense.GetNodeType(ref eNT);
-                return (eNT == MMirozoLicense.NodeType.Network);
+                return (eNT == MMirozoLicense.NodeType.node_network_node);
             }
         }
 
@@ -540,7 +530,7 @@ namespace FlamingoNXtNet
 
         /// <summary>
         /// Accepts only Flamingo product keys with a version of exactly 3.0, and rejects the
-        /// EducationOnly, EducationNonCollege and NonCommercialAcademic installation types. Every
+        /// educational installation type. Every
         /// getter must succeed for the key to be accepted.
         /// </summary>
         private bool IsValidFlamingo3Key(MMirozoCdKey3 key)
@@ -554,12 +544,13 @@ namespace FlamingoNXtNet
                 key.GetProductNumber(ref product) &&
                 key.GetVersion(ref version) &&
                 key.GetInstallationTypeNumber(ref type) &&
-                (MMirozoCdKey3.Product.Flamingo == product) &&
+                (MMirozoCdKey3.Product.product_Flamingo == product) &&
                 (3.0 == version) &&
-                (MMirozoCdKey3.InstallationType.EducationOnly != type) &&
-                (MMirozoCdKey3.InstallationType.EducationNonCollege != type))
+                (MMirozoCdKey3.InstallationType.installation_Educational != type))
             {
-                return (type != MMirozoCdKey3.InstallationType.NonCommercialAcademic);
+                // EducationNonCollege and NonCommercialAcademic, refused here too, have no
+                // counterpart in TallaVel's key.
+                return true;
             }
             return false;
         }
