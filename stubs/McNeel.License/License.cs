@@ -23,15 +23,12 @@ namespace McNeel.License
 
   public enum Language
   {
-    Undefined,
-    English
+    Undefined
   }
 
   public enum Edition
   {
     Invalid,
-    Commercial,
-    Educational,
     Eval,
     Beta,
     InDev
