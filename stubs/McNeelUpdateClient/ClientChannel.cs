@@ -36,11 +36,9 @@ namespace McNeelUpdateClient
 
   public class CallerId
   {
-    public string UserName { get; private set; }
-
     public static CallerId ForCurrentUser()
     {
-      return new CallerId { UserName = Environment.UserName };
+      return new CallerId();
     }
   }
 
