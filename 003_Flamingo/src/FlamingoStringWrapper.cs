@@ -27,11 +27,6 @@ namespace Flamingo
       get { return m_holder; }
     }
 
-    public IntPtr NonConstPointer
-    {
-      get { return m_holder; }
-    }
-
     public override string ToString()
     {
       if (IntPtr.Zero == m_holder)
