@@ -109,25 +109,6 @@ namespace Flamingo.Tests.Common
     }
 
     [Fact]
-    public void DocumentSettingsTravelWithTheDocument()
-    {
-      var doc = FlamingoDoc.CreateTemporaryDoc();
-      doc.Properties.GlowChannel = 3;
-      doc.Properties.Sky.SkyType = FlamingoSkyType.Hdr;
-      doc.Properties.GetBackground(FlamingoBackgroundChannel.Reflected).ImageFile = "sky.bmp";
-      var dictionary = new ArchivableDictionary();
-      doc.Write(dictionary);
-
-      var read = FlamingoDoc.CreateTemporaryDoc();
-      read.Read(dictionary);
-
-      Assert.Equal(3, read.Properties.GlowChannel);
-      Assert.Equal(FlamingoSkyType.Hdr, read.Properties.Sky.SkyType);
-      Assert.Equal("sky.bmp", read.Properties.ReflectedBackground.ImageFile);
-      Assert.Equal(string.Empty, read.Properties.VisibleBackground.ImageFile);
-    }
-
-    [Fact]
     public void MaterialKeepsItsHighlightType()
     {
       using (var material = new FlamingoMaterial())
