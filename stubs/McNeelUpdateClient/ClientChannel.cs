@@ -1,6 +1,6 @@
 // Stand-in for the host maker's update-service client (McNeelUpdateClient), written from the calls
 // in 003_Flamingo/src/Windows/McNeelUpdateService.cs and 004's update view models. There is no
-// update service here: a channel records what is registered and every status says that no update
+// update service here: a channel checks nothing it is given, and every status says that no update
 // is available and none is downloading.
 using System;
 using System.Globalization;
@@ -67,8 +67,6 @@ namespace McNeelUpdateClient
   {
     string m_host;
 
-    public TimeSpan CacheExpirationTime { get; private set; }
-
     public void Create(string host)
     {
       m_host = host;
@@ -80,7 +78,6 @@ namespace McNeelUpdateClient
 
     public void SetCacheExpirationTime(TimeSpan time)
     {
-      CacheExpirationTime = time;
     }
 
     public ProductUpdateStatus GetUpdateStatus(CallerId caller, Guid productId, Version version, Platform platform, Edition edition, CultureInfo locale, StabilityLevel stabilityLevel)
