@@ -38,6 +38,7 @@ namespace FlamingoNXtNet
       m_Browser.Height = 300;
       materials.Controls.Add(m_Browser);
       Controls.Add(m_TabControl);
+      m_Rendering.InitializeOutsideDesigner();
       m_MaterialBrowser.InitializeComponentNotInDesignMode();
       m_Browser.InitializeOutsideDesigner();
     }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
+using MIROZO.Rhino;
+
 using FlamingoNXtNet.UI;
 
 namespace FlamingoNXtNet
@@ -74,7 +76,7 @@ namespace FlamingoNXtNet
       foreach (Option option in m_Options)
         option.Set(Util.AppSettings, option.Box.Checked);
       Util.AppSettings.SaveSettings();
-      return 1;
+      return IRhinoOptionsDialogPage.PAGE_OK;
     }
 
     public void OnCancel()
