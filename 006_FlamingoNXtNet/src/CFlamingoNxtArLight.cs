@@ -60,9 +60,9 @@ namespace FlamingoNXtNet
             m_FlamingoLightType = flt;
 
 			Channel = (int)LightChannel.LIGHT_CHANNEL_PRIMARY;
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral;
             // OR keeps any flags the base constructor already set rather than replacing them.
-            Flags |= LightFlags.LIGHT_FLAG_WATTS;
+            Flags |= (int)TallaVel.MArLight.kFlags.kBrightnessInWatts;
 			Watts = DefalultWattsValue;
         }
 
@@ -119,22 +119,22 @@ namespace FlamingoNXtNet
 		{
 			switch(iDistribution)
 			{
-				case (int)LightType.LIGHT_DIR_OMNI:
+				case (int)TallaVel.MArLight.kDistribution.kIsotropic:
 					return UI.Localization.LocalizeString("All Directions", 198);
 
-				case (int)LightType.LIGHT_DIR_SPOT:
+				case (int)TallaVel.MArLight.kDistribution.kSpot:
 					return UI.Localization.LocalizeString("Spot", 199);
 
-				case (int)LightType.LIGHT_DIR_DIFFUSE:
+				case (int)TallaVel.MArLight.kDistribution.kDiffuse:
 					return UI.Localization.LocalizeString("Diffuse", 200);
 
-				case (int)LightType.LIGHT_DIR_PARALLEL:
+				case (int)TallaVel.MArLight.kDistribution.kDirectional:
 					return UI.Localization.LocalizeString("Directional", 201);
 
-				case (int)LightType.LIGHT_DIR_FILE:
+				case (int)TallaVel.MArLight.kDistribution.kGoniometric:
 					return UI.Localization.LocalizeString("From file", 202);
 
-				case (int)LightType.LIGHT_DIR_SKYLIGHT:
+				case (int)TallaVel.MArLight.kDistribution.kDaylight:
 					return UI.Localization.LocalizeString("Daylight", 203);
 
 				default:
@@ -156,16 +156,16 @@ namespace FlamingoNXtNet
 			{
 				switch(Geometry)
 				{
-					case (int)LightGeometry.LIGHT_GEO_SPHERICAL:
+					case (int)TallaVel.MArLight.kGeometry.kSphere:
 						return UI.Localization.LocalizeString("Sphere", 204);
 
-					case (int)LightGeometry.LIGHT_GEO_DISK:
+					case (int)TallaVel.MArLight.kGeometry.kDisk:
 						return UI.Localization.LocalizeString("Disk", 205);
 
-					case (int)LightGeometry.LIGHT_GEO_RECT:
+					case (int)TallaVel.MArLight.kGeometry.kRectangle:
 						return UI.Localization.LocalizeString("Rectangle", 206);
 
-					case (int)LightGeometry.LIGHT_GEO_GENERAL:
+					case (int)TallaVel.MArLight.kGeometry.kGeneral:
 						return UI.Localization.LocalizeString("General", 207);
 
 					default:
@@ -182,7 +182,7 @@ namespace FlamingoNXtNet
          {
 			// Set again here because a light built through a path other than the base constructor
 			// may not have it, and Watts below is given in watts.
-			Flags |= LightFlags.LIGHT_FLAG_WATTS;	// Is still needed for RhinoLights
+			Flags |= (int)TallaVel.MArLight.kFlags.kBrightnessInWatts;	// Is still needed for RhinoLights
 			float f = (float)onLight.PowerWatts();
 			// A zero or negative host power would give a dark light, so it falls back to
 			// DefalultWattsValue, for example 0 becomes 100.
@@ -360,8 +360,8 @@ namespace FlamingoNXtNet
         {
 			// The base constructor already sets general geometry; only the spot distribution is
 			// new here.
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_SPOT;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kSpot;
         }
         public CFlamingoNXtArSpotLight(CFlamingoNXtArSpotLight src) : base(src) {}
 
@@ -453,8 +453,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArPointLight() : base(CFlamingoNXtArLight.kFlamingoLightType.kPoint)
         {
-            Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_OMNI;
+            Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kIsotropic;
         }
 
         public CFlamingoNXtArPointLight(CFlamingoNXtArPointLight src) : base(src) {}
@@ -487,8 +487,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArDirectionalLight() : base(CFlamingoNXtArLight.kFlamingoLightType.kDirectional)
         {
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_PARALLEL;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kDirectional;
         }
 
         public CFlamingoNXtArDirectionalLight(CFlamingoNXtArDirectionalLight src) : base(src) {}
@@ -521,8 +521,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArRectangularLight() : base(CFlamingoNXtArLight.kFlamingoLightType.kRect)
         {
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_DIFFUSE;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kDiffuse;
         }
 
         public CFlamingoNXtArRectangularLight(CFlamingoNXtArRectangularLight src) : base(src) {}
@@ -580,8 +580,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArLinearLight() : base(CFlamingoNXtArLight.kFlamingoLightType.kLinear)
         {
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_OMNI;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kIsotropic;
         }
         public CFlamingoNXtArLinearLight(CFlamingoNXtArLinearLight src) : base(src) {}
 
@@ -632,8 +632,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArGoniometricLight() : base(CFlamingoNXtArLight.kFlamingoLightType.kGon)
         {
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_FILE;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kGoniometric;
         }
         public CFlamingoNXtArGoniometricLight(CFlamingoNXtArGoniometricLight src) : base(src) {}
 
@@ -664,8 +664,8 @@ namespace FlamingoNXtNet
     {
         public CFlamingoNXtArDaylightSource() : base(CFlamingoNXtArLight.kFlamingoLightType.kDaylight)
         {
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL;
-			Distribution = (int)LightType.LIGHT_DIR_SKYLIGHT;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral;
+			Distribution = (int)TallaVel.MArLight.kDistribution.kDaylight;
         }
         public CFlamingoNXtArDaylightSource(CFlamingoNXtArDaylightSource src) : base(src) { }
 
@@ -701,8 +701,8 @@ namespace FlamingoNXtNet
         {
             // Marks the geometry as supplied by the object, not by this light's own settings.
             Flags |= LightFlags.LIGHT_FLAG_GEOMETRY_SET;
-			Geometry = (int)LightGeometry.LIGHT_GEO_GENERAL; 
-			Distribution = (int)LightType.LIGHT_DIR_OMNI;
+			Geometry = (int)TallaVel.MArLight.kGeometry.kGeneral; 
+			Distribution = (int)TallaVel.MArLight.kDistribution.kIsotropic;
         }
         public CFlamingoNXtArLightOnRhinoObject(CFlamingoNXtArLightOnRhinoObject src) : base(src) { }
 

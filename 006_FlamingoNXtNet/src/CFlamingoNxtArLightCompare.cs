@@ -362,7 +362,7 @@ namespace FlamingoNXtNet
 
 								if (UnsetValue(BeamAngle))
 								{
-									if (arlight.Distribution == (int)LightType.LIGHT_DIR_SPOT) // Make sure this is a spot light
+									if (arlight.Distribution == (int)TallaVel.MArLight.kDistribution.kSpot) // Make sure this is a spot light
 									{
 										BeamAngle = arlight.Beam;
 									}

@@ -39,19 +39,19 @@ namespace FlamingoNXtNet
             {
                 switch (pNotify.Action)
                 {
-                    case MArRaytraceNotify.RaytraceAction.START:
+                    case (int)MArRaytraceNotify.NotificationCode.kStart:
                         this.Text = FlamingoNXtNet.UI.Localization.LocalizeString("Start rendering", 0xa1);
                         break;
 
-                    case MArRaytraceNotify.RaytraceAction.DONE:
+                    case (int)MArRaytraceNotify.NotificationCode.kDone:
                         this.Invalidate();
                         break;
 
-                    case MArRaytraceNotify.RaytraceAction.PROGRESS:
+                    case (int)MArRaytraceNotify.NotificationCode.kUpdate:
                         this.Text = string.Format(FlamingoNXtNet.UI.Localization.LocalizeString("Processing: pass={0} elapsed={1}", 0xa2), pNotify.Pass, pNotify.Elapsed);
                         break;
 
-                    case MArRaytraceNotify.RaytraceAction.ABORTED:
+                    case (int)MArRaytraceNotify.NotificationCode.kAbnormalTerm:
                         return 0;
                 }
             }

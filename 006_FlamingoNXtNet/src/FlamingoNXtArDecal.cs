@@ -87,18 +87,18 @@ namespace FlamingoNXtNet
             {
                 switch (Projection)
                 {
-                    case (int)eMArTextureProjection.T_CYLINDRICAL:
+                    case (int)TallaVel.MArDecal.kProjection.kCylindrical:
                         // Cylindrical and spherical frames store width and height as directions
                         // scaled to the radius, so the source width length is passed back in as
                         // the radius and the stored vectors come through unchanged.
                         SetCylinder(fxdecal.m_ptLocation, fxdecal.m_vWidth, fxdecal.m_vHeight, fxdecal.m_vWidth.Length(), fxdecal.m_vZHeight);
                         break;
 
-                    case (int)eMArTextureProjection.T_SPHERICAL:
+                    case (int)TallaVel.MArDecal.kProjection.kSpherical:
                         SetSpherical(fxdecal.m_ptLocation, fxdecal.m_vWidth, fxdecal.m_vHeight, fxdecal.m_vWidth.Length(), fxdecal.m_vZHeight);
                         break;
 
-                    case (int)eMArTextureProjection.T_PLANAR:
+                    case (int)TallaVel.MArDecal.kProjection.kPlanar:
                     default:
                         SetPlanarFrame(fxdecal.m_ptLocation, fxdecal.m_vWidth, fxdecal.m_vHeight);
                         // SetPlanarFrame never touches the depth axis, so it is copied here,
@@ -130,15 +130,15 @@ namespace FlamingoNXtNet
         // source's projection, not the one this decal had before.
         switch(Projection)
         {
-          case (int)eMArTextureProjection.T_CYLINDRICAL:
+          case (int)TallaVel.MArDecal.kProjection.kCylindrical:
             SetCylinder(src.m_ptLocation, src.m_vWidth, src.m_vHeight, src.m_vWidth.Length(), src.m_vZHeight);
             break;
 
-          case (int)eMArTextureProjection.T_SPHERICAL:
+          case (int)TallaVel.MArDecal.kProjection.kSpherical:
             SetSpherical(src.m_ptLocation, src.m_vWidth, src.m_vHeight, src.m_vWidth.Length(), src.m_vZHeight);
             break;
 
-          case (int)eMArTextureProjection.T_PLANAR:
+          case (int)TallaVel.MArDecal.kProjection.kPlanar:
           default:
             // The depth axis is not copied on this path, so a planar copy keeps its own old depth
             // vector.
@@ -275,8 +275,8 @@ namespace FlamingoNXtNet
       Location = Util.ArNxt3fPointFromOn3dPoint(m_ptLocation);
       switch ( Projection )
       {
-        case (int)eMArTextureProjection.T_CYLINDRICAL:
-        case (int)eMArTextureProjection.T_SPHERICAL:
+        case (int)TallaVel.MArDecal.kProjection.kCylindrical:
+        case (int)TallaVel.MArDecal.kProjection.kSpherical:
           SetAxes(Util.ArNxt3fVectorFromOn3dVector(vWidth), Util.ArNxt3fVectorFromOn3dVector(vHeight), Util.ArNxt3fVectorFromOn3dVector(vZHeight));
           // Radius comes from the width length, which SetCylinder set equal to the height length;
           // e.g. width (0,2,0) and depth (0,0,5) give Radius 2 and CylHeight 5.
@@ -284,7 +284,7 @@ namespace FlamingoNXtNet
           CylHeight = (float)nZHeight;
           break;
 
-        case (int)eMArTextureProjection.T_PLANAR:
+        case (int)TallaVel.MArDecal.kProjection.kPlanar:
         default:
           // Only two axes are passed here; the depth length goes to ZScale.
           SetAxes(Util.ArNxt3fVectorFromOn3dVector(vWidth), Util.ArNxt3fVectorFromOn3dVector(vHeight));
@@ -329,18 +329,18 @@ namespace FlamingoNXtNet
         double nHeightScale = (transform * OnUtil.On_yaxis).Length();
         switch (Projection)
         {
-            case (int)eMArTextureProjection.T_CYLINDRICAL:
+            case (int)TallaVel.MArDecal.kProjection.kCylindrical:
                 // The radius is taken from the transformed width, so a uniform scale by 2 doubles
                 // it; with non-uniform scaling the transformed height vector is still rescaled to
                 // that same radius.
                 SetCylinder(transform * m_ptLocation, transform * m_vWidth, transform * m_vHeight, (transform * m_vWidth).Length(), transform * m_vZHeight);
                 break;
 
-            case (int)eMArTextureProjection.T_SPHERICAL:
+            case (int)TallaVel.MArDecal.kProjection.kSpherical:
                 SetSpherical(transform * m_ptLocation, transform * m_vWidth, transform * m_vHeight, (transform * m_vWidth).Length(), transform * m_vZHeight);
                 break;
 
-            case (int)eMArTextureProjection.T_PLANAR:
+            case (int)TallaVel.MArDecal.kProjection.kPlanar:
             default:
                 {
                     // The planar path transforms only location, width and height; the depth axis
@@ -470,13 +470,13 @@ namespace FlamingoNXtNet
 
       switch(iProjection)
       {
-        case (int)eMArTextureProjection.T_CYLINDRICAL:
+        case (int)TallaVel.MArDecal.kProjection.kCylindrical:
           return UI.Localization.LocalizeString("Cylindrical", 256);
-        case (int)eMArTextureProjection.T_PLANAR:
+        case (int)TallaVel.MArDecal.kProjection.kPlanar:
           return UI.Localization.LocalizeString("Planar", 257);
-        case (int)eMArTextureProjection.T_SPHERICAL:
+        case (int)TallaVel.MArDecal.kProjection.kSpherical:
           return UI.Localization.LocalizeString("Spherical", 258);
-        case (int)eMArTextureProjection.T_UVMAP:
+        case (int)TallaVel.MArDecal.kProjection.kUV:
           return UI.Localization.LocalizeString("UV Map", 259);
       }
 

@@ -251,8 +251,8 @@ namespace FlamingoNXtNet
       Util.InitNumericUpDownControl(numericUpDownIOR, 1.0, 3.0, (null == material) ? 1.0 : material.IndexOfRefraction);
 
       // Flags
-      checkBoxDoubleSided.Checked = (0 != (Decal.Flags & (int) TallaVel.MArDecal._kProjectionFlags.kDoubleSided));
-      checkBoxMirror.Checked = (0 != (Decal.Flags & (int) TallaVel.MArDecal._kProjectionFlags.kMirrored));
+      checkBoxDoubleSided.Checked = (0 != (Decal.Flags & (int) TallaVel.MArDecal.kFlags.kDoubleSided));
+      checkBoxMirror.Checked = (0 != (Decal.Flags & (int) TallaVel.MArDecal.kFlags.kXAxisReversed));
       comboBoxProjectionDir.Items.Add(new ProjectionDirectionComboBoxItem(ProjectionDirectionComboBoxItem.kProjection.kForwardAndBackward));
       comboBoxProjectionDir.Items.Add(new ProjectionDirectionComboBoxItem(ProjectionDirectionComboBoxItem.kProjection.kForward));
       comboBoxProjectionDir.Items.Add(new ProjectionDirectionComboBoxItem(ProjectionDirectionComboBoxItem.kProjection.kBackward));
@@ -498,13 +498,13 @@ namespace FlamingoNXtNet
         // flags
         int flags = Decal.Flags;
         if (checkBoxDoubleSided.Checked)
-         flags |= (int) TallaVel.MArDecal._kProjectionFlags.kDoubleSided;
+         flags |= (int) TallaVel.MArDecal.kFlags.kDoubleSided;
         else
-         flags &= ~(int) TallaVel.MArDecal._kProjectionFlags.kDoubleSided;
+         flags &= ~(int) TallaVel.MArDecal.kFlags.kDoubleSided;
         if (checkBoxMirror.Checked)
-         flags |= (int) TallaVel.MArDecal._kProjectionFlags.kMirrored;
+         flags |= (int) TallaVel.MArDecal.kFlags.kXAxisReversed;
         else
-         flags &= ~(int) TallaVel.MArDecal._kProjectionFlags.kMirrored;
+         flags &= ~(int) TallaVel.MArDecal.kFlags.kXAxisReversed;
         // Both direction bits (4 and 8) are cleared before the selected item's bits are OR-ed in.
         // Without this, going from forward & backward to forward would keep the backward bit.
         flags &= ~(int) ProjectionDirectionComboBoxItem.kProjection.kForwardAndBackward;

@@ -162,19 +162,19 @@ namespace FlamingoNXtNet
 			// Any action not listed leaves the previous action text in place.
 			switch(pNotify.Action)
 			{
-				case MRaytraceNotifyAction.kArStarted:
+				case (int)MArRaytraceNotify.NotificationCode.kStart:
 					display_action.Text = UI.Localization.LocalizeString("Start rendering", 732);
 					break;
-				case MRaytraceNotifyAction.kArPassEnd:
+				case (int)MArRaytraceNotify.NotificationCode.kPassComplete:
 					display_action.Text = UI.Localization.LocalizeString("Pass complete", 932); // Pass complete
 					break;
-				case MRaytraceNotifyAction.kArFinished:
+				case (int)MArRaytraceNotify.NotificationCode.kDone:
 					display_action.Text = UI.Localization.LocalizeString("Done", 933); // Done
 					break;
-				case MRaytraceNotifyAction.kArUpdateDisplay:
+				case (int)MArRaytraceNotify.NotificationCode.kUpdate:
 					display_action.Text = UI.Localization.LocalizeString("Update display", 934); // Update display
 					break;
-				case MRaytraceNotifyAction.kArAborted:
+				case (int)MArRaytraceNotify.NotificationCode.kAbnormalTerm:
 					display_action.Text = UI.Localization.LocalizeString("Abnormal termination", 935); // Abnormally terminated
 					break;
 			}

@@ -84,12 +84,12 @@ namespace FlamingoNXtNet
             //channel and stop here. The only acceptable types are CArObjMapFactory::AUTO, CArObjMapFactory::SURFACE and
             //CArObjMapFactory::OBJECT_OPTIONS
             
-            if((null == mapping) || (mapping.Type == TallaVel.MArMapping.EType.E_AUTO) || (mapping.Type == TallaVel.MArMapping.EType.E_OBJECT) || (mapping.Type == TallaVel.MArMapping.EType.E_DISABLED))
+            if((null == mapping) || (mapping.Type == (int)TallaVel.MArMapping.kType.kDefault) || (mapping.Type == (int)TallaVel.MArMapping.kType.kUV) || (mapping.Type == (int)TallaVel.MArMapping.kType.kUnknown))
                 mappingChannel = Util.GetDefaultMappingChannelFromObject(rhinoObject);
 
             // A disabled mapping clears texture transforms even when no default mapping channel
             // was found, and then Rhino's own coordinates are left in place.
-            if ((null != mappingChannel) || ((null != mapping) && (mapping.Type == TallaVel.MArMapping.EType.E_DISABLED)))
+            if ((null != mappingChannel) || ((null != mapping) && (mapping.Type == (int)TallaVel.MArMapping.kType.kUnknown)))
             {
                 ClearTextureUvw(displayMaterial.m_FrontMaterial);
                 ClearTextureUvw(displayMaterial.m_BackMaterial);
@@ -120,21 +120,21 @@ namespace FlamingoNXtNet
 
             switch(flamingoMapping.Type)
             {
-               case TallaVel.MArMapping.EType.E_CLOTH:
-               case TallaVel.MArMapping.EType.E_SOLID:
+               case (int)TallaVel.MArMapping.kType.kTiledSpherical:
+               case (int)TallaVel.MArMapping.kType.kBox:
                     return NewDefaultTextureMap(rhinoObject, mappingUserData, IOnTextureMapping.TYPE.box_mapping, out circumference);
 
-               case TallaVel.MArMapping.EType.E_CYLINDRICAL:
+               case (int)TallaVel.MArMapping.kType.kCylindrical:
                    return NewDefaultTextureMap(rhinoObject, mappingUserData, IOnTextureMapping.TYPE.cylinder_mapping, out circumference);
 
-               case TallaVel.MArMapping.EType.E_SPHERICAL:
+               case (int)TallaVel.MArMapping.kType.kAzimuthal:
                // Fisheye is drawn as a plain sphere mapping. Its texture scale is left at 1,
                // because ScaleUvwForSphereOrCylinderMapping only handles the spherical and
                // cylindrical types.
-               case TallaVel.MArMapping.EType.E_FISHEYE:
+               case (int)TallaVel.MArMapping.kType.kEquirectangular:
                    return NewDefaultTextureMap(rhinoObject, mappingUserData, IOnTextureMapping.TYPE.sphere_mapping, out circumference);
 
-               case TallaVel.MArMapping.EType.E_PLANAR:
+               case (int)TallaVel.MArMapping.kType.kPlanar:
                    return NewDefaultTextureMap(rhinoObject, mappingUserData, IOnTextureMapping.TYPE.plane_mapping, out circumference);
 
                default:
@@ -227,12 +227,12 @@ namespace FlamingoNXtNet
 
             switch(flamingoMapping.Type)
             {
-                case TallaVel.MArMapping.EType.E_CYLINDRICAL:   scaleX = circumference;                  
+                case (int)TallaVel.MArMapping.kType.kCylindrical:   scaleX = circumference;                  
                                                                     break;
                 
                 // Sphere V covers only half the circumference, pole to pole, while U wraps the
                 // full circle. For example, a circumference of 10 scales U by 10 and V by 5.
-                case TallaVel.MArMapping.EType.E_SPHERICAL:     scaleY = circumference / 2; 
+                case (int)TallaVel.MArMapping.kType.kAzimuthal:     scaleY = circumference / 2; 
                                                                     scaleX = circumference;
                                                                     break;
 
