@@ -127,7 +127,7 @@ namespace FlamingoNXtNet
 
                     // Embed and link are applied together after all child nodes are read, so the
                     // order of the two elements in the file does not matter.
-                    CFlamingoNXtNetApp.App.AppSettings.SetLinkEmbedMaterialImage(m_bEmbedMaterialImage, m_bLinkMaterialImage);
+                    CFlamingoNXtNetApp.App.AppSettings.SetLinkEmbedMaterialImage(m_bLinkMaterialImage, m_bEmbedMaterialImage);
                 }
             }
         }
