@@ -149,13 +149,22 @@ namespace Flamingo
         if ((startupOptions & FlamingoStartUp.StartUpOptions.Libraries) == FlamingoStartUp.StartUpOptions.Libraries)
         {
           Log.WriteLine("Download and install the libraries for the current language version");
-          RunApart(LoadLibraries);
+          // Where WPF cannot load (Mono), neither can the libraries class, which holds its progress
+          // window: that is logged, and the steps after it still run.
+          try
+          {
+            LoadLibraries();
+          }
+          catch (Exception ex)
+          {
+            Log.WriteLine(ex.Message);
+          }
         }
 
         if ((startupOptions & FlamingoStartUp.StartUpOptions.CreateShorcuts) == FlamingoStartUp.StartUpOptions.CreateShorcuts)
         {
           Log.WriteLine("Create Flamingo content folder shortcuts");
-          RunApart(CreateShortcuts);
+          CreateShortcuts();
         }
 
         if ((startupOptions & FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn) == FlamingoStartUp.StartUpOptions.RegisterLegacyPlugIn)
@@ -179,7 +188,7 @@ namespace Flamingo
         if ((startupOptions & FlamingoStartUp.StartUpOptions.Splash) == FlamingoStartUp.StartUpOptions.Splash)
         {
           Log.WriteLine("Display Flamingo splash screen");
-          RunApart(ShowSplashScreen);
+          ShowSplashScreen();
         }
       }
       catch (Exception ex)
@@ -192,21 +201,8 @@ namespace Flamingo
       return rc;
     }
 
-    // Runs a start-up step whose classes may not load here (WPF is absent under Mono): its failure
-    // is logged like the legacy loader's, and the steps after it still run.
-    static void RunApart(Action step)
-    {
-      try
-      {
-        step();
-      }
-      catch (Exception ex)
-      {
-        Log.WriteLine(ex.Message);
-        Log.WriteLine(ex.StackTrace);
-      }
-    }
-
+    // Apart from OnLoad: where the libraries class cannot load, a method that names it fails as a
+    // whole, and OnLoad would not run at all.
     static void LoadLibraries()
     {
       Flamingo.Internal.Libraries.Load();
