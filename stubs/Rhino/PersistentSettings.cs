@@ -80,16 +80,9 @@ namespace Rhino
 
     public bool ContainsKey(string key) => m_values.ContainsKey(key);
 
-    public void DeleteItem(string key)
-    {
-      if (m_values.Remove(key))
-        Save();
-    }
-
     public void SetBool(string key, bool value) => Set(key, value ? "true" : "false");
     public void SetInteger(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
     public void SetUnsignedInteger(string key, uint value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-    public void SetDouble(string key, double value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
     public void SetString(string key, string value) => Set(key, value ?? string.Empty);
     public void SetColor(string key, Color value) => Set(key, value.ToArgb().ToString(CultureInfo.InvariantCulture));
 
@@ -118,15 +111,11 @@ namespace Rhino
       return TryGetBool(key, out value) ? value : defaultValue;
     }
 
-    public bool GetBool(string key) => GetBool(key, false);
-
     public int GetInteger(string key, int defaultValue)
     {
       int value;
       return TryGetInteger(key, out value) ? value : defaultValue;
     }
-
-    public int GetInteger(string key) => GetInteger(key, 0);
 
     public uint GetUnsignedInteger(string key, uint defaultValue)
     {
@@ -135,20 +124,11 @@ namespace Rhino
       return TryGet(key, out text) && uint.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
-    public double GetDouble(string key, double defaultValue)
-    {
-      string text;
-      double value;
-      return TryGet(key, out text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
-    }
-
     public string GetString(string key, string defaultValue)
     {
       string value;
       return TryGet(key, out value) ? value : defaultValue;
     }
-
-    public string GetString(string key) => GetString(key, string.Empty);
 
     public Color GetColor(string key, Color defaultValue)
     {

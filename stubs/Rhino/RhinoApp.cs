@@ -44,11 +44,6 @@ namespace Rhino
       CommandOutput.Flush();
     }
 
-    public static void Write(string format, params object[] args)
-    {
-      Write(string.Format(format, args));
-    }
-
     public static void WriteLine()
     {
       WriteLine(string.Empty);
@@ -68,11 +63,6 @@ namespace Rhino
     public static void SetCommandPrompt(string prompt)
     {
       CommandPrompt = prompt ?? string.Empty;
-    }
-
-    public static void SetCommandPrompt(string prompt, string promptDefault)
-    {
-      SetCommandPrompt(string.IsNullOrEmpty(promptDefault) ? prompt : prompt + " <" + promptDefault + ">");
     }
 
     // Lets pending window messages run, as the host's Wait does.

@@ -198,11 +198,6 @@ namespace Rhino
       return Write3dmFile(path, new FileIO.FileWriteOptions());
     }
 
-    public bool Save()
-    {
-      return !string.IsNullOrEmpty(Path) && SaveAs(Path);
-    }
-
     public void Close()
     {
       if (!g_docs.Contains(this))
@@ -263,7 +258,6 @@ namespace Rhino
 
     internal static void OnAddRhinoObject(RhinoObject obj) => AddRhinoObject?.Invoke(obj.Document, new RhinoObjectEventArgs(obj));
     internal static void OnDeleteRhinoObject(RhinoObject obj) => DeleteRhinoObject?.Invoke(obj.Document, new RhinoObjectEventArgs(obj));
-    internal static void OnUndeleteRhinoObject(RhinoObject obj) => UndeleteRhinoObject?.Invoke(obj.Document, new RhinoObjectEventArgs(obj));
     internal static void OnReplaceRhinoObject(RhinoDoc doc, RhinoObject oldObject, RhinoObject newObject) => ReplaceRhinoObject?.Invoke(doc, new RhinoReplaceObjectEventArgs(doc, oldObject, newObject));
     internal static void OnModifyObjectAttributes(RhinoDoc doc, RhinoObject obj, ObjectAttributes oldAttributes, ObjectAttributes newAttributes) => ModifyObjectAttributes?.Invoke(doc, new RhinoModifyObjectAttributesEventArgs(doc, obj, oldAttributes, newAttributes));
     internal static void OnLayerTableEvent(LayerTableEventArgs args) => LayerTableEvent?.Invoke(args.Document, args);
@@ -271,14 +265,6 @@ namespace Rhino
     internal static void OnLightTableEvent(LightTableEventArgs args) => LightTableEvent?.Invoke(args.Document, args);
     internal static void OnTextureMappingEvent(TextureMappingEventArgs args) => TextureMappingEvent?.Invoke(args.Document, args);
     internal static void OnRenderMaterialAssignmentChanged(RenderMaterialAssignmentChangedEventArgs args) => RenderMaterialsTableEvent?.Invoke(args.Document, args);
-
-    public enum TextureMappingEventType
-    {
-      Added = 0,
-      Deleted = 1,
-      Undeleted = 2,
-      Modified = 3
-    }
 
     public class TextureMappingEventArgs : EventArgs
     {
@@ -294,7 +280,6 @@ namespace Rhino
       public RhinoObject Object { get; }
       public int Channel { get; }
       public TextureMapping NewMapping { get; }
-      public TextureMappingEventType EventType => TextureMappingEventType.Modified;
     }
 
     public enum RenderContentTableEventType
@@ -356,8 +341,6 @@ namespace Rhino
 
       public RenderEnvironment ForBackground { get { return Get(m_background); } set { m_background = Set(value); } }
       public RenderEnvironment ForReflectionAndRefraction { get { return Get(m_reflection); } set { m_reflection = Set(value); } }
-      public RenderEnvironment ForLighting { get { return Get(m_lighting); } set { m_lighting = Set(value); } }
-
       internal Guid[] Ids
       {
         get { return new[] { m_background, m_reflection, m_lighting }; }
@@ -382,10 +365,6 @@ namespace Rhino
       m_doc = doc;
     }
 
-    public int Count => m_contents.Count;
-
-    public T this[int index] => m_contents[index];
-
     public bool Add(T content)
     {
       if (content == null || content.Document != null)
@@ -395,22 +374,6 @@ namespace Rhino
       RenderContent.RaiseContentAdded(content);
       m_doc.OnRenderContentTableEvent(content, RhinoDoc.RenderContentTableEventType.Added);
       return true;
-    }
-
-    public bool Remove(T content)
-    {
-      if (content == null || !m_contents.Remove(content))
-        return false;
-      content.DocumentOwner = null;
-      RenderContent.RaiseContentDeleted(content);
-      m_doc.OnRenderContentTableEvent(content, RhinoDoc.RenderContentTableEventType.Deleted);
-      return true;
-    }
-
-    internal void AddQuietly(T content)
-    {
-      content.DocumentOwner = m_doc;
-      m_contents.Add(content);
     }
 
     public IEnumerator<T> GetEnumerator()

@@ -39,11 +39,6 @@ namespace Rhino
       return x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x);
     }
 
-    public static bool IsValidSingle(float x)
-    {
-      return x != UnsetSingle && !float.IsNaN(x) && !float.IsInfinity(x);
-    }
-
     static double Meters(UnitSystem units)
     {
       switch (units)

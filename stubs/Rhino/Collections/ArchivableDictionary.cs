@@ -35,15 +35,11 @@ namespace Rhino.Collections
 
     public int Count => m_items.Count;
 
-    public ICollection<string> Keys => m_items.Keys;
-
     public object this[string key]
     {
       get { return m_items[key]; }
       set { m_items[key] = value; }
     }
-
-    public bool ContainsKey(string key) => m_items.ContainsKey(key);
 
     public bool TryGetValue(string key, out object value) => m_items.TryGetValue(key, out value);
 
@@ -60,27 +56,13 @@ namespace Rhino.Collections
     }
 
     public bool Set(string key, bool val) => SetValue(key, val);
-    public bool Set(string key, byte val) => SetValue(key, val);
-    public bool Set(string key, short val) => SetValue(key, val);
     public bool Set(string key, int val) => SetValue(key, val);
-    public bool Set(string key, uint val) => SetValue(key, val);
-    public bool Set(string key, long val) => SetValue(key, val);
     public bool Set(string key, float val) => SetValue(key, val);
     public bool Set(string key, double val) => SetValue(key, val);
     public bool Set(string key, string val) => SetValue(key, val);
-    public bool Set(string key, IEnumerable<string> val) => SetValue(key, new List<string>(val).ToArray());
     public bool Set(string key, Guid val) => SetValue(key, val);
-    public bool Set(string key, Color val) => SetValue(key, val);
-    public bool Set(string key, Color4f val) => SetValue(key, val);
-    public bool Set(string key, Point2d val) => SetValue(key, val);
     public bool Set(string key, Point3d val) => SetValue(key, val);
-    public bool Set(string key, Point3f val) => SetValue(key, val);
-    public bool Set(string key, Vector2d val) => SetValue(key, val);
     public bool Set(string key, Vector3d val) => SetValue(key, val);
-    public bool Set(string key, Vector3f val) => SetValue(key, val);
-    public bool Set(string key, Interval val) => SetValue(key, val);
-    public bool Set(string key, Transform val) => SetValue(key, val);
-    public bool Set(string key, DateTime val) => SetValue(key, val);
     public bool Set(string key, byte[] val) => SetValue(key, val);
     public bool Set(string key, ArchivableDictionary val) => SetValue(key, val);
 
@@ -113,22 +95,13 @@ namespace Rhino.Collections
       }
       return defaultValue;
     }
-
-    public bool GetBool(string key) => Get(key, false);
     public bool GetBool(string key, bool defaultValue) => Get(key, defaultValue);
-    public int GetInteger(string key) => Get(key, 0);
     public int GetInteger(string key, int defaultValue) => Get(key, defaultValue);
     public int Getint(string key, int defaultValue) => Get(key, defaultValue);
-    public uint GetUnsignedInteger(string key, uint defaultValue) => Get(key, defaultValue);
     public float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
-    public double GetDouble(string key) => Get(key, 0.0);
     public double GetDouble(string key, double defaultValue) => Get(key, defaultValue);
-    public string GetString(string key) => Get(key, string.Empty);
     public string GetString(string key, string defaultValue) => Get(key, defaultValue);
-    public Guid GetGuid(string key) => Get(key, Guid.Empty);
     public Guid GetGuid(string key, Guid defaultValue) => Get(key, defaultValue);
-    public DateTime GetDateTime(string key, DateTime defaultValue) => Get(key, defaultValue);
-    public byte[] GetBytes(string key) => Get<byte[]>(key, null);
     public byte[] GetBytes(string key, byte[] defaultValue) => Get(key, defaultValue);
     public Point3d GetPoint3d(string key, Point3d defaultValue) => Get(key, defaultValue);
     public Vector3d GetVector3d(string key, Vector3d defaultValue) => Get(key, defaultValue);
@@ -139,43 +112,11 @@ namespace Rhino.Collections
       return value != null;
     }
 
-    public bool TryGetInteger(string key, out int value)
-    {
-      object o;
-      bool found = m_items.TryGetValue(key, out o) && o is int;
-      value = found ? (int)o : 0;
-      return found;
-    }
-
-    public bool TryGetString(string key, out string value)
-    {
-      object o;
-      bool found = m_items.TryGetValue(key, out o) && o is string;
-      value = found ? (string)o : null;
-      return found;
-    }
-
-    public bool TryGetBool(string key, out bool value)
-    {
-      object o;
-      bool found = m_items.TryGetValue(key, out o) && o is bool;
-      value = found && (bool)o;
-      return found;
-    }
-
     public bool TryGetDouble(string key, out double value)
     {
       object o;
       bool found = m_items.TryGetValue(key, out o) && o is double;
       value = found ? (double)o : 0;
-      return found;
-    }
-
-    public bool TryGetGuid(string key, out Guid value)
-    {
-      object o;
-      bool found = m_items.TryGetValue(key, out o) && o is Guid;
-      value = found ? (Guid)o : Guid.Empty;
       return found;
     }
 

@@ -64,8 +64,6 @@ namespace Rhino.Commands
 
     public PlugIn PlugIn { get; internal set; }
 
-    public Style Styles => GetType().GetCustomAttributes(typeof(CommandStyleAttribute), true).Cast<CommandStyleAttribute>().FirstOrDefault()?.Styles ?? Style.None;
-
     protected virtual string CommandContextHelpUrl => string.Empty;
 
     protected abstract Result RunCommand(RhinoDoc doc, RunMode mode);

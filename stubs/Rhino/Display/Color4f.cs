@@ -24,14 +24,6 @@ namespace Rhino.Display
     {
     }
 
-    public Color4f(Color4f color) : this(color.R, color.G, color.B, color.A)
-    {
-    }
-
-    public Color4f(int argb) : this(Color.FromArgb(argb))
-    {
-    }
-
     public static Color4f Empty => new Color4f(0, 0, 0, 0);
     public static Color4f Black => new Color4f(0, 0, 0, 1);
     public static Color4f White => new Color4f(1, 1, 1, 1);
@@ -40,13 +32,6 @@ namespace Rhino.Display
     public float G => m_g;
     public float B => m_b;
     public float A => m_a;
-    public float L => 0.299f * m_r + 0.587f * m_g + 0.114f * m_b;
-
-    public static Color4f FromArgb(float a, float r, float g, float b)
-    {
-      return new Color4f(r, g, b, a);
-    }
-
     public static Color4f FromArgb(float a, Color4f color)
     {
       return new Color4f(color.R, color.G, color.B, a);
@@ -60,11 +45,6 @@ namespace Rhino.Display
     public Color AsSystemColor()
     {
       return Color.FromArgb(ToByte(m_a), ToByte(m_r), ToByte(m_g), ToByte(m_b));
-    }
-
-    public int ToArgb()
-    {
-      return AsSystemColor().ToArgb();
     }
 
     public static bool operator ==(Color4f a, Color4f b) => a.m_r == b.m_r && a.m_g == b.m_g && a.m_b == b.m_b && a.m_a == b.m_a;

@@ -54,42 +54,14 @@ namespace Rhino.Display
       set { Info.ScreenPort = new Rectangle(System.Drawing.Point.Empty, value); }
     }
 
-    public bool IsPerspectiveProjection => Info.IsPerspectiveProjection;
-
     public bool IsParallelProjection => Info.IsParallelProjection;
-
-    public Point3d CameraLocation => Info.CameraLocation;
-
-    public Vector3d CameraDirection => Info.CameraDirection;
-
-    public Point3d CameraTarget => Info.TargetPoint;
-
-    public bool GetCameraAngles(out double halfDiagonalAngle, out double halfVerticalAngle, out double halfHorizontalAngle)
-    {
-      return Info.GetCameraAngles(out halfDiagonalAngle, out halfVerticalAngle, out halfHorizontalAngle);
-    }
-
-    public bool GetFrustum(out double left, out double right, out double bottom, out double top, out double nearDistance, out double farDistance)
-    {
-      return Info.GetFrustum(out left, out right, out bottom, out top, out nearDistance, out farDistance);
-    }
-
-    public Transform GetTransform(CoordinateSystem sourceSystem, CoordinateSystem destinationSystem)
-    {
-      return Info.GetXform(sourceSystem, destinationSystem);
-    }
-
-    public void SetCameraLocations(Point3d targetLocation, Point3d cameraLocation)
-    {
-      Info.CameraLocation = cameraLocation;
-      Info.SetCameraTarget(targetLocation);
-    }
 
     public bool SetViewProjection(ViewportInfo projection, bool updateTargetLocation)
     {
       Guid id = Info.Id;
       Info.CopyFrom(projection);
       Info.Id = id;
+      RhinoView.OnModified(ParentView);
       return true;
     }
   }
@@ -106,7 +78,6 @@ namespace Rhino.Display
     public static event EventHandler<ViewEventArgs> Destroy;
     public static event EventHandler<ViewEventArgs> SetActive;
     public static event EventHandler<ViewEventArgs> Modified;
-
     public RhinoDoc Document { get; }
 
     public RhinoViewport MainViewport { get; }
@@ -115,22 +86,12 @@ namespace Rhino.Display
 
     public Guid ActiveViewportID => MainViewport.Id;
 
-    public Size Size => MainViewport.Size;
-
-    public Rectangle ClientRectangle => new Rectangle(System.Drawing.Point.Empty, MainViewport.Size);
-
     // What the last redraw drew.
     public Bitmap Image { get; private set; }
 
     public void Redraw()
     {
       Image = DisplayConduit.DrawView(this);
-    }
-
-    public Bitmap CaptureToBitmap()
-    {
-      Redraw();
-      return (Bitmap)Image?.Clone();
     }
 
     internal static void OnCreate(RhinoView view) => Create?.Invoke(view, new ViewEventArgs(view));
@@ -170,7 +131,6 @@ namespace Rhino.Display
 
   public class DisplayPipelineAttributes
   {
-    public string EnglishName { get; set; } = "Rendered";
   }
 
   public class DisplayMaterial : IDisposable
@@ -223,11 +183,6 @@ namespace Rhino.Display
     {
       using (var pen = new Pen(color))
         m_graphics.DrawLine(pen, Project(from), Project(to));
-    }
-
-    public void DrawLine(Line line, Color color)
-    {
-      DrawLine(line.From, line.To, color);
     }
 
     public void DrawCircle(Circle circle, Color color)

@@ -11,7 +11,6 @@ namespace Rhino
     }
 
     public RhinoDoc Document { get; }
-    public uint DocumentSerialNumber => Document?.RuntimeSerialNumber ?? 0;
   }
 
   public class DocumentOpenEventArgs : DocumentEventArgs
@@ -66,7 +65,6 @@ namespace Rhino.DocObjects
     public RhinoDoc Document { get; }
     public RhinoObject OldRhinoObject { get; }
     public RhinoObject NewRhinoObject { get; }
-    public Guid ObjectId => NewRhinoObject.Id;
   }
 
   public class RhinoModifyObjectAttributesEventArgs : EventArgs

@@ -161,14 +161,8 @@ namespace Rhino.DocObjects
       Id = Guid.NewGuid();
     }
 
-    public static Layer GetDefaultLayerProperties()
-    {
-      return new Layer { Name = "Default" };
-    }
-
     public Guid Id { get; set; }
     public string Name { get; set; } = string.Empty;
-    public string FullPath => Name;
     public int Index { get; internal set; } = -1;
     public int LayerIndex => Index;
     public bool IsVisible { get; set; } = true;
@@ -228,8 +222,6 @@ namespace Rhino.Render
 
     // From world coordinates into the mapping primitive's own (a unit box, plane, sphere or cylinder).
     public Transform PrimativeTransform { get; }
-
-    public Transform NormalTransform => PrimativeTransform;
 
     public bool Capped { get; }
 
@@ -329,10 +321,6 @@ namespace Rhino.Render
     }
 
     public Guid MappingId { get; }
-
-    public int Count => m_coordinates.Count;
-
-    public Point3d this[int index] => m_coordinates[index];
 
     public bool TryGetAt(int index, out double u, out double v, out double w)
     {

@@ -86,8 +86,6 @@ namespace Rhino.DocObjects
 
     public Decals Decals => m_decals ?? (m_decals = new Decals());
 
-    public int UserStringCount => m_user_strings.Count;
-
     public bool SetUserString(string key, string value)
     {
       if (string.IsNullOrEmpty(key))
@@ -175,8 +173,6 @@ namespace Rhino.DocObjects
         return ObjectType.None;
       }
     }
-
-    public string Name => m_attributes.Name;
 
     public bool IsDeleted { get; internal set; }
 
@@ -383,10 +379,7 @@ namespace Rhino.DocObjects
 
     public Guid Id { get; }
     public string Name { get; set; }
-    public int Index { get; internal set; }
     public bool IsDeleted { get; internal set; }
-    public int ObjectCount => m_objects.Count;
-
     public RhinoObject[] GetObjects()
     {
       return m_objects.ToArray();
@@ -436,26 +429,6 @@ namespace Rhino.DocObjects
       return m_object ?? RhinoDoc.ActiveDoc?.Objects.Find(m_id);
     }
 
-    public GeometryBase Geometry()
-    {
-      return Object()?.Geometry;
-    }
-
-    public Mesh Mesh()
-    {
-      return Geometry() as Mesh;
-    }
-
-    public Rhino.Geometry.Point Point()
-    {
-      return Geometry() as Rhino.Geometry.Point;
-    }
-
-    public Light Light()
-    {
-      return Geometry() as Light;
-    }
-
     public void Dispose()
     {
     }
@@ -469,8 +442,6 @@ namespace Rhino.DocObjects
     public bool DeletedObjects { get; set; }
     public bool ReferenceObjects { get; set; } = true;
     public bool IncludeLights { get; set; }
-    public bool IncludeGrips { get; set; }
-    public bool IncludePhantoms { get; set; }
     public bool VisibleFilter { get; set; }
     public bool SelectedObjectsFilter { get; set; }
     public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;

@@ -62,8 +62,6 @@ namespace Rhino.DocObjects
       set { IsPerspectiveProjection = !value; }
     }
 
-    public bool IsValid => CameraDirection.Length > 0 && m_right != m_left && m_top != m_bottom;
-
     public Point3d CameraLocation { get; set; }
 
     public Vector3d CameraDirection { get; private set; }
@@ -75,8 +73,6 @@ namespace Rhino.DocObjects
     public Rectangle ScreenPort { get; set; }
 
     public double FrustumNear => m_near;
-
-    public double FrustumFar => m_far;
 
     // Unit camera axes: X to the right, Y up, Z pointing back at the viewer.
     public Vector3d CameraZ
@@ -122,12 +118,6 @@ namespace Rhino.DocObjects
         up = Vector3d.YAxis;
       CameraUp = up;
       TargetPoint = CameraLocation + direction;
-      return true;
-    }
-
-    public bool SetCameraLocation(Point3d location)
-    {
-      CameraLocation = location;
       return true;
     }
 

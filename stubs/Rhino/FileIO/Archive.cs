@@ -17,11 +17,7 @@ namespace Rhino.FileIO
     public bool WriteSelectedObjectsOnly { get; set; }
     public bool WriteUserData { get; set; } = true;
     public bool IncludeRenderMeshes { get; set; } = true;
-    public bool IncludePreviewImage { get; set; }
-    public bool WriteGeometryOnly { get; set; }
-    public bool SuppressDialogBoxes { get; set; } = true;
     public bool UpdateDocumentPath { get; set; } = true;
-    public int FileVersion { get; set; } = 5;
   }
 
   public class FileReadOptions
@@ -31,8 +27,6 @@ namespace Rhino.FileIO
     public bool ImportMode { get; set; }
     public bool ImportReferenceMode { get; set; }
     public bool InsertMode { get; set; }
-    public bool UseScaleGeometry { get; set; }
-    public bool BatchMode { get; set; } = true;
   }
 
   public class FileType
@@ -159,10 +153,6 @@ namespace Rhino.FileIO
       m_writer = new BinaryWriter(stream);
     }
 
-    internal BinaryWriter Writer => m_writer;
-
-    public int Archive3dmVersion => 5;
-
     public bool BeginWrite3dmChunk(uint typecode, int majorVersion, int minorVersion)
     {
       m_writer.Write(typecode);
@@ -191,19 +181,14 @@ namespace Rhino.FileIO
     }
 
     public void WriteBool(bool value) => m_writer.Write(value);
-    public void WriteByte(byte value) => m_writer.Write(value);
     public void WriteInt(int value) => m_writer.Write(value);
     public void WriteUInt(uint value) => m_writer.Write(value);
-    public void WriteShort(short value) => m_writer.Write(value);
-    public void WriteInt64(long value) => m_writer.Write(value);
     public void WriteSingle(float value) => m_writer.Write(value);
     public void WriteDouble(double value) => m_writer.Write(value);
     public void WriteString(string value) => m_writer.Write(value ?? string.Empty);
     public void WriteGuid(Guid value) => m_writer.Write(value.ToByteArray());
-    public void WriteColor(Color value) => m_writer.Write(value.ToArgb());
     public void WritePoint3d(Point3d value) => ValueArchive.WriteValue(m_writer, value);
     public void WriteVector3d(Vector3d value) => ValueArchive.WriteValue(m_writer, value);
-    public void WriteTransform(Transform value) => ValueArchive.WriteValue(m_writer, value);
     public void WriteDictionary(ArchivableDictionary dictionary) => (dictionary ?? new ArchivableDictionary()).WriteTo(m_writer);
 
     public void WriteByteArray(IEnumerable<byte> value)
@@ -245,10 +230,6 @@ namespace Rhino.FileIO
     {
       m_reader = new BinaryReader(stream);
     }
-
-    internal BinaryReader Reader => m_reader;
-
-    public int Archive3dmVersion => 5;
 
     public bool ReadErrorOccured { get; set; }
 
@@ -302,19 +283,14 @@ namespace Rhino.FileIO
     }
 
     public bool ReadBool() => Read(m_reader.ReadBoolean);
-    public byte ReadByte() => Read(m_reader.ReadByte);
     public int ReadInt() => Read(m_reader.ReadInt32);
     public uint ReadUInt() => Read(m_reader.ReadUInt32);
-    public short ReadShort() => Read(m_reader.ReadInt16);
-    public long ReadInt64() => Read(m_reader.ReadInt64);
     public float ReadSingle() => Read(m_reader.ReadSingle);
     public double ReadDouble() => Read(m_reader.ReadDouble);
     public string ReadString() => Read(m_reader.ReadString);
     public Guid ReadGuid() => Read(() => new Guid(m_reader.ReadBytes(16)));
-    public Color ReadColor() => Read(() => Color.FromArgb(m_reader.ReadInt32()));
     public Point3d ReadPoint3d() => Read(() => (Point3d)ValueArchive.ReadValue(m_reader));
     public Vector3d ReadVector3d() => Read(() => (Vector3d)ValueArchive.ReadValue(m_reader));
-    public Transform ReadTransform() => Read(() => (Transform)ValueArchive.ReadValue(m_reader));
     public ArchivableDictionary ReadDictionary() => Read(() => ArchivableDictionary.ReadFrom(m_reader));
     public byte[] ReadByteArray() => Read(() => m_reader.ReadBytes(m_reader.ReadInt32()));
 

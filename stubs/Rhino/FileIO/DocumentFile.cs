@@ -283,17 +283,14 @@ namespace Rhino.FileIO
         w.Write(p.TextureInstanceId.ToByteArray());
         w.Write((int)p.DecalMapping);
         w.Write((int)p.DecalProjection);
-        w.Write(p.MapToInside);
         w.Write(p.Transparency);
         ValueArchive.WriteValue(w, p.Origin);
         ValueArchive.WriteValue(w, p.VectorUp);
         ValueArchive.WriteValue(w, p.VectorAcross);
         w.Write(p.Height);
         w.Write(p.Radius);
-        w.Write(p.StartLatitude);
         w.Write(p.EndLatitude);
         w.Write(p.StartLongitude);
-        w.Write(p.EndLongitude);
       }
       var mappings = obj.TextureMappings.ToList();
       w.Write(mappings.Count);
@@ -389,17 +386,14 @@ namespace Rhino.FileIO
           TextureInstanceId = new Guid(r.ReadBytes(16)),
           DecalMapping = (DecalMapping)r.ReadInt32(),
           DecalProjection = (DecalProjection)r.ReadInt32(),
-          MapToInside = r.ReadBoolean(),
           Transparency = r.ReadDouble(),
           Origin = (Point3d)ValueArchive.ReadValue(r),
           VectorUp = (Vector3d)ValueArchive.ReadValue(r),
           VectorAcross = (Vector3d)ValueArchive.ReadValue(r),
           Height = r.ReadDouble(),
           Radius = r.ReadDouble(),
-          StartLatitude = r.ReadDouble(),
           EndLatitude = r.ReadDouble(),
-          StartLongitude = r.ReadDouble(),
-          EndLongitude = r.ReadDouble()
+          StartLongitude = r.ReadDouble()
         }));
       }
 

@@ -44,13 +44,6 @@ namespace Rhino.Geometry
 
     public abstract BoundingBox GetBoundingBox(bool accurate);
 
-    public BoundingBox GetBoundingBox(Transform xform)
-    {
-      GeometryBase copy = Duplicate();
-      copy.Transform(xform);
-      return copy.GetBoundingBox(true);
-    }
-
     // Moves the geometry; its user data is told so.
     public virtual bool Transform(Transform xform)
     {
@@ -162,8 +155,6 @@ namespace Rhino.Geometry
 
     public int Count => m_points.Count;
 
-    public Point3d this[int index] => m_points[index];
-
     public void Add(Point3d point)
     {
       m_points.Add(point);
@@ -233,14 +224,11 @@ namespace Rhino.Geometry
     public LightStyle LightStyle { get; set; }
     public bool IsEnabled { get; set; }
     public Color Diffuse { get; set; }
-    public Color Specular { get; set; } = Color.White;
-    public Color Ambient { get; set; } = Color.Black;
     public Point3d Location { get; set; }
     public Vector3d Direction { get; set; }
     public Vector3d Length { get; set; }
     public Vector3d Width { get; set; }
     public double SpotAngleRadians { get; set; }
-    public double SpotExponent { get; set; }
     public double HotSpot { get; set; } = 0.5;
     public double Intensity { get; set; }
     public double ShadowIntensity { get; set; } = 1.0;
@@ -278,8 +266,6 @@ namespace Rhino.Geometry
     public bool IsDirectionalLight => LightStyle == LightStyle.CameraDirectional || LightStyle == LightStyle.WorldDirectional;
     public bool IsLinearLight => LightStyle == LightStyle.WorldLinear;
     public bool IsRectangularLight => LightStyle == LightStyle.WorldRectangular;
-    public bool IsSunLight { get; internal set; }
-
     // A direction square to the light's direction.
     public Vector3d PerpendicularDirection
     {

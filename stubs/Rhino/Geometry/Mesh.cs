@@ -39,8 +39,6 @@ namespace Rhino.Geometry
 
     public static MeshFace Unset => new MeshFace(-1, -1, -1, -1);
 
-    public bool IsTriangle => C == D;
-
     public bool IsQuad => C != D;
 
     public void Set(int a, int b, int c)
@@ -120,33 +118,6 @@ namespace Rhino.Geometry
       copy.TextureCoordinates.Items.AddRange(TextureCoordinates.Items);
       CopyUserDataTo(copy);
       return copy;
-    }
-
-    public Mesh DuplicateMesh()
-    {
-      return (Mesh)Duplicate();
-    }
-
-    public bool ComputeNormals()
-    {
-      Normals.Clear();
-      var sums = new Vector3d[Vertices.Count];
-      foreach (var f in Faces)
-      {
-        Vector3d n = Vector3d.CrossProduct(Vertices[f.B] - Vertices[f.A], Vertices[f.C] - Vertices[f.A]);
-        sums[f.A] += n;
-        sums[f.B] += n;
-        sums[f.C] += n;
-        if (f.IsQuad)
-          sums[f.D] += n;
-      }
-      foreach (var s in sums)
-      {
-        Vector3d n = s;
-        n.Unitize();
-        Normals.Add(n);
-      }
-      return true;
     }
 
     // Texture coordinates of `mapping` seen through `xform` (texture space from mesh space), kept
@@ -326,11 +297,6 @@ namespace Rhino.Geometry.Collections
       return Items.Count - 1;
     }
 
-    public int AddFace(int a, int b, int c)
-    {
-      return AddFace(new MeshFace(a, b, c));
-    }
-
     public int AddFace(int a, int b, int c, int d)
     {
       return AddFace(new MeshFace(a, b, c, d));
@@ -342,11 +308,6 @@ namespace Rhino.Geometry.Collections
         return false;
       Items[index] = face;
       return true;
-    }
-
-    public MeshFace GetFace(int index)
-    {
-      return Items[index];
     }
   }
 
@@ -375,11 +336,6 @@ namespace Rhino.Geometry.Collections
     {
       Items.Add(normal);
       return Items.Count - 1;
-    }
-
-    public int AddFaceNormal(Vector3d normal)
-    {
-      return AddFaceNormal(new Vector3f((float)normal.X, (float)normal.Y, (float)normal.Z));
     }
   }
 

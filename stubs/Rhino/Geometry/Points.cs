@@ -43,11 +43,6 @@ namespace Rhino.Geometry
       return c != 0 ? c : Z.CompareTo(other.Z);
     }
 
-    public double DistanceTo(Point3d other)
-    {
-      return (this - other).Length;
-    }
-
     public void Transform(Transform xform)
     {
       this = xform * this;
@@ -58,13 +53,9 @@ namespace Rhino.Geometry
     public static Point3d operator -(Point3d a, Vector3d b) => new Point3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static Point3d operator *(Point3d a, double t) => new Point3d(a.X * t, a.Y * t, a.Z * t);
-    public static Point3d operator *(double t, Point3d a) => new Point3d(a.X * t, a.Y * t, a.Z * t);
-    public static Point3d operator /(Point3d a, double t) => new Point3d(a.X / t, a.Y / t, a.Z / t);
     public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
     public static bool operator !=(Point3d a, Point3d b) => !(a == b);
     public static implicit operator Point3d(Point3f p) => new Point3d(p.X, p.Y, p.Z);
-    public static explicit operator Vector3d(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
-
     public override bool Equals(object obj) => obj is Point3d && this == (Point3d)obj;
     public override int GetHashCode() => X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
     public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", X, Y, Z);
@@ -93,8 +84,6 @@ namespace Rhino.Geometry
 
     public static Point3f Unset => new Point3f(RhinoMath.UnsetSingle, RhinoMath.UnsetSingle, RhinoMath.UnsetSingle);
 
-    public bool IsValid => RhinoMath.IsValidSingle(X) && RhinoMath.IsValidSingle(Y) && RhinoMath.IsValidSingle(Z);
-
     public void Transform(Transform xform)
     {
       Point3d p = xform * new Point3d(X, Y, Z);
@@ -102,7 +91,6 @@ namespace Rhino.Geometry
     }
 
     public static Point3f operator +(Point3f a, Vector3f b) => new Point3f(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-    public static Point3f operator -(Point3f a, Vector3f b) => new Point3f(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static Vector3f operator -(Point3f a, Point3f b) => new Vector3f(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static bool operator ==(Point3f a, Point3f b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
     public static bool operator !=(Point3f a, Point3f b) => !(a == b);
@@ -187,7 +175,6 @@ namespace Rhino.Geometry
     public static Vector3d XAxis => new Vector3d(1, 0, 0);
     public static Vector3d YAxis => new Vector3d(0, 1, 0);
     public static Vector3d ZAxis => new Vector3d(0, 0, 1);
-    public static Vector3d Zero => new Vector3d(0, 0, 0);
     public static Vector3d Unset => new Vector3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue);
 
     public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
@@ -205,13 +192,6 @@ namespace Rhino.Geometry
       Y /= length;
       Z /= length;
       return true;
-    }
-
-    public void Reverse()
-    {
-      X = -X;
-      Y = -Y;
-      Z = -Z;
     }
 
     public void Transform(Transform xform)
@@ -236,11 +216,6 @@ namespace Rhino.Geometry
       if (angle <= angleTolerance)
         return 1;
       return Math.PI - angle <= angleTolerance ? -1 : 0;
-    }
-
-    public int IsParallelTo(Vector3d other)
-    {
-      return IsParallelTo(other, RhinoMath.ToRadians(1.0));
     }
 
     // Makes this vector square to `other`, keeping its length.
@@ -282,12 +257,9 @@ namespace Rhino.Geometry
     }
 
     public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-    public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
     public static double operator *(Vector3d a, Vector3d b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
     public static Vector3d operator *(Vector3d a, double t) => new Vector3d(a.X * t, a.Y * t, a.Z * t);
-    public static Vector3d operator *(double t, Vector3d a) => new Vector3d(a.X * t, a.Y * t, a.Z * t);
-    public static Vector3d operator /(Vector3d a, double t) => new Vector3d(a.X / t, a.Y / t, a.Z / t);
     public static bool operator ==(Vector3d a, Vector3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
     public static bool operator !=(Vector3d a, Vector3d b) => !(a == b);
     public static implicit operator Vector3d(Vector3f v) => new Vector3d(v.X, v.Y, v.Z);
@@ -314,8 +286,6 @@ namespace Rhino.Geometry
     public static Vector3f XAxis => new Vector3f(1, 0, 0);
     public static Vector3f YAxis => new Vector3f(0, 1, 0);
     public static Vector3f ZAxis => new Vector3f(0, 0, 1);
-    public static Vector3f Zero => new Vector3f(0, 0, 0);
-
     public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
 
     public bool Unitize()
@@ -327,13 +297,6 @@ namespace Rhino.Geometry
       Y = (float)(Y / length);
       Z = (float)(Z / length);
       return true;
-    }
-
-    public void Reverse()
-    {
-      X = -X;
-      Y = -Y;
-      Z = -Z;
     }
 
     public void Transform(Transform xform)
@@ -365,10 +328,6 @@ namespace Rhino.Geometry
       return new Vector3f(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
     }
 
-    public static Vector3f operator +(Vector3f a, Vector3f b) => new Vector3f(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-    public static Vector3f operator -(Vector3f a, Vector3f b) => new Vector3f(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-    public static Vector3f operator -(Vector3f a) => new Vector3f(-a.X, -a.Y, -a.Z);
-    public static float operator *(Vector3f a, Vector3f b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
     public static Vector3f operator *(Vector3f a, float t) => new Vector3f(a.X * t, a.Y * t, a.Z * t);
     public static Vector3f operator *(Vector3f a, double t) => new Vector3f((float)(a.X * t), (float)(a.Y * t), (float)(a.Z * t));
     public static Vector3f operator *(float t, Vector3f a) => new Vector3f(a.X * t, a.Y * t, a.Z * t);

@@ -14,9 +14,6 @@ namespace Rhino.Geometry
       T0 = t0;
       T1 = t1;
     }
-
-    public double Min => Math.Min(T0, T1);
-    public double Max => Math.Max(T0, T1);
     public double Length => T1 - T0;
 
     public double ParameterAt(double normalizedParameter)
@@ -80,11 +77,6 @@ namespace Rhino.Geometry
       return point - m_z * (d * m_z);
     }
 
-    public double DistanceTo(Point3d point)
-    {
-      return (point - m_origin) * m_z;
-    }
-
     public bool Transform(Transform xform)
     {
       Point3d o = xform * m_origin;
@@ -146,7 +138,6 @@ namespace Rhino.Geometry
 
     public Plane EquatorialPlane { get; set; }
     public double Radius { get; set; }
-    public Point3d Center => EquatorialPlane.Origin;
     public bool IsValid => Radius > 0 && RhinoMath.IsValidDouble(Radius) && EquatorialPlane.IsValid;
   }
 
@@ -179,7 +170,6 @@ namespace Rhino.Geometry
     }
 
     public Vector3d Direction => To - From;
-    public double Length => Direction.Length;
     public BoundingBox BoundingBox => BoundingBox.Union(new BoundingBox(From, From), new BoundingBox(To, To));
 
     public Point3d PointAt(double t)

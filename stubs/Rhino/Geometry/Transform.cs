@@ -93,15 +93,6 @@ namespace Rhino.Geometry
       return true;
     }
 
-    public Transform Transpose()
-    {
-      Transform t = new Transform();
-      for (int r = 0; r < 4; r++)
-        for (int c = 0; c < 4; c++)
-          t[c, r] = this[r, c];
-      return t;
-    }
-
     public static Transform Translation(Vector3d motion)
     {
       Transform t = Identity;
@@ -142,22 +133,6 @@ namespace Rhino.Geometry
       r.M10 = t * x * y + s * z; r.M11 = t * y * y + c; r.M12 = t * y * z - s * x;
       r.M20 = t * x * z - s * y; r.M21 = t * y * z + s * x; r.M22 = t * z * z + c;
       return Translation(new Vector3d(center)) * r * Translation(-new Vector3d(center));
-    }
-
-    public static Transform Rotation(Vector3d startDirection, Vector3d endDirection, Point3d rotationCenter)
-    {
-      startDirection.Unitize();
-      endDirection.Unitize();
-      Vector3d axis = Vector3d.CrossProduct(startDirection, endDirection);
-      double angle = Vector3d.VectorAngle(startDirection, endDirection);
-      if (axis.Length < 1e-12)
-      {
-        if (startDirection * endDirection > 0)
-          return Identity;
-        axis = Math.Abs(startDirection.X) < 0.9 ? Vector3d.CrossProduct(startDirection, Vector3d.XAxis) : Vector3d.CrossProduct(startDirection, Vector3d.YAxis);
-        angle = Math.PI;
-      }
-      return Rotation(angle, axis, rotationCenter);
     }
 
     // Maps coordinates in plane0 to coordinates in plane1.

@@ -108,11 +108,6 @@ namespace Rhino.Input
       return Result.Success;
     }
 
-    public static Result GetInteger(string prompt, bool acceptNothing, ref int outputNumber)
-    {
-      return GetInteger(prompt, acceptNothing, ref outputNumber, int.MinValue, int.MaxValue);
-    }
-
     public static Result GetNumber(string prompt, bool acceptNothing, ref double outputNumber)
     {
       string text = RhinoApp.ReadInput(prompt, outputNumber.ToString(CultureInfo.InvariantCulture));
@@ -232,16 +227,6 @@ namespace Rhino.Input.Custom
     public int UpperLimit { get; }
   }
 
-  public class OptionDouble
-  {
-    public OptionDouble(double initialValue)
-    {
-      CurrentValue = initialValue;
-    }
-
-    public double CurrentValue { get; set; }
-  }
-
   public class CommandLineOption
   {
     internal CommandLineOption(int index, string englishName, string localName)
@@ -256,9 +241,6 @@ namespace Rhino.Input.Custom
     public string LocalName { get; }
     internal OptionToggle Toggle { get; set; }
     internal OptionInteger Integer { get; set; }
-    internal OptionDouble Double { get; set; }
-    internal string[] ListValues { get; set; }
-    internal int ListIndex { get; set; }
   }
 
   public abstract class GetBaseClass : IDisposable
@@ -267,18 +249,12 @@ namespace Rhino.Input.Custom
     bool m_accept_nothing;
     bool m_accept_number;
     string m_prompt = string.Empty;
-    string m_string_result;
     double m_number;
     CommandLineOption m_option;
 
     public void SetCommandPrompt(string prompt)
     {
       m_prompt = prompt ?? string.Empty;
-    }
-
-    public void SetCommandPromptDefault(string defaultValue)
-    {
-      PromptDefault = defaultValue;
     }
 
     internal string PromptDefault { get; set; }
@@ -293,11 +269,6 @@ namespace Rhino.Input.Custom
       m_accept_number = enable;
     }
 
-    public void ClearCommandOptions()
-    {
-      m_options.Clear();
-    }
-
     CommandLineOption NewOption(LocalizeStringPair name)
     {
       var option = new CommandLineOption(m_options.Count + 1, name.English, name.Local);
@@ -305,24 +276,9 @@ namespace Rhino.Input.Custom
       return option;
     }
 
-    public int AddOption(string englishOption)
-    {
-      return NewOption(new LocalizeStringPair(englishOption, englishOption)).Index;
-    }
-
     public int AddOption(LocalizeStringPair optionName)
     {
       return NewOption(optionName).Index;
-    }
-
-    public int AddOption(string englishOption, string englishOptionValue)
-    {
-      return AddOption(englishOption);
-    }
-
-    public int AddOptionToggle(string englishName, ref OptionToggle toggleValue)
-    {
-      return AddOptionToggle(new LocalizeStringPair(englishName, englishName), ref toggleValue);
     }
 
     public int AddOptionToggle(LocalizeStringPair optionName, ref OptionToggle toggleValue)
@@ -332,30 +288,10 @@ namespace Rhino.Input.Custom
       return option.Index;
     }
 
-    public int AddOptionInteger(string englishName, ref OptionInteger intValue)
-    {
-      return AddOptionInteger(new LocalizeStringPair(englishName, englishName), ref intValue);
-    }
-
     public int AddOptionInteger(LocalizeStringPair optionName, ref OptionInteger intValue)
     {
       CommandLineOption option = NewOption(optionName);
       option.Integer = intValue;
-      return option.Index;
-    }
-
-    public int AddOptionDouble(LocalizeStringPair optionName, ref OptionDouble numberValue)
-    {
-      CommandLineOption option = NewOption(optionName);
-      option.Double = numberValue;
-      return option.Index;
-    }
-
-    public int AddOptionList(LocalizeStringPair optionName, IEnumerable<string> listValues, int listCurrentIndex)
-    {
-      CommandLineOption option = NewOption(optionName);
-      option.ListValues = listValues.ToArray();
-      option.ListIndex = listCurrentIndex;
       return option.Index;
     }
 
@@ -395,11 +331,6 @@ namespace Rhino.Input.Custom
       return m_number;
     }
 
-    public string StringResult()
-    {
-      return m_string_result;
-    }
-
     double? m_default_number;
     string m_default_string;
 
@@ -434,7 +365,6 @@ namespace Rhino.Input.Custom
       }
       if (text.Length == 0 && m_default_string != null)
       {
-        m_string_result = m_default_string;
         return LastResult = GetResult.String;
       }
       if (text.Length == 0)
@@ -449,7 +379,6 @@ namespace Rhino.Input.Custom
         m_option = option;
         return LastResult = GetResult.Option;
       }
-      m_string_result = text;
       GetResult parsed = Parse(text);
       if (parsed == GetResult.NoResult && m_accept_number && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_number))
         parsed = GetResult.Number;
@@ -467,10 +396,6 @@ namespace Rhino.Input.Custom
         return "=" + (o.Toggle.CurrentValue ? o.Toggle.OnValue : o.Toggle.OffValue);
       if (o.Integer != null)
         return "=" + o.Integer.CurrentValue.ToString(CultureInfo.InvariantCulture);
-      if (o.Double != null)
-        return "=" + o.Double.CurrentValue.ToString(CultureInfo.InvariantCulture);
-      if (o.ListValues != null && o.ListIndex >= 0 && o.ListIndex < o.ListValues.Length)
-        return "=" + o.ListValues[o.ListIndex];
       return string.Empty;
     }
 
@@ -498,23 +423,6 @@ namespace Rhino.Input.Custom
         option.Integer.CurrentValue = number;
         return true;
       }
-      if (option.Double != null)
-      {
-        if (value == null)
-          value = RhinoApp.ReadInput(option.EnglishName, option.Double.CurrentValue.ToString(CultureInfo.InvariantCulture));
-        double number;
-        if (value == null || !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-          return false;
-        option.Double.CurrentValue = number;
-        return true;
-      }
-      if (option.ListValues != null && value != null)
-      {
-        int index = Array.FindIndex(option.ListValues, v => string.Equals(v, value, StringComparison.OrdinalIgnoreCase));
-        if (index < 0)
-          return false;
-        option.ListIndex = index;
-      }
       return true;
     }
 
@@ -534,59 +442,6 @@ namespace Rhino.Input.Custom
     public GetResult Get()
     {
       return ReadAnswer();
-    }
-  }
-
-  public class GetString : GetBaseClass
-  {
-    public GetResult Get()
-    {
-      return ReadAnswer();
-    }
-
-    protected override GetResult Parse(string text)
-    {
-      return GetResult.String;
-    }
-  }
-
-  public class GetInteger : GetBaseClass
-  {
-    int m_number;
-
-    public GetResult Get()
-    {
-      return ReadAnswer();
-    }
-
-    public new int Number()
-    {
-      return m_number;
-    }
-
-    protected override GetResult Parse(string text)
-    {
-      return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out m_number) ? GetResult.Number : GetResult.NoResult;
-    }
-  }
-
-  public class GetNumber : GetBaseClass
-  {
-    double m_number;
-
-    public GetResult Get()
-    {
-      return ReadAnswer();
-    }
-
-    public new double Number()
-    {
-      return m_number;
-    }
-
-    protected override GetResult Parse(string text)
-    {
-      return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_number) ? GetResult.Number : GetResult.NoResult;
     }
   }
 
@@ -639,11 +494,6 @@ namespace Rhino.Input.Custom
       return plane.IsValid;
     }
 
-    public void ClearConstraints()
-    {
-      m_constraint = null;
-    }
-
     public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
     public event EventHandler<GetPointMouseEventArgs> MouseMove;
 
@@ -652,19 +502,9 @@ namespace Rhino.Input.Custom
       return ReadAnswer();
     }
 
-    public GetResult Get(bool onMouseUp)
-    {
-      return ReadAnswer();
-    }
-
     public Point3d Point()
     {
       return m_point;
-    }
-
-    public RhinoView View()
-    {
-      return RhinoDoc.ActiveDoc?.Views.ActiveView;
     }
 
     protected virtual void OnDynamicDraw(GetPointDrawEventArgs e)
@@ -704,10 +544,6 @@ namespace Rhino.Input.Custom
 
     public bool ReferenceObjectSelect { get; set; } = true;
 
-    public bool SubObjectSelect { get; set; }
-
-    public bool GroupSelect { get; set; }
-
     public int ObjectCount => m_objects.Count;
 
     public void SetCustomGeometryFilter(GetObjectGeometryFilter filter)
@@ -737,11 +573,6 @@ namespace Rhino.Input.Custom
     public ObjRef Object(int index)
     {
       return m_objects[index];
-    }
-
-    public ObjRef[] Objects()
-    {
-      return m_objects.ToArray();
     }
 
     bool Accepts(RhinoObject obj)

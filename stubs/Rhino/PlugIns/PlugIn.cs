@@ -32,13 +32,6 @@ namespace Rhino.PlugIns
     ErrorNotDotNet = 4
   }
 
-  public enum PlugInLoadTime
-  {
-    Disabled = 0,
-    AtStartup = 1,
-    WhenNeeded = 2
-  }
-
   public enum LicenseBuildType
   {
     Unspecified = 0,
@@ -76,26 +69,14 @@ namespace Rhino.PlugIns
     public string LicenseTitle { get; set; }
     public string ProductLicense { get; set; }
     public LicenseBuildType BuildType { get; set; }
-    public int LicenseCount { get; set; } = 1;
-    public DateTime? DateToExpire { get; set; }
     public Icon ProductIcon { get; set; }
-    public bool RequiresOnlineValidation { get; set; }
-    public bool IsUpgradeFromPreviousVersion { get; set; }
   }
 
   public class LicenseLease
   {
-    public string ProductId { get; set; }
-    public string GroupName { get; set; }
-    public string GroupId { get; set; }
-    public string UserName { get; set; }
-    public string UserId { get; set; }
     public string ProductTitle { get; set; }
-    public string ProductVersion { get; set; }
     public string ProductEdition { get; set; }
     public string LeaseId { get; set; }
-    public DateTime IssuedAt { get; set; }
-    public DateTime ExpiresAt { get; set; }
   }
 
   public class LicenseLeaseChangedEventArgs : EventArgs
@@ -142,8 +123,6 @@ namespace Rhino.PlugIns
         return dir;
       }
     }
-
-    public virtual PlugInLoadTime LoadTime => PlugInLoadTime.WhenNeeded;
 
     internal static IEnumerable<PlugIn> LoadedPlugIns => g_plugins.ToArray();
 
@@ -225,11 +204,6 @@ namespace Rhino.PlugIns
       string path;
       Guid id;
       return g_installed.TryGetValue(pluginId, out path) && LoadPlugIn(path, out id) == LoadPlugInResult.Success;
-    }
-
-    public static Guid IdFromName(string pluginName)
-    {
-      return g_plugins.FirstOrDefault(p => p.Name == pluginName)?.Id ?? Guid.Empty;
     }
 
     // The plug-in's id: the assembly's Guid attribute, else the plug-in class's.
@@ -364,11 +338,6 @@ namespace Rhino.PlugIns
       return RefuseLicense();
     }
 
-    protected bool GetLicense(LicenseBuildType productBuildType, ValidateProductKeyDelegate validateProductKeyDelegate)
-    {
-      return RefuseLicense();
-    }
-
     protected bool AskUserForLicense(LicenseBuildType productBuildType, bool standAlone, string textMask, object parentWindow, ValidateProductKeyDelegate validateProductKeyDelegate, OnLeaseChangedDelegate onLeaseChangedDelegate)
     {
       return RefuseLicense();
@@ -445,8 +414,6 @@ namespace Rhino.PlugIns
   public abstract class RenderPlugIn : PlugIn
   {
     CustomRenderSaveFileTypes m_save_types;
-    readonly RenderTabs m_tabs = new RenderTabs();
-
     // Whether the plug-in's own content is offered before the host's basic content.
     public bool PerferBasicContent { get; set; }
 
@@ -502,18 +469,6 @@ namespace Rhino.PlugIns
 
     internal Result RenderDocument(RhinoDoc doc, RunMode mode, bool fastPreview) => Render(doc, mode, fastPreview);
 
-    internal Result RenderViewWindow(RhinoDoc doc, RunMode mode, RhinoView view, Rectangle rect, bool inWindow) => RenderWindow(doc, mode, false, view, rect, inWindow);
-
-    internal bool HasFeature(RenderFeature feature) => SupportsFeature(feature);
-
-    // A preview of one render content, as the host's content editor asks for.
-    internal Bitmap CreateContentPreview(RenderContent content, Size size, PreviewSceneQuality quality)
-    {
-      var args = new CreatePreviewEventArgs(content, size, quality, CreatePreviewReason.ContentChanged);
-      CreatePreview(args);
-      return args.PreviewImage;
-    }
-
     internal CustomRenderSaveFileTypes SaveFileTypes
     {
       get
@@ -524,19 +479,6 @@ namespace Rhino.PlugIns
           RegisterCustomRenderSaveFileTypes(m_save_types);
         }
         return m_save_types;
-      }
-    }
-
-    internal RenderTabs Tabs
-    {
-      get
-      {
-        if (!m_tabs.Registered)
-        {
-          m_tabs.Registered = true;
-          RegisterRenderTabs(m_tabs);
-        }
-        return m_tabs;
       }
     }
 

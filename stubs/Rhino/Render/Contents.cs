@@ -55,41 +55,10 @@ namespace Rhino.Render
       SimulateMaterial(ref material, isForDataOnly);
       return material;
     }
-
-    public static RenderMaterial CreateBasicMaterial(Material material)
-    {
-      var basic = new BasicMaterial();
-      if (material != null)
-      {
-        basic.Name = material.Name;
-        basic.Fields.Set("diffuse", material.DiffuseColor);
-      }
-      return basic;
-    }
-  }
-
-  // The host's own plain material.
-  [Guid("ba51ce00-ba51-ce00-ba51-ce00ba51ce00")]
-  public class BasicMaterial : RenderMaterial
-  {
-    public BasicMaterial()
-    {
-      Fields.Add("diffuse", Color.White);
-    }
-
-    public override string TypeName => "Basic Material";
   }
 
   public abstract class RenderEnvironment : RenderContent
   {
-    public enum Usage
-    {
-      None = 0,
-      Background = 1,
-      ReflectionAndRefraction = 2,
-      Skylighting = 4
-    }
-
     public override RenderContentKind Kind => RenderContentKind.Environment;
 
     public virtual void SimulateEnvironment(ref SimulatedEnvironment simulation, bool isForDataOnly)
@@ -148,14 +117,6 @@ namespace Rhino.Render
         bitmap.Fields.Set("rotation", texture.Rotation);
       }
       return bitmap;
-    }
-
-    public static RenderTexture NewBitmapTexture(Texture texture)
-    {
-      var simulation = new SimulatedTexture();
-      if (texture != null)
-        simulation.Filename = texture.FileName;
-      return NewBitmapTexture(simulation);
     }
   }
 
@@ -250,7 +211,6 @@ namespace Rhino.Render
     public Vector2d Repeat { get; set; } = new Vector2d(1, 1);
     public Vector2d Offset { get; set; }
     public double Rotation { get; set; }
-    public bool Repeating { get; set; } = true;
     public int MappingChannel { get; set; } = 1;
     public ProjectionModes ProjectionMode { get; set; }
 

@@ -23,9 +23,6 @@ namespace Rhino.Render.Fields
 
     public string Prompt { get; }
 
-    // Field values that the host saves with the content (all of them here).
-    public bool IsHiddenInAutoUI { get; set; }
-
     internal RenderContent Owner { get; set; }
 
     public object ValueAsObject()
@@ -59,9 +56,6 @@ namespace Rhino.Render.Fields
       if (value is Vector3d) return new Vector3dField(name, prompt, (Vector3d)value);
       if (value is Point2d) return new Point2dField(name, prompt, (Point2d)value);
       if (value is Point3d) return new Point3dField(name, prompt, (Point3d)value);
-      if (value is Guid) return new GuidField(name, prompt, (Guid)value);
-      if (value is DateTime) return new DateTimeField(name, prompt, (DateTime)value);
-      if (value is byte[]) return new ByteArrayField(name, prompt, (byte[])value);
       throw new ArgumentException("Unsupported field type " + (value == null ? "null" : value.GetType().Name));
     }
   }
@@ -87,7 +81,6 @@ namespace Rhino.Render.Fields
   public class DoubleField : Field
   {
     internal DoubleField(string name, string prompt, double value) : base(name, prompt, value) { }
-    public double Value { get { return GetValue<double>(); } set { SetValue(value); } }
   }
 
   public class StringField : Field
@@ -106,7 +99,6 @@ namespace Rhino.Render.Fields
   public class Vector2dField : Field
   {
     internal Vector2dField(string name, string prompt, Vector2d value) : base(name, prompt, value) { }
-    public Vector2d Value { get { return GetValue<Vector2d>(); } set { SetValue(value); } }
   }
 
   public class Vector3dField : Field
@@ -127,24 +119,6 @@ namespace Rhino.Render.Fields
     public Point3d Value { get { return GetValue<Point3d>(); } set { SetValue(value); } }
   }
 
-  public class GuidField : Field
-  {
-    internal GuidField(string name, string prompt, Guid value) : base(name, prompt, value) { }
-    public Guid Value { get { return GetValue<Guid>(); } set { SetValue(value); } }
-  }
-
-  public class DateTimeField : Field
-  {
-    internal DateTimeField(string name, string prompt, DateTime value) : base(name, prompt, value) { }
-    public DateTime Value { get { return GetValue<DateTime>(); } set { SetValue(value); } }
-  }
-
-  public class ByteArrayField : Field
-  {
-    internal ByteArrayField(string name, string prompt, byte[] value) : base(name, prompt, value) { }
-    public byte[] Value { get { return GetValue<byte[]>(); } set { SetValue(value); } }
-  }
-
   // The fields of one render content, by name.
   public class FieldDictionary : IEnumerable<Field>
   {
@@ -155,8 +129,6 @@ namespace Rhino.Render.Fields
     {
       m_owner = owner;
     }
-
-    public int Count => m_fields.Count;
 
     Field AddField(string key, object value, string prompt)
     {
@@ -169,10 +141,7 @@ namespace Rhino.Render.Fields
     }
 
     internal Field AddValue(string key, object value) => AddField(key, value, key);
-
-    public BoolField Add(string key, bool value) => Add(key, value, key);
     public BoolField Add(string key, bool value, string prompt) => (BoolField)AddField(key, value, prompt);
-    public IntField Add(string key, int value) => Add(key, value, key);
     public IntField Add(string key, int value, string prompt) => (IntField)AddField(key, value, prompt);
     public FloatField Add(string key, float value) => Add(key, value, key);
     public FloatField Add(string key, float value, string prompt) => (FloatField)AddField(key, value, prompt);
@@ -180,24 +149,12 @@ namespace Rhino.Render.Fields
     public DoubleField Add(string key, double value, string prompt) => (DoubleField)AddField(key, value, prompt);
     public StringField Add(string key, string value) => Add(key, value, key);
     public StringField Add(string key, string value, string prompt) => (StringField)AddField(key, value ?? string.Empty, prompt);
-    public Color4fField Add(string key, Color4f value) => Add(key, value, key);
     public Color4fField Add(string key, Color4f value, string prompt) => (Color4fField)AddField(key, value, prompt);
-    public Color4fField Add(string key, Color value) => Add(key, value, key);
     public Color4fField Add(string key, Color value, string prompt) => (Color4fField)AddField(key, new Color4f(value), prompt);
     public Vector2dField Add(string key, Vector2d value) => Add(key, value, key);
     public Vector2dField Add(string key, Vector2d value, string prompt) => (Vector2dField)AddField(key, value, prompt);
-    public Vector3dField Add(string key, Vector3d value) => Add(key, value, key);
     public Vector3dField Add(string key, Vector3d value, string prompt) => (Vector3dField)AddField(key, value, prompt);
-    public Point2dField Add(string key, Point2d value) => Add(key, value, key);
     public Point2dField Add(string key, Point2d value, string prompt) => (Point2dField)AddField(key, value, prompt);
-    public Point3dField Add(string key, Point3d value) => Add(key, value, key);
-    public Point3dField Add(string key, Point3d value, string prompt) => (Point3dField)AddField(key, value, prompt);
-    public GuidField Add(string key, Guid value) => Add(key, value, key);
-    public GuidField Add(string key, Guid value, string prompt) => (GuidField)AddField(key, value, prompt);
-    public DateTimeField Add(string key, DateTime value) => Add(key, value, key);
-    public DateTimeField Add(string key, DateTime value, string prompt) => (DateTimeField)AddField(key, value, prompt);
-    public ByteArrayField Add(string key, byte[] value) => (ByteArrayField)AddField(key, value, key);
-
     public bool ContainsField(string fieldName)
     {
       return GetField(fieldName) != null;
@@ -232,10 +189,6 @@ namespace Rhino.Render.Fields
     public void Set(string key, Vector3d value) => SetValue(key, value);
     public void Set(string key, Point2d value) => SetValue(key, value);
     public void Set(string key, Point3d value) => SetValue(key, value);
-    public void Set(string key, Guid value) => SetValue(key, value);
-    public void Set(string key, DateTime value) => SetValue(key, value);
-    public void Set(string key, byte[] value) => SetValue(key, value);
-
     // Reads a field's value as T, converting between numbers, colors and 2d/3d points and vectors.
     public bool TryGetValue<T>(string key, out T value)
     {

@@ -55,7 +55,6 @@ namespace Rhino.Render
 
     public RenderContent Content { get; }
     public RenderContent.ChangeContexts ChangeContext { get; }
-    public RhinoDoc Document => Content?.Document;
   }
 
   public class RenderContentFieldChangedEventArgs : RenderContentEventArgs
@@ -137,7 +136,6 @@ namespace Rhino.Render
 
     public static event EventHandler<RenderContentEventArgs> ContentAdded;
     public static event EventHandler<RenderContentEventArgs> ContentChanged;
-    public static event EventHandler<RenderContentEventArgs> ContentDeleted;
     public static event EventHandler<RenderContentFieldChangedEventArgs> ContentFieldChanged;
 
     public FieldDictionary Fields { get; }
@@ -166,11 +164,7 @@ namespace Rhino.Render
 
     public string Tags { get; set; }
 
-    public bool Hidden { get; set; }
-
     public bool IsLocked { get; set; }
-
-    public bool IsReference { get; set; }
 
     public Guid RenderPlugInId { get; internal set; }
 
@@ -205,8 +199,6 @@ namespace Rhino.Render
 
     public virtual IEnumerable<string> FilesToEmbed => new string[0];
 
-    public virtual Image Icon => null;
-
     // The sections the content asked to be shown in its editor.
     public IEnumerable<ICollapsibleSection> UserInterfaceSections
     {
@@ -223,12 +215,22 @@ namespace Rhino.Render
       Style = (Style | stylesToAdd) & ~stylesToRemove;
     }
 
+    static readonly System.Runtime.CompilerServices.ConditionalWeakTable<ICollapsibleSection, RenderContent> g_section_owners = new System.Runtime.CompilerServices.ConditionalWeakTable<ICollapsibleSection, RenderContent>();
+
     public bool AddUserInterfaceSection(ICollapsibleSection section)
     {
       if (section == null)
         return false;
       m_sections.Add(section);
+      g_section_owners.Remove(section);
+      g_section_owners.Add(section, this);
       return true;
+    }
+
+    internal static RenderContent OwnerOfSection(ICollapsibleSection section)
+    {
+      RenderContent owner;
+      return section != null && g_section_owners.TryGetValue(section, out owner) ? owner : null;
     }
 
     protected virtual void OnAddUserInterfaceSections()
@@ -299,11 +301,6 @@ namespace Rhino.Render
       ContentAdded?.Invoke(content, new RenderContentEventArgs(content, ChangeContexts.Program));
     }
 
-    internal static void RaiseContentDeleted(RenderContent content)
-    {
-      ContentDeleted?.Invoke(content, new RenderContentEventArgs(content, ChangeContexts.Program));
-    }
-
     // A copy with the same type, field values and children, and a new id.
     public RenderContent MakeCopy()
     {
@@ -343,6 +340,7 @@ namespace Rhino.Render
         g_registered[type.GUID] = type;
         g_plugin_of_type[type.GUID] = pluginId;
       }
+      RenderContentSerializer.Register(assembly);
       return true;
     }
 
@@ -366,8 +364,6 @@ namespace Rhino.Render
     {
       if (typeId == typeof(BitmapTexture).GUID)
         return typeof(BitmapTexture);
-      if (typeId == typeof(BasicMaterial).GUID)
-        return typeof(BasicMaterial);
       return null;
     }
 
@@ -419,20 +415,11 @@ namespace Rhino.Render
       return document != null && document.AddRenderContent(renderContent);
     }
 
-    // A render content file holds one content as written by RenderContentArchive.
+    // A content file is read by the serializer registered for its extension.
     public static RenderContent LoadFromFile(string filename)
     {
-      if (!File.Exists(filename))
-        return null;
-      using (var reader = new BinaryReader(File.OpenRead(filename)))
-        return RenderContentArchive.ReadContent(reader);
-    }
-
-    public bool SaveToFile(string filename)
-    {
-      using (var writer = new BinaryWriter(File.Create(filename)))
-        RenderContentArchive.WriteContent(writer, this);
-      return true;
+      RenderContentSerializer serializer = RenderContentSerializer.ForFile(filename);
+      return serializer != null && serializer.CanRead && File.Exists(filename) ? serializer.Read(filename) : null;
     }
 
     internal void ReadChildren(List<RenderContent> children)

@@ -70,8 +70,6 @@ namespace Rhino.Render
         m_id = id;
       }
 
-      public int Id => (int)m_id;
-
       public void SetValue(int x, int y, float value)
       {
         m_window.SetValue(m_id, x, y, value);
@@ -80,11 +78,6 @@ namespace Rhino.Render
       public void SetValue(int x, int y, Color4f value)
       {
         m_window.SetColor(x, y, value);
-      }
-
-      public float GetValue(int x, int y)
-      {
-        return m_window.GetValue(m_id, x, y);
       }
 
       public void Dispose()
@@ -132,11 +125,6 @@ namespace Rhino.Render
     // The window that the last render used.
     internal static RenderWindow Last { get; private set; }
 
-    public Size Size()
-    {
-      return m_size;
-    }
-
     public void SetSize(Size size)
     {
       m_size = size;
@@ -177,14 +165,6 @@ namespace Rhino.Render
         data[4 * (y * m_size.Width + x) + 3] = value;
       else
         data[y * m_size.Width + x] = value;
-    }
-
-    internal float GetValue(StandardChannels id, int x, int y)
-    {
-      float[] data;
-      if (!Inside(x, y) || !m_channels.TryGetValue(id, out data))
-        return 0;
-      return id == StandardChannels.RGBA ? data[4 * (y * m_size.Width + x) + 3] : data[y * m_size.Width + x];
     }
 
     internal void SetColor(int x, int y, Color4f color)
@@ -229,10 +209,6 @@ namespace Rhino.Render
     }
 
     public void Invalidate()
-    {
-    }
-
-    public void InvalidateArea(Rectangle rect)
     {
     }
 
@@ -319,8 +295,6 @@ namespace Rhino.Render
     public Guid RenderSessionId { get; }
 
     public string Caption { get; }
-
-    public RhinoDoc Document => m_doc;
 
     protected abstract bool OnRenderBegin();
 
@@ -440,14 +414,7 @@ namespace Rhino.Render
   {
     readonly List<Type> m_types = new List<Type>();
 
-    internal bool Registered { get; set; }
-
     public void RegisterTab(PlugIn plugin, Type tabType, string caption, Icon icon)
-    {
-      m_types.Add(tabType);
-    }
-
-    public void RegisterTab(PlugIn plugin, Type tabType, string caption, Bitmap icon)
     {
       m_types.Add(tabType);
     }

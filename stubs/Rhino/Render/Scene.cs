@@ -109,27 +109,6 @@ namespace Rhino.Render
       m_azimuth = (RhinoMath.ToDegrees(azimuth) + 360.0) % 360.0;
     }
 
-    // The direction towards the sun in world coordinates, with north along North degrees from +X.
-    public Vector3d Vector
-    {
-      get
-      {
-        double alt = RhinoMath.ToRadians(m_altitude);
-        double bearing = RhinoMath.ToRadians(m_north - m_azimuth);
-        return new Vector3d(Math.Cos(alt) * Math.Cos(bearing), Math.Cos(alt) * Math.Sin(bearing), Math.Sin(alt));
-      }
-    }
-
-    public Light Light
-    {
-      get
-      {
-        var light = new Light { LightStyle = LightStyle.WorldDirectional, IsEnabled = m_enabled, Direction = -Vector, Name = "Sun" };
-        light.IsSunLight = true;
-        return light;
-      }
-    }
-
     internal override void OnChanged(RenderContent.ChangeContexts context)
     {
       Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc, (int)context));
@@ -293,17 +272,14 @@ namespace Rhino.Render
     public Guid TextureInstanceId { get; set; }
     public DecalMapping DecalMapping { get; set; }
     public DecalProjection DecalProjection { get; set; }
-    public bool MapToInside { get; set; }
     public double Transparency { get; set; }
     public Point3d Origin { get; set; }
     public Vector3d VectorUp { get; set; }
     public Vector3d VectorAcross { get; set; }
     public double Height { get; set; }
     public double Radius { get; set; }
-    public double StartLatitude { get; set; }
     public double EndLatitude { get; set; }
     public double StartLongitude { get; set; }
-    public double EndLongitude { get; set; }
     public double MinU { get; set; }
     public double MinV { get; set; }
     public double MaxU { get; set; } = 1.0;
@@ -327,18 +303,13 @@ namespace Rhino.Render
     public Guid TextureInstanceId => m_params.TextureInstanceId;
     public DecalMapping DecalMapping => m_params.DecalMapping;
     public DecalProjection DecalProjection => m_params.DecalProjection;
-    public bool MapToInside => m_params.MapToInside;
     public double Transparency => m_params.Transparency;
     public Point3d Origin => m_params.Origin;
     public Vector3d VectorUp => m_params.VectorUp;
     public Vector3d VectorAcross => m_params.VectorAcross;
     public double Height => m_params.Height;
     public double Radius => m_params.Radius;
-    public double StartLatitude => m_params.StartLatitude;
     public double EndLatitude => m_params.EndLatitude;
-    public double StartLongitude => m_params.StartLongitude;
-    public double EndLongitude => m_params.EndLongitude;
-
     internal DecalCreateParams Parameters => m_params;
 
     public void UVBounds(ref double minU, ref double minV, ref double maxU, ref double maxV)
@@ -358,8 +329,6 @@ namespace Rhino.Render
   {
     readonly List<Decal> m_decals = new List<Decal>();
 
-    public int Count => m_decals.Count;
-
     // The number of decals after adding.
     public int Add(Decal decal)
     {
@@ -367,16 +336,6 @@ namespace Rhino.Render
         return 0;
       m_decals.Add(decal);
       return m_decals.Count;
-    }
-
-    public bool Remove(Decal decal)
-    {
-      return m_decals.Remove(decal);
-    }
-
-    public void RemoveAllDecals()
-    {
-      m_decals.Clear();
     }
 
     public IEnumerator<Decal> GetEnumerator()
@@ -409,13 +368,6 @@ namespace Rhino.Render
       m_meshes.Add(Tuple.Create(mesh, material));
     }
 
-    public void Add(Mesh mesh, RenderMaterial material, Transform xform)
-    {
-      Mesh copy = mesh.DuplicateMesh();
-      copy.Transform(xform);
-      Add(copy, material);
-    }
-
     public Mesh Mesh(int index)
     {
       return m_meshes[index].Item1;
@@ -424,11 +376,6 @@ namespace Rhino.Render
     public RenderMaterial Material(int index)
     {
       return m_meshes[index].Item2;
-    }
-
-    public Mesh[] ToMeshArray()
-    {
-      return m_meshes.Select(m => m.Item1).ToArray();
     }
 
     public void Dispose()
@@ -548,7 +495,6 @@ namespace Rhino.Render
     public ViewportInfo Viewport { get; }
     public IEnumerable<SceneObject> Objects => m_objects;
     public Bitmap PreviewImage { get; set; }
-    public bool Cancel { get; set; }
   }
 
   public abstract class RenderContentSerializer
@@ -582,10 +528,12 @@ namespace Rhino.Render
       return false;
     }
 
-    public static void RegisterSerializers(Assembly assembly, Guid pluginId)
+    // The content serializers of an assembly, registered with its content.
+    internal static void Register(Assembly assembly)
     {
       foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(RenderContentSerializer), true))
-        g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
+        if (!g_serializers.Any(s => s.GetType() == type))
+          g_serializers.Add((RenderContentSerializer)Activator.CreateInstance(type));
     }
 
     internal static RenderContentSerializer ForFile(string path)
@@ -612,16 +560,9 @@ namespace Rhino.Render
     public string FileName { get; }
   }
 
-  // Images the host made for renders; Deleted is raised when one is removed.
+  // Images the host made for renders; Deleted would tell of one removed (this host removes none).
   public static class ImageFile
   {
     public static event EventHandler<ImageFileEventArgs> Deleted;
-
-    internal static void Delete(string fileName)
-    {
-      if (File.Exists(fileName))
-        File.Delete(fileName);
-      Deleted?.Invoke(null, new ImageFileEventArgs(fileName));
-    }
   }
 }

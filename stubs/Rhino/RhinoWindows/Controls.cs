@@ -55,29 +55,10 @@ namespace RhinoWindows.Controls
 
   public class ColorButton : Button
   {
-    public static readonly DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Color), typeof(ColorButton), new FrameworkPropertyMetadata(Colors.White, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-
-    public Color Color
-    {
-      get { return (Color)GetValue(ColorProperty); }
-      set { SetValue(ColorProperty, value); }
-    }
   }
 
   public class DecimalTextBox : TextBox
   {
-    public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(DecimalTextBox), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
-
-    public double Value
-    {
-      get { return (double)GetValue(ValueProperty); }
-      set { SetValue(ValueProperty, value); }
-    }
-
-    static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-    {
-      ((DecimalTextBox)d).Text = ((double)e.NewValue).ToString(CultureInfo.CurrentCulture);
-    }
   }
 
   public class LabelSeparator : Label
@@ -176,8 +157,6 @@ namespace RhinoWindows.Input
     public bool CanExecute(object parameter) => m_can_execute == null || m_can_execute();
 
     public void Execute(object parameter) => m_execute?.Invoke();
-
-    public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
   }
 }
 

@@ -14,8 +14,6 @@ namespace Rhino.Runtime
 
     public static bool RunningOnWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
-    public static bool RunningOnOSX => false;
-
     // The types of a plug-in assembly that can be loaded here: those that need an assembly this host
     // lacks (WPF under Mono, for one) are left out.
     internal static Type[] LoadableTypes(System.Reflection.Assembly assembly)
@@ -66,32 +64,6 @@ namespace Rhino.Runtime
         return;
       RhinoApp.WriteLine("{0}{1}", string.IsNullOrEmpty(source) ? string.Empty : source + ": ", ex);
     }
-
-    // This host has no native main window: window calls on it have nothing to act on.
-    public static bool EnableWindow(IntPtr handle, bool enable)
-    {
-      return false;
-    }
-
-    public static bool IsWindowEnabled(IntPtr handle)
-    {
-      return handle != IntPtr.Zero;
-    }
-
-    public static bool RestoreAndActivateWindow(IntPtr handle)
-    {
-      return false;
-    }
-
-    public static bool BringWindowToTop(IntPtr handle)
-    {
-      return false;
-    }
-
-    public static bool SetForegroundWindow(IntPtr handle)
-    {
-      return false;
-    }
   }
 }
 
@@ -100,8 +72,6 @@ namespace Rhino.ApplicationSettings
   public class AppearanceSettingsState
   {
     public System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
-    public System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
-    public System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.Yellow;
     public System.Drawing.Color LockedObjectColor { get; set; } = System.Drawing.Color.Gray;
   }
 
@@ -134,17 +104,6 @@ namespace Rhino.Collections
 
     public Point3dList(IEnumerable<Point3d> points) : base(points)
     {
-    }
-
-    public BoundingBox BoundingBox
-    {
-      get
-      {
-        BoundingBox box = BoundingBox.Empty;
-        foreach (Point3d p in this)
-          box.Union(p);
-        return box;
-      }
     }
   }
 }

@@ -53,29 +53,15 @@ namespace Rhino.UI.Controls
     {
       return providerId == DataSource.ProviderIds.ContentSelection ? m_selection : null;
     }
-
-    public void SetSelection(IEnumerable<RenderContent> contents)
-    {
-      m_selection = new RenderContentCollection(contents);
-      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Selection"));
-      DataChanged?.Invoke(this, new DataSource.EventArgs(DataSource.ProviderIds.ContentSelection));
-    }
   }
 
-  // The sections shown together in one editor, in their order.
+  // The sections shown together in one editor: those the same render content added.
   public static class CollapsibleSectionImpl
   {
-    static readonly List<List<ICollapsibleSection>> g_groups = new List<List<ICollapsibleSection>>();
-
-    internal static void Group(IEnumerable<ICollapsibleSection> sections)
-    {
-      g_groups.Add(sections.ToList());
-    }
-
     public static ICollapsibleSection[] GetSiblings(ICollapsibleSection section)
     {
-      List<ICollapsibleSection> group = g_groups.FirstOrDefault(g => g.Contains(section));
-      return group == null ? new ICollapsibleSection[0] : group.Where(s => s != section).ToArray();
+      RenderContent owner = RenderContent.OwnerOfSection(section);
+      return owner == null ? new ICollapsibleSection[0] : owner.UserInterfaceSections.Where(s => s != section).ToArray();
     }
 
     public static ICollapsibleSection GetSibling(ICollapsibleSection section, Guid id)
@@ -95,8 +81,6 @@ namespace Rhino.Render
     {
       m_contents = contents.ToList();
     }
-
-    public int Count => m_contents.Count;
 
     public IEnumerator<RenderContent> GetEnumerator()
     {

@@ -18,7 +18,6 @@ namespace Rhino.UI
     public static Guid Environment => new Guid("0a8cc9b1-7f2b-4d3e-a0e0-2f4a5b8f3c02");
     public static Guid Libraries => new Guid("3f1c5e0a-6b2d-4c0e-9e7b-1a2b3c4d5e03");
     public static Guid GroundPlane => new Guid("987c4a1e-5f3b-4a2d-8c6e-7b8a9c0d1e04");
-    public static Guid Sun => new Guid("1b2c3d4e-5f6a-4b7c-8d9e-0f1a2b3c4d05");
   }
 
   // Registered panels; an open panel is a WinForms window holding the panel's control. Each
@@ -41,11 +40,6 @@ namespace Rhino.UI
     public static void RegisterPanel(PlugIn plugin, Type panelType, string caption, Icon icon)
     {
       g_panels[panelType.GUID] = new PanelInfo { Type = panelType, Caption = caption, PlugIn = plugin };
-    }
-
-    public static void RegisterPanel(PlugIn plugin, Type panelType, string caption, Bitmap icon)
-    {
-      RegisterPanel(plugin, panelType, caption, (Icon)null);
     }
 
     internal static IEnumerable<Guid> RegisteredPanelIds => g_panels.Keys.ToArray();
@@ -110,11 +104,6 @@ namespace Rhino.UI
       info.Window.Show();
       Show?.Invoke(null, new ShowPanelEventArgs(panelId, RhinoDoc.ActiveDoc?.RuntimeSerialNumber ?? 0, true));
       return panelId;
-    }
-
-    public static void OpenPanel(Type panelType)
-    {
-      OpenPanel(panelType.GUID);
     }
 
     public static void ClosePanel(Guid panelId)
@@ -331,16 +320,6 @@ namespace Rhino.UI
       return ShowMessage(parent, message, title, buttons, icon, (int)defaultButton >> 8);
     }
 
-    public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
-    {
-      return ShowMessage(null, message, title, buttons, icon);
-    }
-
-    public static ShowMessageResult ShowMessage(string message, string title)
-    {
-      return ShowMessage(null, message, title, ShowMessageButton.OK, ShowMessageIcon.None);
-    }
-
     // A color typed as R,G,B or A,R,G,B (0-255) or a color name.
     public static bool ShowColorDialog(IWin32Window parent, ref Color color, bool allowAlpha)
     {
@@ -372,11 +351,6 @@ namespace Rhino.UI
       color = new Rhino.Display.Color4f(c);
       return true;
     }
-
-    public static bool ShowColorDialog(ref Color color)
-    {
-      return ShowColorDialog(null, ref color, false);
-    }
   }
 
   // Menu items whose state a plug-in keeps up to date.
@@ -398,7 +372,6 @@ namespace Rhino.UI
     public Guid MenuItemId { get; }
     public bool Enabled { get; set; } = true;
     public bool Checked { get; set; }
-    public bool RadioChecked { get; set; }
     public string Text { get; set; }
 
     public static bool RegisterMenuItem(Guid fileId, Guid menuId, Guid menuItemId, UpdateMenuItemEventHandler callBack)
@@ -408,28 +381,11 @@ namespace Rhino.UI
       g_items.Add(Tuple.Create(fileId, menuId, menuItemId, callBack));
       return true;
     }
-
-    // Asks each registered handler for its item's state, as the host does before showing menus.
-    internal static IEnumerable<RuiUpdateUi> UpdateAll()
-    {
-      var states = new List<RuiUpdateUi>();
-      foreach (var item in g_items.ToArray())
-      {
-        var state = new RuiUpdateUi(item.Item1, item.Item2, item.Item3);
-        item.Item4(null, state);
-        states.Add(state);
-      }
-      return states;
-    }
   }
 
   public class WaitCursor : IDisposable
   {
     public void Set()
-    {
-    }
-
-    public void Clear()
     {
     }
 

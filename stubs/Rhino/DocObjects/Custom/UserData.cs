@@ -123,8 +123,6 @@ namespace Rhino.DocObjects.Custom
       m_parent = parent;
     }
 
-    public int Count => m_items.Count;
-
     public bool Add(UserData userdata)
     {
       if (userdata == null || m_items.Contains(userdata))

@@ -24,8 +24,6 @@ namespace Rhino.DocObjects.Tables
 
     internal IEnumerable<RhinoObject> All => m_objects;
 
-    public int Count => m_objects.Count(o => !o.IsDeleted && !(o is LightObject));
-
     // Adds an object: its attributes are copied, it gets an id if it has none.
     internal RhinoObject AddObject(RhinoObject obj, ObjectAttributes attributes)
     {
@@ -41,11 +39,6 @@ namespace Rhino.DocObjects.Tables
       return obj;
     }
 
-    public Guid Add(GeometryBase geometry)
-    {
-      return Add(geometry, null);
-    }
-
     public Guid Add(GeometryBase geometry, ObjectAttributes attributes)
     {
       if (geometry == null)
@@ -59,20 +52,10 @@ namespace Rhino.DocObjects.Tables
     }
 
     public Guid AddMesh(Mesh mesh) => Add(mesh, null);
-    public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) => Add(mesh, attributes);
     public Guid AddPoint(Point3d point) => Add(new Rhino.Geometry.Point(point), null);
     public Guid AddPoint(Point3d point, ObjectAttributes attributes) => Add(new Rhino.Geometry.Point(point), attributes);
     public Guid AddPointCloud(IEnumerable<Point3d> points) => Add(new PointCloud(points), null);
     public Guid AddPointCloud(IEnumerable<Point3d> points, ObjectAttributes attributes) => Add(new PointCloud(points), attributes);
-    public Guid AddPointCloud(PointCloud cloud) => Add(cloud, null);
-    public Guid AddPointCloud(PointCloud cloud, ObjectAttributes attributes) => Add(cloud, attributes);
-
-    public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform, ObjectAttributes attributes)
-    {
-      InstanceDefinition definition = m_doc.InstanceDefinitions[instanceDefinitionIndex];
-      return AddObject(new InstanceObject(definition, instanceXform), attributes).Id;
-    }
-
     public RhinoObject Find(Guid objectId)
     {
       return m_objects.FirstOrDefault(o => o.Id == objectId && !o.IsDeleted);
@@ -83,11 +66,6 @@ namespace Rhino.DocObjects.Tables
       return m_objects.FirstOrDefault(o => o.RuntimeSerialNumber == runtimeSerialNumber && !o.IsDeleted);
     }
 
-    public RhinoObject MostRecentObject()
-    {
-      return m_objects.LastOrDefault(o => !o.IsDeleted);
-    }
-
     public IEnumerable<RhinoObject> GetObjectList(ObjectEnumeratorSettings settings)
     {
       return m_objects.Where(settings.Accepts).ToArray();
@@ -96,37 +74,6 @@ namespace Rhino.DocObjects.Tables
     public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
     {
       return GetObjectList(new ObjectEnumeratorSettings { IncludeLights = includeLights, SelectedObjectsFilter = true });
-    }
-
-    public int Select(IEnumerable<Guid> objectIds)
-    {
-      int count = 0;
-      foreach (Guid id in objectIds)
-        count += Find(id)?.Select(true) ?? 0;
-      return count;
-    }
-
-    public bool Select(Guid objectId, bool select)
-    {
-      RhinoObject obj = Find(objectId);
-      return obj != null && obj.Select(select) == (select ? 1 : 0);
-    }
-
-    public int UnselectAll()
-    {
-      int count = 0;
-      foreach (var obj in m_objects.Where(o => o.SelectionState != 0))
-      {
-        obj.Select(false);
-        count++;
-      }
-      return count;
-    }
-
-    public bool Delete(Guid objectId, bool quiet)
-    {
-      RhinoObject obj = m_objects.FirstOrDefault(o => o.Id == objectId && !o.IsDeleted);
-      return obj != null && Delete(obj, quiet);
     }
 
     public bool Delete(RhinoObject obj, bool quiet)
@@ -144,15 +91,6 @@ namespace Rhino.DocObjects.Tables
     public bool Delete(ObjRef objref, bool quiet)
     {
       return Delete(objref?.Object(), quiet);
-    }
-
-    public bool Undelete(RhinoObject obj)
-    {
-      if (obj == null || !obj.IsDeleted)
-        return false;
-      obj.IsDeleted = false;
-      RhinoDoc.OnUndeleteRhinoObject(obj);
-      return true;
     }
 
     // The object keeps its id; a new object takes the old one's place.
@@ -173,21 +111,7 @@ namespace Rhino.DocObjects.Tables
       RhinoDoc.OnReplaceRhinoObject(m_doc, old, replacement);
       return true;
     }
-
-    public bool Replace(ObjRef objref, Mesh mesh) => Replace(objref.ObjectId, mesh);
-    public bool Replace(ObjRef objref, PointCloud pointcloud) => Replace(objref.ObjectId, pointcloud);
-    public bool Replace(Guid objectId, PointCloud pointcloud) => Replace(objectId, (GeometryBase)pointcloud);
     public bool Replace(Guid objectId, Mesh mesh) => Replace(objectId, (GeometryBase)mesh);
-
-    public bool Transform(Guid objectId, Transform xform, bool deleteOriginal)
-    {
-      RhinoObject obj = Find(objectId);
-      if (obj?.Geometry == null)
-        return false;
-      GeometryBase copy = obj.Geometry.Duplicate();
-      copy.Transform(xform);
-      return Replace(objectId, copy);
-    }
 
     public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet)
     {
@@ -203,11 +127,6 @@ namespace Rhino.DocObjects.Tables
     public bool ModifyAttributes(RhinoObject obj, ObjectAttributes newAttributes, bool quiet)
     {
       return obj != null && ModifyAttributes(obj.Id, newAttributes, quiet);
-    }
-
-    public bool ModifyAttributes(ObjRef objref, ObjectAttributes newAttributes, bool quiet)
-    {
-      return objref != null && ModifyAttributes(objref.ObjectId, newAttributes, quiet);
     }
 
     internal bool CommitAttributes(RhinoObject obj)
@@ -233,11 +152,6 @@ namespace Rhino.DocObjects.Tables
       return true;
     }
 
-    public bool ModifyRenderMaterial(RhinoObject obj, RenderMaterial material)
-    {
-      return obj != null && ModifyRenderMaterial(obj.Id, material);
-    }
-
     public int ModifyTextureMapping(RhinoObject obj, int channel, TextureMapping mapping)
     {
       if (obj == null || obj.Document != m_doc)
@@ -246,11 +160,6 @@ namespace Rhino.DocObjects.Tables
       m_doc.Modified = true;
       RhinoDoc.OnTextureMappingEvent(new RhinoDoc.TextureMappingEventArgs(m_doc, obj, channel, mapping));
       return channel;
-    }
-
-    public int ModifyTextureMapping(Guid objId, int channel, TextureMapping mapping)
-    {
-      return ModifyTextureMapping(Find(objId), channel, mapping);
     }
 
     public ClippingPlaneObject[] FindClippingPlanesForViewport(RhinoViewport viewport)
@@ -349,17 +258,6 @@ namespace Rhino.DocObjects.Tables
       return true;
     }
 
-    public bool Undelete(int index)
-    {
-      if (index < 0 || index >= m_lights.Count || !m_lights[index].IsDeleted)
-        return false;
-      LightObject obj = m_lights[index];
-      obj.IsDeleted = false;
-      RhinoDoc.OnUndeleteRhinoObject(obj);
-      RhinoDoc.OnLightTableEvent(new LightTableEventArgs(m_doc, LightTableEventType.Undeleted, index, null, obj.LightGeometry));
-      return true;
-    }
-
     public IEnumerator<LightObject> GetEnumerator()
     {
       return m_lights.GetEnumerator();
@@ -387,8 +285,6 @@ namespace Rhino.DocObjects.Tables
 
     public int CurrentLayerIndex { get; set; }
 
-    public Layer CurrentLayer => m_layers.Count > 0 ? m_layers[CurrentLayerIndex] : null;
-
     public int Add(Layer layer)
     {
       if (layer == null)
@@ -401,16 +297,6 @@ namespace Rhino.DocObjects.Tables
       m_doc.Modified = true;
       RhinoDoc.OnLayerTableEvent(new LayerTableEventArgs(m_doc, LayerTableEventType.Added, copy.Index, null, copy));
       return copy.Index;
-    }
-
-    public int Add(string layerName, Color layerColor)
-    {
-      return Add(new Layer { Name = layerName, Color = layerColor });
-    }
-
-    public int Find(string layerName, bool ignoreDeletedLayers)
-    {
-      return m_layers.FindIndex(l => string.Equals(l.Name, layerName, StringComparison.OrdinalIgnoreCase) && !(ignoreDeletedLayers && l.IsDeleted));
     }
 
     public int Find(Guid layerId, bool ignoreDeletedLayers)
@@ -431,15 +317,6 @@ namespace Rhino.DocObjects.Tables
       RhinoDoc.OnLayerTableEvent(new LayerTableEventArgs(m_doc, LayerTableEventType.Modified, layerIndex, old, copy));
       if (old.RenderMaterialId != copy.RenderMaterialId)
         RhinoDoc.OnRenderMaterialAssignmentChanged(new RhinoDoc.RenderMaterialAssignmentChangedEventArgs(m_doc, Guid.Empty, copy.Id, copy.RenderMaterialId));
-      return true;
-    }
-
-    public bool Delete(int layerIndex, bool quiet)
-    {
-      if (layerIndex <= 0 || layerIndex >= m_layers.Count || m_layers[layerIndex].IsDeleted || layerIndex == CurrentLayerIndex)
-        return false;
-      m_layers[layerIndex].IsDeleted = true;
-      RhinoDoc.OnLayerTableEvent(new LayerTableEventArgs(m_doc, LayerTableEventType.Deleted, layerIndex, m_layers[layerIndex], null));
       return true;
     }
 
@@ -468,13 +345,6 @@ namespace Rhino.DocObjects.Tables
 
     public Material this[int index] => index >= 0 && index < m_materials.Count ? m_materials[index] : Material.DefaultMaterial;
 
-    public int CurrentMaterialIndex { get; set; } = -1;
-
-    public int Add()
-    {
-      return Add(new Material());
-    }
-
     public int Add(Material material)
     {
       if (material == null)
@@ -487,11 +357,6 @@ namespace Rhino.DocObjects.Tables
       m_doc.Modified = true;
       RhinoDoc.OnMaterialTableEvent(new MaterialTableEventArgs(m_doc, MaterialTableEventType.Added, copy.MaterialIndex, null));
       return copy.MaterialIndex;
-    }
-
-    public int Find(string materialName, bool ignoreDeletedMaterials)
-    {
-      return m_materials.FindIndex(m => m.Name == materialName && !(ignoreDeletedMaterials && m.IsDeleted));
     }
 
     public int Find(Guid materialId, bool ignoreDeletedMaterials)
@@ -509,15 +374,6 @@ namespace Rhino.DocObjects.Tables
       m_materials[materialIndex] = copy;
       m_doc.Modified = true;
       RhinoDoc.OnMaterialTableEvent(new MaterialTableEventArgs(m_doc, MaterialTableEventType.Modified, materialIndex, old));
-      return true;
-    }
-
-    public bool DeleteAt(int materialIndex)
-    {
-      if (materialIndex < 0 || materialIndex >= m_materials.Count || m_materials[materialIndex].IsDeleted)
-        return false;
-      m_materials[materialIndex].IsDeleted = true;
-      RhinoDoc.OnMaterialTableEvent(new MaterialTableEventArgs(m_doc, MaterialTableEventType.Deleted, materialIndex, m_materials[materialIndex]));
       return true;
     }
 
@@ -635,29 +491,11 @@ namespace Rhino.DocObjects.Tables
 
     public ViewInfo this[int index] => m_views[index];
 
-    public int Add(string name, Guid viewportId)
-    {
-      RhinoView view = RhinoDoc.ActiveDoc?.Views.Find(viewportId);
-      if (view == null || string.IsNullOrEmpty(name))
-        return -1;
-      Delete(FindByName(name));
-      m_views.Add(new ViewInfo(name, new ViewportInfo(view.MainViewport)));
-      return m_views.Count - 1;
-    }
-
     internal void Add(ViewInfo info) => m_views.Add(info);
 
     public int FindByName(string name)
     {
       return m_views.FindIndex(v => string.Equals(v.Name, name, StringComparison.OrdinalIgnoreCase));
-    }
-
-    public bool Delete(int index)
-    {
-      if (index < 0 || index >= m_views.Count)
-        return false;
-      m_views.RemoveAt(index);
-      return true;
     }
 
     public IEnumerator<ViewInfo> GetEnumerator()
@@ -693,8 +531,6 @@ namespace Rhino.DocObjects.Tables
   public class BitmapTable : IEnumerable<BitmapEntry>
   {
     readonly List<BitmapEntry> m_entries = new List<BitmapEntry>();
-
-    public int Count => m_entries.Count;
 
     public int AddBitmap(string bitmapFilename, bool replaceExisting)
     {
@@ -766,29 +602,9 @@ namespace Rhino.DocObjects.Tables
 
     public InstanceDefinition this[int index] => m_definitions[index];
 
-    // A block made of new objects that belong to the definition only.
-    public int Add(string name, string description, Point3d basePoint, IEnumerable<GeometryBase> geometry)
-    {
-      var objects = geometry.Select(g =>
-      {
-        var obj = new RhinoObject(g.Duplicate());
-        obj.Attributes = new ObjectAttributes { ObjectId = Guid.NewGuid(), Mode = ObjectMode.InstanceDefinitionObject };
-        obj.Document = m_doc;
-        return obj;
-      });
-      var definition = new InstanceDefinition(name, objects) { Index = m_definitions.Count };
-      m_definitions.Add(definition);
-      return definition.Index;
-    }
-
     public InstanceDefinition Find(Guid instanceId, bool ignoreDeletedInstanceDefinitions)
     {
       return m_definitions.FirstOrDefault(d => d.Id == instanceId && !(ignoreDeletedInstanceDefinitions && d.IsDeleted));
-    }
-
-    public InstanceDefinition Find(string instanceDefinitionName, bool ignoreDeletedInstanceDefinitions)
-    {
-      return m_definitions.FirstOrDefault(d => d.Name == instanceDefinitionName && !(ignoreDeletedInstanceDefinitions && d.IsDeleted));
     }
 
     public IEnumerator<InstanceDefinition> GetEnumerator()
