@@ -363,7 +363,16 @@ namespace Flamingo.Windows.Legacy
           return;
         }
 
-        AddRenderOptionsHost();
+        m_options_host = new FlamingoRenderPropertiesPanelHost
+        {
+          Location = renderOptionsTabPage.ClientRectangle.Location,
+          Size = renderOptionsTabPage.ClientSize,
+          Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right,
+          Visible = true
+        };
+        // The hosted WPF control gets the tab page's color so it does not show its own background.
+        SetOptionsControlBackground();
+        renderOptionsTabPage.Controls.Add(m_options_host);
         if (!DesignMode)
           InitializeOutsideDesigner();
       }
@@ -372,21 +381,13 @@ namespace Flamingo.Windows.Legacy
       }
     }
 
-    // Apart from OnLoad, so that where WPF cannot be loaded only this part fails, caught there.
-    void AddRenderOptionsHost()
+    // Apart from OnLoad: where WPF cannot load (Mono), a method that names its types fails as a
+    // whole, and OnLoad would not run at all.
+    void SetOptionsControlBackground()
     {
-      m_options_host = new FlamingoRenderPropertiesPanelHost
-      {
-        Location = renderOptionsTabPage.ClientRectangle.Location,
-        Size = renderOptionsTabPage.ClientSize,
-        Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right,
-        Visible = true
-      };
-      // The hosted WPF control gets the tab page's color so it does not show its own background.
       var optionsControl = m_options_host.FrameworkElement as System.Windows.Controls.UserControl;
       if (optionsControl != null)
         optionsControl.Background = new System.Windows.Media.SolidColorBrush(Flamingo.Convert.ToMediaColor(renderOptionsTabPage.BackColor));
-      renderOptionsTabPage.Controls.Add(m_options_host);
     }
 
     /// <summary>
