@@ -53,6 +53,7 @@ namespace Host
       Add("SetCurrentRenderer", SetCurrentRenderer);
       Add("Render", Render);
       Add("SaveRenderWindowAs", SaveRenderWindowAs);
+      Add("SaveContentPreview", SaveContentPreview);
       Add("ShowPanel", ShowPanel);
       Add("ShowPage", ShowPage);
       Add("Exit", (doc, mode) =>
@@ -224,6 +225,47 @@ namespace Host
       if (!window.SaveRenderImageAs(path, false))
         return Result.Failure;
       RhinoApp.WriteLine("Saved the render window's image as {0}.", path);
+      return Result.Success;
+    }
+
+    // A preview of a render content, of the document by name or a new one of a registered type by its
+    // type name, made by the current renderer and saved as an image.
+    static Result SaveContentPreview(RhinoDoc doc, RunMode mode)
+    {
+      var plugin = PlugIn.Find(Utilities.DefaultRenderPlugInId) as RenderPlugIn;
+      if (plugin == null)
+      {
+        RhinoApp.WriteLine("No render plug-in is current: run SetCurrentRenderer first.");
+        return Result.Failure;
+      }
+      string name = null, path = null;
+      Result rc = RhinoGet.GetString("Content or content type", false, ref name);
+      if (rc == Result.Success)
+        rc = RhinoGet.GetString("Image file", false, ref path);
+      if (rc != Result.Success)
+        return rc;
+      RenderContent content = doc.RenderMaterials.Cast<RenderContent>().Concat(doc.RenderEnvironments).Concat(doc.RenderTextures)
+        .FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+      if (content == null)
+      {
+        Type type = RenderContent.RegisteredTypes.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+        content = type == null ? null : RenderContent.Create(type.GUID, null, null, ShowContentChooserFlags.None, null);
+      }
+      if (content == null)
+      {
+        RhinoApp.WriteLine("No content or content type named {0}.", name);
+        return Result.Failure;
+      }
+      using (System.Drawing.Bitmap preview = plugin.CreateContentPreview(content, new System.Drawing.Size(128, 128), PreviewSceneQuality.Full))
+      {
+        if (preview == null)
+        {
+          RhinoApp.WriteLine("{0} made no preview of {1}.", plugin.Name, name);
+          return Result.Failure;
+        }
+        preview.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+      }
+      RhinoApp.WriteLine("Saved the preview of {0} as {1}.", name, path);
       return Result.Success;
     }
 

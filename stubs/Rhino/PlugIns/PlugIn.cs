@@ -469,6 +469,14 @@ namespace Rhino.PlugIns
 
     internal Result RenderDocument(RhinoDoc doc, RunMode mode, bool fastPreview) => Render(doc, mode, fastPreview);
 
+    // A preview of one render content, as the host's content browser asks for.
+    internal Bitmap CreateContentPreview(RenderContent content, Size size, PreviewSceneQuality quality)
+    {
+      var args = new CreatePreviewEventArgs(content, size, quality, CreatePreviewReason.ContentChanged);
+      CreatePreview(args);
+      return args.PreviewImage;
+    }
+
     internal CustomRenderSaveFileTypes SaveFileTypes
     {
       get

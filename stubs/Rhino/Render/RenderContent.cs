@@ -346,6 +346,8 @@ namespace Rhino.Render
 
     static readonly Dictionary<Guid, Guid> g_plugin_of_type = new Dictionary<Guid, Guid>();
 
+    internal static IEnumerable<Type> RegisteredTypes => g_registered.Values.ToArray();
+
     internal static RenderContent NewContentOfType(Guid typeId)
     {
       Type type;

@@ -472,14 +472,14 @@ namespace Rhino.Render
     readonly List<SceneObject> m_objects = new List<SceneObject>();
 
     // A preview of one content: a sphere with the material on it, in the given environment.
-    public CreatePreviewEventArgs(RenderContent content, Size imageSize, PreviewSceneQuality quality, CreatePreviewReason reason)
+    internal CreatePreviewEventArgs(RenderContent content, Size imageSize, PreviewSceneQuality quality, CreatePreviewReason reason)
     {
       PreviewContent = content;
       PreviewImageSize = imageSize;
       Quality = quality;
       Reason = reason;
       Environment = content as RenderEnvironment;
-      Viewport = new ViewportInfo { ScreenPort = new Rectangle(System.Drawing.Point.Empty, imageSize) };
+      Viewport = new ViewportInfo { ScreenPort = new Rectangle(System.Drawing.Point.Empty, imageSize), CameraLocation = new Point3d(0, -6, 3) };
       Viewport.SetCameraTarget(Point3d.Origin);
       var material = content as RenderMaterial;
       if (material != null)
