@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Linq.Expressions;
 using Flamingo.Geometry;
 using RhinoWindows;
 
@@ -23,14 +22,6 @@ namespace Flamingo.ViewModels.Render
     bool m_enable_export_menu_items;
     int m_pass;
     ObservableCollection<long> m_observable_histogram = new ObservableCollection<long>();
-
-    void SetProperty<T>(Expression<Func<T>> property, T value, ref T member)
-    {
-      if (Equals(value, member))
-        return;
-      member = value;
-      RaisePropertyChanged(property);
-    }
 
     /// <summary>The host object (the render tab) that shows this view model.</summary>
     public object TabObject { get; set; }
@@ -71,31 +62,31 @@ namespace Flamingo.ViewModels.Render
     public int Pass
     {
       get { return m_pass; }
-      set { SetProperty(() => Pass, value, ref m_pass); }
+      set { if (m_pass != value) { m_pass = value; RaisePropertyChanged(() => Pass); } }
     }
 
     public string Action
     {
       get { return m_action; }
-      set { SetProperty(() => Action, value, ref m_action); }
+      set { if (m_action != value) { m_action = value; RaisePropertyChanged(() => Action); } }
     }
 
     public string RaysPerSecond
     {
       get { return m_rays_per_second; }
-      set { SetProperty(() => RaysPerSecond, value, ref m_rays_per_second); }
+      set { if (m_rays_per_second != value) { m_rays_per_second = value; RaisePropertyChanged(() => RaysPerSecond); } }
     }
 
     public string PixelsPerSecond
     {
       get { return m_pixels_per_second; }
-      set { SetProperty(() => PixelsPerSecond, value, ref m_pixels_per_second); }
+      set { if (m_pixels_per_second != value) { m_pixels_per_second = value; RaisePropertyChanged(() => PixelsPerSecond); } }
     }
 
     public bool EnableExportMenuItems
     {
       get { return m_enable_export_menu_items; }
-      set { SetProperty(() => EnableExportMenuItems, value, ref m_enable_export_menu_items); }
+      set { if (m_enable_export_menu_items != value) { m_enable_export_menu_items = value; RaisePropertyChanged(() => EnableExportMenuItems); } }
     }
 
     // The tone of the image lives in the view; a change is re-applied by the display buffer.
