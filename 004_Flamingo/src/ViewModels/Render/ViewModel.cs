@@ -26,14 +26,11 @@ namespace Flamingo.ViewModels.Render
     /// <summary>The host object (the render tab) that shows this view model.</summary>
     public object TabObject { get; set; }
 
-    public Guid RenderSessionId { get; private set; }
-
     /// <summary>256 brightness counts of the image, filled by the render window's display buffer.</summary>
     public long[] Histogram { get; } = new long[256];
 
     public void AttachToRenderSession(Guid renderSessionId, FlamingoDoc doc, FlamingoView view)
     {
-      RenderSessionId = renderSessionId;
       m_doc = doc;
       m_view = view;
       RaisePropertyChanged(() => Brightness);
@@ -148,19 +145,12 @@ namespace Flamingo.ViewModels.Render
       set { var c = Constraints; if (c != null) c.Passes = value; }
     }
 
-    public bool UseTimeConstraint
-    {
-      get { var c = Constraints; return c != null && c.UseTimeConstraint; }
-      set { var c = Constraints; if (c != null) c.UseTimeConstraint = value; }
-    }
-
     /// <summary>Tells the panel that the shown constraints changed.</summary>
     public void RefreshConstraintsPanel()
     {
       RaisePropertyChanged(() => ConstraintType);
       RaisePropertyChanged(() => UsePassConstraint);
       RaisePropertyChanged(() => Passes);
-      RaisePropertyChanged(() => UseTimeConstraint);
     }
 
     public bool ExportToExrFile(string fileName, bool includeAlpha)
