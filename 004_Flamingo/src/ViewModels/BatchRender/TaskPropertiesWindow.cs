@@ -10,12 +10,10 @@ namespace Flamingo.ViewModels.BatchRender
   internal class TaskPropertiesWindow : BaseViewModel
   {
     public BatchRenderTask Task { get; private set; }
-    public FlamingoDoc FlamingoDoc { get; private set; }
     public bool IsModified { get; private set; }
 
     public void FromTask(FlamingoDoc doc, BatchRenderTask task)
     {
-      FlamingoDoc = doc;
       Task = task.Duplicate();
       IsModified = false;
     }
