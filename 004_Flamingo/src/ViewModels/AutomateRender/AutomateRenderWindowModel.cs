@@ -33,11 +33,6 @@ namespace Flamingo.ViewModels.AutomateRender
         get { return m_checked; }
         set { SetProperty(() => IsChecked, value, ref m_checked); }
       }
-
-      public override string ToString()
-      {
-        return Path.GetFileName(FileName);
-      }
     }
 
     public ObservableCollection<FarmFile> FarmFiles { get; } = new ObservableCollection<FarmFile>();
