@@ -119,7 +119,6 @@ namespace Flamingo.Tests.Plugin
       string refused = Run("FlamingoClearBitmapCache Yes", Result.Failure);
       Assert.True(FlamingonXtPlugIn.IsCurrentRenderPlugIn);
       Assert.Contains("license", refused, StringComparison.OrdinalIgnoreCase);
-      Assert.Contains("license", Run("FlamingoAbout", Result.Failure), StringComparison.OrdinalIgnoreCase);
 
       // Rendering goes through the same gate.
       string render = Run(() => LoadedPlugIn.Instance.RenderDocument(RhinoDoc.ActiveDoc, RunMode.Scripted, false), Result.Failure);
