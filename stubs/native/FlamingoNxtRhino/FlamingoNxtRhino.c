@@ -4,9 +4,9 @@
  * it has no OLE drag and drop, no window system and no plug-in loader to reach. It holds the drop
  * targets, their flags and the callbacks it is given and hands them back; the drag state is kept
  * from the default handlers that are called with it. Strings go to caller-owned UTF-16 buffers of
- * FLAMINGO_RHINO_STRING_CAPACITY units (Flamingo.Windows.Interop allocates them).
+ * FLAMINGO_RHINO_STRING_CAPACITY units (Flamingo.Windows.Interop allocates them). Only the entry
+ * points that the plug-in calls are here.
  */
-#include <math.h>
 #include <stddef.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -41,8 +41,6 @@ typedef struct
   int key_state, over_object;
   uint32_t doc_serial_number;
   guid_t object_id;
-  int image_width, image_height, image_count, image_argb;
-  uint32_t image_color_depth;
 } drop_target;
 
 static drop_target g_targets[MAX_TARGETS];
@@ -270,18 +268,6 @@ int CRhCmnDropTarget_RhinoObject(uint32_t id, uint32_t *documentSerialNumber, gu
   return 1;
 }
 
-void CRhCmnDropTarget_SetImageList(uint32_t id, int width, int height, uint32_t colorDepth, int count, int argb)
-{
-  drop_target *t = find(id);
-  if (!t)
-    return;
-  t->image_width = width;
-  t->image_height = height;
-  t->image_color_depth = colorDepth;
-  t->image_count = count;
-  t->image_argb = argb;
-}
-
 /* There are no OLE data objects here: nothing to unwrap. */
 void *COleDataObject_GetDataObject(void *oleDataObjectPointer)
 {
@@ -323,12 +309,6 @@ int RhinoApp_GetRhinoPlugInsRegistryPath(int fullPath, uint16_t *value)
   return value ? 1 : 0;
 }
 
-/* The managed host stand-in loads plug-ins itself (PlugIn.LoadPlugIn); this library cannot. */
-int LoadPlugInFile(const uint16_t *fileName)
-{
-  return 0;
-}
-
 /* No window system is asked here: a window that exists counts as visible. */
 unsigned char RealTimePreviewControl_IsParentVisible(void *hwnd)
 {
@@ -338,10 +318,4 @@ unsigned char RealTimePreviewControl_IsParentVisible(void *hwnd)
 /* No elevation shield to draw on this platform. */
 void Set_BCM_SETSHIELD(void *hwnd)
 {
-}
-
-/* A valid double is a finite number. */
-int OnIsvalidDouble(double value)
-{
-  return isfinite(value) ? 1 : 0;
 }
