@@ -22,16 +22,11 @@ namespace Flamingo.Windows.Legacy
       // Where the WPF page cannot be made, the render page stays empty.
       try
       {
-        AddRenderOptions(render);
+        render.Controls.Add(new FlamingoRenderPropertiesPanelHost { Dock = DockStyle.Fill });
       }
       catch (System.Exception)
       {
       }
-    }
-
-    static void AddRenderOptions(TabPage page)
-    {
-      page.Controls.Add(new FlamingoRenderPropertiesPanelHost { Dock = DockStyle.Fill });
     }
   }
 }
