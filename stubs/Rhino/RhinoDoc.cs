@@ -158,8 +158,11 @@ namespace Rhino
       wasAlreadyOpen = ActiveDoc != null && string.Equals(ActiveDoc.Path, System.IO.Path.GetFullPath(filePath), StringComparison.Ordinal);
       if (wasAlreadyOpen)
         return ActiveDoc;
-      if (!File.Exists(filePath))
+      if (!File.Exists(filePath) || !DocumentFile.IsDocumentFile(filePath))
+      {
+        RhinoApp.WriteLine("{0} is not a document file of this host.", filePath);
         return null;
+      }
       RhinoDoc doc = Start(System.IO.Path.GetFileName(filePath));
       doc.Path = System.IO.Path.GetFullPath(filePath);
       doc.IsOpening = true;
@@ -168,6 +171,13 @@ namespace Rhino
       try
       {
         DocumentFile.Read(doc, doc.Path);
+      }
+      catch (Exception e) when (e is IOException || e is FormatException || e is InvalidCastException)
+      {
+        RhinoApp.WriteLine("{0} could not be read: {1}", doc.Path, e.Message);
+        doc.IsOpening = false;
+        Create(null);
+        return null;
       }
       finally
       {

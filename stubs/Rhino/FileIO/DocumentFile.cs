@@ -28,6 +28,19 @@ namespace Rhino.FileIO
       Light = 4
     }
 
+    public static bool IsDocumentFile(string path)
+    {
+      try
+      {
+        using (var r = new BinaryReader(File.OpenRead(path)))
+          return r.ReadString() == Signature && r.ReadInt32() == FileVersion;
+      }
+      catch (Exception e) when (e is IOException || e is FormatException)
+      {
+        return false;
+      }
+    }
+
     public static void Write(RhinoDoc doc, string path, FileWriteOptions options)
     {
       using (var stream = File.Create(path))
