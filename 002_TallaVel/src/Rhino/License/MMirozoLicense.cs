@@ -591,7 +591,8 @@ namespace Rhino.License
         /// <summary>
         /// This and the string getters below read native CString fields at fixed byte offsets (16,
         /// 40, 48, 56) through m_cptr, so they also work on const views. Each call returns a new
-        /// managed copy.
+        /// managed copy. The product name, version and licence type are set through the writable
+        /// m_ptr (a const view throws), as the request to a licence server is made from them.
         /// </summary>
         public unsafe string m_sLicenseFilePath
         {
@@ -607,6 +608,10 @@ namespace Rhino.License
             {
                 return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 40L)));
             }
+            set
+            {
+                Utilities.SetString(&Mutable("m_ProductName")->m_ProductName, value);
+            }
         }
 
         public unsafe string m_ProductVersion
@@ -615,6 +620,10 @@ namespace Rhino.License
             {
                 return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 48L)));
             }
+            set
+            {
+                Utilities.SetString(&Mutable("m_ProductVersion")->m_ProductVersion, value);
+            }
         }
 
         public unsafe string m_LicenseType
@@ -622,6 +631,10 @@ namespace Rhino.License
             get
             {
                 return new string(Utilities.CString_GetString((ATL.CString*)(((byte*)this.m_cptr) + 56L)));
+            }
+            set
+            {
+                Utilities.SetString(&Mutable("m_LicenseType")->m_LicenseType, value);
             }
         }
         /// <summary>
