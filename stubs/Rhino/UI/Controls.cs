@@ -94,6 +94,8 @@ namespace Rhino.Render
   }
 }
 
+// Namespaces the plug-in imports (using lines) but takes nothing from: each holds one empty class so that
+// the namespace exists.
 namespace Rhino.Render.DataSources
 {
   public static class ContentFactories
