@@ -426,7 +426,7 @@ namespace FlamingoNXtNet
 				if (arMaterial.ImageExists(ndx))
 					{
 					MArMaterialImage materailImage = arMaterial.GetImage(ndx);
-					if (materailImage != null && materailImage.MapType == MArMaterialImage.E_MapType.MAP_TYPE_DIFF)
+					if (materailImage != null && materailImage.MapType == (int)MArMaterialImage.kMapType.kStandard)
 						{
 						string textureFile = Util.FindFile(materailImage.Name);
 						if (!string.IsNullOrEmpty(textureFile))
@@ -482,15 +482,15 @@ namespace FlamingoNXtNet
 				return (null);
 			// Alpha masks and images with no alpha and no mask need no generated bitmap, so the
 			// original file is used as is.
-			if (materailImage.MaskType == MArMaterialImage.E_MaskType.MASK_TYPE_ALPHA)
+			if (materailImage.MaskType == (int)MArMaterialImage.kMaskingType.kAlpha)
 				return (fileName);
-			if (materailImage.MaskType == MArMaterialImage.E_MaskType.MASK_TYPE_NONE && !materailImage.HasAlpha)
+			if (materailImage.MaskType == (int)MArMaterialImage.kMaskingType.kNone && !materailImage.HasAlpha)
 				return (fileName);
 			// A mask type of none reaches here only when the image has alpha. The result is then
 			// 24-bit with no alpha channel. Any other mask type gets 32-bit ARGB, so the mask
 			// colour becomes transparency.
 			PixelFormat pixelFormat =
-				materailImage.MaskType == MArMaterialImage.E_MaskType.MASK_TYPE_NONE
+				materailImage.MaskType == (int)MArMaterialImage.kMaskingType.kNone
 				? PixelFormat.Format24bppRgb
 				: PixelFormat.Format32bppArgb;
 			MakeAlphaBitmapFromColor bitmap = new MakeAlphaBitmapFromColor(materailImage, pixelFormat);

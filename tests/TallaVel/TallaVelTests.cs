@@ -89,9 +89,9 @@ namespace Flamingo.Tests.TallaVel
           Assert.Equal(0f, alpha);
           Assert.Equal(1f, raw.m_g);
 
-          Assert.Equal(MArRaytraceNotify.RaytraceAction.START, view.Actions[0]);
-          Assert.Contains(MArRaytraceNotify.RaytraceAction.PASS_COMPLETE, view.Actions);
-          Assert.Equal(MArRaytraceNotify.RaytraceAction.DONE, view.Actions[view.Actions.Count - 1]);
+          Assert.Equal((int)MArRaytraceNotify.NotificationCode.kStart, view.Actions[0]);
+          Assert.Contains((int)MArRaytraceNotify.NotificationCode.kPassComplete, view.Actions);
+          Assert.Equal((int)MArRaytraceNotify.NotificationCode.kDone, view.Actions[view.Actions.Count - 1]);
           Assert.Equal(1, view.Pass);
         }
       }
@@ -101,12 +101,12 @@ namespace Flamingo.Tests.TallaVel
     public void ANotifierThatAnswersZeroStopsTheRender()
     {
       using (var doc = new MArDoc())
-      using (var view = new RecordingView(doc) { StopAt = MArRaytraceNotify.RaytraceAction.PROGRESS })
+      using (var view = new RecordingView(doc) { StopAt = (int)MArRaytraceNotify.NotificationCode.kUpdate })
       {
         view.SetResolution(8, 64);
         Assert.Equal(0, view.StartRaytracing(false));
-        Assert.Equal(MArRaytraceNotify.RaytraceAction.ABORTED, view.Actions[view.Actions.Count - 1]);
-        Assert.DoesNotContain(MArRaytraceNotify.RaytraceAction.PASS_COMPLETE, view.Actions);
+        Assert.Equal((int)MArRaytraceNotify.NotificationCode.kAbnormalTerm, view.Actions[view.Actions.Count - 1]);
+        Assert.DoesNotContain((int)MArRaytraceNotify.NotificationCode.kPassComplete, view.Actions);
       }
     }
 
