@@ -312,23 +312,6 @@ namespace TallaVel
 
   public partial class MArMaterialImage
   {
-    /// <summary>
-    /// The map types under their older names (the values of MapType).
-    /// </summary>
-    public static class E_MapType
-    {
-      public const int MAP_TYPE_DIFF = (int)kMapType.kStandard;
-    }
-
-    /// <summary>
-    /// The masking types under their older names (the values of MaskType).
-    /// </summary>
-    public static class E_MaskType
-    {
-      public const int MASK_TYPE_NONE = (int)kMaskingType.kNone;
-      public const int MASK_TYPE_ALPHA = (int)kMaskingType.kAlpha;
-    }
-
     unsafe CArMaterialImage* MutableImage(string name)
     {
       if (null == m_ptr)

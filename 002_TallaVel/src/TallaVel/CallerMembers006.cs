@@ -363,82 +363,15 @@ namespace TallaVel
       ArNxtToolkitApi.ArView_SetClippingPlane(Mutable("SetClippingPlane"), (float*)&dir, (float*)&pt);
     }
   }
-
-  public partial class MArMapping
-  {
-    /// <summary>
-    /// The older names of the mapping types (the values of Type).
-    /// </summary>
-    public static class EType
-    {
-      public const int E_DISABLED = (int)kType.kUnknown;
-      public const int E_AUTO = (int)kType.kDefault;
-      public const int E_SOLID = (int)kType.kBox;
-      public const int E_PLANAR = (int)kType.kPlanar;
-      public const int E_CYLINDRICAL = (int)kType.kCylindrical;
-      public const int E_SPHERICAL = (int)kType.kAzimuthal;
-      public const int E_FISHEYE = (int)kType.kEquirectangular;
-      public const int E_OBJECT = (int)kType.kUV;
-      public const int E_CLOTH = (int)kType.kTiledSpherical;
-    }
-  }
-
-  public partial class MArDecal
-  {
-    /// <summary>
-    /// The older names of the projections (the values of Projection).
-    /// </summary>
-    public enum eMArTextureProjection
-    {
-      T_PLANAR = kProjection.kPlanar,
-      T_CYLINDRICAL = kProjection.kCylindrical,
-      T_SPHERICAL = kProjection.kSpherical,
-      T_UVMAP = kProjection.kUV
-    }
-
-    /// <summary>
-    /// The older names of the decal's flags (bits of Flags).
-    /// </summary>
-    public enum _kProjectionFlags
-    {
-      kDoubleSided = kFlags.kDoubleSided,
-      kMirrored = kFlags.kXAxisReversed
-    }
-  }
 }
 
-// The older toolkit's names of the light and notification values, which the older plug-in uses without a namespace.
+// The older toolkit's names of the light values, which the older plug-in uses without a namespace.
 
 /// <summary>
-/// The older names of the light's distributions (the values of Distribution).
-/// </summary>
-public static class LightType
-{
-  public const int LIGHT_DIR_OMNI = (int)TallaVel.MArLight.kDistribution.kIsotropic;
-  public const int LIGHT_DIR_SPOT = (int)TallaVel.MArLight.kDistribution.kSpot;
-  public const int LIGHT_DIR_DIFFUSE = (int)TallaVel.MArLight.kDistribution.kDiffuse;
-  public const int LIGHT_DIR_PARALLEL = (int)TallaVel.MArLight.kDistribution.kDirectional;
-  public const int LIGHT_DIR_FILE = (int)TallaVel.MArLight.kDistribution.kGoniometric;
-  public const int LIGHT_DIR_SKYLIGHT = (int)TallaVel.MArLight.kDistribution.kDaylight;
-}
-
-/// <summary>
-/// The older names of the light's shapes (the values of Geometry).
-/// </summary>
-public static class LightGeometry
-{
-  public const int LIGHT_GEO_SPHERICAL = (int)TallaVel.MArLight.kGeometry.kSphere;
-  public const int LIGHT_GEO_DISK = (int)TallaVel.MArLight.kGeometry.kDisk;
-  public const int LIGHT_GEO_RECT = (int)TallaVel.MArLight.kGeometry.kRectangle;
-  public const int LIGHT_GEO_GENERAL = (int)TallaVel.MArLight.kGeometry.kGeneral;
-}
-
-/// <summary>
-/// The older names of the light's flags (bits of Flags).
+/// Bits of the light's Flags under the older names (no kFlags member holds them).
 /// </summary>
 public static class LightFlags
 {
-  public const int LIGHT_FLAG_WATTS = (int)TallaVel.MArLight.kFlags.kBrightnessInWatts;
   public const int LIGHT_FLAG_GEOMETRY_SET = 0x80;
   public const int LIGHT_FLAG_INTENSITY_DEFINED = 0x100;
 }
@@ -452,14 +385,3 @@ public static class LightChannel
   public const int LIGHT_CHANNEL_FILL_LIGHT = 1;
 }
 
-/// <summary>
-/// The older names of the render notification's actions (the values of MArRaytraceNotify.Action).
-/// </summary>
-public static class MRaytraceNotifyAction
-{
-  public const int kArStarted = (int)TallaVel.MArRaytraceNotify.NotificationCode.kStart;
-  public const int kArFinished = (int)TallaVel.MArRaytraceNotify.NotificationCode.kDone;
-  public const int kArAborted = (int)TallaVel.MArRaytraceNotify.NotificationCode.kAbnormalTerm;
-  public const int kArUpdateDisplay = (int)TallaVel.MArRaytraceNotify.NotificationCode.kUpdate;
-  public const int kArPassEnd = (int)TallaVel.MArRaytraceNotify.NotificationCode.kPassComplete;
-}

@@ -186,20 +186,8 @@ namespace TallaVel
     }
   }
 
-  /// <summary>
-  /// The notification's codes under the names the render windows use.
-  /// </summary>
   public partial class MArRaytraceNotify
   {
-    public static class RaytraceAction
-    {
-      public const int START = (int)NotificationCode.kStart;
-      public const int DONE = (int)NotificationCode.kDone;
-      public const int ABORTED = (int)NotificationCode.kAbnormalTerm;
-      public const int PROGRESS = (int)NotificationCode.kUpdate;
-      public const int PASS_COMPLETE = (int)NotificationCode.kPassComplete;
-    }
-
     /// <summary>
     /// A notification this wrapper owns (the toolkit fills it while rendering).
     /// </summary>
