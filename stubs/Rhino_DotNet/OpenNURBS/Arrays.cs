@@ -16,11 +16,6 @@ namespace MIROZO.OpenNURBS
       return m_a.Count;
     }
 
-    public int Capacity()
-    {
-      return m_a.Capacity;
-    }
-
     public void Reserve(int capacity)
     {
       if (capacity > m_a.Capacity)
@@ -43,11 +38,6 @@ namespace MIROZO.OpenNURBS
     public void Destroy()
     {
       m_a.Clear();
-    }
-
-    public void Remove(int index)
-    {
-      m_a.RemoveAt(index);
     }
 
     public void Dispose()
@@ -73,12 +63,6 @@ namespace MIROZO.OpenNURBS
     public int Count()
     {
       return m_a.Count;
-    }
-
-    public int this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
     }
 
     public void Append(int value)
@@ -109,14 +93,6 @@ namespace MIROZO.OpenNURBS
       get { return m_a[i]; }
       set { m_a[i] = value; }
     }
-
-    public OnBoundingBox BoundingBox()
-    {
-      OnBoundingBox box = new OnBoundingBox();
-      foreach (On3dPoint p in m_a)
-        box.Set(p, true);
-      return box;
-    }
   }
 
   public class ArrayOn3dPoint : IOn3dPointArray
@@ -124,11 +100,6 @@ namespace MIROZO.OpenNURBS
     public void Append(IOn3dPoint p)
     {
       m_a.Add(new On3dPoint(p));
-    }
-
-    public void Append(double x, double y, double z)
-    {
-      m_a.Add(new On3dPoint(x, y, z));
     }
 
     public bool Transform(IOnXform xform)
@@ -201,16 +172,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOn2dPoint : OnArray<On2dPoint>
   {
-    public On2dPoint this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
-    public void Append(double x, double y)
-    {
-      m_a.Add(new On2dPoint(x, y));
-    }
   }
 
   public class ArrayOn3fPoint : OnArray<On3fPoint>

@@ -11,11 +11,6 @@ namespace MIROZO.OpenNURBS
     public On3dVector yaxis = new On3dVector(0.0, 1.0, 0.0);
     public On3dVector zaxis = new On3dVector(0.0, 0.0, 1.0);
 
-    public IOn3dPoint Origin()
-    {
-      return origin;
-    }
-
     public IOn3dVector Normal()
     {
       return zaxis;
@@ -169,11 +164,6 @@ namespace MIROZO.OpenNURBS
       return PointAt(Math.Max(0.0, Math.Min(1.0, ClosestParameter(point))));
     }
 
-    public double DistanceTo(IOn3dPoint point)
-    {
-      return ClosestPointTo(point).DistanceTo(point);
-    }
-
     public bool GetTightBoundingBox(ref OnBoundingBox bbox, bool bGrowBox = false)
     {
       OnBoundingBox box = new OnBoundingBox();
@@ -213,16 +203,6 @@ namespace MIROZO.OpenNURBS
       return plane.origin;
     }
 
-    public IOn3dVector Normal()
-    {
-      return plane.zaxis;
-    }
-
-    public double Radius()
-    {
-      return radius;
-    }
-
     public bool IsValid()
     {
       return radius > 0.0 && plane.IsValid();
@@ -242,11 +222,6 @@ namespace MIROZO.OpenNURBS
       return a < 0.0 ? a + 2.0 * OnUtil.On_PI : a;
     }
 
-    public On3dPoint ClosestPointTo(IOn3dPoint point)
-    {
-      return PointAt(ClosestParameter(point));
-    }
-
     /// <summary>The box of 64 points along the curve.</summary>
     public bool GetBoundingBox(ref OnBoundingBox bbox, bool bGrowBox = false)
     {
@@ -261,18 +236,6 @@ namespace MIROZO.OpenNURBS
     {
       return GetBoundingBox(ref bbox, bGrowBox);
     }
-
-    public OnBoundingBox BoundingBox()
-    {
-      OnBoundingBox box = new OnBoundingBox();
-      for (int i = 0; i < 3; i++)
-      {
-        double e = Math.Abs(radius) * Math.Sqrt(Math.Max(0.0, 1.0 - plane.zaxis[i] * plane.zaxis[i]));
-        box.m_min[i] = plane.origin[i] - e;
-        box.m_max[i] = plane.origin[i] + e;
-      }
-      return box;
-    }
   }
 
   public class OnCircle : IOnCircle
@@ -286,18 +249,6 @@ namespace MIROZO.OpenNURBS
       Create(plane_, radius_);
     }
 
-    public OnCircle(IOn3dPoint center, double radius_)
-    {
-      Create(new OnPlane(center, new On3dVector(0.0, 0.0, 1.0)), radius_);
-    }
-
-    public OnCircle(IOnPlane plane_, IOn3dPoint center, double radius_)
-    {
-      OnPlane p = new OnPlane(plane_);
-      p.SetOrigin(center);
-      Create(p, radius_);
-    }
-
     public OnCircle(IOnCircle circle)
     {
       Create(circle.plane, circle.radius);
@@ -308,14 +259,6 @@ namespace MIROZO.OpenNURBS
       plane = new OnPlane(plane_);
       radius = radius_;
       return IsValid();
-    }
-
-    public bool Transform(IOnXform xform)
-    {
-      On3dPoint p = xform * PointAt(0.0);
-      bool rc = plane.Transform(xform);
-      radius = plane.origin.DistanceTo(p);
-      return rc;
     }
   }
 
@@ -328,18 +271,8 @@ namespace MIROZO.OpenNURBS
       return new OnInterval(m_angle.m_t0, m_angle.m_t1);
     }
 
-    public double AngleRadians()
-    {
-      return m_angle.Length();
-    }
-
-    public double Length()
-    {
-      return Math.Abs(AngleRadians() * radius);
-    }
-
     /// <summary>The closest point of the arc (its nearer end when the projection falls outside).</summary>
-    public new On3dPoint ClosestPointTo(IOn3dPoint point)
+    public On3dPoint ClosestPointTo(IOn3dPoint point)
     {
       double a = ClosestParameter(point);
       double a0 = m_angle.Min(), a1 = m_angle.Max();
@@ -369,31 +302,12 @@ namespace MIROZO.OpenNURBS
       Create(plane_, radius_, angle_radians);
     }
 
-    public OnArc(IOnCircle circle, double angle_radians)
-    {
-      Create(circle.plane, circle.radius, angle_radians);
-    }
-
     public bool Create(IOnPlane plane_, double radius_, double angle_radians)
     {
       plane = new OnPlane(plane_);
       radius = radius_;
       m_angle = new OnInterval(0.0, angle_radians);
       return IsValid();
-    }
-
-    public bool SetAngleRadians(double angle_radians)
-    {
-      m_angle = new OnInterval(m_angle.m_t0, m_angle.m_t0 + angle_radians);
-      return true;
-    }
-
-    public bool Transform(IOnXform xform)
-    {
-      On3dPoint p = xform * PointAt(0.0);
-      bool rc = plane.Transform(xform);
-      radius = plane.origin.DistanceTo(p);
-      return rc;
     }
   }
 
@@ -405,11 +319,6 @@ namespace MIROZO.OpenNURBS
     public IOn3dPoint Center()
     {
       return plane.origin;
-    }
-
-    public double Radius()
-    {
-      return radius;
     }
 
     public bool IsValid()
@@ -441,17 +350,6 @@ namespace MIROZO.OpenNURBS
       longitude = Math.Atan2(y, x);
       latitude = Math.Asin(Math.Max(-1.0, Math.Min(1.0, z)));
       return true;
-    }
-
-    public OnBoundingBox BoundingBox()
-    {
-      OnBoundingBox box = new OnBoundingBox();
-      for (int i = 0; i < 3; i++)
-      {
-        box.m_min[i] = plane.origin[i] - Math.Abs(radius);
-        box.m_max[i] = plane.origin[i] + Math.Abs(radius);
-      }
-      return box;
     }
   }
 
@@ -554,11 +452,6 @@ namespace MIROZO.OpenNURBS
       return plane.origin;
     }
 
-    public On3dVector Axis()
-    {
-      return new On3dVector(plane.zaxis);
-    }
-
     public On3dPoint BasePoint()
     {
       return plane.origin + plane.zaxis * height;
@@ -588,10 +481,6 @@ namespace MIROZO.OpenNURBS
     public OnCircle circle = new OnCircle();
     public double[] height = new double[2];
 
-    public OnCylinder()
-    {
-    }
-
     public OnCylinder(IOnCircle circle_, double height_)
     {
       Create(circle_, height_);
@@ -608,11 +497,6 @@ namespace MIROZO.OpenNURBS
     public bool IsValid()
     {
       return circle.IsValid() && height[0] != height[1];
-    }
-
-    public double Height()
-    {
-      return height[1] - height[0];
     }
 
     public OnCircle CircleAt(double h)
@@ -647,16 +531,6 @@ namespace MIROZO.OpenNURBS
     {
       m_min = new On3dPoint(1.0, 0.0, 0.0);
       m_max = new On3dPoint(-1.0, 0.0, 0.0);
-    }
-
-    public On3dPoint Min()
-    {
-      return m_min;
-    }
-
-    public On3dPoint Max()
-    {
-      return m_max;
     }
 
     public On3dPoint Center()
@@ -700,27 +574,6 @@ namespace MIROZO.OpenNURBS
       }
       Set(box.m_min, true);
       Set(box.m_max, true);
-      return true;
-    }
-
-    /// <summary>The eight corners (x fastest, then y, then z).</summary>
-    public On3dPoint[] Corners()
-    {
-      On3dPoint[] c = new On3dPoint[8];
-      for (int i = 0; i < 8; i++)
-        c[i] = new On3dPoint(0 == (i & 1) ? m_min.x : m_max.x, 0 == (i & 2) ? m_min.y : m_max.y, 0 == (i & 4) ? m_min.z : m_max.z);
-      return c;
-    }
-
-    /// <summary>The box of this box's transformed corners.</summary>
-    public bool Transform(IOnXform xform)
-    {
-      if (!IsValid())
-        return false;
-      On3dPoint[] c = Corners();
-      Destroy();
-      foreach (On3dPoint p in c)
-        Set(xform * p, true);
       return true;
     }
   }

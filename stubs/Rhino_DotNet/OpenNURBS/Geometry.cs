@@ -90,13 +90,6 @@ namespace MIROZO.OpenNURBS
       return GetBoundingBox(ref bbox, bGrowBox);
     }
 
-    public OnBoundingBox BoundingBox()
-    {
-      OnBoundingBox box = new OnBoundingBox();
-      GetBoundingBox(ref box);
-      return box;
-    }
-
     /// <summary>Transforms the geometry and tells its user data.</summary>
     public virtual bool Transform(IOnXform xform)
     {
@@ -136,11 +129,6 @@ namespace MIROZO.OpenNURBS
     public int VertexCount()
     {
       return m_V.Count();
-    }
-
-    public int FaceCount()
-    {
-      return m_F.Count();
     }
 
     public bool HasTextureCoordinates()
@@ -290,10 +278,6 @@ namespace MIROZO.OpenNURBS
   {
     public OnLine m_line = new OnLine();
 
-    public OnLineCurve()
-    {
-    }
-
     public OnLineCurve(IOn3dPoint from, IOn3dPoint to)
     {
       m_line = new OnLine(from, to);
@@ -419,10 +403,6 @@ namespace MIROZO.OpenNURBS
     {
       m_mesh.Transform(xform);
       return base.Transform(xform);
-    }
-
-    public void Dispose()
-    {
     }
   }
 

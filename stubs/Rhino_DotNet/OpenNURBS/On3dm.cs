@@ -37,11 +37,6 @@ namespace MIROZO.OpenNURBS
       return -m_camera_z;
     }
 
-    public On3dVector CameraUp()
-    {
-      return new On3dVector(m_camera_y);
-    }
-
     public On3dVector CameraX()
     {
       return new On3dVector(m_camera_x);
@@ -69,13 +64,6 @@ namespace MIROZO.OpenNURBS
       bottom = m_bottom;
       top = m_top;
       return true;
-    }
-
-    public bool GetFrustum(ref double left, ref double right, ref double bottom, ref double top, ref double near, ref double far)
-    {
-      near = m_near;
-      far = m_far;
-      return GetFrustum(ref left, ref right, ref bottom, ref top);
     }
 
     public bool GetScreenPort(ref int left, ref int right, ref int bottom, ref int top)

@@ -31,14 +31,6 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    public bool IsZero()
-    {
-      foreach (double d in m)
-        if (0.0 != d)
-          return false;
-      return true;
-    }
-
     /// <summary>M (x,y,z,w); a point (w = 1) comes back divided by its w.</summary>
     internal double[] Apply(double x, double y, double z, double w)
     {
@@ -148,14 +140,6 @@ namespace MIROZO.OpenNURBS
       m[2, 2] = z;
     }
 
-    public void Scale(IOn3dPoint fixed_point, double scale_factor)
-    {
-      Scale(scale_factor, scale_factor, scale_factor);
-      m[0, 3] = (1.0 - scale_factor) * fixed_point.x;
-      m[1, 3] = (1.0 - scale_factor) * fixed_point.y;
-      m[2, 3] = (1.0 - scale_factor) * fixed_point.z;
-    }
-
     /// <summary>Scales by x, y and z along the plane's axes, about its origin.</summary>
     public void Scale(IOnPlane plane, double x, double y, double z)
     {
@@ -164,11 +148,6 @@ namespace MIROZO.OpenNURBS
       fromPlane.ChangeBasis(plane, new OnPlane());
       s.Scale(x, y, z);
       Set(fromPlane * s * toPlane);
-    }
-
-    public void Scale(double scale_factor)
-    {
-      Scale(scale_factor, scale_factor, scale_factor);
     }
 
     public void Translation(double x, double y, double z)
@@ -234,12 +213,6 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    /// <summary>Takes plane0's frame onto plane1's frame.</summary>
-    public void Rotation(IOnPlane plane0, IOnPlane plane1)
-    {
-      ChangeBasis(plane1, plane0);
-    }
-
     /// <summary>A point with coordinates (x, y, z) in plane0's frame goes to plane1.origin + x * plane1.xaxis
     /// + y * plane1.yaxis + z * plane1.zaxis (with plane1 the world plane: world to plane0 coordinates).</summary>
     public bool ChangeBasis(IOnPlane plane1, IOnPlane plane0)
@@ -261,20 +234,6 @@ namespace MIROZO.OpenNURBS
         from0.m[i, 3] = -(from0.m[i, 0] * p0.origin.x + from0.m[i, 1] * p0.origin.y + from0.m[i, 2] * p0.origin.z);
       Set(to1 * from0);
       return true;
-    }
-
-    public void Mirror(IOn3dPoint point_on_plane, IOn3dVector normal)
-    {
-      On3dVector n = new On3dVector(normal);
-      n.Unitize();
-      Identity();
-      double d = OnUtil.ON_DotProduct(n, new On3dVector(point_on_plane));
-      for (int i = 0; i < 3; i++)
-      {
-        for (int j = 0; j < 3; j++)
-          m[i, j] -= 2.0 * n[i] * n[j];
-        m[i, 3] = 2.0 * d * n[i];
-      }
     }
 
     public bool Invert()

@@ -15,11 +15,6 @@ namespace MIROZO.OpenNURBS
       y = y_;
     }
 
-    public double DistanceTo(IOn2dPoint p)
-    {
-      return Math.Sqrt((p.x - x) * (p.x - x) + (p.y - y) * (p.y - y));
-    }
-
     public static On2dVector operator -(IOn2dPoint a, IOn2dPoint b)
     {
       return new On2dVector(a.x - b.x, a.y - b.y);
@@ -47,11 +42,6 @@ namespace MIROZO.OpenNURBS
       Set(x_, y_);
     }
 
-    public On2dPoint(IOn2dPoint p)
-    {
-      Set(p.x, p.y);
-    }
-
     /// <summary>The point's x and y; z is dropped.</summary>
     public static explicit operator On2dPoint(IOn3dPoint p)
     {
@@ -73,16 +63,6 @@ namespace MIROZO.OpenNURBS
     {
       return new On2dVector(v.x * d, v.y * d);
     }
-
-    public static On2dVector operator +(IOn2dVector a, IOn2dVector b)
-    {
-      return new On2dVector(a.x + b.x, a.y + b.y);
-    }
-
-    public static On2dVector operator -(IOn2dVector a, IOn2dVector b)
-    {
-      return new On2dVector(a.x - b.x, a.y - b.y);
-    }
   }
 
   public class On2dVector : IOn2dVector
@@ -95,12 +75,6 @@ namespace MIROZO.OpenNURBS
     {
       x = x_;
       y = y_;
-    }
-
-    public On2dVector(IOn2dVector v)
-    {
-      x = v.x;
-      y = v.y;
     }
 
     public bool Unitize()
@@ -217,16 +191,6 @@ namespace MIROZO.OpenNURBS
       return new On3dPoint(a.x * d, a.y * d, a.z * d);
     }
 
-    public static On3dPoint operator *(double d, IOn3dPoint a)
-    {
-      return a * d;
-    }
-
-    public static On3dPoint operator /(IOn3dPoint a, double d)
-    {
-      return new On3dPoint(a.x / d, a.y / d, a.z / d);
-    }
-
     public override string ToString()
     {
       return string.Format("{0},{1},{2}", x, y, z);
@@ -310,40 +274,9 @@ namespace MIROZO.OpenNURBS
       return Math.Sqrt(x * x + y * y + z * z);
     }
 
-    public bool IsValid()
-    {
-      return OnUtil.ON_IsValid(x) && OnUtil.ON_IsValid(y) && OnUtil.ON_IsValid(z);
-    }
-
-    public bool IsTiny(double tolerance)
-    {
-      return Math.Abs(x) <= tolerance && Math.Abs(y) <= tolerance && Math.Abs(z) <= tolerance;
-    }
-
-    public bool IsTiny()
-    {
-      return IsTiny(OnUtil.On_ZERO_TOLERANCE);
-    }
-
     public bool IsUnitVector()
     {
       return Math.Abs(Length() - 1.0) <= OnUtil.On_SQRT_EPSILON;
-    }
-
-    /// <summary>1 for parallel, -1 for anti-parallel, 0 otherwise (angle tolerance in radians).</summary>
-    public int IsParallelTo(IOn3dVector v, double angle_tolerance)
-    {
-      double l = Length() * v.Length();
-      if (l <= 0.0)
-        return 0;
-      double cos = OnUtil.ON_DotProduct(this, v) / l;
-      double c = Math.Cos(angle_tolerance);
-      return cos >= c ? 1 : cos <= -c ? -1 : 0;
-    }
-
-    public int IsParallelTo(IOn3dVector v)
-    {
-      return IsParallelTo(v, OnUtil.On_PI / 180.0);
     }
 
     public static On3dVector operator +(IOn3dVector a, IOn3dVector b)
@@ -366,20 +299,10 @@ namespace MIROZO.OpenNURBS
       return new On3dVector(v.x * d, v.y * d, v.z * d);
     }
 
-    public static On3dVector operator *(double d, IOn3dVector v)
-    {
-      return v * d;
-    }
-
     /// <summary>The dot product.</summary>
     public static double operator *(IOn3dVector a, IOn3dVector b)
     {
       return OnUtil.ON_DotProduct(a, b);
-    }
-
-    public static On3dVector operator /(IOn3dVector v, double d)
-    {
-      return new On3dVector(v.x / d, v.y / d, v.z / d);
     }
 
     public override string ToString()
@@ -421,11 +344,6 @@ namespace MIROZO.OpenNURBS
       z = z_;
     }
 
-    public void Set(IOn3dVector v)
-    {
-      Set(v.x, v.y, v.z);
-    }
-
     public bool Unitize()
     {
       double d = Length();
@@ -435,13 +353,6 @@ namespace MIROZO.OpenNURBS
       y /= d;
       z /= d;
       return true;
-    }
-
-    public void Reverse()
-    {
-      x = -x;
-      y = -y;
-      z = -z;
     }
 
     public bool Rotate(double angle_radians, IOn3dVector axis)
@@ -601,26 +512,12 @@ namespace MIROZO.OpenNURBS
       Set(d.x, d.y, d.z);
       return rc;
     }
-
-    public static On3fVector operator *(On3fVector v, float d)
-    {
-      return new On3fVector(v.x * d, v.y * d, v.z * d);
-    }
-
-    public static On3fVector operator +(On3fVector a, On3fVector b)
-    {
-      return new On3fVector(a.x + b.x, a.y + b.y, a.z + b.z);
-    }
   }
 
   public class OnInterval
   {
     public double m_t0;
     public double m_t1;
-
-    public OnInterval()
-    {
-    }
 
     public OnInterval(double t0, double t1)
     {

@@ -64,11 +64,6 @@ namespace MIROZO.OpenNURBS
       SetRGB(red, green, blue);
     }
 
-    public OnColor(int red, int green, int blue, int alpha)
-    {
-      SetRGBA(red, green, blue, alpha);
-    }
-
     public OnColor(IOnColor color)
     {
       m_color = (uint)color;
@@ -87,11 +82,6 @@ namespace MIROZO.OpenNURBS
     public void SetRGBA(int red, int green, int blue, int alpha)
     {
       m_color = (uint)(red & 0xFF) | (uint)(green & 0xFF) << 8 | (uint)(blue & 0xFF) << 16 | (uint)(alpha & 0xFF) << 24;
-    }
-
-    public static implicit operator OnColor(Color color)
-    {
-      return new OnColor(color);
     }
   }
 
@@ -152,7 +142,6 @@ namespace MIROZO.OpenNURBS
     internal double m_watts = 100.0;
     internal double m_spot_angle = Math.PI / 4.0;
     internal int m_light_index = -1;
-    internal Guid m_light_id;
     internal OnUserStrings m_user_strings = new OnUserStrings();
 
     /// <summary>Lumens per watt used to turn one into the other.</summary>
@@ -181,11 +170,6 @@ namespace MIROZO.OpenNURBS
     public bool IsRectangularLight()
     {
       return Style.Rectangular == m_style;
-    }
-
-    public bool IsEnabled()
-    {
-      return m_bOn;
     }
 
     public IOn.coordinate_system CoordinateSystem()
@@ -246,11 +230,6 @@ namespace MIROZO.OpenNURBS
       return m_light_index;
     }
 
-    public Guid ModelObjectId()
-    {
-      return m_light_id;
-    }
-
     public bool GetUserString(string key, ref string value)
     {
       return m_user_strings.GetUserString(key, ref value);
@@ -291,7 +270,6 @@ namespace MIROZO.OpenNURBS
       m_watts = light.m_watts;
       m_spot_angle = light.m_spot_angle;
       m_light_index = light.m_light_index;
-      m_light_id = light.m_light_id;
       m_user_strings.CopyFrom(light.m_user_strings);
       light.CopyUserDataTo(this);
     }
@@ -426,31 +404,6 @@ namespace MIROZO.OpenNURBS
     public ArrayOnTexture m_textures = new ArrayOnTexture();
     internal OnUserStrings m_user_strings = new OnUserStrings();
 
-    public static double MaxShine()
-    {
-      return 255.0;
-    }
-
-    public IOnColor Diffuse()
-    {
-      return m_diffuse;
-    }
-
-    public IOnColor Specular()
-    {
-      return m_specular;
-    }
-
-    public double Shine()
-    {
-      return m_shine;
-    }
-
-    public double Transparency()
-    {
-      return m_transparency;
-    }
-
     public bool GetUserString(string key, ref string value)
     {
       return m_user_strings.GetUserString(key, ref value);
@@ -483,11 +436,6 @@ namespace MIROZO.OpenNURBS
         m_textures.Append(material.m_textures[i]);
       m_user_strings.CopyFrom(material.m_user_strings);
       material.CopyUserDataTo(this);
-    }
-
-    public void SetDiffuse(IOnColor color)
-    {
-      m_diffuse = new OnColor(color);
     }
 
     public bool SetUserString(string key, string value)
@@ -695,11 +643,6 @@ namespace MIROZO.OpenNURBS
     {
       get { return m_a[i]; }
     }
-
-    public void Append(IOnMappingChannel channel)
-    {
-      m_a.Add(channel);
-    }
   }
 
   public class ArrayOnMappingRef : OnArray<IOnMappingRef>
@@ -707,11 +650,6 @@ namespace MIROZO.OpenNURBS
     public IOnMappingRef this[int i]
     {
       get { return m_a[i]; }
-    }
-
-    public void Append(IOnMappingRef mapping)
-    {
-      m_a.Add(mapping);
     }
   }
 

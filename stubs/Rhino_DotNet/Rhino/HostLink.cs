@@ -141,7 +141,6 @@ namespace MIROZO.Rhino
       l.m_watts = light.PowerWatts;
       l.m_spot_angle = light.SpotAngleRadians;
       l.m_light_index = index;
-      l.m_light_id = light.Id;
       foreach (KeyValuePair<string, string> kv in light.UserStrings)
         l.m_user_strings.SetUserString(kv.Key, kv.Value);
       l.m_user_data = new HostUserDataStore(light.UserData);
