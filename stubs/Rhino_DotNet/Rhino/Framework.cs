@@ -145,10 +145,6 @@ namespace MIROZO.Rhino
     }
   }
 
-  public class MRhinoFileProfileContext : MRhinoProfileContext
-  {
-  }
-
   /// <summary>The folders the host's file dialogs start in, by kind of file.</summary>
   public static class DirectoryManager
   {

@@ -32,11 +32,6 @@ namespace MIROZO.Rhino
       return null == doc ? null : m_wrappers.GetValue(doc, d => new MRhinoDoc(d));
     }
 
-    public uint RuntimeSerialNumber()
-    {
-      return m_doc.RuntimeSerialNumber;
-    }
-
     public IRhinoLayerTable m_layer_table
     {
       get { return new IRhinoLayerTable(m_doc); }
@@ -145,11 +140,6 @@ namespace MIROZO.Rhino
     public MRhinoObject LookupObjectByRuntimeSerialNumber(uint serial_number)
     {
       return IRhinoObject.Wrap(m_doc.Objects.Find(serial_number));
-    }
-
-    internal IEnumerable<MRhinoObject> SelectedObjects()
-    {
-      return m_doc.Objects.GetSelectedObjects(true, false).Select(o => IRhinoObject.Wrap(o));
     }
 
     public MRhinoObject AddMeshObject(IOnMesh mesh)
@@ -416,11 +406,6 @@ namespace MIROZO.Rhino
       get { return (IRhinoLight)IRhinoObject.Wrap(m_doc.Lights[index]); }
     }
 
-    public int LightCount()
-    {
-      return m_doc.Lights.Count;
-    }
-
     public bool ModifyLight(IOnLight light, int light_index)
     {
       global::Rhino.Geometry.Light l = (global::Rhino.Geometry.Light)m_doc.Lights[light_index].LightGeometry.Duplicate();
@@ -494,11 +479,6 @@ namespace MIROZO.Rhino
     internal IRhinoBitmap(BitmapEntry entry)
     {
       m_entry = entry;
-    }
-
-    public string FileName()
-    {
-      return m_entry.FileName;
     }
 
     public bool ExportToFile(string filename)

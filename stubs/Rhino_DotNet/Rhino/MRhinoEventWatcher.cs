@@ -152,11 +152,6 @@ namespace MIROZO.Rhino
       m_enabled = bEnable;
     }
 
-    public bool IsEnabled()
-    {
-      return m_enabled;
-    }
-
     public virtual void OnCloseRhino(ref MRhinoApp app)
     {
     }

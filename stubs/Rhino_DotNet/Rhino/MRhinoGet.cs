@@ -32,11 +32,6 @@ namespace MIROZO.Rhino
       m_doc = doc;
     }
 
-    public MRhinoDoc Document()
-    {
-      return m_doc;
-    }
-
     public void Dispose()
     {
     }
@@ -46,7 +41,6 @@ namespace MIROZO.Rhino
   public class IRhinoCommandOption
   {
     public int m_option_index;
-    public string m_english_option_name;
   }
 
   public class IRhinoGet
@@ -57,8 +51,7 @@ namespace MIROZO.Rhino
       cancel,
       nothing,
       option,
-      point,
-      @object
+      point
     }
   }
 
@@ -109,7 +102,7 @@ namespace MIROZO.Rhino
       return m_view;
     }
 
-    /// <summary>The command result of the last get: success for a point, object or option.</summary>
+    /// <summary>The command result of the last get: success for a point or option.</summary>
     public IRhinoCommand.result CommandResult()
     {
       switch (m_result)
@@ -142,7 +135,7 @@ namespace MIROZO.Rhino
       {
         if (string.Equals(answer.TrimStart('_'), m_options[i], StringComparison.OrdinalIgnoreCase))
         {
-          m_option = new IRhinoCommandOption { m_option_index = i + 1, m_english_option_name = m_options[i] };
+          m_option = new IRhinoCommandOption { m_option_index = i + 1 };
           return m_result = IRhinoGet.result.option;
         }
       }
@@ -311,53 +304,10 @@ namespace MIROZO.Rhino
 
   public class MRhinoGetObject : MRhinoGet
   {
-    private readonly List<MRhinoObjRef> m_objects = new List<MRhinoObjRef>();
-
     /// <summary>Which objects may be picked; the default takes any visible, undeleted object.</summary>
     public virtual bool CustomGeometryFilter(IRhinoObject rh_object, IOnGeometry geometry, OnCOMPONENT_INDEX component_index)
     {
       return null != rh_object && !rh_object.IsDeleted() && rh_object.IsVisible();
-    }
-
-    /// <summary>
-    /// Asks for objects: the selected ones that pass the filter are taken at once; otherwise the user
-    /// types object ids separated by spaces.
-    /// </summary>
-    public IRhinoGet.result GetObjects(int minimum_number = 1, int maximum_number = 0)
-    {
-      m_objects.Clear();
-      MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
-      if (null == doc)
-        return m_result = IRhinoGet.result.cancel;
-      foreach (MRhinoObject obj in doc.SelectedObjects())
-        if (CustomGeometryFilter(obj, obj.Geometry(), new OnCOMPONENT_INDEX()))
-          m_objects.Add(new MRhinoObjRef(obj));
-      if (0 == m_objects.Count)
-      {
-        string answer = HostInput.ReadAnswer(m_prompt, new string[0]);
-        if (null == answer)
-          return m_result = IRhinoGet.result.cancel;
-        foreach (string word in answer.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
-        {
-          Guid id;
-          MRhinoObject obj = Guid.TryParse(word, out id) ? doc.LookupObject(id) : null;
-          if (null != obj && CustomGeometryFilter(obj, obj.Geometry(), new OnCOMPONENT_INDEX()))
-            m_objects.Add(new MRhinoObjRef(obj));
-        }
-      }
-      if (m_objects.Count < Math.Max(1, minimum_number))
-        return m_result = 0 == m_objects.Count && m_accept_nothing ? IRhinoGet.result.nothing : IRhinoGet.result.cancel;
-      return m_result = IRhinoGet.result.@object;
-    }
-
-    public int ObjectCount()
-    {
-      return m_objects.Count;
-    }
-
-    public IRhinoObjRef Object(int i)
-    {
-      return m_objects[i];
     }
   }
 }

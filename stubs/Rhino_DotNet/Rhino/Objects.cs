@@ -239,11 +239,6 @@ namespace MIROZO.Rhino
     {
       return obj as IRhinoLight;
     }
-
-    public static IRhinoLight ConstCast(IOnObject obj)
-    {
-      return obj as IRhinoLight;
-    }
   }
 
   public class IRhinoInstanceObject : MRhinoObject
@@ -257,11 +252,6 @@ namespace MIROZO.Rhino
     {
       InstanceDefinition def = ((InstanceObject)m_object).InstanceDefinition;
       return null == def ? null : new MRhinoInstanceDefinition(def);
-    }
-
-    public OnXform InstanceXform()
-    {
-      return HostLink.FromHost(((InstanceObject)m_object).InstanceXform);
     }
   }
 
@@ -433,11 +423,6 @@ namespace MIROZO.Rhino
   /// <summary>An object's attributes that the caller owns: a copy, committed with MRhinoDoc.ModifyObjectAttributes.</summary>
   public class MRhinoObjectAttributes : IRhinoObjectAttributes
   {
-    public MRhinoObjectAttributes()
-      : base(new ObjectAttributes())
-    {
-    }
-
     public MRhinoObjectAttributes(IRhinoObjectAttributes attributes)
       : base(attributes.ToHost().Duplicate())
     {
@@ -476,24 +461,6 @@ namespace MIROZO.Rhino
     public bool DetachUserData(OnUserData ud)
     {
       return new HostUserDataStore(m_attributes.UserData).Detach(ud);
-    }
-
-    public void CopyFrom(IRhinoObjectAttributes attributes)
-    {
-      ObjectAttributes src = attributes.ToHost().Duplicate();
-      m_attributes.ObjectColor = src.ObjectColor;
-      m_attributes.LayerIndex = src.LayerIndex;
-      m_attributes.MaterialIndex = src.MaterialIndex;
-      m_attributes.MaterialSource = src.MaterialSource;
-      m_attributes.ColorSource = src.ColorSource;
-      m_attributes.Mode = src.Mode;
-      m_attributes.Visible = src.Visible;
-      m_attributes.Name = src.Name;
-      m_attributes.UserData.Purge();
-      src.UserData.CopyTo(m_attributes.UserData);
-      m_color = HostLink.FromHost(src.ObjectColor);
-      m_layer_index = src.LayerIndex;
-      m_material_index = src.MaterialIndex;
     }
   }
 

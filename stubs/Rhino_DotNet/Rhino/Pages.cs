@@ -8,11 +8,6 @@ namespace MIROZO.Rhino
   public class IRhinoOptionsDialogPage
   {
     public const int PAGE_OK = 0;
-    public const int PAGE_UPDATE_VIEW = 1;
-  }
-
-  public class IRhinoOptionDialogPage : IRhinoOptionsDialogPage
-  {
   }
 
   public abstract class MRhinoOptionsDialogPage : IRhinoOptionsDialogPage

@@ -62,11 +62,6 @@ namespace MIROZO.Rhino
       return rhino_view_type.RhinoView;
     }
 
-    public MRhinoDoc Document()
-    {
-      return MRhinoDoc.Wrap(m_view.Document);
-    }
-
     public void Redraw()
     {
       m_view.Redraw();
@@ -288,11 +283,6 @@ namespace MIROZO.Rhino
       return old;
     }
 
-    public uint SetObjectColor(IOnColor color)
-    {
-      return SetObjectColor((uint)color);
-    }
-
     public void DrawLine(IOn3dPoint from, IOn3dPoint to)
     {
       DrawLine(from, to, (uint)m_colors.Peek(), 1);
@@ -357,20 +347,10 @@ namespace MIROZO.Rhino
       m_pipeline.DrawMeshWires(ToHost(mesh), C(color));
     }
 
-    public void DrawWireframeMesh(IOnMesh mesh, IOnColor color)
-    {
-      DrawWireframeMesh(mesh, (uint)color);
-    }
-
     public void DrawShadedBrep(ref OnBrep brep, IDisplayPipelineMaterial material = null)
     {
       if (null != brep)
         DrawShadedMesh(brep.m_mesh, material);
-    }
-
-    public void DrawBrep(IOnBrep brep)
-    {
-      DrawBrep(brep, m_colors.Peek());
     }
 
     public void DrawBrep(IOnBrep brep, uint color)

@@ -113,17 +113,6 @@ namespace MIROZO.UI
       }
       return true;
     }
-
-    public bool WriteToFile(string filename)
-    {
-      using (Bitmap bmp = ToBitmap())
-      {
-        if (null == bmp)
-          return false;
-        bmp.Save(filename);
-      }
-      return true;
-    }
   }
 
   /// <summary>Calls ProcessPixel for every pixel of a DIB and stores what it gives back.</summary>
