@@ -16,46 +16,10 @@ namespace FlamingoNXtNet
     public class CFlamingoNXtArMaterials : IDisposable
     {
         /// <summary>
-        /// The material templates the editors tell apart, as the toolkit stores them in
-        /// MArMaterial.Template.
-        /// </summary>
-        public static class materialTemplates
-        {
-            public const int mtOpaqueDiffuse = (int)MArMaterial.kEditorTemplate.kTemplateFlat;
-            public const int mtMetal = (int)MArMaterial.kEditorTemplate.kTemplateMetal;
-            public const int mtTransparentGlass = (int)MArMaterial.kEditorTemplate.kTemplateGlass;
-            public const int mtTransparentPlastic = (int)MArMaterial.kEditorTemplate.kTemplatePlastic;
-            public const int mtTransparentClearFinish = (int)MArMaterial.kEditorTemplate.kTemplateClear;
-            public const int mtTextured = (int)MArMaterial.kEditorTemplate.kTemplateTextured;
-            public const int mtMarble = (int)MArMaterial.kEditorTemplate.kTemplateMarble;
-            public const int mtGranite = (int)MArMaterial.kEditorTemplate.kTemplateGranite;
-        }
-
-        /// <summary>
-        /// The templates that choose the material's editor: none (the advanced editor), the
-        /// texture set, the texture map and the glossy forms.
-        /// </summary>
-        public enum eFlamingoNXtTemplate
-        {
-            FLAMINGONXT_TEMPLATE_USA_BASIC = (int)MArMaterial.kEditorTemplate.kTemplateNone,
-            FLAMINGONXT_TEMPLATE_USA_TEXTUREMAP = (int)MArMaterial.kEditorTemplate.kTemplateTextured,
-            FLAMINGONXT_TEMPLATE_GLOSSY_METALLIC = (int)MArMaterial.kEditorTemplate.kTemplateGlossy,
-            FLAMINGONXT_TEMPLATE_TEXTURE_SET = (int)MArMaterial.kEditorTemplate.kTemplateTextureSet
-        }
-
-        /// <summary>
         /// Represents a single Flamingo nXt material
         /// </summary>
         public class CArMaterial : MArMaterial, ICArMaterial
         {
-            /// <summary>The highlight types the toolkit stores in HighlightType.</summary>
-            public static class EnumHilightType
-            {
-                public const int eHilightWhite = (int)MArMaterial.ArHighlightType.kWhite;
-                public const int eHilightMatchColor = (int)MArMaterial.ArHighlightType.kMetallic;
-                public const int eHilightCustom = (int)MArMaterial.ArHighlightType.kCustom;
-            }
-
             /// <summary>
             /// export as a ArMaterial include file
             /// </summary>
@@ -253,7 +217,7 @@ namespace FlamingoNXtNet
                         }
                         // Only the USA basic template is opened in the advanced editor by default;
                         // every other template starts in its simple form.
-                        UseAdvancedEditor = (Template == (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_USA_BASIC);
+                        UseAdvancedEditor = (Template == (int)MArMaterial.kEditorTemplate.kTemplateNone);
                         return true;
                     }
                 }
@@ -442,7 +406,7 @@ namespace FlamingoNXtNet
                         {
                             // The user may switch to the simple form from the advanced one. USA
                             // basic materials cannot switch, so they stay advanced.
-                            if (bGotoSimple && Template != (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_USA_BASIC)
+                            if (bGotoSimple && Template != (int)MArMaterial.kEditorTemplate.kTemplateNone)
                             {
                                 UseAdvancedEditor = false;
                                 // This returns the simple editor's result, not the advanced
@@ -500,21 +464,21 @@ namespace FlamingoNXtNet
                 // that says, after it has closed, whether the user asked for the advanced editor.
                 switch (Template)
                 {
-                    case (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_TEXTURE_SET:
+                    case (int)MArMaterial.kEditorTemplate.kTemplateTextureSet:
                         dlg = new FlamingoNXtMaterialEditorSimpleTextureSetForm(ref _this);
                         if (dlg != null)
                         {
                             del = new delSHOWADVANCEDFORM(((FlamingoNXtMaterialEditorSimpleTextureSetForm)dlg).ShowAdvancedForm);
                         }
                         break;
-                    case (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_USA_TEXTUREMAP:
+                    case (int)MArMaterial.kEditorTemplate.kTemplateTextured:
                         dlg = new FlamingoNXtMaterialEditorSimpleTexturedForm(ref _this);
                         if (dlg != null)
                         {
                             del = new delSHOWADVANCEDFORM(((FlamingoNXtMaterialEditorSimpleTexturedForm)dlg).ShowAdvancedForm);
                         }
                         break;
-                    case (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_GLOSSY_METALLIC:
+                    case (int)MArMaterial.kEditorTemplate.kTemplateGlossy:
                         dlg = new FlamingoNXtMaterialEditorSimpleGlossyForm(ref _this);
                         if (dlg != null)
                         {
@@ -572,7 +536,7 @@ namespace FlamingoNXtNet
                                 // The switch back to simple calls EditSimple again, so the user
                                 // can toggle between the editors any number of times within one
                                 // edit.
-                                if (bGotoSimple && Template != (int)eFlamingoNXtTemplate.FLAMINGONXT_TEMPLATE_USA_BASIC)
+                                if (bGotoSimple && Template != (int)MArMaterial.kEditorTemplate.kTemplateNone)
                                 {
                                     UseAdvancedEditor = false;
                                     return EditSimple(wndParent);

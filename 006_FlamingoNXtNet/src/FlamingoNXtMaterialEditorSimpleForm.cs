@@ -110,28 +110,28 @@ namespace FlamingoNXtNet
                     // Templates without a case leave the title unchanged.
                     switch (Material.Template)
                     {
-                        case CFlamingoNXtArMaterials.materialTemplates.mtTransparentClearFinish:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateClear:
                             sTemplateName = UI.Localization.LocalizeString(" (ClearFinish Template)", 1051);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtOpaqueDiffuse:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateFlat:
                             sTemplateName = UI.Localization.LocalizeString(" (Solid Color Template)", 480);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtTransparentGlass:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateGlass:
                             sTemplateName = UI.Localization.LocalizeString(" (Glass Template)", 481);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtGranite:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateGranite:
                             sTemplateName = UI.Localization.LocalizeString(" (Granite Template)", 482);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtMarble:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateMarble:
                             sTemplateName = UI.Localization.LocalizeString(" (Marble Template)", 483);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtMetal:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateMetal:
                             sTemplateName = UI.Localization.LocalizeString(" (Metal Template)", 484);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtTransparentPlastic:
+                        case (int)MArMaterial.kEditorTemplate.kTemplatePlastic:
                             sTemplateName = UI.Localization.LocalizeString(" (Plastic Template)", 485);
                             break;
-                        case CFlamingoNXtArMaterials.materialTemplates.mtTextured:
+                        case (int)MArMaterial.kEditorTemplate.kTemplateTextured:
                             sTemplateName = UI.Localization.LocalizeString(" (Textured Template)", 486);
                             break;
                     }
@@ -156,7 +156,7 @@ namespace FlamingoNXtNet
                     // example, an index of 3.5.
                     trackBarRefraction.Value = Math.Max(100, Math.Min(300, OnUtil.ON_Round(Material.IndexOfRefraction * 100.0f)));
 
-                    if (Material.Template != CFlamingoNXtArMaterials.materialTemplates.mtTransparentGlass)
+                    if (Material.Template != (int)MArMaterial.kEditorTemplate.kTemplateGlass)
                     {
                         labelRefraction.Visible = false;
                         numericUpDownRefraction.Visible = false;
@@ -168,7 +168,7 @@ namespace FlamingoNXtNet
                     trackBarSharpness.Value = Math.Max(0, Math.Min(100, OnUtil.ON_Round(Material.Shininess * 100.0f)));
                     numericUpDownSharpness.Value = Util.ClampDecimal((double)Math.Max(0.0f, Math.Min(1.0f, Material.Shininess)));
 
-                    if (Material.Template != CFlamingoNXtArMaterials.materialTemplates.mtMetal)
+                    if (Material.Template != (int)MArMaterial.kEditorTemplate.kTemplateMetal)
                     {
                         labelSharpness.Visible = false;
                         numericUpDownSharpness.Visible = false;
@@ -248,7 +248,7 @@ namespace FlamingoNXtNet
                 float fBrightness = color.GetBrightness();
 
                 // With match-color highlights, the highlight follows every base color change.
-                if (Material.HighlightType == CFlamingoNXtArMaterials.CArMaterial.EnumHilightType.eHilightMatchColor)
+                if (Material.HighlightType == (int)MArMaterial.ArHighlightType.kMetallic)
                 {
                     this.Material.HighlightColor = this.Material.Color;
                 }
