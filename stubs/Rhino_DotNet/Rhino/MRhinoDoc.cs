@@ -55,11 +55,6 @@ namespace MIROZO.Rhino
       get { return new IRhinoLightTable(m_doc); }
     }
 
-    public new IRhinoLayerTable m_layer_table
-    {
-      get { return new IRhinoLayerTable(m_doc); }
-    }
-
     public IRhinoInstanceDefinitionTable m_instance_definition_table
     {
       get { return new IRhinoInstanceDefinitionTable(m_doc); }
