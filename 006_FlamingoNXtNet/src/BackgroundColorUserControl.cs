@@ -272,16 +272,16 @@ namespace FlamingoNXtNet
       // In solid mode the bottom colour button sits alone in row 1 across all columns. The
       // gradient layouts need its span set back to 1.
       tableLayoutPanel1.SetColumnSpan(bottomColor , (0 == iBackgroundColorType) ? tableLayoutPanel1.ColumnCount : 1);
-      switch ((FlamingoNXtNet.FlamingoNXtEmbeddedGradientMainIndexes)iBackgroundColorType)
+      switch ((V4RtKernel.V4RtKernel.COLORTYPE)iBackgroundColorType)
       {
-        case FlamingoNXtEmbeddedGradientMainIndexes.kMainIndex_Solid:
+        case V4RtKernel.V4RtKernel.COLORTYPE.COLORTYPE_ONE:
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, bottomColor, 0, 1);
           break;
-        case FlamingoNXtEmbeddedGradientMainIndexes.kMainIndex_TwoColors:
+        case V4RtKernel.V4RtKernel.COLORTYPE.COLORTYPE_TWO:
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, TopControls, 0, 1, false);
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, BotControls, 0, 2, false);
           break;
-        case FlamingoNXtEmbeddedGradientMainIndexes.kMainIndex_ThreeColors:
+        case V4RtKernel.V4RtKernel.COLORTYPE.COLORTYPE_THREE:
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, TopControls, 0, 1, false);
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, MidControls, 0, 2, false);
           Util.InsertControlInLayoutPanel(tableLayoutPanel1, BotControls, 0, 3, false);
