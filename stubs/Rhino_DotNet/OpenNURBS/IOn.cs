@@ -51,7 +51,6 @@ namespace MIROZO.OpenNURBS
     {
       world_cs = 0,
       camera_cs = 1,
-      clip_cs = 2,
       screen_cs = 3
     }
 
@@ -64,18 +63,13 @@ namespace MIROZO.OpenNURBS
 
     public enum view_projection
     {
-      unknown_view = 0,
       parallel_view = 1,
       perspective_view = 2
     }
 
     public enum mesh_type
     {
-      default_mesh = 0,
       render_mesh = 1,
-      analysis_mesh = 2,
-      preview_mesh = 3,
-      any_mesh = 4,
       render = render_mesh
     }
   }

@@ -159,8 +159,6 @@ namespace MIROZO.OpenNURBS
       {
         case IOn.coordinate_system.camera_cs:
           return WorldToCamera();
-        case IOn.coordinate_system.clip_cs:
-          return CameraToClip() * WorldToCamera();
         case IOn.coordinate_system.screen_cs:
           return ClipToScreen() * CameraToClip() * WorldToCamera();
         default:

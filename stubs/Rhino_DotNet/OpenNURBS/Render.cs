@@ -342,7 +342,6 @@ namespace MIROZO.OpenNURBS
   {
     public enum TYPE
     {
-      no_texture_type,
       bitmap_texture,
       bump_texture,
       transparency_texture
@@ -458,15 +457,12 @@ namespace MIROZO.OpenNURBS
 
     public enum PROJECTION
     {
-      no_projection,
-      clspt_projection,
-      ray_projection
+      clspt_projection
     }
 
     public enum TEXTURE_SPACE
     {
-      single,
-      divided
+      single
     }
 
     public Guid m_mapping_id;

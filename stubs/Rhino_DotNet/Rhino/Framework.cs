@@ -86,8 +86,7 @@ namespace MIROZO.Rhino
   {
     public enum context_location
     {
-      profile_context_application,
-      profile_context_user
+      profile_context_application
     }
   }
 
@@ -150,7 +149,6 @@ namespace MIROZO.Rhino
   {
     public enum FileTypes
     {
-      kFileOpen,
       kTexture,
       kFileTexture
     }
@@ -195,9 +193,7 @@ namespace MIROZO.Rhino
   {
     public enum ModeFlag
     {
-      SelectedMode,
-      RenderMeshesMode,
-      UserDataMode
+      SelectedMode
     }
 
     internal readonly HashSet<ModeFlag> m_modes = new HashSet<ModeFlag>();

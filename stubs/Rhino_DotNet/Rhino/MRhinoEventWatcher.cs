@@ -18,18 +18,10 @@ namespace MIROZO.Rhino
 
     public enum linetype_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum idef_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum light_event
@@ -51,52 +43,27 @@ namespace MIROZO.Rhino
 
     public enum texture_mapping_event
     {
-      add,
-      delete,
-      undelete,
       modify
     }
 
     public enum group_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum font_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum dimstyle_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum hatchpattern_event
     {
-      add,
-      delete,
-      undelete,
-      modify
     }
 
     public enum undo_event
     {
-      begin_recording,
-      end_recording,
-      begin_undo,
-      end_undo,
-      begin_redo,
-      end_redo
     }
   }
 

@@ -95,10 +95,6 @@ namespace MIROZO.Rhino
       IRhinoFileWriteOptions o = new IRhinoFileWriteOptions();
       if (options.WriteSelectedObjectsOnly)
         o.m_modes.Add(IRhinoFileWriteOptions.ModeFlag.SelectedMode);
-      if (options.IncludeRenderMeshes)
-        o.m_modes.Add(IRhinoFileWriteOptions.ModeFlag.RenderMeshesMode);
-      if (options.WriteUserData)
-        o.m_modes.Add(IRhinoFileWriteOptions.ModeFlag.UserDataMode);
       return o;
     }
 

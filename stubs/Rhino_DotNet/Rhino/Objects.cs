@@ -507,26 +507,20 @@ namespace MIROZO.Rhino
   {
     public enum object_state
     {
-      normal_objects,
-      locked_objects,
-      hidden_objects,
-      normal_or_locked_objects,
-      all_objects
+      normal_objects
     }
 
     public enum object_category
     {
       active_objects,
-      reference_objects,
       active_and_reference_objects
     }
   }
 
-  /// <summary>Walks the document's objects in the given state and category (lights included).</summary>
+  /// <summary>Walks the document's normal objects of the given category (lights included).</summary>
   public class MRhinoObjectIterator : IRhinoObjectIterator, IEnumerable<MRhinoObject>
   {
     private readonly MRhinoDoc m_doc;
-    private readonly object_state m_state;
     private readonly object_category m_category;
     private bool m_selected_only;
     private IEnumerator<RhinoObject> m_it;
@@ -539,7 +533,6 @@ namespace MIROZO.Rhino
     public MRhinoObjectIterator(MRhinoDoc doc, object_state state, object_category category = object_category.active_and_reference_objects)
     {
       m_doc = doc;
-      m_state = state;
       m_category = category;
     }
 
@@ -554,16 +547,7 @@ namespace MIROZO.Rhino
         return false;
       if (object_category.active_objects == m_category && o.IsReference)
         return false;
-      if (object_category.reference_objects == m_category && !o.IsReference)
-        return false;
-      switch (m_state)
-      {
-        case object_state.normal_objects: return o.IsNormal;
-        case object_state.locked_objects: return o.IsLocked;
-        case object_state.hidden_objects: return o.IsHidden;
-        case object_state.normal_or_locked_objects: return !o.IsHidden;
-        default: return true;
-      }
+      return o.IsNormal;
     }
 
     public MRhinoObject First()

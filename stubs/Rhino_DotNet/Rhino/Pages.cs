@@ -76,7 +76,6 @@ namespace MIROZO.Rhino
     public enum page_type
     {
       type_custom,
-      type_material,
       type_light
     }
 

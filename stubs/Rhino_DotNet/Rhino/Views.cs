@@ -22,8 +22,7 @@ namespace MIROZO.Rhino
       RhinoView = 0,
       standard_view = 0,
       view_type_model = 0,
-      perspective_view = 0,
-      page_view = 1
+      perspective_view = 0
     }
 
     private static readonly ConditionalWeakTable<RhinoView, MRhinoView> m_wrappers = new ConditionalWeakTable<RhinoView, MRhinoView>();

@@ -12,10 +12,6 @@ namespace MIROZO.UI
   {
     public enum DockLocation
     {
-      left,
-      top,
-      right,
-      bottom,
       floating
     }
 
@@ -23,10 +19,7 @@ namespace MIROZO.UI
     public enum DockStyle
     {
       left = 1,
-      top = 2,
-      right = 4,
-      bottom = 8,
-      floating = 16
+      right = 4
     }
 
     private readonly Guid m_id;
