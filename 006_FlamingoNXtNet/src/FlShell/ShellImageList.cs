@@ -18,16 +18,6 @@ namespace FlamingoNXtNet
   /// </summary>
   public static class ShellImageList
   {
-    private const uint SHGFI_LARGEICON = 0x0;
-    private const uint SHGFI_SMALLICON = 0x1;
-    private const uint SHGFI_OPENICON = 0x2;
-    private const uint SHGFI_PIDL = 0x8;
-    private const uint SHGFI_SYSICONINDEX = 0x4000;
-    private const uint SHGFI_LINKOVERLAY = 0x8000;
-
-    [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-    private static extern IntPtr SHGetFileInfo(IntPtr pidl, uint dwFileAttributes, ref NativeMethods.SHFILEINFO psfi, int cbFileInfo, uint uFlags);
-
     [DllImport("comctl32.dll")]
     private static extern IntPtr ImageList_GetIcon(IntPtr himl, int i, uint flags);
 
@@ -47,15 +37,20 @@ namespace FlamingoNXtNet
       try
       {
         NativeMethods.SHFILEINFO fi = new NativeMethods.SHFILEINFO();
-        uint flags = SHGFI_PIDL | SHGFI_SYSICONINDEX | (size == ShellImageListSize.Large ? SHGFI_LARGEICON : SHGFI_SMALLICON)
-          | (selected ? SHGFI_OPENICON : 0) | (linkOverlay ? SHGFI_LINKOVERLAY : 0);
-        himl = SHGetFileInfo(pidl, 0, ref fi, NativeMethods.cbFileInfo, flags);
+        NativeMethods.SHGFI flags = Flags(size) | (selected ? NativeMethods.SHGFI.SHGFI_OPENICON : 0) | (linkOverlay ? NativeMethods.SHGFI.SHGFI_LINKOVERLAY : 0);
+        himl = NativeMethods.Shell32.SHGetFileInfo(pidl, 0, ref fi, NativeMethods.cbFileInfo, flags);
         return himl == IntPtr.Zero ? -1 : fi.iIcon;
       }
       catch (Exception)
       {
         return -1;
       }
+    }
+
+    private static NativeMethods.SHGFI Flags(ShellImageListSize size)
+    {
+      return NativeMethods.SHGFI.SHGFI_PIDL | NativeMethods.SHGFI.SHGFI_SYSICONINDEX
+        | (size == ShellImageListSize.Large ? NativeMethods.SHGFI.SHGFI_LARGEICON : NativeMethods.SHGFI.SHGFI_SMALLICON);
     }
 
     /// <summary>The icon at an index of the system image list, or null.</summary>
@@ -68,7 +63,7 @@ namespace FlamingoNXtNet
         NativeMethods.SHFILEINFO fi = new NativeMethods.SHFILEINFO();
         IntPtr desktop;
         NativeMethods.Shell32.SHGetSpecialFolderLocation(IntPtr.Zero, NativeMethods.CSIDL.CSIDL_DESKTOP, out desktop);
-        IntPtr himl = SHGetFileInfo(desktop, 0, ref fi, NativeMethods.cbFileInfo, SHGFI_PIDL | SHGFI_SYSICONINDEX | (size == ShellImageListSize.Large ? SHGFI_LARGEICON : SHGFI_SMALLICON));
+        IntPtr himl = NativeMethods.Shell32.SHGetFileInfo(desktop, 0, ref fi, NativeMethods.cbFileInfo, Flags(size));
         return IconFromImageList(himl, index);
       }
       catch (Exception)

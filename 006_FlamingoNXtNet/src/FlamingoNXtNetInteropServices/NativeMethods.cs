@@ -52,8 +52,13 @@ namespace FlamingoNXtNetInteropServices
     [Flags]
     public enum SHGFI : uint
     {
+      SHGFI_LARGEICON = 0x000000000,
+      SHGFI_SMALLICON = 0x000000001,
+      SHGFI_OPENICON = 0x000000002,
       SHGFI_PIDL = 0x000000008,
-      SHGFI_DISPLAYNAME = 0x000000200
+      SHGFI_DISPLAYNAME = 0x000000200,
+      SHGFI_SYSICONINDEX = 0x000004000,
+      SHGFI_LINKOVERLAY = 0x000008000
     }
 
     [Flags]
