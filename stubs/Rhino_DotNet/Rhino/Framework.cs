@@ -6,80 +6,34 @@ using Rhino;
 
 namespace MIROZO.Rhino
 {
+  /// <summary>A plug-in's menu. The host stand-in has no menu bar, so a menu's entries are not kept.</summary>
   public class IRhinoPlugInMenu
   {
-    protected readonly List<MRhinoMenuItem> m_items = new List<MRhinoMenuItem>();
-
-    public MRhinoMenuItem[] Items()
+    public void AppendString(string text, EventHandler onClick, EventHandler onUpdate = null)
     {
-      return m_items.ToArray();
-    }
-
-    public MRhinoMenuItem AppendString(string text, EventHandler onClick, EventHandler onUpdate = null)
-    {
-      MRhinoMenuItem item = new MRhinoMenuItem(text, onClick, onUpdate, null);
-      m_items.Add(item);
-      return item;
     }
 
     public void AppendSeparator()
     {
-      m_items.Add(new MRhinoMenuItem(null, null, null, null));
     }
 
     public IRhinoPlugInMenu AppendSubMenu(string text)
     {
-      IRhinoPlugInMenu sub = new IRhinoPlugInMenu();
-      m_items.Add(new MRhinoMenuItem(text, null, null, sub));
-      return sub;
+      return new IRhinoPlugInMenu();
     }
   }
 
   public class MRhinoPlugInMenu : IRhinoPlugInMenu
   {
-    private readonly string m_title;
-
     public MRhinoPlugInMenu(string title)
     {
-      m_title = title;
-    }
-
-    public string Title()
-    {
-      return m_title;
     }
   }
 
-  /// <summary>A menu entry (a separator has no text); clicking runs its handler after the update handler.</summary>
+  /// <summary>A menu entry, as a menu's update handler receives it.</summary>
   public class MRhinoMenuItem
   {
-    public readonly string Text;
-    public readonly IRhinoPlugInMenu SubMenu;
-    private readonly EventHandler m_click;
-    private readonly EventHandler m_update;
-
     public bool Checked;
-    public bool Enabled = true;
-
-    internal MRhinoMenuItem(string text, EventHandler click, EventHandler update, IRhinoPlugInMenu subMenu)
-    {
-      Text = text;
-      m_click = click;
-      m_update = update;
-      SubMenu = subMenu;
-    }
-
-    public void Update()
-    {
-      m_update?.Invoke(this, EventArgs.Empty);
-    }
-
-    public void Click()
-    {
-      Update();
-      if (Enabled)
-        m_click?.Invoke(this, EventArgs.Empty);
-    }
   }
 
   public class IRhinoProfileContext
