@@ -64,7 +64,6 @@ namespace FlamingoNXtNetInteropServices
     [Flags]
     public enum SHGNO : uint
     {
-      SHGDN_NORMAL = 0x0000,
       SHGDN_INFOLDER = 0x0001,
       SHGDN_FORADDRESSBAR = 0x4000,
       SHGDN_FORPARSING = 0x8000
@@ -74,7 +73,6 @@ namespace FlamingoNXtNetInteropServices
     public enum SHCONTF : uint
     {
       SHCONTF_FOLDERS = 0x0020,
-      SHCONTF_NONFOLDERS = 0x0040,
       SHCONTF_INCLUDEHIDDEN = 0x0080
     }
 
@@ -119,8 +117,6 @@ namespace FlamingoNXtNetInteropServices
       int GetUIObjectOf(IntPtr hwndOwner, uint cidl, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] apidl, ref Guid riid, IntPtr rgfReserved, out IntPtr ppv);
       [PreserveSig]
       int GetDisplayNameOf(IntPtr pidl, SHGNO uFlags, IntPtr pName);
-      [PreserveSig]
-      int SetNameOf(IntPtr hwnd, IntPtr pidl, [MarshalAs(UnmanagedType.LPWStr)] string pszName, SHGNO uFlags, out IntPtr ppidlOut);
     }
 
     [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("000214F2-0000-0000-C000-000000000046")]
@@ -128,12 +124,6 @@ namespace FlamingoNXtNetInteropServices
     {
       [PreserveSig]
       int Next(int celt, out IntPtr rgelt, out int pceltFetched);
-      [PreserveSig]
-      int Skip(int celt);
-      [PreserveSig]
-      int Reset();
-      [PreserveSig]
-      int Clone(out IEnumIDList ppenum);
     }
 
     public static class Shell32
