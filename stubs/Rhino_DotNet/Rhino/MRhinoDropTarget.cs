@@ -1,66 +1,41 @@
 // Stand-in for the host's older .NET SDK: MRhinoDropTarget, a plug-in's handler for data dragged onto the
 // host's views, objects and layer list.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using MIROZO.OpenNURBS;
 
 namespace MIROZO.Rhino
 {
+  /// <summary>
+  /// A plug-in's drop handler. The host stand-in's views and layer list take no drops, so enabling a
+  /// target, and the kinds of drop it allows, keeps nothing; its handlers run when called.
+  /// </summary>
   public class MRhinoDropTarget
   {
-    private static readonly List<MRhinoDropTarget> m_targets = new List<MRhinoDropTarget>();
-    private int m_drag_image_index = -1;
-    internal bool m_on_object, m_on_view, m_on_layer_list, m_deselect_all_on_drag;
-
-    /// <summary>Makes this target one the host asks when data is dropped.</summary>
-    public bool Register()
-    {
-      if (!m_targets.Contains(this))
-        m_targets.Add(this);
-      return true;
-    }
-
-    public void Revoke()
-    {
-      m_targets.Remove(this);
-    }
-
-    /// <summary>Makes this a target the host asks (true) or stops that (false).</summary>
     public bool EnableRhinoDropTarget(bool bEnable)
     {
-      if (!bEnable)
-      {
-        Revoke();
-        return true;
-      }
-      return Register();
+      return true;
     }
 
     public void EnableAllowDropOnObject(bool bEnable)
     {
-      m_on_object = bEnable;
     }
 
     public void EnableAllowDropOnRhinoView(bool bEnable)
     {
-      m_on_view = bEnable;
     }
 
     public void EnableAllowDropOnRhinoLayerListControl(bool bEnable)
     {
-      m_on_layer_list = bEnable;
     }
 
     public void EnableDeselectAllOnDrag(bool bEnable)
     {
-      m_deselect_all_on_drag = bEnable;
     }
 
     protected void SetDragImageIndex(int index)
     {
-      m_drag_image_index = index;
     }
 
     public virtual bool SupportDataObject(DataObject data)
