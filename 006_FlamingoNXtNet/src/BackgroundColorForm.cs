@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -66,12 +65,6 @@ namespace FlamingoNXtNet
     {
       m_color.CollectSettings();
       m_color.CommitChanges();
-    }
-
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public BackgroundColorUserControl ColorPanel
-    {
-      get { return m_color; }
     }
   }
 }

@@ -20,8 +20,7 @@ namespace FlamingoNXtNet
       kSunTab = 0,
       kSkyTab = 1,
       kLightsTab = 2,
-      kAdvancedTab = 3,
-      kNoTab = 4
+      kAdvancedTab = 3
     }
 
     private readonly TabControl m_TabControl = new TabControl();

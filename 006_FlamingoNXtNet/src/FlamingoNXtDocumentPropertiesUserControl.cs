@@ -18,7 +18,6 @@ namespace FlamingoNXtNet
     /// <summary>Raised after the page's values were applied to a document.</summary>
     public static event OnApplyCalledEvent OnApplyCalled;
 
-    private readonly CFlamingoNXtDocumentPropertiesPage m_Page;
     private readonly MRhinoDoc m_RhinoDoc;
     private readonly IWin32Window m_RhinoHWndParent;
     private readonly PropertyGrid m_Grid = new PropertyGrid();
@@ -26,7 +25,6 @@ namespace FlamingoNXtNet
 
     public FlamingoNXtDocumentPropertiesUserControl(CFlamingoNXtDocumentPropertiesPage page, MRhinoDoc doc, IWin32Window hwndParent)
     {
-      m_Page = page;
       m_RhinoDoc = doc;
       m_RhinoHWndParent = hwndParent;
       m_Grid.Dock = DockStyle.Fill;
@@ -61,11 +59,6 @@ namespace FlamingoNXtNet
     public IWin32Window RhinoHWndParent
     {
       get { return m_RhinoHWndParent; }
-    }
-
-    public CFlamingoNXtDocumentPropertiesPage DocumentPropertiesPage
-    {
-      get { return m_Page; }
     }
 
     public int OnApply()

@@ -39,15 +39,11 @@ namespace FlamingoNXtNet
     private RAMUITrackBarOnUpdateComponent m_FresnelTrackBarUpdateComponent;
     private RAMUITrackBarOnUpdateComponent m_SharpnessTrackBarUpdateComponent;
 
-    /// <summary>Every page of the designer; the pages of the selected procedure are shown from these.</summary>
-    private TabPage[] m_AllPages;
-
     public FlamingoNXtMaterialEditorAdvancedForm(ref CFlamingoNXtArMaterials.CArMaterial material)
     {
       m_material = material;
       m_bFormInitialized = false;
       InitializeComponent();
-      m_AllPages = new TabPage[] { tabPageMain, tabPageTransparency, tabPageTextures, tabPageBlend, tabPageGranite, tabPageWood, tabPageAngularBlend, tabPageTile, tabPageMarble };
 
       InitializeMainTabPage();
       InitializeTransparencyTabPage();

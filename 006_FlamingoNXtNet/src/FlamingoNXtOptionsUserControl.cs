@@ -22,14 +22,12 @@ namespace FlamingoNXtNet
       public Action<CFlamingoNXtNetSettings, bool> Set;
     }
 
-    private readonly CFlamingoNXtOptionsPage m_Page;
     private readonly IWin32Window m_RhinoHWndParent;
     private readonly List<Option> m_Options = new List<Option>();
     private readonly FlowLayoutPanel m_Panel = new FlowLayoutPanel();
 
     public FlamingoNXtOptionsUserControl(CFlamingoNXtOptionsPage page, IWin32Window hwndParent)
     {
-      m_Page = page;
       m_RhinoHWndParent = hwndParent;
       m_Panel.Dock = DockStyle.Fill;
       m_Panel.FlowDirection = FlowDirection.TopDown;
@@ -63,11 +61,6 @@ namespace FlamingoNXtNet
     public IWin32Window RhinoHWndParent
     {
       get { return m_RhinoHWndParent; }
-    }
-
-    public CFlamingoNXtOptionsPage OptionsPage
-    {
-      get { return m_Page; }
     }
 
     /// <summary>Writes the check boxes to the settings and saves them; the dialog may close.</summary>
