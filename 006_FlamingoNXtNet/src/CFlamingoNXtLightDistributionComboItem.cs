@@ -7,7 +7,7 @@ namespace FlamingoNXtNet
 	public class CFlamingoNXtLightDistributionComboItem
   {
     /// <summary>
-    /// The kDistIES default is always overwritten by the only constructor.
+    /// The kGoniometric default is always overwritten by the only constructor.
     /// </summary>
     TallaVel.MArLight.kDistribution m_Distriution = TallaVel.MArLight.kDistribution.kGoniometric;
 

@@ -653,8 +653,7 @@ namespace FlamingoNXtNet
             return (TallaVel.MArLight.kDistribution)iDist;
         }
         /// <summary>
-        /// Linear lights map to point and rectangular lights to spot. kArLightDistDir is not one of
-        /// the three items added in the constructor, so it leaves the combo with no selection.
+        /// Linear lights map to point and rectangular lights to spot.
         /// </summary>
         protected void SelectPatternFromOnLight(MIROZO.OpenNURBS.IOnLight light)
         {

@@ -1347,7 +1347,7 @@ namespace FlamingoNXtNet
 
                     // All other plant settings are copied. Only the season flag and value change.
                     newUserData.CopyFrom(plantUserData);
-                    // GlobalSetting is stored as a flag, and m_Season is left as it was in that
+                    // FromDocument is stored as a flag, and m_Season is left as it was in that
                     // case.
                     newUserData.m_bGlobalSeason = season == PlantSeason.FromDocument;
                     if (!newUserData.m_bGlobalSeason)
