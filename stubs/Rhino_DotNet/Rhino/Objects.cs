@@ -311,7 +311,7 @@ namespace MIROZO.Rhino
     }
   }
 
-  /// <summary>A plane that clips views; its plane is that of its first three vertexes.</summary>
+  /// <summary>A plane that clips views.</summary>
   public class OnClippingPlane
   {
     public OnPlane m_plane = new OnPlane();
@@ -332,13 +332,11 @@ namespace MIROZO.Rhino
     public OnClippingPlane ClippingPlane()
     {
       OnClippingPlane cp = new OnClippingPlane();
-      Mesh mesh = m_object.Geometry as Mesh;
-      if (null != mesh && mesh.Vertices.Count >= 3)
+      ClippingPlaneSurface surface = m_object.Geometry as ClippingPlaneSurface;
+      if (null != surface)
       {
-        On3dPoint a = new On3dPoint(mesh.Vertices[0].X, mesh.Vertices[0].Y, mesh.Vertices[0].Z);
-        On3dPoint b = new On3dPoint(mesh.Vertices[1].X, mesh.Vertices[1].Y, mesh.Vertices[1].Z);
-        On3dPoint c = new On3dPoint(mesh.Vertices[2].X, mesh.Vertices[2].Y, mesh.Vertices[2].Z);
-        cp.m_plane = new OnPlane(a, b - a, c - a);
+        Plane p = surface.Plane;
+        cp.m_plane = new OnPlane(HostLink.FromHost(p.Origin), HostLink.FromHost(p.XAxis), HostLink.FromHost(p.YAxis));
       }
       return cp;
     }
