@@ -1,8 +1,10 @@
 // Stand-in for the host's older .NET SDK: colours, lights, materials, textures and texture mappings of the
-// geometry library (MIROZO.OpenNURBS); plain values, the mappings computed for real.
+// geometry library (MIROZO.OpenNURBS); plain values, the mappings computed for real by the host stand-in's.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using HostLink = MIROZO.Rhino.HostLink;
+using HostMapping = Rhino.Render.TextureMapping;
 
 namespace MIROZO.OpenNURBS
 {
@@ -470,13 +472,13 @@ namespace MIROZO.OpenNURBS
     public PROJECTION m_projection = PROJECTION.clspt_projection;
     public TEXTURE_SPACE m_texture_space = TEXTURE_SPACE.single;
     public bool m_bCapped;
-    /// <summary>World to mapping space (the mapping primitive is the unit cube, cylinder or sphere there).</summary>
+    /// <summary>World to mapping space, as the host's mappings have it (the primitive spans -1..1 there).</summary>
     public OnXform m_Pxyz = new OnXform();
     public OnXform m_uvw = new OnXform();
 
     /// <summary>
     /// The texture coordinates of each vertex of mesh: surface parameter mapping takes the mesh's own
-    /// coordinates; the others project the vertex (in mapping space) onto their primitive.
+    /// coordinates; the others are the host's mapping of the vertex and its normal.
     /// </summary>
     public bool GetTextureCoordinates(IOnMesh mesh, ref ArrayOn2fPoint tcs)
     {
@@ -499,52 +501,15 @@ namespace MIROZO.OpenNURBS
         }
         else
         {
-          On3dPoint p = m_Pxyz * new On3dPoint(mesh.m_V[i]);
-          On3dVector nrm = i < mesh.m_N.Count() ? m_Pxyz * new On3dVector(mesh.m_N[i].x, mesh.m_N[i].y, mesh.m_N[i].z) : new On3dVector(0.0, 0.0, 1.0);
-          Evaluate(p, nrm, out u, out v);
+          On3dVector nrm = i < mesh.m_N.Count() ? new On3dVector(mesh.m_N[i].x, mesh.m_N[i].y, mesh.m_N[i].z) : new On3dVector(0.0, 0.0, 1.0);
+          global::Rhino.Geometry.Point3d uvw = HostLink.ToHost(this).Evaluate(HostLink.ToHost(new On3dPoint(mesh.m_V[i])), HostLink.ToHost(nrm));
+          u = uvw.X;
+          v = uvw.Y;
         }
         On3dPoint t = m_uvw * new On3dPoint(u, v, 0.0);
         tcs.Append((float)t.x, (float)t.y);
       }
       return true;
-    }
-
-    private void Evaluate(On3dPoint p, On3dVector n, out double u, out double v)
-    {
-      switch (m_type)
-      {
-        case TYPE.plane_mapping:
-          u = p.x;
-          v = p.y;
-          break;
-        case TYPE.cylinder_mapping:
-          u = (Math.Atan2(p.y, p.x) + Math.PI) / (2.0 * Math.PI);
-          v = p.z;
-          break;
-        case TYPE.sphere_mapping:
-          u = (Math.Atan2(p.y, p.x) + Math.PI) / (2.0 * Math.PI);
-          v = (Math.Atan2(p.z, Math.Sqrt(p.x * p.x + p.y * p.y)) + Math.PI / 2.0) / Math.PI;
-          break;
-        default:
-          // box: project along the normal's largest component
-          double ax = Math.Abs(n.x), ay = Math.Abs(n.y), az = Math.Abs(n.z);
-          if (az >= ax && az >= ay)
-          {
-            u = p.x;
-            v = p.y;
-          }
-          else if (ax >= ay)
-          {
-            u = p.y;
-            v = p.z;
-          }
-          else
-          {
-            u = p.x;
-            v = p.z;
-          }
-          break;
-      }
     }
   }
 
@@ -573,27 +538,10 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    /// <summary>World to the plane's frame, then dx, dy, dz to 0..1.</summary>
-    private void SetFrame(IOnPlane plane, OnInterval dx, OnInterval dy, OnInterval dz)
-    {
-      OnXform toPlane = new OnXform();
-      toPlane.ChangeBasis(new OnPlane(), plane);
-      OnXform scale = new OnXform();
-      scale.Scale(1.0 / NonZero(dx.Length()), 1.0 / NonZero(dy.Length()), 1.0 / NonZero(dz.Length()));
-      OnXform shift = new OnXform();
-      shift.Translation(-dx.m_t0, -dy.m_t0, -dz.m_t0);
-      m_Pxyz = scale * shift * toPlane;
-    }
-
-    private static double NonZero(double d)
-    {
-      return 0.0 == d ? 1.0 : d;
-    }
-
     public bool SetPlaneMapping(IOnPlane plane, OnInterval dx, OnInterval dy, OnInterval dz)
     {
       m_type = TYPE.plane_mapping;
-      SetFrame(plane, dx, dy, dz);
+      m_Pxyz = HostLink.FromHost(HostMapping.CreatePlaneMapping(HostLink.ToHost(plane), HostLink.ToHost(dx), HostLink.ToHost(dy), HostLink.ToHost(dz)).PrimativeTransform);
       return true;
     }
 
@@ -601,7 +549,7 @@ namespace MIROZO.OpenNURBS
     {
       m_type = TYPE.box_mapping;
       m_bCapped = bCapped;
-      SetFrame(plane, dx, dy, dz);
+      m_Pxyz = HostLink.FromHost(HostMapping.CreateBoxMapping(HostLink.ToHost(plane), HostLink.ToHost(dx), HostLink.ToHost(dy), HostLink.ToHost(dz), bCapped).PrimativeTransform);
       return true;
     }
 

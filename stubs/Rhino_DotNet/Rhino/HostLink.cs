@@ -274,6 +274,25 @@ namespace MIROZO.Rhino
       return map;
     }
 
+    /// <summary>The host mapping of a plane, box, cylinder or sphere mapping (its frame and type).</summary>
+    internal static TextureMapping ToHost(IOnTextureMapping map)
+    {
+      TextureMappingType type = IOnTextureMapping.TYPE.cylinder_mapping == map.m_type ? TextureMappingType.CylinderMapping :
+        IOnTextureMapping.TYPE.sphere_mapping == map.m_type ? TextureMappingType.SphereMapping :
+        IOnTextureMapping.TYPE.box_mapping == map.m_type ? TextureMappingType.BoxMapping : TextureMappingType.PlaneMapping;
+      return TextureMapping.FromArchive(map.m_mapping_id, type, ToHost(map.m_Pxyz), map.m_bCapped);
+    }
+
+    internal static Plane ToHost(IOnPlane plane)
+    {
+      return new Plane(ToHost(plane.origin), ToHost(plane.xaxis), ToHost(plane.yaxis));
+    }
+
+    internal static Interval ToHost(OnInterval interval)
+    {
+      return new Interval(interval.m_t0, interval.m_t1);
+    }
+
     internal static OnViewport FromHost(ViewportInfo info)
     {
       OnViewport vp = new OnViewport();
