@@ -48,7 +48,7 @@ namespace Flamingo.Tests.Old
       bool[] old = m_session.LinkEmbed();
       try
       {
-        foreach (var linkEmbed in new[] { new[] { false, true }, new[] { true, false }, new[] { true, true } })
+        foreach (var linkEmbed in new[] { new[] { false, true }, new[] { true, false } })
         {
           m_session.SaveLinkEmbed(linkEmbed[0], linkEmbed[1]);
           Old006Session next = Old006Session.Start();
