@@ -1,7 +1,10 @@
 // Stand-in for the host's older .NET SDK: 4x4 transforms of the geometry library (MIROZO.OpenNURBS),
-// computed for real (row-major, points are columns: p' = M p).
+// computed for real (row-major, points are columns: p' = M p); products, inverses and plane scales by the
+// host stand-in's transforms.
 using System;
 using MIROZO.OpenNURBS.ValueTypes;
+using HostLink = MIROZO.Rhino.HostLink;
+using Transform = Rhino.Geometry.Transform;
 
 namespace MIROZO.OpenNURBS
 {
@@ -57,16 +60,7 @@ namespace MIROZO.OpenNURBS
 
     public static OnXform operator *(IOnXform a, IOnXform b)
     {
-      OnXform c = new OnXform();
-      for (int i = 0; i < 4; i++)
-        for (int j = 0; j < 4; j++)
-        {
-          double s = 0.0;
-          for (int k = 0; k < 4; k++)
-            s += a.m[i, k] * b.m[k, j];
-          c.m[i, j] = s;
-        }
-      return c;
+      return HostLink.FromHost(HostLink.ToHost(a) * HostLink.ToHost(b));
     }
   }
 
@@ -143,11 +137,7 @@ namespace MIROZO.OpenNURBS
     /// <summary>Scales by x, y and z along the plane's axes, about its origin.</summary>
     public void Scale(IOnPlane plane, double x, double y, double z)
     {
-      OnXform toPlane = new OnXform(), fromPlane = new OnXform(), s = new OnXform();
-      toPlane.ChangeBasis(new OnPlane(), plane);
-      fromPlane.ChangeBasis(plane, new OnPlane());
-      s.Scale(x, y, z);
-      Set(fromPlane * s * toPlane);
+      Set(HostLink.FromHost(Transform.Scale(HostLink.ToHost(plane), x, y, z)));
     }
 
     public void Translation(double x, double y, double z)
@@ -213,67 +203,12 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    /// <summary>A point with coordinates (x, y, z) in plane0's frame goes to plane1.origin + x * plane1.xaxis
-    /// + y * plane1.yaxis + z * plane1.zaxis (with plane1 the world plane: world to plane0 coordinates).</summary>
-    public bool ChangeBasis(IOnPlane plane1, IOnPlane plane0)
-    {
-      OnXform from0 = new OnXform(), to1 = new OnXform();
-      // from0: world -> plane0 coordinates; to1: plane1 coordinates -> world.
-      IOnPlane p0 = plane0, p1 = plane1;
-      for (int i = 0; i < 3; i++)
-      {
-        from0.m[0, i] = p0.xaxis[i];
-        from0.m[1, i] = p0.yaxis[i];
-        from0.m[2, i] = p0.zaxis[i];
-        to1.m[i, 0] = p1.xaxis[i];
-        to1.m[i, 1] = p1.yaxis[i];
-        to1.m[i, 2] = p1.zaxis[i];
-        to1.m[i, 3] = p1.origin[i];
-      }
-      for (int i = 0; i < 3; i++)
-        from0.m[i, 3] = -(from0.m[i, 0] * p0.origin.x + from0.m[i, 1] * p0.origin.y + from0.m[i, 2] * p0.origin.z);
-      Set(to1 * from0);
-      return true;
-    }
-
     public bool Invert()
     {
-      double[,] a = (double[,])m.Clone();
-      double[,] inv = new double[4, 4];
-      for (int i = 0; i < 4; i++)
-        inv[i, i] = 1.0;
-      for (int c = 0; c < 4; c++)
-      {
-        int p = c;
-        for (int r = c + 1; r < 4; r++)
-          if (Math.Abs(a[r, c]) > Math.Abs(a[p, c]))
-            p = r;
-        if (0.0 == a[p, c])
-          return false;
-        for (int k = 0; k < 4; k++)
-        {
-          double t = a[p, k]; a[p, k] = a[c, k]; a[c, k] = t;
-          t = inv[p, k]; inv[p, k] = inv[c, k]; inv[c, k] = t;
-        }
-        double d = a[c, c];
-        for (int k = 0; k < 4; k++)
-        {
-          a[c, k] /= d;
-          inv[c, k] /= d;
-        }
-        for (int r = 0; r < 4; r++)
-        {
-          if (r == c)
-            continue;
-          double f = a[r, c];
-          for (int k = 0; k < 4; k++)
-          {
-            a[r, k] -= f * a[c, k];
-            inv[r, k] -= f * inv[c, k];
-          }
-        }
-      }
-      m = inv;
+      Transform inverse;
+      if (!HostLink.ToHost(this).TryGetInverse(out inverse))
+        return false;
+      Set(HostLink.FromHost(inverse));
       return true;
     }
 
