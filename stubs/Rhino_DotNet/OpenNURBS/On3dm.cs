@@ -118,8 +118,8 @@ namespace MIROZO.OpenNURBS
         x[0, 2] = (m_right + m_left) / w;
         x[1, 1] = 2.0 * m_near / h;
         x[1, 2] = (m_top + m_bottom) / h;
-        x[2, 2] = (m_far + m_near) / d;
-        x[2, 3] = 2.0 * m_far * m_near / d;
+        x[2, 2] = -(m_far + m_near) / d;
+        x[2, 3] = -2.0 * m_far * m_near / d;
         x[3, 2] = -1.0;
       }
       else
