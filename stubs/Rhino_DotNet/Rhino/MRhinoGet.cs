@@ -22,14 +22,11 @@ namespace MIROZO.Rhino
   {
   }
 
-  /// <summary>The document a command runs on.</summary>
+  /// <summary>What a command runs with (nothing reads the document it is made for).</summary>
   public class MRhinoCommandContext : IRhinoCommandContext
   {
-    public readonly MRhinoDoc m_doc;
-
     public MRhinoCommandContext(MRhinoDoc doc)
     {
-      m_doc = doc;
     }
 
     public void Dispose()

@@ -292,7 +292,7 @@ namespace MIROZO.Rhino
     {
     }
 
-    /// <summary>A point cloud not yet in a document (MRhinoDoc.AddObject adds it).</summary>
+    /// <summary>A point cloud not yet in a document (MRhinoDoc.ReplaceObject puts its geometry in one).</summary>
     public MRhinoPointCloudObject(On3dPointArray points)
       : base(NewObject(points))
     {
