@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using System.Security.Permissions;
 
 using System.Windows.Forms;
+using System.DirectoryServices;
 
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Management;
 using System.Security.AccessControl;
 using System.Windows.Forms;
+using System.DirectoryServices;
 
 namespace FlamingoNXtNet
 {
