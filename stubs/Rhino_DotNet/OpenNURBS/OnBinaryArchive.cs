@@ -1,33 +1,29 @@
 // Stand-in for the host's older .NET SDK: OnBinaryArchive, the binary archive plug-ins write their document
-// data and user data into, and OnCheckSum. Values are little-endian; a chunk is its type code, its byte
-// length and two version ints, so a reader can skip what it does not read.
+// data and user data into, over the host stand-in's archive writer and reader (their values, chunks and
+// compressed buffers); and OnCheckSum.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using Rhino.FileIO;
 
 namespace MIROZO.OpenNURBS
 {
   public class OnBinaryArchive
   {
-    private readonly Stream m_stream;
-    private readonly BinaryWriter m_writer;
-    private readonly BinaryReader m_reader;
-    private readonly Stack<long> m_chunks = new Stack<long>();
+    private readonly BinaryArchiveWriter m_writer;
+    private readonly BinaryArchiveReader m_reader;
 
     /// <summary>An archive over stream, for writing or for reading.</summary>
     public OnBinaryArchive(Stream stream, bool bWriting)
     {
-      m_stream = stream;
       if (bWriting)
-        m_writer = new BinaryWriter(stream);
+        m_writer = new BinaryArchiveWriter(stream);
       else
-        m_reader = new BinaryReader(stream);
+        m_reader = new BinaryArchiveReader(stream);
     }
 
-    private bool Write(Action<BinaryWriter> write)
+    private bool Write(Action<BinaryArchiveWriter> write)
     {
       if (null == m_writer)
         return false;
@@ -35,16 +31,17 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    private bool Read<T>(ref T value, Func<BinaryReader, T> read)
+    /// <summary>False, leaving value as it was, past the end of the archive.</summary>
+    private bool Read<T>(ref T value, Func<BinaryArchiveReader, T> read)
     {
-      if (null == m_reader || m_stream.Position >= m_stream.Length)
+      if (null == m_reader)
         return false;
       try
       {
         value = read(m_reader);
         return true;
       }
-      catch (EndOfStreamException)
+      catch (BinaryArchiveException)
       {
         return false;
       }
@@ -52,37 +49,37 @@ namespace MIROZO.OpenNURBS
 
     public bool WriteInt(int value)
     {
-      return Write(w => w.Write(value));
+      return Write(w => w.WriteInt(value));
     }
 
     public bool ReadInt(ref int value)
     {
-      return Read(ref value, r => r.ReadInt32());
+      return Read(ref value, r => r.ReadInt());
     }
 
     public bool WriteInt(uint value)
     {
-      return Write(w => w.Write(value));
+      return Write(w => w.WriteUInt(value));
     }
 
     public bool ReadInt(ref uint value)
     {
-      return Read(ref value, r => r.ReadUInt32());
+      return Read(ref value, r => r.ReadUInt());
     }
 
     public bool WriteBool(bool value)
     {
-      return Write(w => w.Write(value));
+      return Write(w => w.WriteBool(value));
     }
 
     public bool ReadBool(ref bool value)
     {
-      return Read(ref value, r => r.ReadBoolean());
+      return Read(ref value, r => r.ReadBool());
     }
 
     public bool WriteFloat(float value)
     {
-      return Write(w => w.Write(value));
+      return Write(w => w.WriteSingle(value));
     }
 
     public bool ReadFloat(ref float value)
@@ -92,7 +89,7 @@ namespace MIROZO.OpenNURBS
 
     public bool WriteDouble(double value)
     {
-      return Write(w => w.Write(value));
+      return Write(w => w.WriteDouble(value));
     }
 
     public bool ReadDouble(ref double value)
@@ -103,7 +100,7 @@ namespace MIROZO.OpenNURBS
     /// <summary>Writes the string; null is written as an empty string.</summary>
     public bool WriteString(string value)
     {
-      return Write(w => w.Write(value ?? string.Empty));
+      return Write(w => w.WriteString(value));
     }
 
     public bool ReadString(ref string value)
@@ -114,12 +111,12 @@ namespace MIROZO.OpenNURBS
     public bool WriteUuid(ref Guid value)
     {
       Guid g = value;
-      return Write(w => w.Write(g.ToByteArray()));
+      return Write(w => w.WriteGuid(g));
     }
 
     public bool ReadUuid(ref Guid value)
     {
-      return Read(ref value, r => new Guid(r.ReadBytes(16)));
+      return Read(ref value, r => r.ReadGuid());
     }
 
     public bool WritePoint(IOn3dPoint p)
@@ -150,19 +147,9 @@ namespace MIROZO.OpenNURBS
       return true;
     }
 
-    /// <summary>Writes the bytes deflated, after their length.</summary>
     public bool WriteCompressedBuffer(byte[] buffer)
     {
-      if (null == m_writer)
-        return false;
-      buffer = buffer ?? new byte[0];
-      MemoryStream packed = new MemoryStream();
-      using (DeflateStream z = new DeflateStream(packed, CompressionMode.Compress, true))
-        z.Write(buffer, 0, buffer.Length);
-      m_writer.Write(buffer.Length);
-      m_writer.Write((int)packed.Length);
-      m_writer.Write(packed.ToArray());
-      return true;
+      return Write(w => w.WriteCompressedBuffer(buffer ?? new byte[0]));
     }
 
     /// <summary>Writes length bytes of native memory at buffer.</summary>
@@ -174,83 +161,48 @@ namespace MIROZO.OpenNURBS
       return WriteCompressedBuffer(bytes);
     }
 
-    /// <summary>Reads what WriteCompressedBuffer wrote; bFailedCRC tells whether the data was damaged.</summary>
+    /// <summary>Reads what WriteCompressedBuffer wrote; bFailedCRC tells whether the packed data was damaged.</summary>
     public bool ReadCompressedBuffer(out byte[] buffer, out bool bFailedCRC)
     {
       buffer = null;
       bFailedCRC = false;
-      int size = 0, packed = 0;
-      if (!ReadInt(ref size) || !ReadInt(ref packed) || size < 0 || packed < 0)
-        return false;
-      byte[] data = m_reader.ReadBytes(packed);
-      if (data.Length != packed)
-        return false;
-      buffer = new byte[size];
-      using (DeflateStream z = new DeflateStream(new MemoryStream(data), CompressionMode.Decompress))
+      try
       {
-        int got = 0, n;
-        while (got < size && 0 < (n = z.Read(buffer, got, size - got)))
-          got += n;
-        bFailedCRC = got != size;
+        return Read(ref buffer, r => r.ReadCompressedBuffer());
       }
-      return !bFailedCRC;
+      catch (InvalidDataException)
+      {
+        bFailedCRC = true;
+        return false;
+      }
     }
 
     public bool BeginWrite3dmChunk(uint typecode, int major_version, int minor_version)
     {
-      if (null == m_writer)
-        return false;
-      m_writer.Write(typecode);
-      m_writer.Flush();
-      m_chunks.Push(m_stream.Position);
-      m_writer.Write(0L);
-      m_writer.Write(major_version);
-      m_writer.Write(minor_version);
-      return true;
+      return null != m_writer && m_writer.BeginWrite3dmChunk(typecode, major_version, minor_version);
     }
 
     /// <summary>Ends the innermost chunk, writing its length.</summary>
     public bool EndWrite3dmChunk()
     {
-      if (null == m_writer || 0 == m_chunks.Count)
-        return false;
-      m_writer.Flush();
-      long start = m_chunks.Pop(), end = m_stream.Position;
-      m_stream.Position = start;
-      m_writer.Write(end - start - 8);
-      m_writer.Flush();
-      m_stream.Position = end;
-      return true;
+      return null != m_writer && m_writer.EndWrite3dmChunk();
     }
 
     /// <summary>Opens the chunk at the read position if its type code is typecode; else reads nothing.</summary>
     public bool BeginRead3dmChunk(uint typecode, ref int major_version, ref int minor_version)
     {
-      if (null == m_reader || m_stream.Length - m_stream.Position < 20)
+      int major, minor;
+      if (null == m_reader || !m_reader.BeginRead3dmChunk(typecode, out major, out minor))
         return false;
-      long start = m_stream.Position;
-      if (m_reader.ReadUInt32() != typecode)
-      {
-        m_stream.Position = start;
-        return false;
-      }
-      long length = m_reader.ReadInt64();
-      m_chunks.Push(m_stream.Position + length);
-      major_version = m_reader.ReadInt32();
-      minor_version = m_reader.ReadInt32();
+      major_version = major;
+      minor_version = minor;
       return true;
     }
 
     /// <summary>Closes the innermost chunk, skipping whatever of it was not read.</summary>
     public bool EndRead3dmChunk()
     {
-      if (null == m_reader || 0 == m_chunks.Count)
-        return false;
-      long end = m_chunks.Pop();
-      if (m_stream.Position > end)
-        return false;
-      m_stream.Position = end;
-      return true;
+      return null != m_reader && m_reader.EndRead3dmChunk();
     }
   }
 
