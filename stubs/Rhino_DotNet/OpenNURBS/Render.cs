@@ -44,6 +44,27 @@ namespace MIROZO.OpenNURBS
       return c.m_color;
     }
 
+    // Colours compare by value (006 compares a layer's or object's old and new colour with !=).
+    public static bool operator ==(IOnColor a, IOnColor b)
+    {
+      return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && !ReferenceEquals(b, null) && a.m_color == b.m_color);
+    }
+
+    public static bool operator !=(IOnColor a, IOnColor b)
+    {
+      return !(a == b);
+    }
+
+    public override bool Equals(object obj)
+    {
+      return obj is IOnColor c && c.m_color == m_color;
+    }
+
+    public override int GetHashCode()
+    {
+      return m_color.GetHashCode();
+    }
+
     public static explicit operator Color(IOnColor c)
     {
       return Color.FromArgb(255 - c.Alpha(), c.Red(), c.Green(), c.Blue());
