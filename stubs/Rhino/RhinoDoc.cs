@@ -295,7 +295,6 @@ namespace Rhino
     public enum RenderContentTableEventType
     {
       Added = 0,
-      Deleted = 1,
       Modified = 2,
       MaterialAssignmentChanged = 3
     }

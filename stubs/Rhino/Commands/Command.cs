@@ -14,9 +14,7 @@ namespace Rhino.Commands
     Cancel = 1,
     Nothing = 2,
     Failure = 3,
-    UnknownCommand = 4,
-    CancelModelessDialog = 5,
-    ExitRhino = 0x0FFFFFFF
+    UnknownCommand = 4
   }
 
   public enum RunMode
@@ -28,12 +26,9 @@ namespace Rhino.Commands
   [Flags]
   public enum Style
   {
-    None = 0,
     Hidden = 1,
     ScriptRunner = 2,
-    Transparent = 4,
-    DoNotRepeat = 8,
-    NotUndoable = 16
+    DoNotRepeat = 8
   }
 
   [AttributeUsage(AttributeTargets.Class)]

@@ -15,7 +15,6 @@ namespace Rhino.Display
   {
     StandardModelingViewport = 0,
     World = 0,
-    PageViewMainViewport = 1,
     DetailViewport = 2
   }
 

@@ -91,9 +91,7 @@ namespace Rhino.DocObjects.Tables
     Added = 0,
     Deleted = 1,
     Undeleted = 2,
-    Modified = 3,
-    Sorted = 4,
-    Current = 5
+    Modified = 3
   }
 
   public enum MaterialTableEventType
@@ -101,9 +99,7 @@ namespace Rhino.DocObjects.Tables
     Added = 0,
     Deleted = 1,
     Undeleted = 2,
-    Modified = 3,
-    Sorted = 4,
-    Current = 5
+    Modified = 3
   }
 
   public enum LightTableEventType
@@ -111,8 +107,7 @@ namespace Rhino.DocObjects.Tables
     Added = 0,
     Deleted = 1,
     Undeleted = 2,
-    Modified = 3,
-    Sorted = 4
+    Modified = 3
   }
 
   public class LayerTableEventArgs : EventArgs

@@ -10,16 +10,13 @@ namespace Rhino.DocObjects
 {
   public enum TextureCombineMode
   {
-    None = 0,
     Blend = 1,
-    Modulate = 2,
-    Decal = 3
+    Modulate = 2
   }
 
   public enum TextureUvwWrapping
   {
-    Repeat = 0,
-    Clamp = 1
+    Repeat = 0
   }
 
   public class Texture : IDisposable
@@ -297,16 +294,10 @@ namespace Rhino.Render
 
   public enum TextureMappingType
   {
-    None = 0,
-    SurfaceParameters = 1,
     PlaneMapping = 2,
     CylinderMapping = 3,
     SphereMapping = 4,
-    BoxMapping = 5,
-    MeshMappingPrimitive = 6,
-    SurfaceMappingPrimitive = 7,
-    BrepMappingPrimitive = 8,
-    OcsMapping = 9
+    BoxMapping = 5
   }
 
   // Texture coordinates of a mesh for one mapping, as Mesh.SetCachedTextureCoordinates made them.

@@ -23,16 +23,8 @@ namespace Rhino.DocObjects
     Brep = 0x10,
     Mesh = 0x20,
     Light = 0x100,
-    Annotation = 0x200,
-    InstanceDefinition = 0x800,
     InstanceReference = 0x1000,
-    TextDot = 0x2000,
-    Grip = 0x4000,
-    Detail = 0x8000,
-    Hatch = 0x10000,
-    MorphControl = 0x20000,
     ClipPlane = 0x80000,
-    Extrusion = 0x40000000,
     AnyObject = 0xFFFFFFFF
   }
 
@@ -55,8 +47,7 @@ namespace Rhino.DocObjects
   {
     Normal = 0,
     Hidden = 1,
-    Locked = 2,
-    InstanceDefinitionObject = 3
+    Locked = 2
   }
 
   public class ObjectAttributes

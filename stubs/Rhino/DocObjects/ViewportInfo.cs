@@ -10,9 +10,7 @@ namespace Rhino.DocObjects
   public enum CoordinateSystem
   {
     World = 0,
-    Camera = 1,
-    Clip = 2,
-    Screen = 3
+    Camera = 1
   }
 
   [Serializable]
@@ -193,7 +191,6 @@ namespace Rhino.DocObjects
         return Transform.ChangeBasis(camera, Plane.WorldXY);
       if (sourceSystem == CoordinateSystem.World && destinationSystem == CoordinateSystem.Camera)
         return Transform.ChangeBasis(Plane.WorldXY, camera);
-      // Clip and screen coordinates are not kept by this camera.
       return Transform.Identity;
     }
 

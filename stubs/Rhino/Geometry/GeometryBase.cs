@@ -190,14 +190,12 @@ namespace Rhino.Geometry
 
   public enum LightStyle
   {
-    None = 0,
     CameraDirectional = 4,
     CameraPoint = 5,
     CameraSpot = 6,
     WorldDirectional = 7,
     WorldPoint = 8,
     WorldSpot = 9,
-    Ambient = 10,
     WorldLinear = 11,
     WorldRectangular = 12
   }

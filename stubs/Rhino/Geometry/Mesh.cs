@@ -10,11 +10,7 @@ namespace Rhino.Geometry
 {
   public enum MeshType
   {
-    Default = 0,
-    Render = 1,
-    Analysis = 2,
-    Preview = 3,
-    Any = 4
+    Render = 1
   }
 
   [Serializable]

@@ -234,9 +234,7 @@ namespace Rhino.Geometry
 
   public enum ComponentIndexType
   {
-    InvalidType = 0,
-    MeshVertex = 11,
-    MeshFace = 13
+    InvalidType = 0
   }
 
   [Serializable]

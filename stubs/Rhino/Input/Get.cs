@@ -21,27 +21,9 @@ namespace Rhino.Input
     Nothing = 2,
     Option = 3,
     Number = 4,
-    Color = 5,
-    Undo = 6,
-    Miss = 7,
     Point = 8,
-    Point2d = 9,
-    Line2d = 10,
-    Rectangle2d = 11,
     Object = 12,
-    String = 13,
-    CustomMessage = 14,
-    Timeout = 15,
-    Circle = 16,
-    Plane = 17,
-    Cylinder = 18,
-    Sphere = 19,
-    Angle = 20,
-    Distance = 21,
-    Direction = 22,
-    Frame = 23,
-    User1 = 0xFFFFFFF,
-    ExitRhino = 0x0FFFFFFF
+    String = 13
   }
 
   public static class RhinoGet
@@ -171,19 +153,8 @@ namespace Rhino.Input.Custom
 {
   public enum GetFileNameMode
   {
-    Open = 0,
-    OpenTemplate = 1,
     OpenImage = 2,
-    OpenRhinoOnly = 3,
-    Save = 4,
-    SaveSmall = 5,
-    SaveTemplate = 6,
-    SaveImage = 7,
-    Import = 8,
-    Export = 9,
-    ScriptFile = 10,
-    Attach = 11,
-    Open3dm = 12
+    Attach = 11
   }
 
   public class OptionToggle

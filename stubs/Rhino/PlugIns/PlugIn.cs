@@ -35,7 +35,6 @@ namespace Rhino.PlugIns
   public enum LicenseBuildType
   {
     Unspecified = 0,
-    Release = 100,
     Evaluation = 200,
     Beta = 300
   }
@@ -43,24 +42,16 @@ namespace Rhino.PlugIns
   [Flags]
   public enum LicenseCapabilities
   {
-    NoCapabilities = 0,
     CanBePurchased = 1,
     CanBeSpecified = 2,
-    CanBeEvaluated = 4,
-    EvaluationIsExpired = 8,
-    SupportsRhinoAccounts = 16,
-    SupportsStandalone = 32,
-    SupportsZooPerUser = 64,
-    SupportsZooPerCore = 128,
-    SupportsLicenseDiscovery = 256
+    SupportsRhinoAccounts = 16
   }
 
   public enum ValidateResult
   {
     Success = 1,
     ErrorShowMessage = 0,
-    ErrorHideMessage = -1,
-    SuccessButExpired = 2
+    ErrorHideMessage = -1
   }
 
   public class LicenseData
@@ -358,21 +349,10 @@ namespace Rhino.PlugIns
 
   public enum RenderFeature
   {
-    Materials = 0,
-    Environments = 1,
-    Textures = 2,
     PostEffects = 3,
-    Sun = 4,
-    CustomRenderMeshes = 5,
-    Decals = 6,
     GroundPlane = 7,
     SupportsSettingsUI = 8,
-    RenderBlowup = 9,
     RenderWindow = 10,
-    RenderInWindow = 11,
-    RenderViewSource = 12,
-    RenderArcticAnimation = 13,
-    RenderAnimation = 14,
     RenderWindowCrop = 15,
     RenderWindowAutoScale = 16,
     UseSceneEnvironment = 17,

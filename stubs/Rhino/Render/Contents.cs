@@ -13,7 +13,6 @@ namespace Rhino.Render
   {
     public enum StandardChildSlots
     {
-      None = 0,
       Diffuse = 1,
       Transparency = 2,
       Bump = 3,
@@ -75,7 +74,6 @@ namespace Rhino.Render
   {
     public enum TextureGeneration
     {
-      Allow = 0,
       Disallow = 1,
       Skip = 2
     }
@@ -83,11 +81,6 @@ namespace Rhino.Render
     [Flags]
     public enum TextureEvaluatorFlags
     {
-      Normal = 0,
-      DisableFiltering = 1,
-      DisableLocalMapping = 2,
-      DisableAdjustment = 4,
-      DisableProjectionChange = 8
     }
 
     public override RenderContentKind Kind => RenderContentKind.Texture;
@@ -195,12 +188,7 @@ namespace Rhino.Render
   {
     public enum ProjectionModes
     {
-      Mapping = 0,
-      View = 1,
-      Wcs = 2,
-      Emap = 3,
-      WcsBox = 4,
-      Screen = 5
+      Mapping = 0
     }
 
     public SimulatedTexture()
@@ -235,15 +223,7 @@ namespace Rhino.Render
     public enum BackgroundProjections
     {
       Planar = 0,
-      Spherical = 1,
-      Emap = 2,
-      Box = 3,
-      Automatic = 4,
-      LightProbe = 5,
-      CubeMap = 6,
-      VerticalCrossCubeMap = 7,
-      HorizontalCrossCubeMap = 8,
-      Hemispherical = 9
+      Spherical = 1
     }
 
     public SimulatedEnvironment()

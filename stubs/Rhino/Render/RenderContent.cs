@@ -18,14 +18,7 @@ namespace Rhino.Render
     TextureSummary = 1,
     QuickPreview = 2,
     PreviewCache = 4,
-    ProgressivePreview = 8,
-    LocalTextureMapping = 16,
-    GraphDisplay = 32,
-    Adjustment = 128,
-    Fields = 256,
-    ModalEditing = 512,
-    DynamicFields = 1024,
-    NameTypeSection = 2048
+    ProgressivePreview = 8
   }
 
   public enum RenderContentKind
@@ -39,10 +32,7 @@ namespace Rhino.Render
   [Flags]
   public enum ShowContentChooserFlags
   {
-    None = 0,
-    HideNewTab = 1,
-    HideExistingTab = 2,
-    MultipleSelection = 4
+    None = 0
   }
 
   public class RenderContentEventArgs : EventArgs
@@ -112,14 +102,10 @@ namespace Rhino.Render
     public enum ChangeContexts
     {
       UI = 0,
-      Drop = 1,
       Program = 2,
       Ignore = 3,
-      Tree = 4,
-      Undo = 5,
       FieldInit = 6,
-      Serialize = 7,
-      RealTimeUI = 8
+      Serialize = 7
     }
 
     static readonly Dictionary<Guid, Type> g_registered = new Dictionary<Guid, Type>();

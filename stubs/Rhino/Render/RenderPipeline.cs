@@ -35,26 +35,12 @@ namespace Rhino.Render
     [Flags]
     public enum StandardChannels
     {
-      None = 0,
-      Red = 0x1,
-      Green = 0x2,
-      Blue = 0x4,
       Alpha = 0x8,
       RGBA = 0xF,
-      RGB = 0x7,
       DistanceFromCamera = 0x10,
-      NormalX = 0x20,
-      NormalY = 0x40,
-      NormalZ = 0x80,
-      NormalXYZ = 0xE0,
       LuminanceRed = 0x100,
       LuminanceGreen = 0x200,
       LuminanceBlue = 0x400,
-      BackgroundLuminanceRed = 0x800,
-      BackgroundLuminanceGreen = 0x1000,
-      BackgroundLuminanceBlue = 0x2000,
-      MaterialIds = 0x4000,
-      ObjectIds = 0x8000,
       Wireframe = 0x10000
     }
 
@@ -263,14 +249,7 @@ namespace Rhino.Render
       Ok = 0,
       EmptyScene = 1,
       Cancel = 2,
-      NoActiveView = 3,
-      OnPreCreateWindow = 4,
-      NoFrameWndPointer = 5,
-      ErrorCreatingWindow = 6,
-      ErrorStartingRender = 7,
-      EnterModalLoop = 8,
-      ExitRhino = 9,
-      InternalError = 10
+      ErrorStartingRender = 7
     }
 
     readonly RhinoDoc m_doc;

@@ -252,7 +252,6 @@ namespace Rhino.Render
 
   public enum DecalMapping
   {
-    None = -1,
     Planar = 0,
     Cylindrical = 1,
     Spherical = 2,
@@ -261,7 +260,6 @@ namespace Rhino.Render
 
   public enum DecalProjection
   {
-    None = -1,
     Forward = 0,
     Backward = 1,
     Both = 2
@@ -438,10 +436,6 @@ namespace Rhino.Render
 
   public enum PreviewSceneQuality
   {
-    None = 0,
-    RealtimeQuick = 1,
-    Draft = 1,
-    IntermediateProgressive = 2,
     Medium = 2,
     Full = 3
   }
@@ -449,10 +443,7 @@ namespace Rhino.Render
   public enum CreatePreviewReason
   {
     ContentChanged = 0,
-    ViewChanged = 1,
-    RefreshDisplay = 2,
-    UpdateBitmap = 3,
-    Other = 99
+    ViewChanged = 1
   }
 
   public class CreatePreviewEventArgs : EventArgs

@@ -253,25 +253,17 @@ namespace Rhino.UI
 
   public enum ShowMessageDefaultButton
   {
-    Button1 = 0,
-    Button2 = 0x100,
-    Button3 = 0x200
+    Button1 = 0
   }
 
   [Flags]
   public enum ShowMessageOptions
   {
-    None = 0,
-    DefaultDesktopOnly = 0x20000,
-    RightAlign = 0x80000,
-    RtlReading = 0x100000,
-    ServiceNotification = 0x200000
+    None = 0
   }
 
   public enum ShowMessageMode
   {
-    ApplicationModal = 0,
-    SystemModal = 0x1000,
     TaskModal = 0x2000
   }
 
