@@ -48,7 +48,6 @@ namespace Rhino
     public static event EventHandler<DocumentSaveEventArgs> BeginSaveDocument;
     public static event EventHandler<DocumentSaveEventArgs> EndSaveDocument;
     public static event EventHandler<DocumentEventArgs> DocumentPropertiesChanged;
-    public static event EventHandler<DocumentEventArgs> ActiveDocumentChanged;
     public static event EventHandler<RhinoObjectEventArgs> AddRhinoObject;
     public static event EventHandler<RhinoObjectEventArgs> DeleteRhinoObject;
     public static event EventHandler<RhinoObjectEventArgs> UndeleteRhinoObject;
@@ -59,8 +58,6 @@ namespace Rhino
     public static event EventHandler<LightTableEventArgs> LightTableEvent;
     public static event EventHandler<TextureMappingEventArgs> TextureMappingEvent;
     public static event EventHandler<RenderContentTableEventArgs> RenderMaterialsTableEvent;
-    public static event EventHandler<RenderContentTableEventArgs> RenderEnvironmentTableEvent;
-    public static event EventHandler<RenderContentTableEventArgs> RenderTextureTableEvent;
 
     public static RhinoDoc ActiveDoc { get; private set; }
 
@@ -80,10 +77,6 @@ namespace Rhino
       get { return m_modified; }
       set { m_modified = value; }
     }
-
-    public bool IsOpening { get; private set; }
-
-    public bool IsClosing { get; private set; }
 
     public UnitSystem ModelUnitSystem { get; set; } = UnitSystem.Millimeters;
 
@@ -141,7 +134,6 @@ namespace Rhino
       doc.Views.Add("Front", false, new Vector3d(0, 1, 0));
       doc.Views.Add("Right", false, new Vector3d(-1, 0, 0));
       ActiveDoc = doc;
-      ActiveDocumentChanged?.Invoke(null, new DocumentEventArgs(doc));
       return doc;
     }
 
@@ -165,7 +157,6 @@ namespace Rhino
       }
       RhinoDoc doc = Start(System.IO.Path.GetFileName(filePath));
       doc.Path = System.IO.Path.GetFullPath(filePath);
-      doc.IsOpening = true;
       var args = new DocumentOpenEventArgs(doc, doc.Path, false, false);
       BeginOpenDocument?.Invoke(null, args);
       try
@@ -175,13 +166,8 @@ namespace Rhino
       catch (Exception e) when (e is IOException || e is FormatException || e is InvalidCastException)
       {
         RhinoApp.WriteLine("{0} could not be read: {1}", doc.Path, e.Message);
-        doc.IsOpening = false;
         Create(null);
         return null;
-      }
-      finally
-      {
-        doc.IsOpening = false;
       }
       EndOpenDocument?.Invoke(null, args);
       doc.Modified = false;
@@ -193,12 +179,9 @@ namespace Rhino
       var args = new DocumentSaveEventArgs(this, path, options?.WriteSelectedObjectsOnly ?? false);
       BeginSaveDocument?.Invoke(null, args);
       DocumentFile.Write(this, path, options ?? new FileIO.FileWriteOptions());
-      if (options == null || options.UpdateDocumentPath)
-      {
-        Path = System.IO.Path.GetFullPath(path);
-        Name = System.IO.Path.GetFileName(path);
-        Modified = false;
-      }
+      Path = System.IO.Path.GetFullPath(path);
+      Name = System.IO.Path.GetFileName(path);
+      Modified = false;
       EndSaveDocument?.Invoke(null, args);
       return true;
     }
@@ -212,7 +195,6 @@ namespace Rhino
     {
       if (!g_docs.Contains(this))
         return;
-      IsClosing = true;
       CloseDocument?.Invoke(null, new DocumentEventArgs(this));
       Views.Close();
       g_docs.Remove(this);
@@ -236,28 +218,12 @@ namespace Rhino
       return false;
     }
 
+    // A render content of the document was added or changed.
     internal void OnRenderContentChanged(RenderContent content)
     {
       Modified = true;
-      var args = new RenderContentTableEventArgs(this, RenderContentTableEventType.Modified);
-      switch (content)
-      {
-        case RenderMaterial _: RenderMaterialsTableEvent?.Invoke(this, args); break;
-        case RenderEnvironment _: RenderEnvironmentTableEvent?.Invoke(this, args); break;
-        case RenderTexture _: RenderTextureTableEvent?.Invoke(this, args); break;
-      }
-    }
-
-    internal void OnRenderContentTableEvent(RenderContent content, RenderContentTableEventType type)
-    {
-      Modified = true;
-      var args = new RenderContentTableEventArgs(this, type);
-      switch (content)
-      {
-        case RenderMaterial _: RenderMaterialsTableEvent?.Invoke(this, args); break;
-        case RenderEnvironment _: RenderEnvironmentTableEvent?.Invoke(this, args); break;
-        case RenderTexture _: RenderTextureTableEvent?.Invoke(this, args); break;
-      }
+      if (content is RenderMaterial)
+        RenderMaterialsTableEvent?.Invoke(this, new RenderContentTableEventArgs(this));
     }
 
     internal void OnPropertiesChanged()
@@ -292,28 +258,19 @@ namespace Rhino
       public TextureMapping NewMapping { get; }
     }
 
-    public enum RenderContentTableEventType
-    {
-      Added = 0,
-      Modified = 2,
-      MaterialAssignmentChanged = 3
-    }
-
     public class RenderContentTableEventArgs : EventArgs
     {
-      internal RenderContentTableEventArgs(RhinoDoc document, RenderContentTableEventType type)
+      internal RenderContentTableEventArgs(RhinoDoc document)
       {
         Document = document;
-        EventType = type;
       }
 
       public RhinoDoc Document { get; }
-      public RenderContentTableEventType EventType { get; }
     }
 
     public class RenderMaterialAssignmentChangedEventArgs : RenderContentTableEventArgs
     {
-      internal RenderMaterialAssignmentChangedEventArgs(RhinoDoc document, Guid objectId, Guid layerId, Guid newMaterial) : base(document, RenderContentTableEventType.MaterialAssignmentChanged)
+      internal RenderMaterialAssignmentChangedEventArgs(RhinoDoc document, Guid objectId, Guid layerId, Guid newMaterial) : base(document)
       {
         ObjectId = objectId;
         LayerId = layerId;
@@ -381,7 +338,7 @@ namespace Rhino
       content.DocumentOwner = m_doc;
       m_contents.Add(content);
       RenderContent.RaiseContentAdded(content);
-      m_doc.OnRenderContentTableEvent(content, RhinoDoc.RenderContentTableEventType.Added);
+      m_doc.OnRenderContentChanged(content);
       return true;
     }
 

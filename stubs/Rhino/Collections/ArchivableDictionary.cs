@@ -19,18 +19,6 @@ namespace Rhino.Collections
     {
     }
 
-    public ArchivableDictionary(int version) : this(version, string.Empty)
-    {
-    }
-
-    public ArchivableDictionary(int version, string name)
-    {
-      Version = version;
-      Name = name;
-    }
-
-    public int Version { get; set; }
-
     public string Name { get; set; } = string.Empty;
 
     public int Count => m_items.Count;
@@ -147,7 +135,7 @@ namespace Rhino.Collections
       var dict = value as ArchivableDictionary;
       if (dict == null)
         return value;
-      var copy = new ArchivableDictionary(dict.Version, dict.Name);
+      var copy = new ArchivableDictionary { Name = dict.Name };
       copy.ReplaceContentsWith(dict);
       return copy;
     }
@@ -159,7 +147,6 @@ namespace Rhino.Collections
 
     internal void WriteTo(BinaryWriter writer)
     {
-      writer.Write(Version);
       writer.Write(Name ?? string.Empty);
       writer.Write(m_items.Count);
       foreach (var item in m_items)
@@ -171,7 +158,7 @@ namespace Rhino.Collections
 
     internal static ArchivableDictionary ReadFrom(BinaryReader reader)
     {
-      var dict = new ArchivableDictionary(reader.ReadInt32(), reader.ReadString());
+      var dict = new ArchivableDictionary { Name = reader.ReadString() };
       int count = reader.ReadInt32();
       for (int i = 0; i < count; i++)
       {

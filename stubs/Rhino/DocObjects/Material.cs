@@ -21,12 +21,6 @@ namespace Rhino.DocObjects
 
   public class Texture : IDisposable
   {
-    public Texture()
-    {
-      Id = Guid.NewGuid();
-    }
-
-    public Guid Id { get; set; }
     public string FileName { get; set; } = string.Empty;
     public bool Enabled { get; set; } = true;
     public int MappingChannelId { get; set; } = 1;
@@ -53,7 +47,6 @@ namespace Rhino.DocObjects
     Texture m_bitmap;
     Texture m_bump;
     Texture m_transparency;
-    Texture m_environment;
 
     public Material()
     {
@@ -74,11 +67,8 @@ namespace Rhino.DocObjects
     public int MaterialIndex { get; internal set; } = -1;
     public bool IsDeleted { get; internal set; }
     public Guid RenderPlugInId { get; set; }
-    public Guid RenderMaterialInstanceId { get; set; }
     public Color DiffuseColor { get; set; } = Color.FromArgb(255, 255, 255);
     public Color SpecularColor { get; set; } = Color.White;
-    public Color AmbientColor { get; set; } = Color.Black;
-    public Color EmissionColor { get; set; } = Color.Black;
     public Color ReflectionColor { get; set; } = Color.White;
     public Color TransparentColor { get; set; } = Color.White;
     public double Shine { get; set; }
@@ -92,11 +82,8 @@ namespace Rhino.DocObjects
       Id = other.Id;
       Name = other.Name;
       RenderPlugInId = other.RenderPlugInId;
-      RenderMaterialInstanceId = other.RenderMaterialInstanceId;
       DiffuseColor = other.DiffuseColor;
       SpecularColor = other.SpecularColor;
-      AmbientColor = other.AmbientColor;
-      EmissionColor = other.EmissionColor;
       ReflectionColor = other.ReflectionColor;
       TransparentColor = other.TransparentColor;
       Shine = other.Shine;
@@ -107,7 +94,6 @@ namespace Rhino.DocObjects
       m_bitmap = other.m_bitmap?.Duplicate();
       m_bump = other.m_bump?.Duplicate();
       m_transparency = other.m_transparency?.Duplicate();
-      m_environment = other.m_environment?.Duplicate();
       m_user_strings.Clear();
       foreach (var item in other.m_user_strings)
         m_user_strings[item.Key] = item.Value;
@@ -116,12 +102,10 @@ namespace Rhino.DocObjects
     public Texture GetBitmapTexture() => m_bitmap;
     public Texture GetBumpTexture() => m_bump;
     public Texture GetTransparencyTexture() => m_transparency;
-    public Texture GetEnvironmentTexture() => m_environment;
 
     public bool SetBitmapTexture(Texture texture) { m_bitmap = texture; return true; }
     public bool SetBumpTexture(Texture texture) { m_bump = texture; return true; }
     public bool SetTransparencyTexture(Texture texture) { m_transparency = texture; return true; }
-    public bool SetEnvironmentTexture(Texture texture) { m_environment = texture; return true; }
 
     public bool SetUserString(string key, string value)
     {
@@ -163,7 +147,6 @@ namespace Rhino.DocObjects
     public int Index { get; internal set; } = -1;
     public int LayerIndex => Index;
     public bool IsVisible { get; set; } = true;
-    public bool IsLocked { get; set; }
     public bool IsDeleted { get; internal set; }
     public bool IsReference { get; internal set; }
     public Color Color { get; set; } = Color.Black;

@@ -73,7 +73,7 @@ namespace Rhino.DocObjects
     // The render material assigned to the object, by its instance id.
     internal Guid RenderMaterialId { get; set; }
 
-    public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList(this));
+    public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList());
 
     public Decals Decals => m_decals ?? (m_decals = new Decals());
 
@@ -172,11 +172,7 @@ namespace Rhino.DocObjects
     public bool Visible => !IsDeleted && m_attributes.Visible && m_attributes.Mode != ObjectMode.Hidden &&
       (Document == null || m_attributes.LayerIndex < 0 || m_attributes.LayerIndex >= Document.Layers.Count || Document.Layers[m_attributes.LayerIndex].IsVisible);
 
-    public bool IsLocked => m_attributes.Mode == ObjectMode.Locked;
-
     public bool IsNormal => m_attributes.Mode == ObjectMode.Normal;
-
-    public bool IsHidden => m_attributes.Mode == ObjectMode.Hidden;
 
     internal int SelectionState { get; set; }
 
@@ -187,7 +183,7 @@ namespace Rhino.DocObjects
 
     public bool IsSelectable()
     {
-      return !IsDeleted && Visible && !IsLocked;
+      return !IsDeleted && Visible && m_attributes.Mode != ObjectMode.Locked;
     }
 
     public int Select(bool on)
@@ -430,18 +426,14 @@ namespace Rhino.DocObjects
     public bool NormalObjects { get; set; } = true;
     public bool LockedObjects { get; set; } = true;
     public bool HiddenObjects { get; set; }
-    public bool DeletedObjects { get; set; }
     public bool ReferenceObjects { get; set; } = true;
     public bool IncludeLights { get; set; }
     public bool VisibleFilter { get; set; }
     public bool SelectedObjectsFilter { get; set; }
-    public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;
-    public int LayerIndexFilter { get; set; } = -1;
-    public string NameFilter { get; set; }
 
     internal bool Accepts(RhinoObject obj)
     {
-      if (obj.IsDeleted && !DeletedObjects)
+      if (obj.IsDeleted)
         return false;
       if (obj is LightObject && !IncludeLights)
         return false;
@@ -457,12 +449,6 @@ namespace Rhino.DocObjects
       if (VisibleFilter && !obj.Visible)
         return false;
       if (SelectedObjectsFilter && obj.IsSelected(false) == 0)
-        return false;
-      if ((obj.ObjectType & ObjectTypeFilter) == 0 && ObjectTypeFilter != ObjectType.AnyObject)
-        return false;
-      if (LayerIndexFilter >= 0 && obj.Attributes.LayerIndex != LayerIndexFilter)
-        return false;
-      if (!string.IsNullOrEmpty(NameFilter) && obj.Attributes.Name != NameFilter)
         return false;
       return true;
     }

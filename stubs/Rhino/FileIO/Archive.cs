@@ -15,9 +15,6 @@ namespace Rhino.FileIO
   public class FileWriteOptions
   {
     public bool WriteSelectedObjectsOnly { get; set; }
-    public bool WriteUserData { get; set; } = true;
-    public bool IncludeRenderMeshes { get; set; } = true;
-    public bool UpdateDocumentPath { get; set; } = true;
   }
 
   public class FileReadOptions
@@ -231,8 +228,6 @@ namespace Rhino.FileIO
       m_reader = new BinaryReader(stream);
     }
 
-    public bool ReadErrorOccured { get; set; }
-
     T Read<T>(Func<T> read)
     {
       try
@@ -241,7 +236,6 @@ namespace Rhino.FileIO
       }
       catch (EndOfStreamException)
       {
-        ReadErrorOccured = true;
         throw new BinaryArchiveException("Read past the end of the archive");
       }
     }

@@ -59,7 +59,6 @@ namespace Rhino.FileIO
           w.Write(layer.Id.ToByteArray());
           w.Write(layer.Name ?? string.Empty);
           w.Write(layer.IsVisible);
-          w.Write(layer.IsLocked);
           w.Write(layer.Color.ToArgb());
           w.Write(layer.RenderMaterialIndex);
           w.Write(layer.RenderMaterialId.ToByteArray());
@@ -138,7 +137,6 @@ namespace Rhino.FileIO
             Id = new Guid(r.ReadBytes(16)),
             Name = r.ReadString(),
             IsVisible = r.ReadBoolean(),
-            IsLocked = r.ReadBoolean(),
             Color = Color.FromArgb(r.ReadInt32()),
             RenderMaterialIndex = r.ReadInt32(),
             RenderMaterialId = new Guid(r.ReadBytes(16))
@@ -267,9 +265,7 @@ namespace Rhino.FileIO
           ValueArchive.WriteValue(w, light.Length);
           ValueArchive.WriteValue(w, light.Width);
           w.Write(light.SpotAngleRadians);
-          w.Write(light.HotSpot);
           w.Write(light.Intensity);
-          w.Write(light.ShadowIntensity);
           break;
       }
       obj.Geometry.UserData.WriteTo(w);
@@ -363,9 +359,7 @@ namespace Rhino.FileIO
             Length = (Vector3d)ValueArchive.ReadValue(r),
             Width = (Vector3d)ValueArchive.ReadValue(r),
             SpotAngleRadians = r.ReadDouble(),
-            HotSpot = r.ReadDouble(),
-            Intensity = r.ReadDouble(),
-            ShadowIntensity = r.ReadDouble()
+            Intensity = r.ReadDouble()
           };
           break;
         default:
@@ -438,15 +432,14 @@ namespace Rhino.FileIO
       w.Write(m.Id.ToByteArray());
       w.Write(m.Name ?? string.Empty);
       w.Write(m.RenderPlugInId.ToByteArray());
-      w.Write(m.RenderMaterialInstanceId.ToByteArray());
-      foreach (Color c in new[] { m.DiffuseColor, m.SpecularColor, m.AmbientColor, m.EmissionColor, m.ReflectionColor, m.TransparentColor })
+      foreach (Color c in new[] { m.DiffuseColor, m.SpecularColor, m.ReflectionColor, m.TransparentColor })
         w.Write(c.ToArgb());
       w.Write(m.Shine);
       w.Write(m.Transparency);
       w.Write(m.Reflectivity);
       w.Write(m.IndexOfRefraction);
       w.Write(m.FresnelReflections);
-      foreach (Texture t in new[] { m.GetBitmapTexture(), m.GetBumpTexture(), m.GetTransparencyTexture(), m.GetEnvironmentTexture() })
+      foreach (Texture t in new[] { m.GetBitmapTexture(), m.GetBumpTexture(), m.GetTransparencyTexture() })
       {
         w.Write(t != null);
         if (t == null)
@@ -491,11 +484,8 @@ namespace Rhino.FileIO
         Id = new Guid(r.ReadBytes(16)),
         Name = r.ReadString(),
         RenderPlugInId = new Guid(r.ReadBytes(16)),
-        RenderMaterialInstanceId = new Guid(r.ReadBytes(16)),
         DiffuseColor = Color.FromArgb(r.ReadInt32()),
         SpecularColor = Color.FromArgb(r.ReadInt32()),
-        AmbientColor = Color.FromArgb(r.ReadInt32()),
-        EmissionColor = Color.FromArgb(r.ReadInt32()),
         ReflectionColor = Color.FromArgb(r.ReadInt32()),
         TransparentColor = Color.FromArgb(r.ReadInt32()),
         Shine = r.ReadDouble(),
@@ -504,8 +494,8 @@ namespace Rhino.FileIO
         IndexOfRefraction = r.ReadDouble(),
         FresnelReflections = r.ReadBoolean()
       };
-      var textures = new Texture[4];
-      for (int i = 0; i < 4; i++)
+      var textures = new Texture[3];
+      for (int i = 0; i < 3; i++)
         if (r.ReadBoolean())
           textures[i] = new Texture
           {
@@ -522,7 +512,6 @@ namespace Rhino.FileIO
       m.SetBitmapTexture(textures[0]);
       m.SetBumpTexture(textures[1]);
       m.SetTransparencyTexture(textures[2]);
-      m.SetEnvironmentTexture(textures[3]);
       foreach (var s in ReadStrings(r))
         m.SetUserString(s.Key, s.Value);
       return m;
@@ -559,8 +548,6 @@ namespace Rhino.FileIO
     {
       w.Write(g.Enabled);
       w.Write(g.Altitude);
-      w.Write(g.AutoAltitude);
-      w.Write(g.ShowUnderside);
       w.Write(g.MaterialInstanceId.ToByteArray());
       ValueArchive.WriteValue(w, g.TextureOffset);
       ValueArchive.WriteValue(w, g.TextureSize);
@@ -571,8 +558,6 @@ namespace Rhino.FileIO
     {
       g.Enabled = r.ReadBoolean();
       g.Altitude = r.ReadDouble();
-      g.AutoAltitude = r.ReadBoolean();
-      g.ShowUnderside = r.ReadBoolean();
       g.MaterialInstanceId = new Guid(r.ReadBytes(16));
       g.TextureOffset = (Vector2d)ValueArchive.ReadValue(r);
       g.TextureSize = (Vector2d)ValueArchive.ReadValue(r);

@@ -17,7 +17,7 @@ namespace Rhino.Geometry
     [NonSerialized]
     Dictionary<string, string> m_user_strings;
 
-    public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList(this));
+    public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList());
 
     internal Dictionary<string, string> UserStrings => m_user_strings ?? (m_user_strings = new Dictionary<string, string>());
 
@@ -227,9 +227,7 @@ namespace Rhino.Geometry
     public Vector3d Length { get; set; }
     public Vector3d Width { get; set; }
     public double SpotAngleRadians { get; set; }
-    public double HotSpot { get; set; } = 0.5;
     public double Intensity { get; set; }
-    public double ShadowIntensity { get; set; } = 1.0;
 
     // A light's power: 1 intensity stands for 100 watts; one watt gives 683 lumens.
     public double PowerWatts

@@ -42,7 +42,6 @@ namespace Rhino.Render
       if (simulation == null)
         simulation = new Material();
       simulation.Name = Name;
-      simulation.RenderMaterialInstanceId = Id;
       Color4f color;
       if (Fields.TryGetValue("color", out color) || Fields.TryGetValue("diffuse", out color))
         simulation.DiffuseColor = color.AsSystemColor();

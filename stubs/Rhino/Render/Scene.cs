@@ -121,8 +121,6 @@ namespace Rhino.Render
     readonly RhinoDoc m_doc;
     bool m_enabled;
     double m_altitude;
-    bool m_auto_altitude;
-    bool m_show_underside;
     Guid m_material;
     Vector2d m_offset;
     Vector2d m_size = new Vector2d(1, 1);
@@ -146,8 +144,6 @@ namespace Rhino.Render
 
     public bool Enabled { get { return m_enabled; } set { Set(ref m_enabled, value); } }
     public double Altitude { get { return m_altitude; } set { Set(ref m_altitude, value); } }
-    public bool AutoAltitude { get { return m_auto_altitude; } set { Set(ref m_auto_altitude, value); } }
-    public bool ShowUnderside { get { return m_show_underside; } set { Set(ref m_show_underside, value); } }
     public Guid MaterialInstanceId { get { return m_material; } set { Set(ref m_material, value); } }
     public Vector2d TextureOffset { get { return m_offset; } set { Set(ref m_offset, value); } }
     public Vector2d TextureSize { get { return m_size; } set { Set(ref m_size, value); } }
@@ -179,8 +175,6 @@ namespace Rhino.Render
       BackgroundStyle = source.BackgroundStyle;
       BackgroundColorTop = source.BackgroundColorTop;
       BackgroundColorBottom = source.BackgroundColorBottom;
-      AmbientLight = source.AmbientLight;
-      TransparentBackground = source.TransparentBackground;
     }
 
     public Size ImageSize { get; set; } = new Size(640, 480);
@@ -190,8 +184,6 @@ namespace Rhino.Render
     public BackgroundStyle BackgroundStyle { get; set; } = BackgroundStyle.SolidColor;
     public Color BackgroundColorTop { get; set; } = Color.White;
     public Color BackgroundColorBottom { get; set; } = Color.White;
-    public Color AmbientLight { get; set; } = Color.Black;
-    public bool TransparentBackground { get; set; }
 
     public void Dispose()
     {
@@ -207,8 +199,6 @@ namespace Rhino.Render
       w.Write((int)BackgroundStyle);
       w.Write(BackgroundColorTop.ToArgb());
       w.Write(BackgroundColorBottom.ToArgb());
-      w.Write(AmbientLight.ToArgb());
-      w.Write(TransparentBackground);
     }
 
     internal static RenderSettings ReadFrom(BinaryReader r)
@@ -221,9 +211,7 @@ namespace Rhino.Render
         UseHiddenLights = r.ReadBoolean(),
         BackgroundStyle = (BackgroundStyle)r.ReadInt32(),
         BackgroundColorTop = Color.FromArgb(r.ReadInt32()),
-        BackgroundColorBottom = Color.FromArgb(r.ReadInt32()),
-        AmbientLight = Color.FromArgb(r.ReadInt32()),
-        TransparentBackground = r.ReadBoolean()
+        BackgroundColorBottom = Color.FromArgb(r.ReadInt32())
       };
     }
   }

@@ -36,9 +36,6 @@ namespace Rhino.DocObjects.Custom
 
     public virtual bool ShouldWrite => false;
 
-    // The attributes or geometry holding this data.
-    public object Parent { get; internal set; }
-
     protected virtual void OnDuplicate(UserData source)
     {
     }
@@ -115,12 +112,10 @@ namespace Rhino.DocObjects.Custom
 
   public class UserDataList : IEnumerable<UserData>
   {
-    readonly object m_parent;
     readonly List<UserData> m_items = new List<UserData>();
 
-    internal UserDataList(object parent)
+    internal UserDataList()
     {
-      m_parent = parent;
     }
 
     public bool Add(UserData userdata)
@@ -129,22 +124,13 @@ namespace Rhino.DocObjects.Custom
         return false;
       if (m_items.Any(u => u.GetType() == userdata.GetType()))
         return false;
-      userdata.Parent = m_parent;
       m_items.Add(userdata);
       return true;
     }
 
     public bool Remove(UserData userdata)
     {
-      if (!m_items.Remove(userdata))
-        return false;
-      userdata.Parent = null;
-      return true;
-    }
-
-    public void Purge()
-    {
-      m_items.Clear();
+      return m_items.Remove(userdata);
     }
 
     public UserData Find(Type userdataType)
