@@ -26,16 +26,9 @@ namespace Rhino.FileIO
     public bool InsertMode { get; set; }
   }
 
+  // An image file type a renderer writes (the host asks for none: the render window saves its own).
   public class FileType
   {
-    public FileType(string extension, string description)
-    {
-      Extension = extension;
-      Description = description;
-    }
-
-    public string Extension { get; }
-    public string Description { get; }
   }
 
   public class BinaryArchiveException : IOException

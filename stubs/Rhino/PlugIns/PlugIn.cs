@@ -72,11 +72,6 @@ namespace Rhino.PlugIns
 
   public class LicenseLeaseChangedEventArgs : EventArgs
   {
-    public LicenseLeaseChangedEventArgs(LicenseLease lease)
-    {
-      Lease = lease;
-    }
-
     public LicenseLease Lease { get; }
   }
 
@@ -173,11 +168,6 @@ namespace Rhino.PlugIns
     public static PlugIn Find(Guid pluginId)
     {
       return g_plugins.FirstOrDefault(p => p.Id == pluginId);
-    }
-
-    public static PlugIn Find(Assembly pluginAssembly)
-    {
-      return g_plugins.FirstOrDefault(p => p.Assembly == pluginAssembly);
     }
 
     // Installed plug-ins are those loaded once from a file in this session.
@@ -415,7 +405,7 @@ namespace Rhino.PlugIns
 
     protected virtual List<FileType> SupportedOutputTypes()
     {
-      return new List<FileType> { new FileType("png", "PNG image"), new FileType("jpg", "JPEG image"), new FileType("bmp", "Bitmap image"), new FileType("tif", "TIFF image") };
+      return new List<FileType>();
     }
 
     protected virtual void CreatePreview(CreatePreviewEventArgs args)

@@ -19,8 +19,6 @@ namespace Rhino.Render
       Environment = 4
     }
 
-    public override RenderContentKind Kind => RenderContentKind.Material;
-
     // The size of the preview geometry, in model units.
     public double DefaultPreviewSize { get; set; } = 1.0;
 
@@ -57,8 +55,6 @@ namespace Rhino.Render
 
   public abstract class RenderEnvironment : RenderContent
   {
-    public override RenderContentKind Kind => RenderContentKind.Environment;
-
     public virtual void SimulateEnvironment(ref SimulatedEnvironment simulation, bool isForDataOnly)
     {
       if (simulation == null)
@@ -82,8 +78,6 @@ namespace Rhino.Render
     {
     }
 
-    public override RenderContentKind Kind => RenderContentKind.Texture;
-
     public virtual TextureEvaluator CreateEvaluator(TextureEvaluatorFlags evaluatorFlags)
     {
       return null;
@@ -104,8 +98,8 @@ namespace Rhino.Render
       if (texture != null)
       {
         bitmap.Fields.Set("filename", texture.Filename ?? string.Empty);
-        bitmap.Fields.Set("repeat", texture.Repeat);
-        bitmap.Fields.Set("offset", texture.Offset);
+        bitmap.Fields.SetValue("repeat", texture.Repeat);
+        bitmap.Fields.SetValue("offset", texture.Offset);
         bitmap.Fields.Set("rotation", texture.Rotation);
       }
       return bitmap;
@@ -118,10 +112,10 @@ namespace Rhino.Render
   {
     public BitmapTexture()
     {
-      Fields.Add("filename", string.Empty);
-      Fields.Add("repeat", new Vector2d(1, 1));
-      Fields.Add("offset", new Vector2d(0, 0));
-      Fields.Add("rotation", 0.0);
+      Fields.SetValue("filename", string.Empty);
+      Fields.SetValue("repeat", new Vector2d(1, 1));
+      Fields.SetValue("offset", new Vector2d(0, 0));
+      Fields.SetValue("rotation", 0.0);
     }
 
     public override string TypeName => "Bitmap Texture";
@@ -166,10 +160,7 @@ namespace Rhino.Render
   {
     protected TextureEvaluator(RenderTexture.TextureEvaluatorFlags evaluatorFlags)
     {
-      EvaluatorFlags = evaluatorFlags;
     }
-
-    public RenderTexture.TextureEvaluatorFlags EvaluatorFlags { get; }
 
     public abstract Color4f GetColor(Point3d uvw, Vector3d duvwdx, Vector3d duvwdy);
 

@@ -132,7 +132,7 @@ namespace Rhino.Render.Fields
 
     Field AddField(string key, object value, string prompt)
     {
-      if (ContainsField(key))
+      if (GetField(key) != null)
         throw new InvalidOperationException("Duplicate field key " + key);
       Field field = Field.Create(key, prompt, value);
       field.Owner = m_owner;
@@ -140,26 +140,16 @@ namespace Rhino.Render.Fields
       return field;
     }
 
-    internal Field AddValue(string key, object value) => AddField(key, value, key);
     public BoolField Add(string key, bool value, string prompt) => (BoolField)AddField(key, value, prompt);
     public IntField Add(string key, int value, string prompt) => (IntField)AddField(key, value, prompt);
     public FloatField Add(string key, float value) => Add(key, value, key);
     public FloatField Add(string key, float value, string prompt) => (FloatField)AddField(key, value, prompt);
-    public DoubleField Add(string key, double value) => Add(key, value, key);
     public DoubleField Add(string key, double value, string prompt) => (DoubleField)AddField(key, value, prompt);
-    public StringField Add(string key, string value) => Add(key, value, key);
     public StringField Add(string key, string value, string prompt) => (StringField)AddField(key, value ?? string.Empty, prompt);
     public Color4fField Add(string key, Color4f value, string prompt) => (Color4fField)AddField(key, value, prompt);
     public Color4fField Add(string key, Color value, string prompt) => (Color4fField)AddField(key, new Color4f(value), prompt);
-    public Vector2dField Add(string key, Vector2d value) => Add(key, value, key);
-    public Vector2dField Add(string key, Vector2d value, string prompt) => (Vector2dField)AddField(key, value, prompt);
     public Vector3dField Add(string key, Vector3d value, string prompt) => (Vector3dField)AddField(key, value, prompt);
     public Point2dField Add(string key, Point2d value, string prompt) => (Point2dField)AddField(key, value, prompt);
-    public bool ContainsField(string fieldName)
-    {
-      return GetField(fieldName) != null;
-    }
-
     public Field GetField(string fieldName)
     {
       foreach (var field in m_fields)
@@ -169,7 +159,7 @@ namespace Rhino.Render.Fields
     }
 
     // Sets the value of a field, converted to the field's type; a field that is not there yet is added.
-    void SetValue(string key, object value)
+    internal void SetValue(string key, object value)
     {
       Field field = GetField(key);
       if (field == null)
@@ -185,7 +175,6 @@ namespace Rhino.Render.Fields
     public void Set(string key, string value) => SetValue(key, value ?? string.Empty);
     public void Set(string key, Color4f value) => SetValue(key, value);
     public void Set(string key, Color value) => SetValue(key, new Color4f(value));
-    public void Set(string key, Vector2d value) => SetValue(key, value);
     public void Set(string key, Vector3d value) => SetValue(key, value);
     public void Set(string key, Point2d value) => SetValue(key, value);
     public void Set(string key, Point3d value) => SetValue(key, value);

@@ -146,17 +146,11 @@ namespace Rhino.Render
       }
     }
 
-    public string Notes { get; set; }
-
-    public string Tags { get; set; }
-
     public bool IsLocked { get; set; }
 
     public Guid RenderPlugInId { get; internal set; }
 
     public RenderContentStyles Style { get; private set; }
-
-    public virtual RenderContentKind Kind => RenderContentKind.None;
 
     public RhinoDoc Document => TopLevelParent.DocumentOwner;
 
@@ -287,33 +281,6 @@ namespace Rhino.Render
       ContentAdded?.Invoke(content, new RenderContentEventArgs(content, ChangeContexts.Program));
     }
 
-    // A copy with the same type, field values and children, and a new id.
-    public RenderContent MakeCopy()
-    {
-      RenderContent copy = NewContentOfType(TypeId);
-      if (copy == null)
-        return null;
-      copy.CopyFrom(this);
-      return copy;
-    }
-
-    internal void CopyFrom(RenderContent source)
-    {
-      m_name = source.m_name;
-      Notes = source.Notes;
-      Tags = source.Tags;
-      foreach (Field field in source.Fields)
-      {
-        Field mine = Fields.GetField(field.Name);
-        if (mine == null)
-          Fields.AddValue(field.Name, field.ValueAsObject());
-        else
-          mine.SetValue(FieldDictionary.ConvertTo(field.ValueAsObject(), mine.ValueAsObject().GetType()));
-      }
-      foreach (RenderContent child in source.m_children)
-        SetChild(child.MakeCopy(), child.ChildSlotName);
-    }
-
     public virtual void Dispose()
     {
     }
@@ -395,11 +362,7 @@ namespace Rhino.Render
 
     public static bool AddPersistentRenderContent(RenderContent renderContent)
     {
-      return AddPersistentRenderContent(RhinoDoc.ActiveDoc, renderContent);
-    }
-
-    public static bool AddPersistentRenderContent(RhinoDoc document, RenderContent renderContent)
-    {
+      RhinoDoc document = RhinoDoc.ActiveDoc;
       return document != null && document.AddRenderContent(renderContent);
     }
 
@@ -414,11 +377,6 @@ namespace Rhino.Render
     {
       foreach (RenderContent child in children)
         SetChild(child, child.ChildSlotName);
-    }
-
-    internal void SetSlot(string childSlotName)
-    {
-      ChildSlotName = childSlotName;
     }
 
     internal void SetNameQuietly(string name)
@@ -466,13 +424,7 @@ namespace Rhino.Render
       {
         string fieldName = reader.ReadString();
         object value = FileIO.ValueArchive.ReadValue(reader);
-        if (content == null)
-          continue;
-        Field field = content.Fields.GetField(fieldName);
-        if (field == null)
-          content.Fields.AddValue(fieldName, value);
-        else
-          field.SetValue(FieldDictionary.ConvertTo(value, field.ValueAsObject().GetType()));
+        content?.Fields.SetValue(fieldName, value);
       }
       int childCount = reader.ReadInt32();
       var children = new List<RenderContent>();
@@ -486,7 +438,7 @@ namespace Rhino.Render
         return null;
       content.Id = id;
       content.SetNameQuietly(name);
-      content.SetSlot(slot);
+      content.ChildSlotName = slot;
       content.RenderPlugInId = plugin;
       content.ReadChildren(children);
       return content;

@@ -14,16 +14,9 @@ using Rhino.PlugIns;
 
 namespace Rhino.Render
 {
+  // A decal property, as a renderer lists them (this host asks for none).
   public class NamedValue
   {
-    public NamedValue(string name, object value)
-    {
-      Name = name;
-      Value = value;
-    }
-
-    public string Name { get; set; }
-    public object Value { get; set; }
   }
 
   public class RenderEndEventArgs : EventArgs
@@ -127,7 +120,7 @@ namespace Rhino.Render
       return true;
     }
 
-    // The wireframe of the document's objects seen from the viewport, drawn into its own channel.
+    // A channel for the wireframe of the document's objects; the host draws no wireframe into it.
     public bool AddWireframeChannel(RhinoDoc doc, ViewportInfo viewport, Size size, Rectangle region)
     {
       AddChannel(StandardChannels.Wireframe);
@@ -267,13 +260,10 @@ namespace Rhino.Render
       m_plugin = plugin as RenderPlugIn;
       m_size = sizeRendering;
       m_channels = channels;
-      Caption = caption;
       RenderSessionId = Guid.NewGuid();
     }
 
     public Guid RenderSessionId { get; }
-
-    public string Caption { get; }
 
     protected abstract bool OnRenderBegin();
 
@@ -391,11 +381,8 @@ namespace Rhino.Render
   // is created, so none is found for a session.
   public class RenderTabs
   {
-    readonly List<Type> m_types = new List<Type>();
-
     public void RegisterTab(PlugIn plugin, Type tabType, string caption, Icon icon)
     {
-      m_types.Add(tabType);
     }
 
     public static object FromRenderSessionId(PlugIn plugIn, Type tabType, Guid renderSessionId)

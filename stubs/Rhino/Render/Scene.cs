@@ -16,14 +16,12 @@ namespace Rhino.Render
 {
   public class RenderPropertyChangedEvent : EventArgs
   {
-    public RenderPropertyChangedEvent(RhinoDoc document, int context)
+    public RenderPropertyChangedEvent(RhinoDoc document)
     {
       Document = document;
-      Context = context;
     }
 
     public RhinoDoc Document { get; }
-    public int Context { get; }
   }
 
   // The document's sun: a direction from a place and time, or from angles set by hand.
@@ -111,7 +109,7 @@ namespace Rhino.Render
 
     internal override void OnChanged(RenderContent.ChangeContexts context)
     {
-      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc, (int)context));
+      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc));
       m_doc?.OnPropertiesChanged();
     }
   }
@@ -138,7 +136,7 @@ namespace Rhino.Render
       if (Equals(field, value))
         return;
       field = value;
-      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc, 0));
+      Changed?.Invoke(this, new RenderPropertyChangedEvent(m_doc));
       m_doc?.OnPropertiesChanged();
     }
 
@@ -379,17 +377,13 @@ namespace Rhino.Render
 
     public abstract bool BuildCustomMeshes(ViewportInfo vp, RhinoDoc rhinoDoc, RenderPrimitiveList objMeshes, Guid requestingPlugIn, DisplayPipelineAttributes attrs);
 
-    public Guid PlugInId { get; private set; }
-
     public static void RegisterProviders(Assembly assembly, Guid pluginId)
     {
       foreach (Type type in Runtime.HostUtils.ClassesOf(assembly, typeof(CustomRenderMeshProvider), true))
       {
         if (g_providers.Any(p => p.GetType() == type))
           continue;
-        var provider = (CustomRenderMeshProvider)Activator.CreateInstance(type);
-        provider.PlugInId = pluginId;
-        g_providers.Add(provider);
+        g_providers.Add((CustomRenderMeshProvider)Activator.CreateInstance(type));
       }
     }
 
@@ -466,7 +460,6 @@ namespace Rhino.Render
     }
 
     public RenderContent PreviewContent { get; }
-    public Guid ContentTypeId => PreviewContent?.TypeId ?? Guid.Empty;
     public Size PreviewImageSize { get; }
     public PreviewSceneQuality Quality { get; }
     public CreatePreviewReason Reason { get; }
@@ -483,15 +476,11 @@ namespace Rhino.Render
     protected RenderContentSerializer(string fileExtension, RenderContentKind contentKind, bool canRead, bool canWrite)
     {
       FileExtension = fileExtension;
-      ContentKind = contentKind;
       CanRead = canRead;
-      CanWrite = canWrite;
     }
 
     public string FileExtension { get; }
-    public RenderContentKind ContentKind { get; }
     public bool CanRead { get; }
-    public bool CanWrite { get; }
 
     public abstract string EnglishDescription { get; }
 
@@ -531,11 +520,6 @@ namespace Rhino.Render
 
   public class ImageFileEventArgs : EventArgs
   {
-    public ImageFileEventArgs(string fileName)
-    {
-      FileName = fileName;
-    }
-
     public string FileName { get; }
   }
 
