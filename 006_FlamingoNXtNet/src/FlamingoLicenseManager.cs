@@ -128,8 +128,8 @@ namespace FlamingoNXtNet
         }
 
         /// <summary>
-        /// True only for the installation types excused from check-in and check-out; none of them
-        /// is among TallaVel's key types, so it is false.
+        /// True only for the installation types listed below, which are then excused from check-in
+        /// and check-out.
         /// </summary>
         public bool DuplicateLicenseOkay()
         {
@@ -138,8 +138,14 @@ namespace FlamingoNXtNet
                 MMirozoCdKey3.InstallationType iType = new MMirozoCdKey3.InstallationType();
                 if (Key.GetInstallationTypeNumber(ref iType))
                 {
-                    // The types excused here (NFRNet, EducationNonCollege, NonCommercialAcademic,
-                    // StudentLabNet) have no counterpart in TallaVel's key, so none is excused.
+                    switch (iType)
+                    {
+                        case MMirozoCdKey3.InstallationType.NFRNet:
+                        case MMirozoCdKey3.InstallationType.EducationNonCollege:
+                        case MMirozoCdKey3.InstallationType.NonCommercialAcademic:
+                        case MMirozoCdKey3.InstallationType.StudentLabNet:
+                            return true;
+                    }
                 }
             }
             return false;
@@ -491,10 +497,14 @@ namespace FlamingoNXtNet
                 MirozoLicense.m_key.GetInstallationTypeNumber(ref eInstallType);
                 switch (eInstallType)
                 {
-                    // NFRNet, EducationNonCollege, NonCommercialAcademic, StudentLabNet,
-                    // StudentKitNet and EducationInternetSchool have no counterpart in TallaVel's key.
                     case MMirozoCdKey3.InstallationType.installation_Beta:
+                    case MMirozoCdKey3.InstallationType.NFRNet:
                     case MMirozoCdKey3.InstallationType.installation_Educational:
+                    case MMirozoCdKey3.InstallationType.EducationNonCollege:
+                    case MMirozoCdKey3.InstallationType.NonCommercialAcademic:
+                    case MMirozoCdKey3.InstallationType.StudentLabNet:
+                    case MMirozoCdKey3.InstallationType.StudentKitNet:
+                    case MMirozoCdKey3.InstallationType.EducationInternetSchool:
                         return false;
                 }
             }
@@ -530,7 +540,7 @@ namespace FlamingoNXtNet
 
         /// <summary>
         /// Accepts only Flamingo product keys with a version of exactly 3.0, and rejects the
-        /// educational installation type. Every
+        /// EducationOnly, EducationNonCollege and NonCommercialAcademic installation types. Every
         /// getter must succeed for the key to be accepted.
         /// </summary>
         private bool IsValidFlamingo3Key(MMirozoCdKey3 key)
@@ -546,11 +556,10 @@ namespace FlamingoNXtNet
                 key.GetInstallationTypeNumber(ref type) &&
                 (MMirozoCdKey3.Product.product_Flamingo == product) &&
                 (3.0 == version) &&
-                (MMirozoCdKey3.InstallationType.installation_Educational != type))
+                (MMirozoCdKey3.InstallationType.installation_Educational != type) &&
+                (MMirozoCdKey3.InstallationType.EducationNonCollege != type))
             {
-                // EducationNonCollege and NonCommercialAcademic, refused here too, have no
-                // counterpart in TallaVel's key.
-                return true;
+                return (type != MMirozoCdKey3.InstallationType.NonCommercialAcademic);
             }
             return false;
         }

@@ -32,6 +32,10 @@ namespace Rhino
             /// </summary>
             public enum InstallationType
             {
+                /// <summary>
+                /// Types the older plug-in (006) names that this key does not hold: past Count, so no key has them.
+                /// </summary>
+                NFRNet = 16, EducationNonCollege, NonCommercialAcademic, StudentLabNet, StudentKitNet, EducationInternetSchool,
                 installation_Count = 15,
                 /// <summary>
                 /// Unlimited OEM installs for an OEM partner in Japan
