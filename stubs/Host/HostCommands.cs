@@ -285,7 +285,7 @@ namespace Host
         {
           pages.Add(Tuple.Create(page.EnglishPageTitle, (Func<object>)(() =>
           {
-            var args = new ObjectPropertiesPageEventArgs(page, doc, doc.Objects.GetSelectedObjects(true, false).ToArray());
+            var args = new ObjectPropertiesPageEventArgs(doc, doc.Objects.GetSelectedObjects(true, false).ToArray());
             if (!page.ShouldDisplay(args))
               return null;
             page.UpdatePage(args);

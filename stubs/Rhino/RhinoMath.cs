@@ -6,7 +6,6 @@ namespace Rhino
   public enum UnitSystem
   {
     None = 0,
-    Microns = 1,
     Millimeters = 2,
     Centimeters = 3,
     Meters = 4,
@@ -21,7 +20,6 @@ namespace Rhino
     public const double UnsetValue = -1.23432101234321e+308;
     public const float UnsetSingle = -1.234321e+38f;
     public const double SqrtEpsilon = 1.490116119384765625e-8;
-    public const double ZeroTolerance = 1.0e-12;
     public const double HalfPI = Math.PI / 2;
 
     public static double ToRadians(double degrees)
@@ -43,7 +41,6 @@ namespace Rhino
     {
       switch (units)
       {
-        case UnitSystem.Microns: return 1.0e-6;
         case UnitSystem.Millimeters: return 0.001;
         case UnitSystem.Centimeters: return 0.01;
         case UnitSystem.Kilometers: return 1000.0;

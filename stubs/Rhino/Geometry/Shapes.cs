@@ -94,10 +94,6 @@ namespace Rhino.Geometry
       Radius = radius;
     }
 
-    public Circle(Point3d center, double radius) : this(new Plane(center, Vector3d.XAxis, Vector3d.YAxis), radius)
-    {
-    }
-
     public static Circle Unset => new Circle(new Plane(Point3d.Unset, Vector3d.XAxis, Vector3d.YAxis), RhinoMath.UnsetValue);
 
     public Plane Plane { get; set; }

@@ -189,10 +189,6 @@ namespace Rhino.Input.Custom
     {
     }
 
-    public OptionInteger(int initialValue) : this(initialValue, int.MinValue, int.MaxValue)
-    {
-    }
-
     public int CurrentValue { get; set; }
     public int LowerLimit { get; }
     public int UpperLimit { get; }
@@ -426,16 +422,6 @@ namespace Rhino.Input.Custom
     public Point3d CurrentPoint { get; }
   }
 
-  public class GetPointMouseEventArgs : EventArgs
-  {
-    internal GetPointMouseEventArgs(Point3d point)
-    {
-      Point = point;
-    }
-
-    public Point3d Point { get; }
-  }
-
   // A point typed as x,y,z; with a constraint plane it is moved onto the plane.
   public class GetPoint : GetBaseClass
   {
@@ -465,9 +451,6 @@ namespace Rhino.Input.Custom
       return plane.IsValid;
     }
 
-    public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
-    public event EventHandler<GetPointMouseEventArgs> MouseMove;
-
     public GetResult Get()
     {
       return ReadAnswer();
@@ -478,14 +461,9 @@ namespace Rhino.Input.Custom
       return m_point;
     }
 
+    // The host draws while the user moves the mouse; typed points need no drawing.
     protected virtual void OnDynamicDraw(GetPointDrawEventArgs e)
     {
-      DynamicDraw?.Invoke(this, e);
-    }
-
-    protected virtual void OnMouseMove(GetPointMouseEventArgs e)
-    {
-      MouseMove?.Invoke(this, e);
     }
 
     protected override GetResult Parse(string text)
@@ -496,7 +474,6 @@ namespace Rhino.Input.Custom
       if (m_constraint.HasValue)
         point = m_constraint.Value.ClosestPoint(point);
       m_point = point;
-      OnMouseMove(new GetPointMouseEventArgs(point));
       return GetResult.Point;
     }
   }

@@ -78,7 +78,6 @@ namespace Rhino.UI.Controls
     public WpfCollapsibleSectionHost(FrameworkElement element, INotifyPropertyChanged notify) : base(element, notify)
     {
       m_view_model = new CollapsibleSectionViewModel();
-      m_view_model.DataChanged += (s, e) => DataChanged?.Invoke(this, e);
       Id = Guid.NewGuid();
     }
 

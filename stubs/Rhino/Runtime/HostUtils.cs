@@ -55,14 +55,8 @@ namespace Rhino.Runtime
 
     public static void ExceptionReport(Exception ex)
     {
-      ExceptionReport(null, ex);
-    }
-
-    public static void ExceptionReport(string source, Exception ex)
-    {
-      if (ex == null)
-        return;
-      RhinoApp.WriteLine("{0}{1}", string.IsNullOrEmpty(source) ? string.Empty : source + ": ", ex);
+      if (ex != null)
+        RhinoApp.WriteLine(ex.ToString());
     }
   }
 }
@@ -99,10 +93,6 @@ namespace Rhino.Collections
   public class Point3dList : List<Point3d>
   {
     public Point3dList()
-    {
-    }
-
-    public Point3dList(IEnumerable<Point3d> points) : base(points)
     {
     }
   }

@@ -11,11 +11,7 @@ namespace Rhino.UI.Controls
 {
   public interface ICollapsibleSection
   {
-    LocalizeStringPair Caption { get; }
-
     bool Hidden { get; }
-
-    int SectionHeight { get; }
 
     bool Shown { get; set; }
 
@@ -31,12 +27,6 @@ namespace Rhino.UI.Controls
 
     public class EventArgs : System.EventArgs
     {
-      public EventArgs(Guid providerId)
-      {
-        ProviderId = providerId;
-      }
-
-      public Guid ProviderId { get; }
     }
   }
 
@@ -46,8 +36,6 @@ namespace Rhino.UI.Controls
     RenderContentCollection m_selection = new RenderContentCollection(new RenderContent[0]);
 
     public event PropertyChangedEventHandler PropertyChanged;
-
-    public event EventHandler<DataSource.EventArgs> DataChanged;
 
     public object GetData(Guid providerId, bool forWrite, bool fromUi)
     {
@@ -112,25 +100,13 @@ namespace Rhino.Render.ChangeQueue
 
 namespace Rhino.Render.UI
 {
-  // A section of the content editor that a render content added.
+  // A section of the content editor that a render content added (the host has no content editor
+  // here, so it hands none to a content).
   public class UserInterfaceSection : Rhino.UI.Controls.ICollapsibleSection
   {
-    public UserInterfaceSection(Guid id, RenderContent content, Rhino.UI.LocalizeStringPair caption)
-    {
-      Id = id;
-      Content = content;
-      Caption = caption;
-    }
-
     public Guid Id { get; }
 
-    public RenderContent Content { get; }
-
-    public Rhino.UI.LocalizeStringPair Caption { get; }
-
     public bool Hidden => !Shown;
-
-    public int SectionHeight => 0;
 
     public bool Shown { get; set; } = true;
   }

@@ -35,8 +35,6 @@ namespace Rhino.UI
 
     static readonly Dictionary<Guid, PanelInfo> g_panels = new Dictionary<Guid, PanelInfo>();
 
-    public static event EventHandler<ShowPanelEventArgs> Show;
-
     public static void RegisterPanel(PlugIn plugin, Type panelType, string caption, Icon icon)
     {
       g_panels[panelType.GUID] = new PanelInfo { Type = panelType, Caption = caption, PlugIn = plugin };
@@ -102,7 +100,6 @@ namespace Rhino.UI
         info.Instance = instance;
       }
       info.Window.Show();
-      Show?.Invoke(null, new ShowPanelEventArgs(panelId, RhinoDoc.ActiveDoc?.RuntimeSerialNumber ?? 0, true));
       return panelId;
     }
 
@@ -112,7 +109,6 @@ namespace Rhino.UI
       if (!g_panels.TryGetValue(panelId, out info) || info.Window == null)
         return;
       info.Window.Hide();
-      Show?.Invoke(null, new ShowPanelEventArgs(panelId, RhinoDoc.ActiveDoc?.RuntimeSerialNumber ?? 0, false));
     }
 
     public static void ClosePanel(Type panelType)
@@ -130,20 +126,6 @@ namespace Rhino.UI
     {
       return GetPanel(panelId, 0);
     }
-  }
-
-  public class ShowPanelEventArgs : EventArgs
-  {
-    public ShowPanelEventArgs(Guid panelId, uint documentSerialNumber, bool show)
-    {
-      PanelId = panelId;
-      DocumentSerialNumber = documentSerialNumber;
-      Show = show;
-    }
-
-    public Guid PanelId { get; }
-    public uint DocumentSerialNumber { get; }
-    public bool Show { get; }
   }
 
   // A page of the host's options or document properties dialog.
@@ -181,14 +163,12 @@ namespace Rhino.UI
 
   public class ObjectPropertiesPageEventArgs : EventArgs
   {
-    public ObjectPropertiesPageEventArgs(ObjectPropertiesPage page, RhinoDoc document, RhinoObject[] objects)
+    public ObjectPropertiesPageEventArgs(RhinoDoc document, RhinoObject[] objects)
     {
-      Page = page;
       Document = document;
       Objects = objects;
     }
 
-    public ObjectPropertiesPage Page { get; }
     public RhinoDoc Document { get; }
     public RhinoObject[] Objects { get; }
     public int ObjectCount => Objects.Length;
@@ -216,7 +196,7 @@ namespace Rhino.UI
       if (doc == null || callbackAction == null)
         return;
       var objects = doc.Objects.GetSelectedObjects(true, false).ToArray();
-      callbackAction(new ObjectPropertiesPageEventArgs(null, doc, objects));
+      callbackAction(new ObjectPropertiesPageEventArgs(doc, objects));
     }
   }
 
@@ -350,28 +330,16 @@ namespace Rhino.UI
   {
     public delegate void UpdateMenuItemEventHandler(object sender, RuiUpdateUi cmdui);
 
-    static readonly List<Tuple<Guid, Guid, Guid, UpdateMenuItemEventHandler>> g_items = new List<Tuple<Guid, Guid, Guid, UpdateMenuItemEventHandler>>();
-
-    RuiUpdateUi(Guid fileId, Guid menuId, Guid itemId)
-    {
-      FileId = fileId;
-      MenuId = menuId;
-      MenuItemId = itemId;
-    }
-
-    public Guid FileId { get; }
     public Guid MenuId { get; }
     public Guid MenuItemId { get; }
     public bool Enabled { get; set; } = true;
     public bool Checked { get; set; }
     public string Text { get; set; }
 
+    // The host here has no menus to keep up to date, so the callback is never called.
     public static bool RegisterMenuItem(Guid fileId, Guid menuId, Guid menuItemId, UpdateMenuItemEventHandler callBack)
     {
-      if (callBack == null)
-        return false;
-      g_items.Add(Tuple.Create(fileId, menuId, menuItemId, callBack));
-      return true;
+      return callBack != null;
     }
   }
 
