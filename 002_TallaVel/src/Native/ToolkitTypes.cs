@@ -104,12 +104,12 @@ public unsafe struct CArDocSettings
   public float m_fColorBleed;
   public int m_iMaxPass;
   public float m_fSkylightSaturation;
-  // Per background (kWhich: visible, reflected, refracted, lighting); three colours each (bottom, middle, top).
+  // Per background (kWhich: visible, reflected, refracted, lighting); three colours and three gradient angles each (bottom, middle, top).
   public fixed int m_iBackgroundType[4];
   public fixed float m_fBgMultiplier[4];
   public fixed int m_iBackgroundColorType[4];
   public fixed float m_fBackgroundColor[48];
-  public fixed float m_fGradientAngle[8];
+  public fixed float m_fGradientAngle[12];
   public fixed int m_bUseBackgroundImage[4];
   public fixed int m_iBackgroundProjection[4];
   public fixed float m_fBgImageAngle[8];

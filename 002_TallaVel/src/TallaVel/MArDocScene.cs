@@ -411,15 +411,15 @@ namespace TallaVel
 
     public unsafe float GetGradientAngle(int Index, int iWhich)
     {
-      return InRange(2 * iWhich + Index, 8) ? m_cptr->m_Settings.m_fGradientAngle[2 * iWhich + Index] : default(float);
+      return InRange(3 * iWhich + Index, 12) ? m_cptr->m_Settings.m_fGradientAngle[3 * iWhich + Index] : default(float);
     }
 
     public unsafe void SetGradientAngle(float value, int Index, int iWhich)
     {
       CArDoc* ptr = Mutable("SetGradientAngle");
-      if (InRange(2 * iWhich + Index, 8))
+      if (InRange(3 * iWhich + Index, 12))
       {
-        ptr->m_Settings.m_fGradientAngle[2 * iWhich + Index] = value;
+        ptr->m_Settings.m_fGradientAngle[3 * iWhich + Index] = value;
       }
     }
 
