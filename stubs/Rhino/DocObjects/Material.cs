@@ -43,7 +43,7 @@ namespace Rhino.DocObjects
 
   public class Material : IDisposable
   {
-    readonly Dictionary<string, string> m_user_strings = new Dictionary<string, string>();
+    UserStringList m_user_strings = new UserStringList();
     Texture m_bitmap;
     Texture m_bump;
     Texture m_transparency;
@@ -94,9 +94,7 @@ namespace Rhino.DocObjects
       m_bitmap = other.m_bitmap?.Duplicate();
       m_bump = other.m_bump?.Duplicate();
       m_transparency = other.m_transparency?.Duplicate();
-      m_user_strings.Clear();
-      foreach (var item in other.m_user_strings)
-        m_user_strings[item.Key] = item.Value;
+      m_user_strings = new UserStringList(other.m_user_strings);
     }
 
     public Texture GetBitmapTexture() => m_bitmap;
@@ -107,20 +105,9 @@ namespace Rhino.DocObjects
     public bool SetBumpTexture(Texture texture) { m_bump = texture; return true; }
     public bool SetTransparencyTexture(Texture texture) { m_transparency = texture; return true; }
 
-    public bool SetUserString(string key, string value)
-    {
-      if (value == null)
-        m_user_strings.Remove(key);
-      else
-        m_user_strings[key] = value;
-      return true;
-    }
+    public bool SetUserString(string key, string value) => m_user_strings.Set(key, value);
 
-    public string GetUserString(string key)
-    {
-      string value;
-      return m_user_strings.TryGetValue(key, out value) ? value : null;
-    }
+    public string GetUserString(string key) => m_user_strings.Get(key);
 
     internal IEnumerable<KeyValuePair<string, string>> UserStrings => m_user_strings;
 

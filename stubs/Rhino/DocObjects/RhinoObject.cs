@@ -50,9 +50,38 @@ namespace Rhino.DocObjects
     Locked = 2
   }
 
+  // Texts kept under keys by attributes, geometry and materials; setting null removes the key.
+  class UserStringList : Dictionary<string, string>
+  {
+    internal UserStringList()
+    {
+    }
+
+    internal UserStringList(UserStringList other) : base(other)
+    {
+    }
+
+    internal bool Set(string key, string value)
+    {
+      if (string.IsNullOrEmpty(key))
+        return false;
+      if (value == null)
+        Remove(key);
+      else
+        this[key] = value;
+      return true;
+    }
+
+    internal string Get(string key)
+    {
+      string value;
+      return TryGetValue(key, out value) ? value : null;
+    }
+  }
+
   public class ObjectAttributes
   {
-    Dictionary<string, string> m_user_strings = new Dictionary<string, string>();
+    UserStringList m_user_strings = new UserStringList();
     UserDataList m_user_data;
     Decals m_decals;
 
@@ -77,22 +106,9 @@ namespace Rhino.DocObjects
 
     public Decals Decals => m_decals ?? (m_decals = new Decals());
 
-    public bool SetUserString(string key, string value)
-    {
-      if (string.IsNullOrEmpty(key))
-        return false;
-      if (value == null)
-        m_user_strings.Remove(key);
-      else
-        m_user_strings[key] = value;
-      return true;
-    }
+    public bool SetUserString(string key, string value) => m_user_strings.Set(key, value);
 
-    public string GetUserString(string key)
-    {
-      string value;
-      return m_user_strings.TryGetValue(key, out value) ? value : null;
-    }
+    public string GetUserString(string key) => m_user_strings.Get(key);
 
     internal IEnumerable<KeyValuePair<string, string>> UserStrings => m_user_strings;
 
@@ -114,12 +130,10 @@ namespace Rhino.DocObjects
       var copy = (ObjectAttributes)MemberwiseClone();
       copy.m_user_data = null;
       copy.m_decals = null;
-      copy.m_user_strings = new Dictionary<string, string>();
+      copy.m_user_strings = new UserStringList(m_user_strings);
       UserData.CopyTo(copy.UserData);
       foreach (var decal in Decals)
         copy.Decals.Add(decal);
-      foreach (var item in m_user_strings)
-        copy.m_user_strings[item.Key] = item.Value;
       return copy;
     }
   }

@@ -15,28 +15,15 @@ namespace Rhino.Geometry
     UserDataList m_user_data;
 
     [NonSerialized]
-    Dictionary<string, string> m_user_strings;
+    UserStringList m_user_strings;
 
     public UserDataList UserData => m_user_data ?? (m_user_data = new UserDataList());
 
-    internal Dictionary<string, string> UserStrings => m_user_strings ?? (m_user_strings = new Dictionary<string, string>());
+    internal UserStringList UserStrings => m_user_strings ?? (m_user_strings = new UserStringList());
 
-    public bool SetUserString(string key, string value)
-    {
-      if (string.IsNullOrEmpty(key))
-        return false;
-      if (value == null)
-        UserStrings.Remove(key);
-      else
-        UserStrings[key] = value;
-      return true;
-    }
+    public bool SetUserString(string key, string value) => UserStrings.Set(key, value);
 
-    public string GetUserString(string key)
-    {
-      string value;
-      return UserStrings.TryGetValue(key, out value) ? value : null;
-    }
+    public string GetUserString(string key) => UserStrings.Get(key);
 
     public virtual bool IsValid => true;
 
@@ -60,8 +47,7 @@ namespace Rhino.Geometry
     protected void CopyUserDataTo(GeometryBase copy)
     {
       UserData.CopyTo(copy.UserData);
-      foreach (var item in UserStrings)
-        copy.UserStrings[item.Key] = item.Value;
+      copy.m_user_strings = new UserStringList(UserStrings);
     }
 
     public void Dispose()

@@ -82,7 +82,7 @@ namespace Rhino.Geometry
     {
       BoundingBox box = BoundingBox.Empty;
       foreach (var v in Vertices)
-        box.Union(new Point3d(v));
+        box.Union(v);
       return box;
     }
 
@@ -123,8 +123,8 @@ namespace Rhino.Geometry
       var tcs = new List<Point3d>(Vertices.Count);
       for (int i = 0; i < Vertices.Count; i++)
       {
-        Point3d p = new Point3d(Vertices[i]);
-        Vector3d n = i < Normals.Count ? new Vector3d(Normals[i]) : Vector3d.ZAxis;
+        Point3d p = Vertices[i];
+        Vector3d n = i < Normals.Count ? Normals[i] : Vector3d.ZAxis;
         tcs.Add(mapping.Evaluate(xform * p, n));
       }
       m_cached_tcs[mapping.Id] = new CachedTextureCoordinates(mapping.Id, tcs);

@@ -21,10 +21,6 @@ namespace Rhino.Geometry
     {
     }
 
-    public Point3d(Point3f point) : this(point.X, point.Y, point.Z)
-    {
-    }
-
     public Point3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z)
     {
     }
@@ -161,10 +157,6 @@ namespace Rhino.Geometry
     }
 
     public Vector3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z)
-    {
-    }
-
-    public Vector3d(Vector3f vector) : this(vector.X, vector.Y, vector.Z)
     {
     }
 
@@ -307,8 +299,8 @@ namespace Rhino.Geometry
 
     public bool PerpendicularTo(Vector3f other)
     {
-      var v = new Vector3d(this);
-      if (!v.PerpendicularTo(new Vector3d(other)))
+      Vector3d v = this;
+      if (!v.PerpendicularTo(other))
         return false;
       this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
       return true;
@@ -316,8 +308,8 @@ namespace Rhino.Geometry
 
     public bool Rotate(double angleRadians, Vector3f rotationAxis)
     {
-      var v = new Vector3d(this);
-      if (!v.Rotate(angleRadians, new Vector3d(rotationAxis)))
+      Vector3d v = this;
+      if (!v.Rotate(angleRadians, rotationAxis))
         return false;
       this = new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
       return true;
