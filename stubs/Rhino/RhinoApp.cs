@@ -44,11 +44,6 @@ namespace Rhino
       CommandOutput.Flush();
     }
 
-    public static void WriteLine()
-    {
-      WriteLine(string.Empty);
-    }
-
     public static void WriteLine(string message)
     {
       CommandOutput.WriteLine(message);
@@ -162,7 +157,7 @@ namespace Rhino
       string line = CommandInput.ReadLine();
       if (line == null)
       {
-        WriteLine();
+        WriteLine(string.Empty);
         return null;
       }
       line = line.Trim();

@@ -244,17 +244,13 @@ namespace Rhino
 
     public class TextureMappingEventArgs : EventArgs
     {
-      internal TextureMappingEventArgs(RhinoDoc document, RhinoObject obj, int channel, TextureMapping mapping)
+      internal TextureMappingEventArgs(RhinoDoc document, TextureMapping mapping)
       {
         Document = document;
-        Object = obj;
-        Channel = channel;
         NewMapping = mapping;
       }
 
       public RhinoDoc Document { get; }
-      public RhinoObject Object { get; }
-      public int Channel { get; }
       public TextureMapping NewMapping { get; }
     }
 

@@ -34,12 +34,10 @@ namespace Rhino.Commands
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class CommandStyleAttribute : Attribute
   {
+    // The host example runs every command alike, whatever its style.
     public CommandStyleAttribute(Style styles)
     {
-      Styles = styles;
     }
-
-    public Style Styles { get; }
   }
 
   public abstract class Command

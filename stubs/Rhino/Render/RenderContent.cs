@@ -23,10 +23,7 @@ namespace Rhino.Render
 
   public enum RenderContentKind
   {
-    None = 0,
-    Material = 1,
-    Environment = 2,
-    Texture = 4
+    Material = 1
   }
 
   [Flags]
@@ -49,12 +46,9 @@ namespace Rhino.Render
 
   public class RenderContentFieldChangedEventArgs : RenderContentEventArgs
   {
-    public RenderContentFieldChangedEventArgs(RenderContent content, string fieldName, RenderContent.ChangeContexts context) : base(content, context)
+    public RenderContentFieldChangedEventArgs(RenderContent content, RenderContent.ChangeContexts context) : base(content, context)
     {
-      FieldName = fieldName;
     }
-
-    public string FieldName { get; }
   }
 
   // What a document's content and the sun have in common: changes are bracketed and reported once.
@@ -265,7 +259,7 @@ namespace Rhino.Render
 
     internal void OnFieldChanged(Field field)
     {
-      ContentFieldChanged?.Invoke(this, new RenderContentFieldChangedEventArgs(this, field.Name, ChangeContexts.Program));
+      ContentFieldChanged?.Invoke(this, new RenderContentFieldChangedEventArgs(this, ChangeContexts.Program));
       NotifyChanged();
     }
 

@@ -53,14 +53,9 @@ namespace Rhino.UI
       return g_panels.Where(p => p.Value.Window != null && p.Value.Window.Visible).Select(p => p.Key).ToArray();
     }
 
-    public static bool IsPanelVisible(Guid panelId)
-    {
-      return GetOpenPanelIds().Contains(panelId);
-    }
-
     public static Guid PanelDockBar(Guid panelId)
     {
-      return IsPanelVisible(panelId) ? panelId : Guid.Empty;
+      return GetOpenPanelIds().Contains(panelId) ? panelId : Guid.Empty;
     }
 
     public static void OpenPanel(Guid panelId)

@@ -158,7 +158,7 @@ namespace Rhino.DocObjects.Tables
         return -1;
       obj.SetTextureMapping(channel, mapping, Geometry.Transform.Identity);
       m_doc.Modified = true;
-      RhinoDoc.OnTextureMappingEvent(new RhinoDoc.TextureMappingEventArgs(m_doc, obj, channel, mapping));
+      RhinoDoc.OnTextureMappingEvent(new RhinoDoc.TextureMappingEventArgs(m_doc, mapping));
       return channel;
     }
 
