@@ -5,13 +5,13 @@ using Xunit;
 
 namespace Flamingo.Tests.Host
 {
-  // The host example as a person runs it: typed commands on standard input.
+  // The start as a person runs it: the host example loads the plug-in, then runs typed commands.
   public class HostTests
   {
     static string RunHost(string commands)
     {
       string bin = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
-      var info = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Host.exe") + "\" \"" + Path.Combine(bin, "NoSuchPlugIn.dll") + "\"")
+      var info = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Host.exe") + "\"")
       {
         UseShellExecute = false,
         RedirectStandardInput = true,
@@ -30,12 +30,13 @@ namespace Flamingo.Tests.Host
     }
 
     [Fact]
-    public void SavesAndReopensADocumentWithAnObjectAndNamesAnUnknownCommand()
+    public void LoadsThePlugInSavesAndReopensADocumentWithAnObjectAndNamesAnUnknownCommand()
     {
       string file = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N") + ".3dm");
       try
       {
         string output = RunHost("Box 0,0,0 2,3,4\nSave " + file + "\nNew\nOpen " + file + "\nFrobnicate\nExit\n");
+        Assert.Contains("Loaded plug-in Flamingo nXt", output);
         Assert.Contains("Opened " + file + ": 1 objects, 0 lights.", output);
         Assert.Contains("Unknown command: Frobnicate", output);
       }
