@@ -85,11 +85,15 @@ namespace Flamingo.Tests.Common
     public void RenderModelRendersTheHostDocument()
     {
       var doc = RhinoDoc.Create(null);
-      doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(10, 10, 10)), 1, 1, 1));
-      doc.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(0, 0, 20) });
+      doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(100, 100, 0), new Point3d(110, 110, 10)), 1, 1, 1));
+      doc.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(100, 100, 20) });
       var model = new RenderModel(FlamingoDoc.FromRhinoDoc(doc));
 
-      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, new ViewportInfo(doc.Views.ActiveView.ActiveViewport), Rectangle.Empty, FlamingoIds.PlugIn));
+      // A view of its own that frames the box to about three quarters of the height; the active
+      // view looks at the origin, far from the box.
+      var viewport = new ViewportInfo { CameraLocation = new Point3d(105, 85, 25) };
+      viewport.SetCameraTarget(new Point3d(105, 105, 5));
+      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, viewport, Rectangle.Empty, FlamingoIds.PlugIn));
       Assert.Equal(1, model.FlamingoDoc.NumberOfLights);
       var view = model.FlamingoView;
       view.Resolution = new Size(64, 48);
@@ -100,11 +104,15 @@ namespace Flamingo.Tests.Common
 
       using (var bitmap = view.ToBitmap(false))
       {
-        var lit = 0;
+        int lit = 0, covered = 0;
         for (var y = 0; y < bitmap.Height; y++)
           for (var x = 0; x < bitmap.Width; x++)
+          {
             lit += bitmap.GetPixel(x, y).GetBrightness() > 0.5f ? 1 : 0;
+            covered += bitmap.GetPixel(x, y).GetBrightness() > 0f ? 1 : 0;
+          }
         Assert.True(lit > 0);
+        Assert.True(covered > bitmap.Width * bitmap.Height / 4, covered + " pixels show the box");
       }
     }
 

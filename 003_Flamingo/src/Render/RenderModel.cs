@@ -229,9 +229,9 @@ namespace Flamingo.Render
             }
           }
           
-          // A given view is copied in any case. Without the viewport-size flag, the view and size
+          // A given view is copied in any case. Without the specified-view flag, the view and size
           // are recomputed from the document or the active view.
-          if (viewToRender != null && RenderModelFlags.UseViewportSize == (flags & RenderModelFlags.UseViewportSize))
+          if (viewToRender != null && RenderModelFlags.UseSpecifiedView == (flags & RenderModelFlags.UseSpecifiedView))
           {
             ViewportToRender = viewToRender;
           }
