@@ -61,7 +61,7 @@ namespace Flamingo.Tests.Plugin
       Assert.Equal(37, commandTypes.Length);
       foreach (var type in commandTypes)
       {
-        Command registered = Command.RegisteredCommands.FirstOrDefault(c => c.GetType() == type);
+        Command registered = plugin.GetCommands().FirstOrDefault(c => c.GetType() == type);
         Assert.NotNull(registered);
         Assert.Same(registered, Command.Find(registered.EnglishName));
       }
@@ -134,7 +134,7 @@ namespace Flamingo.Tests.Plugin
       try
       {
         Assert.Contains(id, Panels.GetOpenPanelIds());
-        var panel = Panels.GetPanel(id) as Control;
+        var panel = Panels.GetPanel(id, 0) as Control;
         Assert.NotNull(panel);
         Application.DoEvents();
         var tabs = panel.Controls.Find("tabControl1", true).OfType<TabControl>().Single();

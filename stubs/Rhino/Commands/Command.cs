@@ -75,8 +75,6 @@ namespace Rhino.Commands
       return g_running.Select(c => c.Id).ToArray();
     }
 
-    internal static IEnumerable<Command> RegisteredCommands => g_commands.ToArray();
-
     // Registers one command; a second command with the same English name is refused.
     internal static bool Register(Command command, PlugIn plugIn)
     {

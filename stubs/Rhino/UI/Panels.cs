@@ -116,11 +116,6 @@ namespace Rhino.UI
       PanelInfo info;
       return g_panels.TryGetValue(panelId, out info) && info.Window != null && !info.Window.IsDisposed ? info.Instance : null;
     }
-
-    public static object GetPanel(Guid panelId)
-    {
-      return GetPanel(panelId, 0);
-    }
   }
 
   // A page of the host's options or document properties dialog.
