@@ -11,6 +11,12 @@ namespace MIROZO.OpenNURBS
   {
     protected List<T> m_a = new List<T>();
 
+    public T this[int i]
+    {
+      get { return m_a[i]; }
+      set { m_a[i] = value; }
+    }
+
     public int Count()
     {
       return m_a.Count;
@@ -88,11 +94,6 @@ namespace MIROZO.OpenNURBS
 
   public class IOn3dPointArray : OnArray<On3dPoint>
   {
-    public On3dPoint this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
   }
 
   public class ArrayOn3dPoint : IOn3dPointArray
@@ -148,12 +149,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOn2fPoint : OnArray<On2fPoint>
   {
-    public On2fPoint this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
     public void Append(float x, float y)
     {
       m_a.Add(new On2fPoint(x, y));
@@ -176,12 +171,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOn3fPoint : OnArray<On3fPoint>
   {
-    public On3fPoint this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
     public void Append(IOn3dPoint p)
     {
       m_a.Add(new On3fPoint(p));
@@ -206,12 +195,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOn3fVector : OnArray<On3fVector>
   {
-    public On3fVector this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
     public void Append(IOn3dVector v)
     {
       m_a.Add(new On3fVector(v));
@@ -242,12 +225,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOnMeshFace : OnArray<OnMeshFace>
   {
-    public OnMeshFace this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
     public void AppendTriangle(int a, int b, int c)
     {
       AppendQuad(a, b, c, c);

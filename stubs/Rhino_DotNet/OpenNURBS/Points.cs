@@ -97,7 +97,8 @@ namespace MIROZO.OpenNURBS
     }
   }
 
-  public class IOn3dPoint
+  /// <summary>The coordinates IOn3dPoint and IOn3dVector share (the stand-in's common part of the two).</summary>
+  public abstract class On3dCoordinates
   {
     private double m_x, m_y, m_z;
 
@@ -121,7 +122,7 @@ namespace MIROZO.OpenNURBS
     }
 
     /// <summary>Orders by x, then y, then z: -1, 0 or 1.</summary>
-    public int CompareTo(IOn3dPoint other)
+    public int CompareTo(On3dCoordinates other)
     {
       int c = x.CompareTo(other.x);
       if (0 == c)
@@ -137,6 +138,21 @@ namespace MIROZO.OpenNURBS
       set { if (0 == i) x = value; else if (1 == i) y = value; else z = value; }
     }
 
+    public void Set(double x_, double y_, double z_)
+    {
+      x = x_;
+      y = y_;
+      z = z_;
+    }
+
+    public override string ToString()
+    {
+      return string.Format("{0},{1},{2}", x, y, z);
+    }
+  }
+
+  public class IOn3dPoint : On3dCoordinates
+  {
     public bool IsValid()
     {
       return OnUtil.ON_IsValid(x) && OnUtil.ON_IsValid(y) && OnUtil.ON_IsValid(z);
@@ -146,13 +162,6 @@ namespace MIROZO.OpenNURBS
     {
       double dx = p.x - x, dy = p.y - y, dz = p.z - z;
       return Math.Sqrt(dx * dx + dy * dy + dz * dz);
-    }
-
-    public void Set(double x_, double y_, double z_)
-    {
-      x = x_;
-      y = y_;
-      z = z_;
     }
 
     public void Set(IOn3dPoint p)
@@ -190,11 +199,6 @@ namespace MIROZO.OpenNURBS
     {
       return new On3dPoint(a.x * d, a.y * d, a.z * d);
     }
-
-    public override string ToString()
-    {
-      return string.Format("{0},{1},{2}", x, y, z);
-    }
   }
 
   public class On3dPoint : IOn3dPoint
@@ -229,46 +233,8 @@ namespace MIROZO.OpenNURBS
     }
   }
 
-  public class IOn3dVector
+  public class IOn3dVector : On3dCoordinates
   {
-    private double m_x, m_y, m_z;
-
-    /// <summary>The coordinates (properties: the host's other API reads them by reflection).</summary>
-    public double x
-    {
-      get { return m_x; }
-      set { m_x = value; }
-    }
-
-    public double y
-    {
-      get { return m_y; }
-      set { m_y = value; }
-    }
-
-    public double z
-    {
-      get { return m_z; }
-      set { m_z = value; }
-    }
-
-    /// <summary>Orders by x, then y, then z: -1, 0 or 1.</summary>
-    public int CompareTo(IOn3dVector other)
-    {
-      int c = x.CompareTo(other.x);
-      if (0 == c)
-        c = y.CompareTo(other.y);
-      if (0 == c)
-        c = z.CompareTo(other.z);
-      return Math.Sign(c);
-    }
-
-    public double this[int i]
-    {
-      get { return 0 == i ? x : 1 == i ? y : z; }
-      set { if (0 == i) x = value; else if (1 == i) y = value; else z = value; }
-    }
-
     public double Length()
     {
       return Math.Sqrt(x * x + y * y + z * z);
@@ -304,11 +270,6 @@ namespace MIROZO.OpenNURBS
     {
       return OnUtil.ON_DotProduct(a, b);
     }
-
-    public override string ToString()
-    {
-      return string.Format("{0},{1},{2}", x, y, z);
-    }
   }
 
   public class On3dVector : IOn3dVector
@@ -335,13 +296,6 @@ namespace MIROZO.OpenNURBS
     public On3dVector(On3fVector v)
     {
       Set(v.x, v.y, v.z);
-    }
-
-    public void Set(double x_, double y_, double z_)
-    {
-      x = x_;
-      y = y_;
-      z = z_;
     }
 
     public bool Unitize()

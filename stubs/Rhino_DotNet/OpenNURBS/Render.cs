@@ -399,12 +399,6 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOnTexture : OnArray<OnTexture>
   {
-    public OnTexture this[int i]
-    {
-      get { return m_a[i]; }
-      set { m_a[i] = value; }
-    }
-
     public void Append(IOnTexture texture)
     {
       m_a.Add(new OnTexture(texture));
@@ -604,18 +598,10 @@ namespace MIROZO.OpenNURBS
 
   public class ArrayOnMappingChannel : OnArray<IOnMappingChannel>
   {
-    public IOnMappingChannel this[int i]
-    {
-      get { return m_a[i]; }
-    }
   }
 
   public class ArrayOnMappingRef : OnArray<IOnMappingRef>
   {
-    public IOnMappingRef this[int i]
-    {
-      get { return m_a[i]; }
-    }
   }
 
   public class IOnObjectRenderingAttributes
