@@ -193,8 +193,9 @@ namespace Flamingo.Tests.Old
       MRhinoUiDockBar bar = MRhinoDockBarManager.FindDockBar(FlamingoNXtDockBar.ID());
       if (null == bar)
         return null;
-      var result = new System.Collections.Generic.List<string> { bar.GetType().FullName, bar.Control().GetType().FullName };
-      result.AddRange(bar.Control().Controls.OfType<TabControl>().SelectMany(t => t.TabPages.Cast<TabPage>()).Select(p => p.Text));
+      Control control = CFlamingoNXtNetApp.ControlPanel;
+      var result = new System.Collections.Generic.List<string> { bar.GetType().FullName, control.GetType().FullName };
+      result.AddRange(control.Controls.OfType<TabControl>().SelectMany(t => t.TabPages.Cast<TabPage>()).Select(p => p.Text));
       var thrown = new System.Collections.Generic.List<string>();
       System.Threading.ThreadExceptionEventHandler handler = (o, e) => thrown.Add(e.Exception.ToString());
       Application.ThreadException += handler;
@@ -203,13 +204,13 @@ namespace Flamingo.Tests.Old
         bar.Show(true);
         Application.DoEvents();
         // Each page in turn, as a click on its tab shows it.
-        foreach (TabControl tabs in bar.Control().Controls.OfType<TabControl>())
+        foreach (TabControl tabs in control.Controls.OfType<TabControl>())
           for (int i = 0; i < tabs.TabCount; i++)
           {
             tabs.SelectedIndex = i;
             Application.DoEvents();
           }
-        result.Add(bar.IsVisible().ToString());
+        result.Add(control.Visible.ToString());
         bar.Show(false);
       }
       finally
@@ -223,7 +224,7 @@ namespace Flamingo.Tests.Old
     /// <summary>The names in the dock bar's material browser.</summary>
     public string[] DockBarMaterialNames()
     {
-      var browser = (ListView)((FlamingoNXtDockBarUserControl)MRhinoDockBarManager.FindDockBar(FlamingoNXtDockBar.ID()).Control()).MaterialBrowser;
+      var browser = (ListView)CFlamingoNXtNetApp.ControlPanel.MaterialBrowser;
       return browser.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
     }
 

@@ -44,19 +44,9 @@ namespace MIROZO.UI
       return m_id;
     }
 
-    public Control Control()
-    {
-      return m_control;
-    }
-
     public void SetInitialSizeFloating(Size size)
     {
       m_floating_size = size;
-    }
-
-    public bool IsVisible()
-    {
-      return null != m_window && m_window.Visible;
     }
 
     /// <summary>Shows the bar's control in its own window, or hides that window.</summary>
