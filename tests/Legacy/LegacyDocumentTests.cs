@@ -63,7 +63,7 @@ namespace Flamingo.Tests.Legacy
       var object_data = new CFlamingoNXtObjectUserData { Glow = true, Thin = true, DontShadow = true };
       var attributes = new ObjectAttributes();
       attributes.SetUserString(object_data.UserStringKey(), object_data.XMLString());
-      Guid point_id = doc.Objects.AddPoint(new Point3d(4, 5, 6), attributes);
+      Guid point_id = doc.Objects.Add(new Point(new Point3d(4, 5, 6)), attributes);
       var mapping = new CFlamingoNXtMappingOnUserData { MappingType = 2, Origin = new Point3d(1, 0, 0), Scale = new ArNxt3fVector(2, 3, 4) };
       Assert.True(FlamingoNXtCommonUserData<CFlamingoNXtMappingOnUserData>.AttachAttributeUserData(doc.Objects.Find(point_id), mapping));
 
@@ -111,7 +111,7 @@ namespace Flamingo.Tests.Legacy
       var host_material = new Material { Name = "Host name", RenderPlugInId = Util.FlamingoNXt().FlamingoNxtId };
       host_material.SetUserString(CFlamingoNXtArMaterials.MaterialDataUserStringId, used.ToString());
       var attributes = new ObjectAttributes { MaterialSource = ObjectMaterialSource.MaterialFromObject, MaterialIndex = doc.Materials.Add(host_material) };
-      doc.Objects.Find(doc.Objects.AddPoint(new Point3d(0, 0, 0), attributes)).Select(true);
+      doc.Objects.Find(doc.Objects.Add(new Point(new Point3d(0, 0, 0)), attributes)).Select(true);
       doc.Objects.AddPoint(new Point3d(1, 0, 0));
 
       string file = TempFile();
@@ -142,7 +142,7 @@ namespace Flamingo.Tests.Legacy
       // </ArLight> and </flArLight> is cut out before the string is read again.
       var attributes = new ObjectAttributes();
       attributes.SetUserString(light_data.UserStringKey(), light_data.XMLString().Replace("</ArLight></flArLight>", "</ArLight><Mesh </flArLight>"));
-      RhinoObject fixture = doc.Objects.Find(doc.Objects.AddPoint(new Point3d(0, 0, 0), attributes));
+      RhinoObject fixture = doc.Objects.Find(doc.Objects.Add(new Point(new Point3d(0, 0, 0)), attributes));
 
       CFlamingoNXtLightUserData read = Util.GetLightUserData(fixture);
       Assert.Equal("Lamp", read.FlamingoNXtArLight.Name);

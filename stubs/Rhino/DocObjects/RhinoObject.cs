@@ -371,15 +371,13 @@ namespace Rhino.DocObjects
   {
     readonly List<RhinoObject> m_objects = new List<RhinoObject>();
 
-    internal InstanceDefinition(string name, IEnumerable<RhinoObject> objects)
+    internal InstanceDefinition(IEnumerable<RhinoObject> objects)
     {
       Id = Guid.NewGuid();
-      Name = name;
       m_objects.AddRange(objects);
     }
 
     public Guid Id { get; }
-    public string Name { get; set; }
     public bool IsDeleted { get; internal set; }
     public RhinoObject[] GetObjects()
     {

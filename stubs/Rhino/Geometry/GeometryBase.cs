@@ -25,8 +25,6 @@ namespace Rhino.Geometry
 
     public string GetUserString(string key) => UserStrings.Get(key);
 
-    public virtual bool IsValid => true;
-
     public abstract GeometryBase Duplicate();
 
     public abstract BoundingBox GetBoundingBox(bool accurate);

@@ -76,8 +76,6 @@ namespace Rhino.Geometry
     public MeshFaceNormalList FaceNormals { get; } = new MeshFaceNormalList();
     public MeshTextureCoordinateList TextureCoordinates { get; } = new MeshTextureCoordinateList();
 
-    public override bool IsValid => Vertices.Count > 0 && Faces.Count > 0;
-
     public override BoundingBox GetBoundingBox(bool accurate)
     {
       BoundingBox box = BoundingBox.Empty;

@@ -331,11 +331,6 @@ namespace Rhino.Render
       return Run(OnRenderBegin);
     }
 
-    public RenderReturnCodes RenderQuiet(Size imageSize)
-    {
-      return Run(() => OnRenderBeginQuiet(imageSize.IsEmpty ? m_size : imageSize));
-    }
-
     internal RenderReturnCodes RenderInWindow(RhinoView view, Rectangle rect)
     {
       return Run(() => OnRenderWindowBegin(view, rect));

@@ -53,7 +53,6 @@ namespace Rhino.DocObjects.Tables
 
     public Guid AddMesh(Mesh mesh) => Add(mesh, null);
     public Guid AddPoint(Point3d point) => Add(new Rhino.Geometry.Point(point), null);
-    public Guid AddPoint(Point3d point, ObjectAttributes attributes) => Add(new Rhino.Geometry.Point(point), attributes);
     public Guid AddPointCloud(IEnumerable<Point3d> points) => Add(new PointCloud(points), null);
     public Guid AddPointCloud(IEnumerable<Point3d> points, ObjectAttributes attributes) => Add(new PointCloud(points), attributes);
     public RhinoObject Find(Guid objectId)
