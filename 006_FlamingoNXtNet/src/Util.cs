@@ -264,7 +264,7 @@ namespace FlamingoNXtNet
 
     public static float RadianToDegree(float f)
     {
-      return (f * 180.0f) / (float)Math.PI;
+      return RMAUI_Util.RadianToDegree(f);
     }
 
     public static double RadianToDegree(double d)
@@ -274,12 +274,12 @@ namespace FlamingoNXtNet
 
     public static float DegreeToRadian(float f)
     {
-      return (f * (float)Math.PI) / 180.0f;
+      return RMAUI_Util.DegreeToRadian(f);
     }
 
     public static double DegreeToRadian(double d)
     {
-      return (d * Math.PI) / 180.0;
+      return RMAUI_Util.DegreeToRadian(d);
     }
 
     public static decimal ClampDecimal(int i)
