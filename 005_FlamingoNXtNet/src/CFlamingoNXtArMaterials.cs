@@ -76,10 +76,6 @@ namespace FlamingoNXtNet
         get { return m_iNewMaterialIndex; }
         set { m_iNewMaterialIndex = value; }
       }
-      public bool UseAdvancedEditor
-      {
-        get { return m_bUseAdvancedEditor; }
-      }
 
       /// <summary>
       /// Chunk layout is version 1.0: material ID, advanced-editor flag, then the compressed
