@@ -106,11 +106,6 @@ namespace TallaVel
       }
     }
 
-    public unsafe ArNxtColor Color
-    {
-      get { return m_cptr->m_Color; }
-    }
-
     /// <summary>
     /// The mesh's texture mapping (a copy is kept).
     /// </summary>

@@ -113,11 +113,6 @@ namespace TallaVel
       Module1.dht(CallNative("SetAxes"), (float*)&z, (float*)&x);
     }
 
-    public unsafe ArNxt3fVector XAxis
-    {
-      get { return m_cptr->m_XAxis; }
-    }
-
     public virtual unsafe float Diameter
     {
       get { return m_cptr->m_fDiameter; }
