@@ -314,8 +314,3 @@ unsigned char RealTimePreviewControl_IsParentVisible(void *hwnd)
 {
   return hwnd != NULL;
 }
-
-/* No elevation shield to draw on this platform. */
-void Set_BCM_SETSHIELD(void *hwnd)
-{
-}
