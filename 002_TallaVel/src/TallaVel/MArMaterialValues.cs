@@ -547,6 +547,15 @@ namespace TallaVel
     {
       int length = 0;
       IntPtr p = Thumbnail(ref length);
+      return CopyThumbnail(p, length);
+    }
+
+    /// <summary>
+    /// A copy of the length bytes of a thumbnail at p (this material's or a plant definition's); null when there
+    /// are none.
+    /// </summary>
+    internal static MemoryStream CopyThumbnail(IntPtr p, int length)
+    {
       if (IntPtr.Zero == p || 0 >= length)
       {
         return null;
@@ -561,7 +570,11 @@ namespace TallaVel
     /// </summary>
     public bool ThumbnailToFile(string sFileName)
     {
-      MemoryStream stream = ThumbnailStream();
+      return WriteThumbnail(ThumbnailStream(), sFileName);
+    }
+
+    internal static bool WriteThumbnail(MemoryStream stream, string sFileName)
+    {
       if (null == stream)
       {
         return false;

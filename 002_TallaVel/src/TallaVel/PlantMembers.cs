@@ -350,24 +350,12 @@ namespace TallaVel
     {
       int length = 0;
       IntPtr p = Thumbnail(ref length);
-      if (IntPtr.Zero == p || 0 >= length)
-      {
-        return null;
-      }
-      byte[] bytes = new byte[length];
-      Marshal.Copy(p, bytes, 0, length);
-      return new MemoryStream(bytes);
+      return MArMaterial.CopyThumbnail(p, length);
     }
 
     public bool ThumbnailToFile(string sFileName)
     {
-      MemoryStream stream = ThumbnailStream();
-      if (null == stream)
-      {
-        return false;
-      }
-      File.WriteAllBytes(sFileName, stream.ToArray());
-      return true;
+      return MArMaterial.WriteThumbnail(ThumbnailStream(), sFileName);
     }
 
     static unsafe char* unmgdToXMLString(CArPlantDef* def, bool bIncludeHeader)
