@@ -11,7 +11,6 @@ namespace Flamingo
     None = 0,
     UseActiveView = 1 << 0,
     UseSpecifiedView = 1 << 1,
-    UseViewportSize = 1 << 2,
     ManuallyAddMeshes = 1 << 3,
     PreviewRender = 1 << 4,
     RenderPreview = 1 << 5,
