@@ -28,7 +28,10 @@ namespace Flamingo.UI
       DisplayUrl(WebLinksPrefix + page);
     }
 
-    static void DisplayUrl(string url)
+    /// <summary>
+    /// Opens the page in the browser; where none opens, the address is printed.
+    /// </summary>
+    internal static void DisplayUrl(string url)
     {
       try
       {

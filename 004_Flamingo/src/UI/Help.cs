@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,17 +61,9 @@ namespace Flamingo.UI
       DisplayHelpUrl(FlamingoHelp.WebLinksPrefix + "redirects/interface/" + EncodeString(key) + ".html");
     }
 
-    /// <summary>Opens the page in the browser; where none opens, the address is printed.</summary>
     public static void DisplayHelpUrl(string url)
     {
-      try
-      {
-        Process.Start(url);
-      }
-      catch (Exception)
-      {
-        Rhino.RhinoApp.WriteLine(url);
-      }
+      FlamingoHelp.DisplayUrl(url);
     }
   }
 }
