@@ -256,7 +256,7 @@ namespace Flamingo.RDK
     {
       // While the frame window is still visible, rendering is not stopped; it only stops after the
       // current pass.
-      if (Flamingo.Windows.Extensions.Interop.IsParentVisible(m_frame_hwnd))
+      if (Flamingo.Windows.Interop.IsParentVisible(m_frame_hwnd))
       {
         StopWhenPassComplete = true;
         return;

@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace Flamingo.Windows.Extensions
 {
   /// <summary>
-  /// Window and shell helpers. Windows are found through the WinForms controls that own their
-  /// handles; a folder shortcut is a symbolic link named like the shortcut file.
+  /// Window and shell helpers. A window's parent is found through the WinForms control that owns
+  /// its handle; a folder shortcut is a symbolic link named like the shortcut file.
   /// </summary>
   static class Interop
   {
@@ -16,13 +16,6 @@ namespace Flamingo.Windows.Extensions
     {
       Control control = Control.FromHandle(hwnd);
       return control == null || control.Parent == null ? IntPtr.Zero : control.Parent.Handle;
-    }
-
-    /// <summary>True while the window and every window it sits in are shown.</summary>
-    public static bool IsParentVisible(IntPtr hwnd)
-    {
-      Control control = Control.FromHandle(hwnd);
-      return control != null && control.Visible;
     }
 
     /// <summary>
