@@ -8,8 +8,9 @@ using Rhino.Commands;
 namespace Flamingo.UI
 {
   /// <summary>
-  /// The plug-in's help: pages under WebLinksPrefix, one per command and one per window or panel,
-  /// named by its English name or class.
+  /// The plug-in's help: pages under WebLinksPrefix, one per command (redirects/commands/) and one
+  /// per window or panel (redirects/interface/), named by its English name or class, as the
+  /// plug-in's CreateHelp command writes them.
   /// </summary>
   public static class FlamingoHelp
   {
@@ -46,7 +47,7 @@ namespace Flamingo.UI
 
     static void DisplayHelpForType(Type type)
     {
-      DisplayUrlUsingWebLinksPrefix(type.FullName.ToLowerInvariant() + ".html");
+      DisplayUrlUsingWebLinksPrefix("redirects/interface/" + type.FullName.ToLowerInvariant() + ".html");
     }
 
     /// <summary>
@@ -60,7 +61,7 @@ namespace Flamingo.UI
       var name = Command.LookupCommandName(stack[stack.Length - 1], true);
       if (string.IsNullOrEmpty(name))
         return false;
-      DisplayUrlUsingWebLinksPrefix(name.ToLowerInvariant() + ".html");
+      DisplayUrlUsingWebLinksPrefix("redirects/commands/" + name.ToLowerInvariant() + ".html");
       return true;
     }
 
