@@ -1120,7 +1120,12 @@ namespace Flamingo
     {
       var pre_run_rc = PreRunCommand(doc, mode, true, true);
       if (pre_run_rc != Result.Success) return pre_run_rc;
+      return FlamingoRenderLicensed(doc, mode, fastPreview, quiet);
+    }
 
+    // The render, once PreRunCommand has let it through.
+    Result FlamingoRenderLicensed(RhinoDoc doc, RunMode mode, bool fastPreview, bool quiet)
+    {
       FlamingoDoc flamingo_doc = FlamingoDoc.FromRhinoDoc(doc);
       if (flamingo_doc == null)
         return Result.Failure;
@@ -1243,7 +1248,12 @@ namespace Flamingo
     {
       var pre_run_rc = PreRunCommand(doc, mode, true, true);
       if (pre_run_rc != Result.Success) return pre_run_rc;
+      return RenderWindowLicensed(doc, mode, fastPreview, view, rect, inWindow);
+    }
 
+    // The render of a region or in a view, once PreRunCommand has let it through.
+    Result RenderWindowLicensed(RhinoDoc doc, RunMode mode, bool fastPreview, RhinoView view, Rectangle rect, bool inWindow)
+    {
       Result rc = Result.Failure;
       // A null view renders with no viewport info.
       RhinoViewport viewport = (view == null) ? null : view.ActiveViewport;

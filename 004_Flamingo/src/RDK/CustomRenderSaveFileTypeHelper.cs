@@ -26,7 +26,14 @@ namespace Flamingo.RDK
       // The session may live in either a render tab or a render panel, so tabs are looked up first
       // and panels next.
       var panel_host = Rhino.Render.RenderTabs.FromRenderSessionId(FlamingonXtPlugIn.Instance, typeof(FlamingoRenderPanelHost), sessionId) as WpfElementHost ?? Rhino.Render.RenderPanels.FromRenderSessionId(FlamingonXtPlugIn.Instance, typeof(FlamingoRenderPanelHost), sessionId) as WpfElementHost;
-      if (panel_host == null || panel_host.FrameworkElement == null)
+      return panel_host == null ? null : ViewModelFromWpfHost(panel_host);
+    }
+
+    // Apart from ViewModelFromSessionId: where WPF cannot load (Mono), a method that names its
+    // types fails as a whole, and a save with no WPF panel would throw instead of failing.
+    static ViewModel ViewModelFromWpfHost(WpfElementHost panel_host)
+    {
+      if (panel_host.FrameworkElement == null)
         return null;
 
       return panel_host.FrameworkElement.DataContext as ViewModel;

@@ -60,7 +60,15 @@ namespace Flamingo.RDK
     void ViewModelFromHostObject(object hostObject)
     {
       var wpf_host = hostObject as WpfElementHost;
-      if (wpf_host == null || wpf_host.FrameworkElement == null)
+      if (wpf_host != null)
+        ViewModelFromWpfHost(wpf_host);
+    }
+
+    // Apart from ViewModelFromHostObject: where WPF cannot load (Mono), a method that names its
+    // types fails as a whole, and a render with no WPF panel would not start.
+    void ViewModelFromWpfHost(WpfElementHost wpf_host)
+    {
+      if (wpf_host.FrameworkElement == null)
         return;
 
       // Collects the chain of parent windows from the host up to the top; the second from the top
