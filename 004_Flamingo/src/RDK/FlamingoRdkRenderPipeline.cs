@@ -177,6 +177,9 @@ namespace Flamingo.RDK
 
     protected override bool OnRenderBeginQuiet(System.Drawing.Size imageSize)
     {
+      // The view renders at the size the host asks for (a batch task's image size).
+      if (!imageSize.IsEmpty)
+        RenderModel.FlamingoView.Resolution = imageSize;
       return OnRenderBeginHelper(true);
     }
 

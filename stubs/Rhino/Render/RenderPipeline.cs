@@ -248,9 +248,10 @@ namespace Rhino.Render
     readonly RhinoDoc m_doc;
     readonly RunMode m_mode;
     readonly RenderPlugIn m_plugin;
-    readonly Size m_size;
+    Size m_size;
     readonly RenderWindow.StandardChannels m_channels;
     RenderWindow m_window;
+    bool m_quiet;
     RenderReturnCodes m_rc = RenderReturnCodes.Cancel;
 
     protected RenderPipeline(RhinoDoc doc, RunMode mode, PlugIn plugin, Size sizeRendering, string caption, RenderWindow.StandardChannels channels, bool reuseRenderWindow, bool clearLastRendering)
@@ -292,7 +293,8 @@ namespace Rhino.Render
       if (m_window == null)
       {
         m_window = new RenderWindow(RenderSessionId, m_size, m_channels, m_plugin);
-        RenderWindow.SetLast(m_window);
+        if (!m_quiet)
+          RenderWindow.SetLast(m_window);
       }
       return m_window;
     }
@@ -329,6 +331,16 @@ namespace Rhino.Render
     public RenderReturnCodes Render()
     {
       return Run(OnRenderBegin);
+    }
+
+    // A render of the given size (the pipeline's own when empty) whose window is not shown: it does
+    // not become the window the host saves.
+    public RenderReturnCodes RenderQuiet(Size imageSize)
+    {
+      m_quiet = true;
+      if (!imageSize.IsEmpty)
+        m_size = imageSize;
+      return Run(() => OnRenderBeginQuiet(m_size));
     }
 
     internal RenderReturnCodes RenderInWindow(RhinoView view, Rectangle rect)
