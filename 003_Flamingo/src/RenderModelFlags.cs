@@ -13,7 +13,8 @@ namespace Flamingo
     UseSpecifiedView = 1 << 1,
     ManuallyAddMeshes = 1 << 3,
     PreviewRender = 1 << 4,
-    RenderPreview = 1 << 5,
+    // The same flag: ContentPreview sets it by this name, RenderModel tests the other.
+    RenderPreview = PreviewRender,
     QuickRender = 1 << 6,
     Quiet = 1 << 7,
     Scripting = 1 << 8,
