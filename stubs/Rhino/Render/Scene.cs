@@ -444,7 +444,29 @@ namespace Rhino.Render
 
     readonly List<SceneObject> m_objects = new List<SceneObject>();
 
-    // A preview of one content: a sphere with the material on it, in the given environment.
+    // The material of the preview sphere when the content is no material: plain, carrying the
+    // texture that is previewed.
+    sealed class PreviewMaterial : RenderMaterial
+    {
+      readonly RenderTexture m_texture;
+
+      internal PreviewMaterial(RenderTexture texture)
+      {
+        m_texture = texture;
+      }
+
+      public override void SimulateMaterial(ref Material simulation, bool isForDataOnly)
+      {
+        base.SimulateMaterial(ref simulation, isForDataOnly);
+        SimulatedTexture texture = null;
+        m_texture?.SimulateTexture(ref texture, RenderTexture.TextureGeneration.Disallow);
+        if (texture != null)
+          simulation.SetBitmapTexture(texture.Texture());
+      }
+    }
+
+    // A preview of one content: a sphere with the material on it (with the texture on it, for a
+    // texture; plain, for an environment), in the given environment.
     internal CreatePreviewEventArgs(RenderContent content, Size imageSize, PreviewSceneQuality quality, CreatePreviewReason reason)
     {
       PreviewContent = content;
@@ -454,9 +476,8 @@ namespace Rhino.Render
       Environment = content as RenderEnvironment;
       Viewport = new ViewportInfo { ScreenPort = new Rectangle(System.Drawing.Point.Empty, imageSize), CameraLocation = new Point3d(0, -6, 3) };
       Viewport.SetCameraTarget(Point3d.Origin);
-      var material = content as RenderMaterial;
-      if (material != null)
-        m_objects.Add(new SceneObject(Mesh.CreateFromSphere(new Sphere(Point3d.Origin, 1.0), 32, 16), material));
+      var material = content as RenderMaterial ?? new PreviewMaterial(content as RenderTexture);
+      m_objects.Add(new SceneObject(Mesh.CreateFromSphere(new Sphere(Point3d.Origin, 1.0), 32, 16), material));
     }
 
     public RenderContent PreviewContent { get; }
