@@ -1,0 +1,139 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using Flamingo.Render;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Render;
+using Xunit;
+
+namespace Flamingo.Tests.Plugin
+{
+  /// <summary>
+  /// Rendering just behind the licence gate (which the host stand-in keeps refusing): a box with a
+  /// red plastic, a sphere with a blue metal and a point light, Flamingo current.
+  /// </summary>
+  public class RenderTests
+  {
+    static RhinoDoc Scene()
+    {
+      LoadedPlugIn.Load();
+      var doc = RhinoDoc.Create(null);
+      Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
+      Guid box = doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(10, 10, 10)), 1, 1, 1));
+      Guid sphere = doc.Objects.AddMesh(Mesh.CreateFromSphere(new Sphere(new Point3d(20, 0, 5), 5), 32, 16));
+      doc.Objects.ModifyRenderMaterial(box, Material(new FlamingoPlasticRenderMaterial(), Color.Red));
+      doc.Objects.ModifyRenderMaterial(sphere, Material(new FlamingoMetalRenderMaterial(), Color.Blue));
+      doc.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(0, 0, 20) });
+      return doc;
+    }
+
+    static RenderMaterial Material(FlamingoRenderMaterial material, Color color)
+    {
+      material.Fields.Set(FlamingoRenderMaterial.Keys.Color, new Color4f(color));
+      return material;
+    }
+
+    // The plug-in's render entry point past PreRunCommand.
+    static Result RenderBehindTheGate(string method, params object[] arguments)
+    {
+      MethodInfo entry = typeof(FlamingonXtPlugIn).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance);
+      return (Result)entry.Invoke(LoadedPlugIn.Instance, arguments);
+    }
+
+    static bool Shows(Bitmap image, Func<Color, bool> colour)
+    {
+      for (int y = 0; y < image.Height; y++)
+        for (int x = 0; x < image.Width; x++)
+          if (colour(image.GetPixel(x, y)))
+            return true;
+      return false;
+    }
+
+    static bool Red(Color c) => c.R > 128 && c.G < 64 && c.B < 64;
+
+    static bool Blue(Color c) => c.B > 128 && c.R < 64 && c.G < 64;
+
+    static string Folder()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "RenderTests", Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      return folder;
+    }
+
+    [Fact]
+    public void RenderOfTheViewFillsTheWindowAndARegionGivesItsPart()
+    {
+      RhinoDoc doc = Scene();
+      string file = Path.Combine(Folder(), "render.png");
+      Assert.Equal(Result.Success, RenderBehindTheGate("FlamingoRenderLicensed", doc, RunMode.Scripted, false, false));
+      Assert.True(RenderWindow.Last.SaveRenderImageAs(file, false));
+
+      var region = new Rectangle(350, 200, 200, 150);
+      Assert.Equal(Result.Success, RenderBehindTheGate("RenderWindowLicensed", doc, RunMode.Scripted, false, doc.Views.ActiveView, region, false));
+      using (var image = new Bitmap(file))
+      using (Bitmap part = RenderWindow.Last.GetBitmap(false))
+      {
+        Assert.Equal(new Size(640, 480), image.Size);
+        Assert.True(Shows(image, Red) && Shows(image, Blue));
+
+        // The region is that part of the whole render.
+        Assert.Equal(region.Size, part.Size);
+        double difference = 0;
+        for (int y = 0; y < part.Height; y++)
+          for (int x = 0; x < part.Width; x++)
+          {
+            Color a = part.GetPixel(x, y), b = image.GetPixel(region.X + x, region.Y + y);
+            difference += Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B);
+          }
+        Assert.True(difference / (part.Width * part.Height) < 6, "the region differs from its part by " + difference / (part.Width * part.Height));
+        Assert.True(Shows(part, c => c.R > 0));
+      }
+    }
+
+    [Fact]
+    public void BatchViewWritesTheSizeAskedAndTheBatchLoopAFileATask()
+    {
+      RhinoDoc doc = Scene();
+      string folder = Folder(), file = Path.Combine(folder, "view.png");
+      var view = new ViewportInfo(doc.Views.ActiveView.ActiveViewport);
+      using (var model = new RenderModel(FlamingoDoc.FromRhinoDoc(doc)))
+        Assert.Equal(Result.Success, LoadedPlugIn.Instance.BatchRenderView(model, view, 2, file, false, new Size(320, 240)));
+      using (var image = new Bitmap(file))
+      {
+        Assert.Equal(new Size(320, 240), image.Size);
+        Assert.True(Shows(image, Red) && Shows(image, Blue));
+      }
+
+      BatchRenderTasks tasks = FlamingoDoc.FromRhinoDoc(doc).BatchRenderTaskList;
+      string[] files = { Path.Combine(folder, "task1.png"), Path.Combine(folder, "task2.png") };
+      foreach (string task_file in files)
+        tasks.Add(new BatchRenderTask { ViewToRender = doc.Views.ActiveView.ActiveViewportID, RenderPassess = 2, RenderBitmapFile = task_file });
+      DateTime start, end;
+      tasks.Render(tasks.CopyToArray(), false, null, out start, out end);
+      foreach (string task_file in files)
+        using (var image = new Bitmap(task_file))
+          Assert.True(Shows(image, Red) && Shows(image, Blue));
+    }
+
+    [Fact]
+    public void PreviewsShowTheMaterialAndTheEnvironment()
+    {
+      LoadedPlugIn.Load();
+      Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
+      var size = new Size(64, 64);
+      using (Bitmap red = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoPlasticRenderMaterial(), Color.Red), size, PreviewSceneQuality.Full))
+      using (Bitmap blue = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoMetalRenderMaterial(), Color.Blue), size, PreviewSceneQuality.Full))
+      using (Bitmap environment = LoadedPlugIn.Instance.CreateContentPreview(new FlamingoRenderEnvironment(), size, PreviewSceneQuality.Full))
+      {
+        Assert.True(Red(red.GetPixel(32, 32)), "red preview: " + red.GetPixel(32, 32));
+        Assert.True(Blue(blue.GetPixel(32, 32)), "blue preview: " + blue.GetPixel(32, 32));
+        Assert.True(Shows(environment, c => c.GetBrightness() > 0));
+      }
+    }
+  }
+}
