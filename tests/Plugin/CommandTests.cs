@@ -52,7 +52,7 @@ namespace Flamingo.Tests.Plugin
       TextReader input = RhinoApp.CommandInput;
       TextWriter printed = RhinoApp.CommandOutput;
       var writer = new StringWriter();
-      RhinoApp.CommandInput = new StringReader(string.Join("\n", answers));
+      RhinoApp.CommandInput = new StringReader(string.Concat(answers.Select(answer => answer + "\n")));
       RhinoApp.CommandOutput = writer;
       try
       {
@@ -88,6 +88,85 @@ namespace Flamingo.Tests.Plugin
 
       Assert.Equal(Result.Cancel, Run("FlamingoRenderConstraints", "Passes", "Passes=many"));
       Assert.Equal(12, constraints.Passes);
+    }
+
+    [Fact]
+    public void TagObjectsAsLightsThenPointASpotAtAPoint()
+    {
+      Guid first = AddBox(0, "lamp"), second = AddBox(10, "lamp");
+      string output;
+      Assert.Equal(Result.Success, Run("FlamingoTagObjectsAsLights", out output, "lamp"));
+      Assert.Contains("2 Objects tagged", output);
+      foreach (Guid id in new[] { first, second })
+        using (FlamingoLight light = FlamingoLightUserData.GetFlamingoUserData(m_doc.Objects.Find(id)).GetFlamingoLight())
+          Assert.Equal(FlamingoLightType.Point, light.LightType);
+      Run("FlamingoTagObjectsAsLights", out output, first.ToString());
+      Assert.Contains("Object already tagged as light", output);
+
+      // The light browser makes the second a spot and hands it to the aim command.
+      var obj = m_doc.Objects.Find(second);
+      var userData = FlamingoLightUserData.GetFlamingoUserData(obj);
+      using (FlamingoLight light = userData.GetFlamingoLight())
+      {
+        light.Distribution = FlamingoLightDistribution.Spot;
+        light.Beam = (float)(Math.PI / 4);
+        userData.SetFlamingoLight(light);
+      }
+      typeof(FlamingonXtPointTaggedLight).GetField("ObjectSerialNumber", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, obj.RuntimeSerialNumber);
+      Assert.Equal(Result.Success, Run("FlamingoPointTaggedLights", "31,1.5,2", "60"));
+      userData = FlamingoLightUserData.GetFlamingoUserData(m_doc.Objects.Find(second));
+      Vector3d direction = userData.Direction;
+      direction.Unitize();
+      Assert.Equal(1, direction.X, 6);
+      using (FlamingoLight light = userData.GetFlamingoLight())
+        Assert.Equal(Math.PI / 3, light.Beam, 5);
+    }
+
+    [Fact]
+    public void RealtimeWindowShowsTheSceneWhileTheWorkerRuns()
+    {
+      AddBox(0, "box");
+      string output;
+      Assert.Equal(Result.Success, Run("FlamingoRT", ""));
+      var panel = (Control)Panels.GetPanel(typeof(Flamingo.Windows.UserControls.Render.RealTimePanel).GUID, m_doc.RuntimeSerialNumber);
+      var display = panel.Controls.Find("m_display", true).OfType<Flamingo.Windows.Render.Realtime.Display>().Single();
+      var watch = Stopwatch.StartNew();
+      int colours = 0;
+      while (colours < 2 && watch.Elapsed.TotalSeconds < 30)
+      {
+        Application.DoEvents();
+        RhinoApp.RaiseIdle();
+        using (var image = new System.Drawing.Bitmap(display.Width, display.Height))
+        {
+          display.DrawToBitmap(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height));
+          colours = Enumerable.Range(0, image.Width * image.Height).Select(i => image.GetPixel(i % image.Width, i / image.Width)).Distinct().Count();
+        }
+      }
+      Assert.True(colours > 1, "the realtime display shows no render");
+      Run("FlamingonIsRtRunning", out output);
+      Assert.Contains("worker thread is alive", output);
+      Panels.ClosePanel(typeof(Flamingo.Windows.UserControls.Render.RealTimePanel).GUID);
+      RhinoDoc.Create(null);
+      Run("FlamingonIsRtRunning", out output);
+      Assert.Contains("worker thread is not currently alive", output);
+    }
+
+    static bool LightingPanelOpen()
+    {
+      return Panels.GetOpenPanelIds().Contains(typeof(Flamingo.Windows.Legacy.FlamingoNXtDockBarUserControlLighting).GUID);
+    }
+
+    [Fact]
+    public void ControlPanelShownHiddenAndToggled()
+    {
+      Assert.Equal(Result.Success, Run("FlamingoShowControlPanel"));
+      Assert.True(LightingPanelOpen());
+      Assert.Equal(Result.Success, Run("FlamingoHideControlPanel"));
+      Assert.False(LightingPanelOpen());
+      Run("FlamingoToggleControlPanel");
+      Assert.True(LightingPanelOpen());
+      Run("FlamingoToggleControlPanel");
+      Assert.False(LightingPanelOpen());
     }
   }
 }
