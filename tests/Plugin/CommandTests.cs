@@ -12,6 +12,7 @@ using Rhino.Geometry;
 using Rhino.PlugIns;
 using Rhino.Render;
 using Rhino.UI;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Flamingo.Tests.Plugin
@@ -167,6 +168,41 @@ namespace Flamingo.Tests.Plugin
       Assert.True(LightingPanelOpen());
       Run("FlamingoToggleControlPanel");
       Assert.False(LightingPanelOpen());
+    }
+
+    [Fact]
+    public void RenderFarmJobWritesTheModelAndTasksWithThePassesAskedAndRefusesAnEmptyName()
+    {
+      AddBox(0, "box");
+      string farmFolder = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(farmFolder);
+      // The farm's folder, as the farm client configures it.
+      using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\McNeel\nXtRenderFarm"))
+        key.SetValue("Farm", farmFolder);
+      try
+      {
+        // What the farm window's model does once the window closes (the window and its model are WPF).
+        using (var farm = new Flamingo.Render.Farm())
+        {
+          Assert.True(farm.Initialize(false, false));
+          farm.StartMode = Flamingo.Render.Farm.StartModeFlag.Now;
+          farm.Passes = 7;
+          Assert.Equal(Result.Failure, farm.SliceAndSendJob(m_doc, RunMode.Scripted, string.Empty));
+          Assert.Empty(Directory.GetDirectories(farmFolder));
+          Assert.Equal(Result.Success, farm.SliceAndSendJob(m_doc, RunMode.Scripted, "night"));
+        }
+        string job = Path.Combine(farmFolder, "night");
+        Assert.True(File.Exists(Path.Combine(job, "0.nXtModel")));
+        string tasks = File.ReadAllText(Path.Combine(job, "job.txt"));
+        Assert.Contains("Render 7 0", tasks);
+        Assert.Contains("StartJob", tasks);
+      }
+      finally
+      {
+        using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\McNeel\nXtRenderFarm", true))
+          key.DeleteValue("Farm");
+        Directory.Delete(farmFolder, true);
+      }
     }
   }
 }
