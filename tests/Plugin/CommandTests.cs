@@ -6,13 +6,12 @@ using System.Reflection;
 using System.Windows.Forms;
 using Flamingo.Commands;
 using Flamingo.Geometry;
+using Microsoft.Win32;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Geometry;
-using Rhino.PlugIns;
 using Rhino.Render;
 using Rhino.UI;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Flamingo.Tests.Plugin
@@ -33,8 +32,14 @@ namespace Flamingo.Tests.Plugin
       Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
     }
 
-    // The host's own renderer is current again, as before the test.
+    // The test's document closes (which ends the realtime preview's worker) and the host's renderer is current again.
     public void Dispose()
+    {
+      RhinoDoc.Create(null);
+      MakeHostRendererCurrent();
+    }
+
+    static void MakeHostRendererCurrent()
     {
       typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
       LoadedPlugIn.Instance.SetCurrent(false);
@@ -80,6 +85,7 @@ namespace Flamingo.Tests.Plugin
     public void RenderConstraintsAnswersSetPassesAndTimeAndAWrongAnswerLeavesThem()
     {
       RenderConstraints constraints = FlamingoDoc.FromRhinoDoc(m_doc).RenderConstraints;
+      // Each option's answer is kept as it is given; the end of the answers cancels.
       Run("FlamingoRenderConstraints", "Passes", "Enabled=Yes", "Passes=12");
       Run("FlamingoRenderConstraints", "Time", "Enabled=Yes", "Hours=1", "Minutes=5");
       Assert.True(constraints.IsValidPassConstraintSet);
@@ -203,6 +209,51 @@ namespace Flamingo.Tests.Plugin
           key.DeleteValue("Farm");
         Directory.Delete(farmFolder, true);
       }
+    }
+
+    // What Host.exe prints for the commands, its settings kept in the given folder.
+    static string RunHost(string settings, string commands)
+    {
+      string host = Path.Combine(Path.GetDirectoryName(typeof(CommandTests).Assembly.Location), "Host.exe");
+      var info = new ProcessStartInfo("mono", "\"" + host + "\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+      info.EnvironmentVariables["HOST_SETTINGS_DIR"] = settings;
+      using (Process process = Process.Start(info))
+      {
+        process.StandardInput.Write(commands);
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+      }
+    }
+
+    [Fact]
+    public void PreviewOptionToggledIsKeptForTheNextRun()
+    {
+      string settings = Path.Combine(Path.GetTempPath(), "preview-options-" + Guid.NewGuid().ToString("N"));
+      try
+      {
+        Assert.Contains("Sleep=Enabled", RunHost(settings, "FlamingonTestPreviewOptions Sleep\n\nExit\n"));
+        string next = RunHost(settings, "FlamingonTestPreviewOptions\n\nExit\n");
+        Assert.Contains("Sleep=Disabled", next);
+        Assert.DoesNotContain("Sleep=Enabled", next);
+      }
+      finally
+      {
+        Directory.Delete(settings, true);
+      }
+    }
+
+    [Fact]
+    public void MakeCurrentMakesFlamingoTheRendererOnce()
+    {
+      MakeHostRendererCurrent();
+      string output;
+      Assert.Equal(Result.Success, Run("FlamingoMakeCurrent", out output));
+      Assert.Contains("Flamingo is now the current render plug-in", output);
+      Assert.Equal(FlamingoIds.PlugIn, Utilities.DefaultRenderPlugInId);
+      Assert.Equal(Result.Nothing, Run("FlamingoMakeCurrent", out output));
+      Assert.Contains("already", output);
     }
   }
 }
