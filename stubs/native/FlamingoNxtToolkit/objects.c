@@ -403,8 +403,8 @@ EXPORT int CArPlant_InitFormPlantDefXmlString(void *p, const wch *xml)
   return r;
 }
 
-/* The plant the stand-in grows: a trunk (block 0) and a crown (block 1), each an eight-sided
- * prism, sized by the definition and placed at the plant's location along its axes. */
+/* The plant the stand-in grows: a trunk and a crown, each an eight-sided prism of triangles, sized
+ * by the definition and placed at the plant's location along its axes. */
 typedef struct { float v[32][3]; float n[32][3]; int f[48][4]; int nv, nf; } plant_mesh;
 
 static void plant_size(obj *plant, float *height, float *width)
@@ -424,7 +424,7 @@ static void prism(obj *plant, plant_mesh *m, float z0, float z1, float r0, float
   getv(plant, "XAxis", x, 3);
   float y[3] = { z[1] * x[2] - z[2] * x[1], z[2] * x[0] - z[0] * x[2], z[0] * x[1] - z[1] * x[0] };
   m->nv = 16;
-  m->nf = 8;
+  m->nf = 16;
   for (int i = 0; i < 8; i++)
   {
     float a = (float)(i * M_PI / 4), c = cosf(a), s = sinf(a);
@@ -434,11 +434,12 @@ static void prism(obj *plant, plant_mesh *m, float z0, float z1, float r0, float
       m->v[i + 8][k] = loc[k] + (x[k] * c + y[k] * s) * r1 + z[k] * z1;
       m->n[i][k] = m->n[i + 8][k] = x[k] * c + y[k] * s;
     }
-    int j = (i + 1) % 8;
-    m->f[i][0] = i;
-    m->f[i][1] = j;
-    m->f[i][2] = j + 8;
-    m->f[i][3] = i + 8;
+    int j = (i + 1) % 8, side[2][3] = { { i, j, j + 8 }, { i, j + 8, i + 8 } };
+    for (int t = 0; t < 2; t++)   /* triangles: the fourth index repeats the third */
+    {
+      memcpy(m->f[i * 2 + t], side[t], sizeof(side[t]));
+      m->f[i * 2 + t][3] = side[t][2];
+    }
   }
 }
 
@@ -464,12 +465,11 @@ EXPORT void *CArPlantGen_New(void *src)
 }
 
 EXPORT void CArPlantGen_Delete(void *p) { obj_free(p); }
-EXPORT uint32_t CArPlantGen_Id(void *p) { return (uint32_t)getd(p, "Id", 0); }
-static uint32_t gen_id(void *p) { return p ? CArPlantGen_Id(p) : 0; }
-EXPORT int CArPlantGen_BeginPlant(void *p) { return g_begin_plant ? g_begin_plant(gen_id(p)) : 1; }
-EXPORT int CArPlantGen_EndPlant(void *p) { return g_end_plant ? g_end_plant(gen_id(p)) : 1; }
-EXPORT int CArPlantGen_BeginBlock(void *p, int index) { return g_begin_block ? g_begin_block(gen_id(p), index) : 1; }
-EXPORT int CArPlantGen_EndBlock(void *p) { return g_end_block ? g_end_block(gen_id(p)) : 1; }
+EXPORT uint32_t CArPlantGen_Id(void *p) { return p ? (uint32_t)getd(p, "Id", 0) : 0; }
+EXPORT int CArPlantGen_BeginPlant(void *p) { return g_begin_plant ? g_begin_plant(CArPlantGen_Id(p)) : 1; }
+EXPORT int CArPlantGen_EndPlant(void *p) { return g_end_plant ? g_end_plant(CArPlantGen_Id(p)) : 1; }
+EXPORT int CArPlantGen_BeginBlock(void *p, int index) { return g_begin_block ? g_begin_block(CArPlantGen_Id(p), index) : 1; }
+EXPORT int CArPlantGen_EndBlock(void *p) { return g_end_block ? g_end_block(CArPlantGen_Id(p)) : 1; }
 
 EXPORT void CArPlantGen_Dim(void *p, float *height, float *width)
 {
@@ -522,8 +522,8 @@ static void add_doc_mesh(obj *doc, plant_mesh *m, int material)
   free(n);
 }
 
-/* grows the plant: begin plant, then for each block begin, mesh and end, then end plant; a callback
- * that returns 0 stops it. The meshes go to doc when one is given. */
+/* grows the plant: begin plant, the trunk's and the crown's meshes, then end plant; a callback that
+ * returns 0 stops it. The meshes go to doc when one is given. */
 static int grow(obj *plant, obj *gen, obj *doc)
 {
   float height, width;
@@ -536,20 +536,16 @@ static int grow(obj *plant, obj *gen, obj *doc)
   if (!CArPlantGen_BeginPlant(gen))
     return 0;
   plant_mesh m;
-  for (int block = 0; block < 2; block++)
+  for (int crown = 0; crown < 2; crown++)
   {
-    if (!CArPlantGen_BeginBlock(gen, block))
-      return 0;
-    if (block == 0)
-      prism(plant, &m, 0, height * 0.4f, width * 0.06f, width * 0.05f);
-    else
+    if (crown)
       prism(plant, &m, height * 0.3f, height, width * 0.5f, width * 0.05f);
-    if (g_mesh && !g_mesh(gen_id(gen), &m))
+    else
+      prism(plant, &m, 0, height * 0.4f, width * 0.06f, width * 0.05f);
+    if (g_mesh && !g_mesh(CArPlantGen_Id(gen), &m))
       return 0;
     if (doc)
-      add_doc_mesh(doc, &m, (int)getd(plant, block ? "CrownMaterial" : "TrunkMaterial", -1));
-    if (!CArPlantGen_EndBlock(gen))
-      return 0;
+      add_doc_mesh(doc, &m, (int)getd(plant, crown ? "CrownMaterial" : "TrunkMaterial", -1));
   }
   setd(plant, "Generated", 1);
   return CArPlantGen_EndPlant(gen);
