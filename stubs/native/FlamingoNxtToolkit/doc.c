@@ -254,7 +254,7 @@ EXPORT void CArDoc_RemoveAllGeometry(void *p)
   for (int i = d->nkids - 1; i >= 0; i--)
   {
     int k = d->kids[i]->kind;
-    if (k == K_MESH || k == K_INSTANCE || k == K_MATERIAL || k == K_PLANT)
+    if (k == K_MESH || k == K_INSTANCE || k == K_MATERIAL || k == K_PLANT || k == K_LIGHT)
       obj_remove(d, d->kids[i]);
   }
   setd(d, "Groups", 0);
