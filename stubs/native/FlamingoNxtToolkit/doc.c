@@ -17,8 +17,8 @@ static obj *doc_new(void)
   obj *d = obj_new(K_DOC);
   obj *sun = obj_add(d, obj_new(K_SUN), 0);
   setd(sun, "Intensity", 1);
-  setd(sun, "Altitude", 45);
-  setd(sun, "Azimuth", 135);
+  setd(sun, "Altitude", M_PI / 4);
+  setd(sun, "Azimuth", M_PI * 3 / 4);
   setd(d, "NumLightingChannels", 1);
   return d;
 }

@@ -69,7 +69,8 @@ PROP_I(CArSun, Flags, SELF)
 PROP_I(CArSun, Time, SELF)
 
 /* Sun position for a day of the year (1..366), minutes after midnight local time, latitude and
- * longitude in degrees (east positive) and the time zone in hours; azimuth clockwise from north. */
+ * longitude in degrees (east positive) and the time zone in hours; the angles in radians, the
+ * azimuth clockwise from north in -pi..pi. */
 EXPORT void CArToolkit_SolarAngleCalculator(int day, int minutes, int daylight_time, float latitude, float longitude, float time_zone, float *azimuth, float *altitude)
 {
   double decl = 23.45 * DEG * sin(2 * M_PI * (284 + day) / 365.0);
@@ -79,12 +80,13 @@ EXPORT void CArToolkit_SolarAngleCalculator(int day, int minutes, int daylight_t
   double hour_angle = (solar_minutes / 60.0 - 12) * 15 * DEG;
   double lat = latitude * DEG;
   double sin_alt = sin(lat) * sin(decl) + cos(lat) * cos(decl) * cos(hour_angle);
-  *altitude = (float)(asin(sin_alt) / DEG);
-  double az = atan2(sin(hour_angle), cos(hour_angle) * sin(lat) - tan(decl) * cos(lat)) / DEG + 180;
-  *azimuth = (float)fmod(az + 360, 360);
+  *altitude = (float)asin(sin_alt);
+  double az = atan2(sin(hour_angle), cos(hour_angle) * sin(lat) - tan(decl) * cos(lat)) + M_PI;
+  *azimuth = (float)(az > M_PI ? az - 2 * M_PI : az);
 }
 
-/* the angles follow date, time and place unless the sun's flag 1 says they are given directly */
+/* the angles follow date, time and place unless the sun's flag 1 says they are given directly; the
+ * date counts from 0 (1 January), north turns the azimuth */
 EXPORT void CArSun_Init(void *p)
 {
   if ((int)getd(p, "Flags", 0) & 1)
@@ -92,9 +94,9 @@ EXPORT void CArSun_Init(void *p)
   if (!prop_find(p, "Date") && !prop_find(p, "Time"))
     return;
   float az, alt;
-  CArToolkit_SolarAngleCalculator((int)getd(p, "Date", 172), (int)getd(p, "Time", 720), (int)getd(p, "DaylightTime", 0),
+  CArToolkit_SolarAngleCalculator((int)getd(p, "Date", 171) + 1, (int)getd(p, "Time", 720), (int)getd(p, "DaylightTime", 0),
     (float)getd(p, "Latitude", 0), (float)getd(p, "Longitude", 0), (float)getd(p, "TimeZone", 0), &az, &alt);
-  setd(p, "Azimuth", fmod(az + getd(p, "North", 0) + 360, 360));
+  setd(p, "Azimuth", fmod(az + getd(p, "North", 0) + 3 * M_PI, 2 * M_PI) - M_PI);
   setd(p, "Altitude", alt);
 }
 

@@ -268,7 +268,7 @@ static int collect_lamps(obj *doc, lamp *out, int cap)
   obj *sun = obj_kid(doc, K_SUN, 0);
   if (sun && getd(doc, "SunOn", 0) != 0 && n < cap)
   {
-    double az = getd(sun, "Azimuth", 0) * M_PI / 180, alt = getd(sun, "Altitude", 45) * M_PI / 180;
+    double az = getd(sun, "Azimuth", 0), alt = getd(sun, "Altitude", M_PI / 4);
     float k = (float)getd(sun, "Intensity", 1);
     lamp *m = &out[n++];
     m->point = 0;
