@@ -6,6 +6,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 using Rhino.FileIO;
 using Rhino.Geometry;
 
@@ -73,11 +76,17 @@ namespace Rhino.DocObjects.Custom
       return copy;
     }
 
-    // The id a class of user data is known by in files: its ClassId attribute, else its Guid.
+    // The id a class of user data is known by in files: its ClassId attribute, else its Guid
+    // attribute, else one made from its full name (Mono gives a class without the attribute none).
     internal static Guid ClassIdOf(Type type)
     {
       var attribute = (ClassIdAttribute)Attribute.GetCustomAttribute(type, typeof(ClassIdAttribute));
-      return attribute != null ? attribute.Id : type.GUID;
+      if (attribute != null)
+        return attribute.Id;
+      if (Attribute.IsDefined(type, typeof(GuidAttribute)))
+        return type.GUID;
+      using (var md5 = MD5.Create())
+        return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(type.FullName)));
     }
 
     static readonly Dictionary<Guid, Type> g_types = new Dictionary<Guid, Type>();
