@@ -110,7 +110,7 @@ namespace Rhino.Input
       gp.AcceptNothing(acceptNothing);
       gp.Get();
       point = gp.Result() == GetResult.Point ? gp.Point() : Point3d.Unset;
-      return gp.CommandResult();
+      return gp.Result() == GetResult.Nothing ? Result.Nothing : gp.CommandResult();
     }
 
     public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject)
@@ -121,7 +121,7 @@ namespace Rhino.Input
       go.GeometryFilter = filter;
       go.Get();
       rhObject = go.ObjectCount > 0 ? go.Object(0) : null;
-      return go.CommandResult();
+      return go.Result() == GetResult.Nothing ? Result.Nothing : go.CommandResult();
     }
 
     // A view by its name; an empty answer takes the active view.
@@ -269,6 +269,8 @@ namespace Rhino.Input.Custom
 
     protected GetResult LastResult { get; set; } = GetResult.NoResult;
 
+    // An accepted empty answer (GetResult.Nothing) is a success of the getter: its callers then
+    // look at Result() for what to do.
     public Result CommandResult()
     {
       switch (LastResult)
@@ -276,8 +278,6 @@ namespace Rhino.Input.Custom
         case GetResult.Cancel:
         case GetResult.NoResult:
           return Commands.Result.Cancel;
-        case GetResult.Nothing:
-          return Commands.Result.Nothing;
         default:
           return Commands.Result.Success;
       }
