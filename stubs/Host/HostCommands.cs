@@ -1,6 +1,7 @@
 // Stand-in for the host CAD program itself: the host's own commands of the host example: documents,
 // simple objects and lights, the current renderer, render and its image, panels, exit.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Rhino;
 using Rhino.Commands;
@@ -269,52 +270,86 @@ namespace Host
       return Result.Success;
     }
 
-    // A page of the plug-ins' options, document properties (render options) or object properties
-    // (for the selected objects) by its title, shown in a window.
+    // The pages of each kind with that title (a plug-in's options, document properties (render options)
+    // or object properties, for the selected objects), each shown in a window. The pages are made
+    // after the title is read; a plug-in's pages of a kind, or a page, that cannot be made here are
+    // named as such.
     static Result ShowPage(RhinoDoc doc, RunMode mode)
     {
-      var pages = new System.Collections.Generic.List<Tuple<string, Func<object>>>();
-      foreach (PlugIn plugin in PlugIn.LoadedPlugIns)
-      {
-        foreach (OptionsDialogPage page in plugin.GetOptionsPages())
-          pages.Add(Tuple.Create(page.EnglishPageTitle, (Func<object>)(() => page.OnActivate(true) ? page.PageControlAsObject : null)));
-        OptionsDialogPage render = (plugin as RenderPlugIn)?.GetRenderOptionsPage(doc);
-        if (render != null)
-          pages.Add(Tuple.Create(render.EnglishPageTitle, (Func<object>)(() => render.OnActivate(true) ? render.PageControlAsObject : null)));
-        foreach (ObjectPropertiesPage page in plugin.GetObjectPropertiesPages())
-        {
-          pages.Add(Tuple.Create(page.EnglishPageTitle, (Func<object>)(() =>
-          {
-            var args = new ObjectPropertiesPageEventArgs(doc, doc.Objects.GetSelectedObjects(true, false).ToArray());
-            if (!page.ShouldDisplay(args))
-              return null;
-            page.UpdatePage(args);
-            return page.PageControl;
-          })));
-        }
-      }
       string title = null;
-      Result rc = RhinoGet.GetString("Page (" + string.Join(", ", pages.Select(p => p.Item1)) + ")", false, ref title);
+      Result rc = RhinoGet.GetString("Page title", false, ref title);
       if (rc != Result.Success)
         return rc;
-      var found = pages.FirstOrDefault(p => string.Equals(p.Item1, title, StringComparison.OrdinalIgnoreCase));
-      if (found == null)
+      var titles = new List<string>();
+      int found = 0, shown = 0;
+      foreach (PlugIn plugin in PlugIn.LoadedPlugIns)
       {
-        RhinoApp.WriteLine("No page named {0}.", title);
-        return Result.Failure;
+        var kinds = new Dictionary<string, Func<IEnumerable<Tuple<string, Func<object>>>>>
+        {
+          ["options"] = () => plugin.GetOptionsPages().Select(OptionsPage),
+          ["render options"] = () => new[] { (plugin as RenderPlugIn)?.GetRenderOptionsPage(doc) }.Where(p => p != null).Select(OptionsPage),
+          ["object properties"] = () => plugin.GetObjectPropertiesPages().Select(p => ObjectPage(doc, p))
+        };
+        foreach (var kind in kinds)
+        {
+          List<Tuple<string, Func<object>>> pages;
+          try
+          {
+            pages = kind.Value().ToList();
+          }
+          catch (Exception e)
+          {
+            RhinoApp.WriteLine("{0}: its {1} pages cannot be made here ({2}).", plugin.Name, kind.Key, e.Message);
+            continue;
+          }
+          titles.AddRange(pages.Select(p => p.Item1));
+          foreach (var page in pages.Where(p => string.Equals(p.Item1, title, StringComparison.OrdinalIgnoreCase)))
+          {
+            found++;
+            object control;
+            try
+            {
+              control = page.Item2();
+            }
+            catch (Exception e)
+            {
+              RhinoApp.WriteLine("Page {0} ({1}) cannot be made here ({2}).", page.Item1, kind.Key, e.Message);
+              continue;
+            }
+            if (!(control is System.Windows.Forms.Control))
+            {
+              RhinoApp.WriteLine("Page {0} ({1}) has nothing to show here.", page.Item1, kind.Key);
+              continue;
+            }
+            ((System.Windows.Forms.Control)control).Dock = System.Windows.Forms.DockStyle.Fill;
+            var window = new System.Windows.Forms.Form { Text = page.Item1, Width = 500, Height = 600 };
+            window.Controls.Add((System.Windows.Forms.Control)control);
+            window.Show();
+            RhinoApp.WriteLine("Showing page {0} ({1}).", page.Item1, kind.Key);
+            shown++;
+          }
+        }
       }
-      var control = found.Item2() as System.Windows.Forms.Control;
-      if (control == null)
+      if (found == 0)
+        RhinoApp.WriteLine("No page named {0} (pages: {1}).", title, string.Join(", ", titles));
+      return shown > 0 ? Result.Success : Result.Failure;
+    }
+
+    static Tuple<string, Func<object>> OptionsPage(OptionsDialogPage page)
+    {
+      return Tuple.Create(page.EnglishPageTitle, (Func<object>)(() => page.OnActivate(true) ? page.PageControlAsObject : null));
+    }
+
+    static Tuple<string, Func<object>> ObjectPage(RhinoDoc doc, ObjectPropertiesPage page)
+    {
+      return Tuple.Create(page.EnglishPageTitle, (Func<object>)(() =>
       {
-        RhinoApp.WriteLine("Page {0} has nothing to show here.", title);
-        return Result.Failure;
-      }
-      control.Dock = System.Windows.Forms.DockStyle.Fill;
-      var window = new System.Windows.Forms.Form { Text = title, Width = 500, Height = 600 };
-      window.Controls.Add(control);
-      window.Show();
-      RhinoApp.WriteLine("Showing page {0}.", title);
-      return Result.Success;
+        var args = new ObjectPropertiesPageEventArgs(doc, doc.Objects.GetSelectedObjects(true, false).ToArray());
+        if (!page.ShouldDisplay(args))
+          return null;
+        page.UpdatePage(args);
+        return page.PageControl;
+      }));
     }
 
     // A registered panel by its caption (or id); without one, the registered panels are listed.
