@@ -17,13 +17,31 @@ namespace Flamingo.Tests.Plugin
   /// Rendering just behind the licence gate (which the host stand-in keeps refusing): a box with a
   /// red plastic, a sphere with a blue metal and a point light, Flamingo current.
   /// </summary>
-  public class RenderTests
+  public class RenderTests : IDisposable
   {
+    // Where the test's images are written.
+    readonly string m_folder = Path.Combine(Path.GetTempPath(), "RenderTests", Guid.NewGuid().ToString("N"));
+
+    public RenderTests()
+    {
+      Directory.CreateDirectory(m_folder);
+      LoadedPlugIn.Load();
+      RhinoDoc.Create(null);
+      Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
+    }
+
+    // The test's document closes, the host's renderer is current again and the images go.
+    public void Dispose()
+    {
+      Directory.Delete(m_folder, true);
+      RhinoDoc.Create(null);
+      typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
+      LoadedPlugIn.Instance.SetCurrent(false);
+    }
+
     static RhinoDoc Scene()
     {
-      LoadedPlugIn.Load();
-      var doc = RhinoDoc.Create(null);
-      Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
+      RhinoDoc doc = RhinoDoc.ActiveDoc;
       Guid box = doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(10, 10, 10)), 1, 1, 1));
       Guid sphere = doc.Objects.AddMesh(Mesh.CreateFromSphere(new Sphere(new Point3d(20, 0, 5), 5), 32, 16));
       doc.Objects.ModifyRenderMaterial(box, Material(new FlamingoPlasticRenderMaterial(), Color.Red));
@@ -58,18 +76,11 @@ namespace Flamingo.Tests.Plugin
 
     static bool Blue(Color c) => c.B > 128 && c.R < 64 && c.G < 64;
 
-    static string Folder()
-    {
-      string folder = Path.Combine(Path.GetTempPath(), "RenderTests", Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(folder);
-      return folder;
-    }
-
     [Fact]
     public void RenderOfTheViewFillsTheWindowAndARegionGivesItsPart()
     {
       RhinoDoc doc = Scene();
-      string file = Path.Combine(Folder(), "render.png");
+      string file = Path.Combine(m_folder, "render.png");
       Assert.Equal(Result.Success, RenderBehindTheGate("FlamingoRenderLicensed", doc, RunMode.Scripted, false, false));
       Assert.True(RenderWindow.Last.SaveRenderImageAs(file, false));
 
@@ -99,7 +110,7 @@ namespace Flamingo.Tests.Plugin
     public void BatchViewWritesTheSizeAskedAndTheBatchLoopAFileATask()
     {
       RhinoDoc doc = Scene();
-      string folder = Folder(), file = Path.Combine(folder, "view.png");
+      string file = Path.Combine(m_folder, "view.png");
       var view = new ViewportInfo(doc.Views.ActiveView.ActiveViewport);
       using (var model = new RenderModel(FlamingoDoc.FromRhinoDoc(doc)))
         Assert.Equal(Result.Success, LoadedPlugIn.Instance.BatchRenderView(model, view, 2, file, false, new Size(320, 240)));
@@ -110,7 +121,7 @@ namespace Flamingo.Tests.Plugin
       }
 
       BatchRenderTasks tasks = FlamingoDoc.FromRhinoDoc(doc).BatchRenderTaskList;
-      string[] files = { Path.Combine(folder, "task1.png"), Path.Combine(folder, "task2.png") };
+      string[] files = { Path.Combine(m_folder, "task1.png"), Path.Combine(m_folder, "task2.png") };
       foreach (string task_file in files)
         tasks.Add(new BatchRenderTask { ViewToRender = doc.Views.ActiveView.ActiveViewportID, RenderPassess = 2, RenderBitmapFile = task_file });
       DateTime start, end;
@@ -121,10 +132,8 @@ namespace Flamingo.Tests.Plugin
     }
 
     [Fact]
-    public void PreviewsShowTheMaterialAndTheEnvironment()
+    public void MaterialPreviewsShowTheirColourAndAnEnvironmentPreviewIsNotBlack()
     {
-      LoadedPlugIn.Load();
-      Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn);
       var size = new Size(64, 64);
       using (Bitmap red = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoPlasticRenderMaterial(), Color.Red), size, PreviewSceneQuality.Full))
       using (Bitmap blue = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoMetalRenderMaterial(), Color.Blue), size, PreviewSceneQuality.Full))
