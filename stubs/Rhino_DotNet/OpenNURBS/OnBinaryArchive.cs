@@ -23,6 +23,17 @@ namespace MIROZO.OpenNURBS
         m_reader = new BinaryArchiveReader(stream);
     }
 
+    /// <summary>The host's archive, as the host hands it to plug-ins and user data.</summary>
+    internal OnBinaryArchive(BinaryArchiveWriter writer)
+    {
+      m_writer = writer;
+    }
+
+    internal OnBinaryArchive(BinaryArchiveReader reader)
+    {
+      m_reader = reader;
+    }
+
     private bool Write(Action<BinaryArchiveWriter> write)
     {
       if (null == m_writer)
@@ -119,31 +130,32 @@ namespace MIROZO.OpenNURBS
       return Read(ref value, r => r.ReadGuid());
     }
 
+    /// <summary>Points and vectors are written as the host writes them.</summary>
     public bool WritePoint(IOn3dPoint p)
     {
-      return WriteDouble(p.x) && WriteDouble(p.y) && WriteDouble(p.z);
+      return Write(w => w.WritePoint3d(MIROZO.Rhino.HostLink.ToHost(p)));
     }
 
     public bool ReadPoint(ref On3dPoint p)
     {
-      double x = 0.0, y = 0.0, z = 0.0;
-      if (!(ReadDouble(ref x) && ReadDouble(ref y) && ReadDouble(ref z)))
+      global::Rhino.Geometry.Point3d point = global::Rhino.Geometry.Point3d.Origin;
+      if (!Read(ref point, r => r.ReadPoint3d()))
         return false;
-      p = new On3dPoint(x, y, z);
+      p = MIROZO.Rhino.HostLink.FromHost(point);
       return true;
     }
 
     public bool WriteVector(IOn3dVector v)
     {
-      return WriteDouble(v.x) && WriteDouble(v.y) && WriteDouble(v.z);
+      return Write(w => w.WriteVector3d(MIROZO.Rhino.HostLink.ToHost(v)));
     }
 
     public bool ReadVector(ref On3dVector v)
     {
-      double x = 0.0, y = 0.0, z = 0.0;
-      if (!(ReadDouble(ref x) && ReadDouble(ref y) && ReadDouble(ref z)))
+      global::Rhino.Geometry.Vector3d vector = new global::Rhino.Geometry.Vector3d();
+      if (!Read(ref vector, r => r.ReadVector3d()))
         return false;
-      v = new On3dVector(x, y, z);
+      v = MIROZO.Rhino.HostLink.FromHost(vector);
       return true;
     }
 
@@ -206,11 +218,14 @@ namespace MIROZO.OpenNURBS
     }
   }
 
-  /// <summary>A file's size and content hash, to tell later whether the file changed.</summary>
+  /// <summary>
+  /// A file's size and content hash, to tell later whether the file changed; archived as the host
+  /// archives a checksum (an int and a uint).
+  /// </summary>
   public class OnCheckSum
   {
-    private long m_size = -1;
-    private byte[] m_hash = new byte[0];
+    private int m_size = -1;
+    private uint m_hash;
 
     public OnCheckSum()
     {
@@ -219,21 +234,21 @@ namespace MIROZO.OpenNURBS
     public OnCheckSum(OnCheckSum src)
     {
       m_size = src.m_size;
-      m_hash = (byte[])src.m_hash.Clone();
+      m_hash = src.m_hash;
     }
 
-    private static byte[] Hash(string filename)
+    private static uint Hash(string filename)
     {
       using (MD5 md5 = MD5.Create())
       using (FileStream f = File.OpenRead(filename))
-        return md5.ComputeHash(f);
+        return BitConverter.ToUInt32(md5.ComputeHash(f), 0);
     }
 
     public bool SetFileCheckSum(string filename)
     {
       if (!File.Exists(filename))
         return false;
-      m_size = new FileInfo(filename).Length;
+      m_size = (int)new FileInfo(filename).Length;
       m_hash = Hash(filename);
       return true;
     }
@@ -241,33 +256,17 @@ namespace MIROZO.OpenNURBS
     /// <summary>True when the file still has the size and contents summed.</summary>
     public bool CheckFile(string filename)
     {
-      if (!File.Exists(filename) || new FileInfo(filename).Length != m_size)
-        return false;
-      byte[] h = Hash(filename);
-      if (h.Length != m_hash.Length)
-        return false;
-      for (int i = 0; i < h.Length; i++)
-        if (h[i] != m_hash[i])
-          return false;
-      return true;
+      return File.Exists(filename) && new FileInfo(filename).Length == m_size && Hash(filename) == m_hash;
     }
 
     public bool Write(ref OnBinaryArchive archive)
     {
-      return archive.WriteDouble(m_size) && archive.WriteInt(m_hash.Length) && archive.WriteCompressedBuffer(m_hash);
+      return archive.WriteInt(m_size) && archive.WriteInt(m_hash);
     }
 
     public bool Read(ref OnBinaryArchive archive)
     {
-      double size = 0.0;
-      int n = 0;
-      bool bad;
-      byte[] hash;
-      if (!(archive.ReadDouble(ref size) && archive.ReadInt(ref n) && archive.ReadCompressedBuffer(out hash, out bad)))
-        return false;
-      m_size = (long)size;
-      m_hash = hash;
-      return n == hash.Length;
+      return archive.ReadInt(ref m_size) && archive.ReadInt(ref m_hash);
     }
   }
 }

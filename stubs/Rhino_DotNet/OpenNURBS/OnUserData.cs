@@ -1,8 +1,11 @@
 // Stand-in for the host's older .NET SDK: OnUserData, plug-in data attached to object attributes or
-// geometry, copied, transformed and archived with its owner.
+// geometry, copied, transformed and archived with its owner. The older SDK is the same host's older
+// API: its user data is the host's user data, known in files by its class id (the Guid of its class).
 using System;
 using System.Runtime.InteropServices;
 using MIROZO.OpenNURBS.ValueTypes;
+using MIROZO.Rhino;
+using Rhino.FileIO;
 
 namespace MIROZO.OpenNURBS
 {
@@ -13,12 +16,8 @@ namespace MIROZO.OpenNURBS
     bool Read(OnBinaryArchive archive);
   }
 
-  public abstract class OnUserData : IOnObject, IDisposable
+  public abstract class OnUserData : global::Rhino.DocObjects.Custom.UserData
   {
-    public void Dispose()
-    {
-    }
-
     /// <summary>The transforms applied to the owner since the data was last told (Transform resets it).</summary>
     public Xform UserdataXform = Xform.Identity;
 
@@ -29,17 +28,12 @@ namespace MIROZO.OpenNURBS
       return null == a ? GetType().GUID : new Guid(a.Value);
     }
 
-    public virtual string Description
-    {
-      get { return GetType().Name; }
-    }
-
     public virtual void CopyFrom(OnUserData other)
     {
     }
 
     /// <summary>Called when the owner is transformed; the data keeps the product in UserdataXform.</summary>
-    public virtual bool Transform(Xform transform)
+    public new virtual bool Transform(Xform transform)
     {
       UserdataXform = new Xform(new OnXform(transform) * new OnXform(UserdataXform));
       return true;
@@ -51,6 +45,35 @@ namespace MIROZO.OpenNURBS
       OnUserData copy = (OnUserData)Activator.CreateInstance(GetType());
       copy.CopyFrom(this);
       return copy;
+    }
+
+    /// <summary>Data that can be archived is written with its owner.</summary>
+    public override bool ShouldWrite
+    {
+      get { return this is ISupportsBinaryArchive; }
+    }
+
+    protected override void OnDuplicate(global::Rhino.DocObjects.Custom.UserData source)
+    {
+      CopyFrom((OnUserData)source);
+    }
+
+    protected override void OnTransform(global::Rhino.Geometry.Transform transform)
+    {
+      base.OnTransform(transform);
+      Transform(new Xform(HostLink.FromHost(transform)));
+    }
+
+    protected override bool Write(BinaryArchiveWriter archive)
+    {
+      ISupportsBinaryArchive a = this as ISupportsBinaryArchive;
+      return null != a && a.Write(new OnBinaryArchive(archive));
+    }
+
+    protected override bool Read(BinaryArchiveReader archive)
+    {
+      ISupportsBinaryArchive a = this as ISupportsBinaryArchive;
+      return null != a && a.Read(new OnBinaryArchive(archive));
     }
   }
 }

@@ -1,16 +1,14 @@
 // Stand-in for the host's older .NET SDK: how its values stand for the host stand-in's (stubs/Rhino):
-// conversions of points, transforms, meshes, colours, lights, materials and layers, and the host user
-// data that carries a host object's OnUserData.
+// conversions of points, transforms, meshes, colours, lights, materials and layers, and a host
+// object's OnUserData among its host user data.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
-using System.Runtime.InteropServices;
+using System.Linq;
 using MIROZO.OpenNURBS;
 using MIROZO.OpenNURBS.ValueTypes;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Custom;
-using Rhino.FileIO;
 using Rhino.Geometry;
 using Rhino.Render;
 
@@ -308,98 +306,7 @@ namespace MIROZO.Rhino
     }
   }
 
-  /// <summary>
-  /// The host user data of one host object that holds all its OnUserData: copied, transformed and written
-  /// with its owner; each piece is written as its class id and what its Write put in an OnBinaryArchive.
-  /// </summary>
-  [Guid("3f7b2a64-1c9e-4d85-a0f3-6e2b9c41d7a8")]
-  public class OldSdkUserData : UserData
-  {
-    internal readonly List<OnUserData> m_items = new List<OnUserData>();
-
-    public override bool ShouldWrite
-    {
-      get { return m_items.Exists(u => u is ISupportsBinaryArchive); }
-    }
-
-    protected override void OnDuplicate(UserData source)
-    {
-      OldSdkUserData src = (OldSdkUserData)source;
-      foreach (OnUserData ud in src.m_items)
-        m_items.Add(ud.Clone());
-    }
-
-    protected override void OnTransform(Transform transform)
-    {
-      base.OnTransform(transform);
-      Xform x = new Xform(HostLink.FromHost(transform));
-      foreach (OnUserData ud in m_items)
-        ud.Transform(x);
-    }
-
-    protected override bool Write(BinaryArchiveWriter archive)
-    {
-      List<KeyValuePair<Guid, byte[]>> kept = new List<KeyValuePair<Guid, byte[]>>();
-      foreach (OnUserData ud in m_items)
-      {
-        ISupportsBinaryArchive a = ud as ISupportsBinaryArchive;
-        MemoryStream stream = new MemoryStream();
-        if (null != a && a.Write(new OnBinaryArchive(stream, true)))
-          kept.Add(new KeyValuePair<Guid, byte[]>(ud.UserDataClassUuid(), stream.ToArray()));
-      }
-      archive.WriteInt(kept.Count);
-      foreach (KeyValuePair<Guid, byte[]> kv in kept)
-      {
-        archive.WriteGuid(kv.Key);
-        archive.WriteByteArray(kv.Value);
-      }
-      return true;
-    }
-
-    /// <summary>Pieces whose class is not loaded, or whose Read fails, are dropped.</summary>
-    protected override bool Read(BinaryArchiveReader archive)
-    {
-      int count = archive.ReadInt();
-      for (int i = 0; i < count; i++)
-      {
-        Guid id = archive.ReadGuid();
-        byte[] bytes = archive.ReadByteArray();
-        Type type = OnUserDataType(id);
-        if (null == type)
-          continue;
-        OnUserData ud = (OnUserData)Activator.CreateInstance(type);
-        if (((ISupportsBinaryArchive)ud).Read(new OnBinaryArchive(new MemoryStream(bytes), false)))
-          m_items.Add(ud);
-      }
-      return true;
-    }
-
-    /// <summary>The loaded OnUserData class with this id that can be read back.</summary>
-    private static Type OnUserDataType(Guid id)
-    {
-      foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-      {
-        if (assembly.IsDynamic)
-          continue;
-        Type[] types;
-        try
-        {
-          types = assembly.GetTypes();
-        }
-        catch (System.Reflection.ReflectionTypeLoadException e)
-        {
-          types = Array.FindAll(e.Types, t => null != t);
-        }
-        foreach (Type t in types)
-          if (!t.IsAbstract && !t.ContainsGenericParameters && typeof(OnUserData).IsAssignableFrom(t) && typeof(ISupportsBinaryArchive).IsAssignableFrom(t) &&
-              null != t.GetConstructor(Type.EmptyTypes) && t.GUID == id)
-            return t;
-      }
-      return null;
-    }
-  }
-
-  /// <summary>The OnUserData of a host object, kept in its OldSdkUserData.</summary>
+  /// <summary>The OnUserData of a host object, kept in its host user data.</summary>
   internal class HostUserDataStore : IUserDataStore
   {
     private readonly UserDataList m_list;
@@ -409,41 +316,24 @@ namespace MIROZO.Rhino
       m_list = list;
     }
 
-    private OldSdkUserData Holder(bool create)
-    {
-      OldSdkUserData holder = (OldSdkUserData)m_list.Find(typeof(OldSdkUserData));
-      if (null == holder && create)
-      {
-        holder = new OldSdkUserData();
-        m_list.Add(holder);
-      }
-      return holder;
-    }
-
     public OnUserData Find(Guid id)
     {
-      OldSdkUserData holder = Holder(false);
-      return null == holder ? null : holder.m_items.Find(u => u.UserDataClassUuid() == id);
+      return All().FirstOrDefault(u => u.UserDataClassUuid() == id);
     }
 
     public bool Attach(OnUserData ud)
     {
-      if (null == ud || null != Find(ud.UserDataClassUuid()))
-        return false;
-      Holder(true).m_items.Add(ud);
-      return true;
+      return null != ud && null == Find(ud.UserDataClassUuid()) && m_list.Add(ud);
     }
 
     public bool Detach(OnUserData ud)
     {
-      OldSdkUserData holder = Holder(false);
-      return null != holder && holder.m_items.Remove(ud);
+      return m_list.Remove(ud);
     }
 
     public IEnumerable<OnUserData> All()
     {
-      OldSdkUserData holder = Holder(false);
-      return null == holder ? new OnUserData[0] : holder.m_items.ToArray();
+      return m_list.OfType<OnUserData>().ToArray();
     }
   }
 }

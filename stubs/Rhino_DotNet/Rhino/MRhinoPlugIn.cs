@@ -3,7 +3,6 @@
 // when documents are saved and opened, and asks it for its option and object property pages.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -103,21 +102,15 @@ namespace MIROZO.Rhino
       return CallWriteDocument(Options(options));
     }
 
-    /// <summary>The plug-in's archive is written into a block of the host's plug-in data.</summary>
+    /// <summary>What the plug-in writes into its archive is its data in the host's document file.</summary>
     protected override void WriteDocument(RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
     {
-      MemoryStream stream = new MemoryStream();
-      bool rc = WriteDocument(MRhinoDoc.Wrap(doc), new OnBinaryArchive(stream, true), Options(options));
-      archive.WriteBool(rc);
-      archive.WriteByteArray(rc ? stream.ToArray() : new byte[0]);
+      if (!WriteDocument(MRhinoDoc.Wrap(doc), new OnBinaryArchive(archive), Options(options)))
+        RhinoApp.WriteLine("{0} could not write its document data.", PlugInName());
     }
 
     protected override void ReadDocument(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options)
     {
-      bool written = archive.ReadBool();
-      byte[] bytes = archive.ReadByteArray();
-      if (!written)
-        return;
       IRhinoFileReadOptions o = new IRhinoFileReadOptions();
       if (options.NewMode)
         o.m_modes.Add(IRhinoFileReadOptions.ModeFlag.NewMode);
@@ -129,7 +122,7 @@ namespace MIROZO.Rhino
         o.m_modes.Add(IRhinoFileReadOptions.ModeFlag.ImportReferenceMode);
       if (options.InsertMode)
         o.m_modes.Add(IRhinoFileReadOptions.ModeFlag.InsertMode);
-      if (!ReadDocument(MRhinoDoc.Wrap(doc), new OnBinaryArchive(new MemoryStream(bytes), false), o))
+      if (!ReadDocument(MRhinoDoc.Wrap(doc), new OnBinaryArchive(archive), o))
         RhinoApp.WriteLine("{0} could not read its document data.", PlugInName());
     }
 
