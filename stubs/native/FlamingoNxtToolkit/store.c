@@ -635,26 +635,130 @@ static obj *read_element(src *s)
   return o;
 }
 
+/* The old toolkit's XML (ArNxtToolkit, as TallaVel writes it): an element a field, its text the value
+ * (numbers separated by commas, else text), a struct an element of its fields. Its documents,
+ * materials (their Child0/Child1 nodes and Image0..3) and lights, and a document's sun, become the
+ * stand-in's objects; the elements that only group fields (Document, Settings, Values, Map) give
+ * their fields to the object they are in; the fields below take the stand-in's names. */
+static const struct { const char *tag; int kind, role; } g_old_objects[] =
+{
+  { "ArDoc", K_DOC, 0 }, { "ArMaterial", K_MATERIAL, 0 }, { "ArLight", K_LIGHT, 0 }, { "Sun", K_SUN, 0 },
+  { "Child0", K_MATERIAL, 1 }, { "Child1", K_MATERIAL, 2 },
+  { "Image0", K_MATIMAGE, 0 }, { "Image1", K_MATIMAGE, 1 }, { "Image2", K_MATIMAGE, 2 }, { "Image3", K_MATIMAGE, 3 }
+};
+static const struct { int kind; const char *old_name, *name; } g_old_names[] =
+{
+  { K_DOC, "GroundPlaneEnabled", "GroundPlane" }, { K_MATERIAL, "Name", "s0" }, { K_LIGHT, "FileName", "s1" },
+  { K_MATIMAGE, "Name", "s0" }, { K_MATIMAGE, "MapName", "s1" }
+};
+
+static void put_old_field(obj *o, const char *name, const char *text)
+{
+  for (size_t i = 0; i < sizeof(g_old_names) / sizeof(g_old_names[0]); i++)
+    if (g_old_names[i].kind == o->kind && !strcmp(g_old_names[i].old_name, name))
+      name = g_old_names[i].name;
+  int n = 0, cap = 4;
+  double *v = malloc(cap * sizeof(double));
+  const char *c = text;
+  char *e;
+  for (double d = strtod(c, &e); e != c; d = strtod(c, &e))
+  {
+    if (n == cap)
+      v = realloc(v, (cap *= 2) * sizeof(double));
+    v[n++] = d;
+    c = *e == ',' ? e + 1 : e;
+  }
+  if (n && !*c)
+    prop_put(o, name, 'd', n, v);
+  else
+  {
+    wch *w = from_utf8(text);
+    sets16(o, name, w);
+    free(w);
+  }
+  free(v);
+}
+
+/* reads the old element at s into o, or, at the root (o NULL), returns the object it is (NULL when
+ * it is none of the old objects) */
+static obj *read_old_element(src *s, obj *o)
+{
+  const char *tag = s->p + 1, *tag_end = memchr(tag, '>', s->end - tag);
+  if (!tag_end)
+  {
+    s->p = s->end;
+    return NULL;
+  }
+  char name[48];
+  int n = 0;
+  while (tag + n < tag_end && tag[n] != ' ' && tag[n] != '/')
+    n++;
+  snprintf(name, sizeof(name), "%.*s", n, tag);
+  s->p = tag_end + 1;
+  obj *into = o;
+  for (size_t i = 0; i < sizeof(g_old_objects) / sizeof(g_old_objects[0]); i++)
+    if (!strcmp(name, g_old_objects[i].tag) && (o || i < 3))
+    {
+      into = obj_new(g_old_objects[i].kind);
+      into->role = g_old_objects[i].role;
+    }
+  if (!into)
+    return NULL;
+  skip_space(s);
+  if (tag_end[-1] != '/' && s->p < s->end && (*s->p != '<' || s->p[1] == '/') && into == o)
+  {
+    char *text = read_text(s);
+    put_old_field(o, name, text);
+    free(text);
+  }
+  while (tag_end[-1] != '/' && s->p < s->end)
+  {
+    if (*s->p != '<')
+      free(read_text(s));
+    else if (s->p[1] == '/')
+    {
+      const char *e = memchr(s->p, '>', s->end - s->p);
+      s->p = e ? e + 1 : s->end;
+      break;
+    }
+    else
+      read_old_element(s, into);
+    skip_space(s);
+  }
+  if (!o)
+    return into;
+  if (into != o)
+    obj_add(o, into, into->role);
+  return NULL;
+}
+
+/* the object the text holds: the stand-in's own XML, else the old toolkit's */
 obj *obj_from_xml(const char *text, int len)
 {
   src s = { text, text + len };
-  for (;;)
+  for (int old = 0; old < 2; old++, s.p = text)
   {
-    skip_space(&s);
-    if (s.p >= s.end || *s.p != '<')
-      return NULL;
-    if (s.p[1] == '?' || s.p[1] == '!')
+    for (;;)
     {
-      const char *e = memchr(s.p, '>', s.end - s.p);
-      if (!e)
-        return NULL;
-      s.p = e + 1;
-      continue;
+      skip_space(&s);
+      if (s.p >= s.end || *s.p != '<')
+        break;
+      if (s.p[1] == '?' || s.p[1] == '!')
+      {
+        const char *e = memchr(s.p, '>', s.end - s.p);
+        if (!e)
+          break;
+        s.p = e + 1;
+        continue;
+      }
+      obj *o = old ? read_old_element(&s, NULL) : read_element(&s);
+      if (o)
+        return o;
+      if (old)
+        break;
     }
-    obj *o = read_element(&s);
-    if (o)
-      return o;
   }
+  return NULL;
 }
 
 /* replaces dst's content by the object the text holds, when it is of the given kind */
