@@ -72,6 +72,16 @@ namespace Flamingo.Tests.Plugin
       return false;
     }
 
+    // The pixel of an image of the view where the view shows a point.
+    static Color At(Bitmap image, ViewportInfo view, Point3d point)
+    {
+      Point3d c = view.GetXform(CoordinateSystem.World, CoordinateSystem.Camera) * point;
+      double left, right, bottom, top, near, far;
+      view.GetFrustum(out left, out right, out bottom, out top, out near, out far);
+      double depth = -c.Z / near;
+      return image.GetPixel((int)((c.X / depth - left) / (right - left) * image.Width), (int)((top - c.Y / depth) / (top - bottom) * image.Height));
+    }
+
     static bool Red(Color c) => c.R > 128 && c.G < 64 && c.B < 64;
 
     static bool Blue(Color c) => c.B > 128 && c.R < 64 && c.G < 64;
@@ -82,7 +92,7 @@ namespace Flamingo.Tests.Plugin
       RhinoDoc doc = Scene();
       string file = Path.Combine(m_folder, "render.png");
       Assert.Equal(Result.Success, RenderBehindTheGate("FlamingoRenderLicensed", doc, RunMode.Scripted, false, false));
-      Assert.True(RenderWindow.Last.SaveRenderImageAs(file, false));
+      Assert.True(RenderWindow.Last.SaveRenderImageAs(file, true));
 
       var region = new Rectangle(350, 200, 200, 150);
       Assert.Equal(Result.Success, RenderBehindTheGate("RenderWindowLicensed", doc, RunMode.Scripted, false, doc.Views.ActiveView, region, false));
@@ -91,6 +101,10 @@ namespace Flamingo.Tests.Plugin
       {
         Assert.Equal(new Size(640, 480), image.Size);
         Assert.True(Shows(image, Red) && Shows(image, Blue));
+        // The box's top, lit from above, is where the view shows it, opaque; the background is transparent.
+        Color box = At(image, new ViewportInfo(doc.Views.ActiveView.ActiveViewport), new Point3d(5, 5, 10));
+        Assert.True(Red(box) && box.A == 255, "the box's top: " + box);
+        Assert.Equal(0, image.GetPixel(0, image.Height - 1).A);
 
         // The region is that part of the whole render.
         Assert.Equal(region.Size, part.Size);

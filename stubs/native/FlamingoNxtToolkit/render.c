@@ -761,28 +761,33 @@ static const float *px(const image *im, int x, int y)
   return im->rgba + ((size_t)y * im->w + x) * 4;
 }
 
+/* a pixel as the callers read it: rows counted from the bottom, the alpha a transparency (they keep
+ * 1 - A) */
+static const float *answer(obj *o, const image *im, int x, int y, c4 *color, int apply)
+{
+  const float *c = px(im, x, im->h - 1 - y);
+  if (c)
+  {
+    tone(o, c, &color->r, apply);
+    color->a = 1 - c[3];
+  }
+  return c;
+}
+
 EXPORT int CArView_PixelColor(void *p, int x, int y, c4 *color, int no_premix)
 {
-  const float *c = px(&VD(p)->im, x, y);
-  if (!c)
-    return 0;
-  tone(p, c, &color->r, 1);
-  return 1;
+  return answer(p, &VD(p)->im, x, y, color, 1) != NULL;
 }
 
 EXPORT int CArView_Pixel(void *p, int x, int y, c4 *color, c4 *lum, int no_premix, int no_tone)
 {
-  const float *c = px(&VD(p)->im, x, y);
-  if (!c)
-    return 0;
-  tone(p, c, &color->r, !no_tone);
-  tone(p, c, &lum->r, 0);
-  return 1;
+  return answer(p, &VD(p)->im, x, y, color, !no_tone) && answer(p, &VD(p)->im, x, y, lum, 0);
 }
 
 EXPORT int CArView_PixelDistanceAndMaterial(void *p, int x, int y, float *distance, int *material)
 {
   image *im = &VD(p)->im;
+  y = im->h - 1 - y;
   if (!px(im, x, y))
     return 0;
   *distance = im->depth[(size_t)y * im->w + x];
@@ -1088,20 +1093,12 @@ EXPORT void CArNativeImageFile_SetChannelOn(void *p, int c, int on) { char b[32]
 
 EXPORT u8bool CArNativeImageFile_Color(void *p, int x, int y, c4 *color)
 {
-  const float *c = px(nif_image(p), x, y);
-  if (!c)
-    return 0;
-  tone(p, c, &color->r, 1);
-  return 1;
+  return answer(p, nif_image(p), x, y, color, 1) != NULL;
 }
 
 EXPORT u8bool CArNativeImageFile_Lum(void *p, int x, int y, c4 *color)
 {
-  const float *c = px(nif_image(p), x, y);
-  if (!c)
-    return 0;
-  tone(p, c, &color->r, 0);
-  return 1;
+  return answer(p, nif_image(p), x, y, color, 0) != NULL;
 }
 
 EXPORT u8bool CArNativeImageFile_RawPixelColor(void *p, int x, int y, u8bool premix, c4 *color)
@@ -1112,6 +1109,7 @@ EXPORT u8bool CArNativeImageFile_RawPixelColor(void *p, int x, int y, u8bool pre
 EXPORT u8bool CArNativeImageFile_zBufferDistance(void *p, int x, int y, float *d)
 {
   image *im = nif_image(p);
+  y = im->h - 1 - y;
   if (!px(im, x, y))
     return 0;
   *d = im->depth[(size_t)y * im->w + x];
