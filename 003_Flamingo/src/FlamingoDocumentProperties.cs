@@ -419,10 +419,14 @@ namespace Flamingo
         set { Set(() => Multiplier, Multiplier, value); }
       }
 
+      /// <summary>
+      /// A solid background is its bottom colour, as an environment's solid colour is and as the
+      /// colour pages show it.
+      /// </summary>
       public Color4f SolidColor
       {
-        get { return Get("SolidColor", Color4f.White); }
-        set { Set(() => SolidColor, SolidColor, value); }
+        get { return BottomColor; }
+        set { BottomColor = value; }
       }
 
       public Color4f TopColor
@@ -437,10 +441,19 @@ namespace Flamingo
         set { Set(() => MiddleColor, MiddleColor, value); }
       }
 
+      /// <summary>
+      /// The visible background's also goes to the native document, whose render shows it where a
+      /// ray hits nothing (for a gradient or an image too).
+      /// </summary>
       public Color4f BottomColor
       {
         get { return Get("BottomColor", Color4f.White); }
-        set { Set(() => BottomColor, BottomColor, value); }
+        set
+        {
+          if (m_channel == FlamingoBackgroundChannel.Visible)
+            UnsafeNativeMethods.CArDoc_SetBackgroundColor(NonConstPointer, value);
+          Set(() => BottomColor, BottomColor, value);
+        }
       }
 
       public float TopGradientAngle

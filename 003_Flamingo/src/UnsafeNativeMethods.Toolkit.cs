@@ -158,6 +158,8 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_RemoveAllGeometry(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern void CArDoc_SetBackgroundColor(IntPtr pointer, Color4f arg1);
+  [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_SetEngine(IntPtr pointer, int arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_SetGroundPlaneAlpha(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);

@@ -99,7 +99,8 @@ namespace Flamingo.Tests.Plugin
         Flamingo.Settings.PlantCustomMeshProviderEnabled = provider;
       }
 
-      // The render model grows them into the render document, and the render shows both.
+      // The render model grows them into the render document, and the render shows both before
+      // the host's white background.
       var viewport = new ViewportInfo { CameraLocation = new Point3d(10, -40, 5) };
       viewport.SetCameraTarget(new Point3d(10, 0, 4));
       Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, viewport, Rectangle.Empty, FlamingoIds.PlugIn));
@@ -115,7 +116,7 @@ namespace Flamingo.Tests.Plugin
         int left = 0, right = 0;
         for (var y = 0; y < bitmap.Height; y++)
           for (var x = 0; x < bitmap.Width; x++)
-            if (bitmap.GetPixel(x, y).GetBrightness() > 0f)
+            if (bitmap.GetPixel(x, y).GetBrightness() < 1f)
             {
               left += x < bitmap.Width / 3 ? 1 : 0;
               right += x >= bitmap.Width * 2 / 3 ? 1 : 0;

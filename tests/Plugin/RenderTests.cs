@@ -146,16 +146,30 @@ namespace Flamingo.Tests.Plugin
     }
 
     [Fact]
-    public void MaterialPreviewsShowTheirColourAndAnEnvironmentPreviewIsNotBlack()
+    public void PreviewsShowTheMaterialsColourTheTextureAndTheEnvironment()
     {
       var size = new Size(64, 64);
+      // A texture of red and blue stripes, and a green environment.
+      string image = Path.Combine(m_folder, "stripes.bmp");
+      using (var stripes = new Bitmap(8, 8))
+      {
+        for (int x = 0; x < 8; x++)
+          for (int y = 0; y < 8; y++)
+            stripes.SetPixel(x, y, x % 2 == 0 ? Color.Red : Color.Blue);
+        stripes.Save(image, System.Drawing.Imaging.ImageFormat.Bmp);
+      }
+      var texture = new BitmapTexture();
+      texture.Fields.Set("filename", image);
+      var green = new FlamingoRenderEnvironment { BottomColor = new Color4f(Color.Lime) };
       using (Bitmap red = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoPlasticRenderMaterial(), Color.Red), size, PreviewSceneQuality.Full))
       using (Bitmap blue = LoadedPlugIn.Instance.CreateContentPreview(Material(new FlamingoMetalRenderMaterial(), Color.Blue), size, PreviewSceneQuality.Full))
-      using (Bitmap environment = LoadedPlugIn.Instance.CreateContentPreview(new FlamingoRenderEnvironment(), size, PreviewSceneQuality.Full))
+      using (Bitmap textured = LoadedPlugIn.Instance.CreateContentPreview(texture, size, PreviewSceneQuality.Full))
+      using (Bitmap environment = LoadedPlugIn.Instance.CreateContentPreview(green, size, PreviewSceneQuality.Full))
       {
         Assert.True(Red(red.GetPixel(32, 32)), "red preview: " + red.GetPixel(32, 32));
         Assert.True(Blue(blue.GetPixel(32, 32)), "blue preview: " + blue.GetPixel(32, 32));
-        Assert.True(Shows(environment, c => c.GetBrightness() > 0));
+        Assert.True(Shows(textured, Red) && Shows(textured, Blue));
+        Assert.Equal(Color.Lime.ToArgb(), environment.GetPixel(0, 0).ToArgb());
       }
     }
   }

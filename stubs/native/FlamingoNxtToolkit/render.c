@@ -72,9 +72,9 @@ static view_data *VD(void *p) { return SELF(p)->extra; }
 
 /* ---------------------------------------------------------------- scene */
 
-typedef struct { float p0[3], e1[3], e2[3], n[3]; float color[3]; int material, emits; } tri;
+typedef struct { float p0[3], e1[3], e2[3], n[3]; float color[3], uv[3][2]; const obj *image; int material, emits; } tri;
 typedef struct { int first, count; float lo[3], hi[3]; } part;   /* the triangles of one mesh */
-typedef struct { tri *t; int n, cap; part *parts; int nparts; float lo[3], hi[3]; } scene;
+typedef struct { tri *t; int n, cap; part *parts; int nparts; float lo[3], hi[3], background[3]; } scene;
 
 static void sub(const float *a, const float *b, float *r) { r[0] = a[0] - b[0]; r[1] = a[1] - b[1]; r[2] = a[2] - b[2]; }
 static float dot(const float *a, const float *b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
@@ -120,6 +120,15 @@ static void add_mesh(scene *s, obj *doc, obj *mesh, const double *xf, int materi
   prop *v = prop_find(mesh, "V"), *f = prop_find(mesh, "F");
   if (!v || !f || getd(mesh, "Visible", 1) == 0)
     return;
+  /* the material's first image, when its pixels are loaded, is mapped by the texture coordinates of
+   * its mapping channel, else by the mesh's own (channel 0) */
+  obj *m = material >= 0 ? obj_nth(doc, K_MATERIAL, material) : NULL;
+  const obj *image = m ? obj_kid(m, K_MATIMAGE, 0) : NULL;
+  char channel[16];
+  snprintf(channel, sizeof(channel), "UV%d", image ? (int)getd(image, "MappingChannel", 0) : 0);
+  prop *uv = prop_find(mesh, channel) ? prop_find(mesh, channel) : prop_find(mesh, "UV0");
+  if (!image || !prop_find(image, "~Pixels") || !uv || uv->n != v->n / 3 * 2)
+    image = NULL;
   float color[3];
   mesh_color(doc, mesh, material, color);
   /* the mesh of a light shows in the light's colour, lit by nothing */
@@ -173,6 +182,10 @@ static void add_mesh(scene *s, obj *doc, obj *mesh, const double *xf, int materi
       cross(t->e1, t->e2, t->n);
       unit(t->n);
       memcpy(t->color, color, sizeof(color));
+      for (int j = 0; image && j < 3; j++)
+        for (int k = 0; k < 2; k++)
+          t->uv[j][k] = (float)((double *)uv->data)[ids[j] * 2 + k];
+      t->image = image;
       t->material = material;
       t->emits = lamp != NULL;
     }
@@ -195,6 +208,7 @@ static void build_scene(scene *s, obj *doc)
   memset(s, 0, sizeof(*s));
   for (int d = 0; d < 3; d++)
     s->lo[d] = 1e30f, s->hi[d] = -1e30f;
+  getv(doc, "BackgroundColor", s->background, 3);
   for (int i = 0; i < doc->nkids; i++)
   {
     obj *m = doc->kids[i];
@@ -280,7 +294,7 @@ static int collect_lamps(obj *doc, lamp *out, int cap)
   return n;
 }
 
-static int hit(const scene *s, const float *o, const float *d, float *t_out, const tri **which)
+static int hit(const scene *s, const float *o, const float *d, float *t_out, const tri **which, float *uv)
 {
   float best = 1e30f;
   *which = NULL;
@@ -320,6 +334,7 @@ static int hit(const scene *s, const float *o, const float *d, float *t_out, con
       {
         best = dist;
         *which = t;
+        uv[0] = u, uv[1] = v;
       }
     }
   }
@@ -421,15 +436,35 @@ static int clipped(obj *view, const float *p)
 
 /* ---------------------------------------------------------------- render thread */
 
+/* the colour c with the image's pixel at the hit (u, v of the triangle) over it by the image's strength */
+static void texel(const tri *t, const float *uv, float *c)
+{
+  const obj *image = t->image;
+  prop *px = prop_find(image, "~Pixels");
+  int w = (int)getd(image, "Width", 0), h = (int)getd(image, "Height", 0);
+  float st[2];
+  for (int k = 0; k < 2; k++)
+  {
+    st[k] = (t->uv[0][k] * (1 - uv[0] - uv[1]) + t->uv[1][k] * uv[0] + t->uv[2][k] * uv[1]) * (float)getd(image, k ? "TileY" : "TileX", 1);
+    st[k] -= floorf(st[k]);
+  }
+  int x = (int)(st[0] * w), y = (int)((1 - st[1]) * h);   /* the rows are kept top first */
+  const unsigned char *p = (unsigned char *)px->data + ((size_t)(y < h ? y : h - 1) * w + (x < w ? x : w - 1)) * 4;
+  float k = (float)getd(image, "Strength", 1);
+  for (int i = 0; i < 3; i++)
+    c[i] = c[i] * (1 - k) + p[i] / 255.f * k;
+}
+
 static void shade(const scene *s, obj *view, const lamp *lamps, int nlamps, const float *o, const float *d,
   float *rgba, float *depth, int *material)
 {
-  float t;
+  float t, uv[2];
   const tri *tr;
-  rgba[0] = rgba[1] = rgba[2] = rgba[3] = 0;
+  memcpy(rgba, s->background, 3 * sizeof(float));   /* a miss shows the background */
+  rgba[3] = 0;
   *depth = 0;
   *material = -1;
-  if (!hit(s, o, d, &t, &tr))
+  if (!hit(s, o, d, &t, &tr, uv))
     return;
   float p[3] = { o[0] + d[0] * t, o[1] + d[1] * t, o[2] + d[2] * t };
   if (clipped(view, p))
@@ -466,8 +501,11 @@ static void shade(const scene *s, obj *view, const lamp *lamps, int nlamps, cons
     for (int c = 0; c < 3; c++)
       light[c] += k;
   }
+  float color[3] = { tr->color[0], tr->color[1], tr->color[2] };
+  if (tr->image)
+    texel(tr, uv, color);
   for (int c = 0; c < 3; c++)
-    rgba[c] = tr->color[c] * light[c];
+    rgba[c] = color[c] * light[c];
   rgba[3] = 1;
   *depth = t;
   *material = tr->material;
