@@ -322,10 +322,18 @@ namespace Flamingo
           PropertyChanged(sender, e);
       }
 
+      /// <summary>
+      /// On and Intensity are the native document's, as a legacy document's import leaves them.
+      /// </summary>
       public bool On
       {
-        get { return Get("On", true); }
-        set { Set(() => On, On, value); }
+        get { return UnsafeNativeMethods.CArDoc_GetSkyOn(ConstPointer) > 0; }
+        set
+        {
+          var old_value = On;
+          UnsafeNativeMethods.CArDoc_SetSkyOn(NonConstPointer, value ? 1 : 0);
+          OnSetProperty(() => On, old_value, value);
+        }
       }
 
       public FlamingoSkyType SkyType
@@ -336,8 +344,13 @@ namespace Flamingo
 
       public float Intensity
       {
-        get { return Get("Intensity", 1f); }
-        set { Set(() => Intensity, Intensity, value); }
+        get { return UnsafeNativeMethods.CArDoc_GetSkyIntensity(ConstPointer); }
+        set
+        {
+          var old_value = Intensity;
+          UnsafeNativeMethods.CArDoc_SetSkyIntensity(NonConstPointer, value);
+          OnSetProperty(() => Intensity, old_value, value);
+        }
       }
 
       public int Channel

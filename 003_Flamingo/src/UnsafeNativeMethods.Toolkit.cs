@@ -114,6 +114,10 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArDoc_GetGroundPlaneElevation(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern float CArDoc_GetSkyIntensity(IntPtr pointer);
+  [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern int CArDoc_GetSkyOn(IntPtr pointer);
+  [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArDoc_GetSunOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
@@ -173,6 +177,10 @@ partial class UnsafeNativeMethods
   internal static extern void CArDoc_SetMaterial(IntPtr pointer, int arg1, IntPtr arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_SetNumLightingChannels(IntPtr pointer, int arg1);
+  [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern void CArDoc_SetSkyIntensity(IntPtr pointer, float arg1);
+  [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
+  internal static extern void CArDoc_SetSkyOn(IntPtr pointer, int arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_SetSunOn(IntPtr pointer, int arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]

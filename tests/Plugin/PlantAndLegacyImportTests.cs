@@ -157,13 +157,13 @@ namespace Flamingo.Tests.Plugin
         FlamingoDoc flamingo = FlamingoDoc.FromRhinoDoc(doc);
         flamingo.Sun.Enabled = false;
         flamingo.Sun.Latitude = 0f;
+        flamingo.Properties.Sky.On = false;
         Assert.Equal(Result.Success, RunBehindTheGate("FlamingoImportLegacyData", ""));
         Assert.True(flamingo.Sun.Enabled);
         Assert.Equal(40.7f, flamingo.Sun.Latitude, 3);
         Assert.Equal(-120.0, flamingo.Sun.Azimuth * 180 / Math.PI, 3);
-        string xml = flamingo.ToXmlString(false);
-        Assert.Contains("<p n=\"SkyOn\" t=\"d\">1</p>", xml);
-        Assert.Contains("<p n=\"SkyIntensity\" t=\"d\">0.69999", xml);
+        Assert.True(flamingo.Properties.Sky.On);
+        Assert.Equal(0.7f, flamingo.Properties.Sky.Intensity, 3);
       }
       finally
       {

@@ -99,6 +99,10 @@ EXPORT void *CArDoc_Sun(void *p)
 
 EXPORT int CArDoc_GetSunOn(void *p) { return (int)getd(p, "SunOn", 0); }
 EXPORT void CArDoc_SetSunOn(void *p, int on) { setd(p, "SunOn", on); }
+EXPORT int CArDoc_GetSkyOn(void *p) { return (int)getd(p, "SkyOn", 1); }
+EXPORT void CArDoc_SetSkyOn(void *p, int on) { setd(p, "SkyOn", on); }
+EXPORT float CArDoc_GetSkyIntensity(void *p) { return (float)getd(p, "SkyIntensity", 1); }
+EXPORT void CArDoc_SetSkyIntensity(void *p, float v) { setd(p, "SkyIntensity", v); }
 EXPORT void CArDoc_SetBackgroundColor(void *p, c4 c) { setv(p, "BackgroundColor", &c.r, 4); }   /* shown where no object is hit */
 EXPORT void CArDoc_EnableGroundPlane(void *p, u8bool on) { setd(p, "GroundPlane", on); }
 EXPORT u8bool CArDoc_IsGroundPlaneEnabled(void *p) { return getd(p, "GroundPlane", 0) != 0; }
