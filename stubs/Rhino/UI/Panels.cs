@@ -31,6 +31,7 @@ namespace Rhino.UI
       public PlugIn PlugIn;
       public Form Window;
       public object Instance;
+      public Action Open;
     }
 
     static readonly Dictionary<Guid, PanelInfo> g_panels = new Dictionary<Guid, PanelInfo>();
@@ -38,6 +39,12 @@ namespace Rhino.UI
     public static void RegisterPanel(PlugIn plugin, Type panelType, string caption, Icon icon)
     {
       g_panels[panelType.GUID] = new PanelInfo { Type = panelType, Caption = caption, PlugIn = plugin };
+    }
+
+    // A window the caller shows itself (an older-SDK dock bar), opened by its caption like a panel.
+    internal static void RegisterPanel(Guid id, string caption, Action open)
+    {
+      g_panels[id] = new PanelInfo { Caption = caption, Open = open };
     }
 
     internal static IEnumerable<Guid> RegisteredPanelIds => g_panels.Keys.ToArray();
@@ -70,6 +77,11 @@ namespace Rhino.UI
       PanelInfo info;
       if (!g_panels.TryGetValue(panelId, out info))
         return Guid.Empty;
+      if (info.Open != null)
+      {
+        info.Open();
+        return panelId;
+      }
       if (info.Window == null || info.Window.IsDisposed)
       {
         object instance;

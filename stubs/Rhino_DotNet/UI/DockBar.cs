@@ -1,5 +1,6 @@
 // Stand-in for the host's older .NET SDK: MIROZO.UI dock bars, a plug-in's control shown in a window of
 // the host stand-in (floating here; docking is the host's window layout, which the stand-in has not).
+// The host opens a bar by its caption as it opens panels (ShowPanel).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -44,6 +45,11 @@ namespace MIROZO.UI
       return m_id;
     }
 
+    internal string Caption
+    {
+      get { return m_name; }
+    }
+
     public void SetInitialSizeFloating(Size size)
     {
       m_floating_size = size;
@@ -81,6 +87,7 @@ namespace MIROZO.UI
       if (null == dockbar || null != FindDockBar(dockbar.DockBarID()))
         return false;
       m_bars.Add(dockbar);
+      global::Rhino.UI.Panels.RegisterPanel(dockbar.DockBarID(), dockbar.Caption, () => dockbar.Show(true));
       if (bVisible)
         dockbar.Show(true);
       return true;
