@@ -907,8 +907,8 @@ internal unsafe partial class Module1
     s->m_Sun.m_iDate = 172;
     s->m_Sun.m_iTime = 12 * 60;
     s->m_Sun.m_fTimeZone = -8f;
-    s->m_Sun.m_fAltitude = 45f;
-    s->m_Sun.m_fAzimuth = 180f;
+    s->m_Sun.m_fAltitude = (float)(Math.PI / 4);
+    s->m_Sun.m_fAzimuth = (float)Math.PI;
     s->m_Sun.m_fIntensity = 1f;
     s->m_Sun.m_fHighlight = 1f;
   }

@@ -132,12 +132,13 @@ typedef struct {
 } CArSun;
 CHECK(CArSun, intensity, 56);
 
-/* date: day of the year (1..366), time: minutes after local midnight; azimuth from north, clockwise. */
+/* date: day of the year counted from 0, time: minutes after local midnight; altitude, azimuth (from north,
+ * clockwise, in -pi..pi) and north in radians, as the toolkit's callers keep them. */
 EXPORT void ArSun_Init(CArSun* sun)
 {
   if (!sun || (sun->flags & 1)) return;
   const double rad = M_PI / 180.0;
-  double day = sun->date > 0 ? sun->date : 172;
+  double day = sun->date + 1;
   double hours = sun->time / 60.0 - sun->timeZone - (sun->daylightTime > 0 ? 1.0 : 0.0);
   double decl = 23.44 * sin(rad * 360.0 / 365.0 * (day - 81));
   double solarTime = hours + sun->longitude / 15.0;
@@ -148,10 +149,10 @@ EXPORT void ArSun_Init(CArSun* sun)
   double cosAz = (sin(decl * rad) - sinAlt * sin(lat * rad)) / (cos(alt) * cos(lat * rad) + 1e-12);
   if (cosAz > 1) cosAz = 1;
   if (cosAz < -1) cosAz = -1;
-  double az = acos(cosAz) / rad;
-  if (hourAngle > 0) az = 360.0 - az;
-  sun->altitude = (float)(alt / rad);
-  sun->azimuth = (float)fmod(az + sun->north + 360.0, 360.0);
+  double az = acos(cosAz);
+  if (hourAngle > 0) az = 2.0 * M_PI - az;
+  sun->altitude = (float)alt;
+  sun->azimuth = (float)(fmod(az + sun->north + M_PI, 2.0 * M_PI) - M_PI);
 }
 
 /* ---- The toolkit, its temporary folder and file search ---- */
