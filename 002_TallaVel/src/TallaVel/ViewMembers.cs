@@ -92,12 +92,13 @@ namespace TallaVel
 
     /// <summary>
     /// A perspective camera at pLocation looking along pDirection, with up pUp and the full view angle fAngle
-    /// (radians) across the image's width.
+    /// (radians) across the image's width; the vertical extent follows the image's aspect.
     /// </summary>
     public unsafe void SetPerspectiveCamera(ArNxt3fPoint pLocation, ArNxt3fVector pDirection, ArNxt3fVector pUp, float fAngle)
     {
       float half = (float)Math.Tan(0.5 * fAngle);
-      float* frustum = stackalloc float[5] { 1f, -half, half, -half, half };
+      float halfHeight = half * Aspect();
+      float* frustum = stackalloc float[5] { 1f, -half, half, -halfHeight, halfHeight };
       SetCamera((int)kProjectionType.kPerspective, pLocation, pDirection, pUp, frustum);
     }
 
@@ -111,12 +112,23 @@ namespace TallaVel
     }
 
     /// <summary>
-    /// A parallel camera centred at pLocation, fWidth wide.
+    /// A parallel camera centred at pLocation, fWidth wide and as high as the image's aspect gives.
     /// </summary>
     public unsafe void SetOrthographicCamera(ArNxt3fPoint pLocation, ArNxt3fVector pDirection, ArNxt3fVector pUp, float fWidth)
     {
-      float* frustum = stackalloc float[5] { 1f, -0.5f * fWidth, 0.5f * fWidth, -0.5f * fWidth, 0.5f * fWidth };
+      float halfHeight = 0.5f * fWidth * Aspect();
+      float* frustum = stackalloc float[5] { 1f, -0.5f * fWidth, 0.5f * fWidth, -halfHeight, halfHeight };
       SetCamera((int)kProjectionType.kOrthographic, pLocation, pDirection, pUp, frustum);
+    }
+
+    /// <summary>
+    /// The image's height over its width (1 before a resolution is set).
+    /// </summary>
+    float Aspect()
+    {
+      int width = 0, height = 0;
+      Resolution(ref width, ref height);
+      return width > 0 && height > 0 ? (float)height / width : 1f;
     }
 
     unsafe void SetCamera(int projection, ArNxt3fPoint eye, ArNxt3fVector dir, ArNxt3fVector up, float* frustum)
