@@ -42,8 +42,8 @@ namespace FlamingoNXtNet.FlShell
         }
 
         /// <summary>
-        /// Any failure here is swallowed, leaving the folder null and the pidls Zero. Later calls
-        /// that use m_desktopFolder directly, such as PIDLFromPath(string), then throw.
+        /// Any failure here is swallowed, leaving the folder null and the pidls Zero. PIDLFromPath
+        /// then finds no pidl (Zero).
         /// </summary>
         static ShellUtils()
         {
@@ -506,7 +506,7 @@ namespace FlamingoNXtNet.FlShell
         public static IntPtr PIDLFromPath(string sPath)
         {
             IntPtr pidl = IntPtr.Zero;
-            if (!string.IsNullOrEmpty(sPath))
+            if (m_desktopFolder != null && !string.IsNullOrEmpty(sPath))
             {
                 if (m_desktopFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, sPath, IntPtr.Zero, out pidl, 0) != NativeMethods.WinError.S_OK)
                 {
