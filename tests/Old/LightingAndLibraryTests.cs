@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FlamingoNXtNet;
+using MIROZO.WinForms.RDK;
+using Rhino;
+using Rhino.Geometry;
+using Rhino.PlugIns;
+using Rhino.UI;
+using TallaVel;
+using Xunit;
+
+namespace Flamingo.Tests.Old
+{
+  // 006's dock bar opened as the host opens a panel, its Lighting page's Sun and Lights tabs, and its
+  // material library list.
+  public class LightingAndLibraryTests : IDisposable
+  {
+    readonly LightingSession m_session = LightingSession.Start();
+
+    public void Dispose()
+    {
+      AppDomain.Unload(m_session.Domain);
+    }
+
+    [Fact]
+    public void ShowPanelOpensTheDockBarWithItsPagesAndTheLightingPageShowsTheStartDocument()
+    {
+      Assert.Equal(new[] { "True", "Rendering", "Lighting", "Environment", "Materials", "Sun", "Sky", "Lights", "Advanced",
+        "FlamingoNXtUserControlLightingHdr", "Seattle, WA, USA" }, m_session.ShowPanel("Flamingo nXt"));
+    }
+
+    [Fact]
+    public void SunTabSetsThePlaceByCityAndItsAnglesFollowTheTimeAsTheSdkReadsThem()
+    {
+      double[] sun = m_session.SunByCity("Paris, France", 9, 15);
+      Assert.Equal(48.88, sun[0], 2); // latitude and longitude fields
+      Assert.Equal(2.43, sun[1], 2);
+      Assert.InRange(sun[2], 0.0, 180.0); // in the morning the sun is east of south
+      Assert.InRange(sun[4], -180.0, 0.0); // in the afternoon, west
+      Assert.True(sun[3] > 0 && sun[5] > 0); // and above the horizon in June
+      Assert.Equal(new[] { 48.88, 2.43, sun[4], sun[5] }, new[] { sun[6], sun[7], sun[8], sun[9] }, new Within(0.01));
+      Assert.Equal(1.0, sun[10]); // Paris's time zone
+    }
+
+    [Fact]
+    public void LightsTabListsTheLightsAndTheEditFormChangesTheirWatts()
+    {
+      Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250" }, m_session.EditWattsOfAllLights(250));
+    }
+
+    [Fact]
+    public void LeavingTheTotalPixelsFieldWarnsOfAnImageTooLarge()
+    {
+      Assert.Equal("Large Output Image Size Warning", m_session.LeaveTotalPixelsWith(20000000));
+    }
+
+    [Fact]
+    public void LibraryListShowsEverySubfolderAndFileOfAFolder()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+      try
+      {
+        Directory.CreateDirectory(Path.Combine(folder, "Metals"));
+        Directory.CreateDirectory(Path.Combine(folder, "Woods"));
+        File.WriteAllText(Path.Combine(folder, "Red.ArMaterial"), "");
+        File.WriteAllText(Path.Combine(folder, "Tree.ArPlant"), "");
+        Assert.Equal(new[] { "Metals", "Red", "Tree", "Woods" }, m_session.LibraryList(folder).OrderBy(s => s));
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
+      }
+    }
+
+    class Within : IEqualityComparer<double>
+    {
+      readonly double m_tolerance;
+
+      public Within(double tolerance)
+      {
+        m_tolerance = tolerance;
+      }
+
+      public bool Equals(double x, double y)
+      {
+        return Math.Abs(x - y) <= m_tolerance;
+      }
+
+      public int GetHashCode(double value)
+      {
+        return 0;
+      }
+    }
+  }
+
+  public class RenderAspectTests
+  {
+    [Fact]
+    public void ASquareRenderedAt40By30IsSquare()
+    {
+      using (var doc = new MArDoc())
+      using (var material = new MArMaterial())
+      {
+        material.Color = new ArNxtColor(0f, 0f, 1f, 1f);
+        int id = doc.NewMaterial(material);
+        MArMesh mesh = doc.NewMesh();
+        mesh.Begin(4, false, false, 0);
+        var corners = new[] { new ArNxt3fPoint(-1f, 0f, -1f), new ArNxt3fPoint(1f, 0f, -1f), new ArNxt3fPoint(1f, 0f, 1f), new ArNxt3fPoint(-1f, 0f, 1f) };
+        for (int i = 0; i < 4; i++)
+          mesh.AddVertex(i, ref corners[i], null, null, null, null);
+        foreach (var face in new[] { new ArNxt3i(0, 1, 2), new ArNxt3i(0, 2, 3) })
+        {
+          var f = face;
+          mesh.AddFace(ref f);
+        }
+        mesh.SetMaterial(id, null);
+        mesh.End();
+        using (var view = new MArView(doc))
+        {
+          view.SetResolution(40, 30);
+          view.SetPerspectiveCamera(new ArNxt3fPoint(0f, -5f, 0f), new ArNxt3fVector(0f, 1f, 0f), new ArNxt3fVector(0f, 0f, 1f), 0.8f);
+          view.StartRaytracing(false);
+          int width = 0, height = 0;
+          for (int y = 0; y < 30; y++)
+            for (int x = 0; x < 40; x++)
+            {
+              float alpha = 0f;
+              ArNxtColor raw = default(ArNxtColor), mapped = default(ArNxtColor);
+              view.RawPixelEx(x, y, ref alpha, ref raw, ref mapped, false);
+              if (alpha > 0f && y == 15)
+                width++;
+              if (alpha > 0f && x == 20)
+                height++;
+            }
+          Assert.InRange(width, 10, 30);
+          Assert.InRange(height, width - 1, width + 1);
+        }
+      }
+    }
+  }
+
+  /// <summary>
+  /// 006 started in the host stand-in in an application domain of its own (as Old006Session does),
+  /// driven through its dock bar as a person drives it.
+  /// </summary>
+  public sealed class LightingSession : MarshalByRefObject
+  {
+    public static LightingSession Start()
+    {
+      string bin = Path.GetDirectoryName(new Uri(typeof(LightingSession).Assembly.CodeBase).LocalPath);
+      AppDomain domain = AppDomain.CreateDomain("FlamingoNXtNet " + Guid.NewGuid(), null, new AppDomainSetup { ApplicationBase = bin });
+      var session = (LightingSession)domain.CreateInstanceAndUnwrap(typeof(LightingSession).Assembly.FullName, typeof(LightingSession).FullName);
+      session.Load(Path.Combine(bin, "FlamingoNXtNet.dll"));
+      return session;
+    }
+
+    public AppDomain Domain
+    {
+      get { return AppDomain.CurrentDomain; }
+    }
+
+    public override object InitializeLifetimeService()
+    {
+      return null;
+    }
+
+    void Load(string path)
+    {
+      Console.SetOut(new StringWriter());
+      RhinoDoc.Create(null);
+      Guid id;
+      PlugIn.LoadPlugIn(path, out id);
+    }
+
+    static IEnumerable<Control> AllControls(Control control)
+    {
+      foreach (Control child in control.Controls)
+      {
+        yield return child;
+        foreach (Control grandchild in AllControls(child))
+          yield return grandchild;
+      }
+    }
+
+    static T Find<T>(string name) where T : Control
+    {
+      return AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<T>().First(c => name == null || c.Name == name);
+    }
+
+    /// <summary>
+    /// The panel of that caption opened as the host's ShowPanel opens it: whether the dock bar's
+    /// control shows, the titles of its pages and of the Lighting page's, then, on the Lighting
+    /// page's Sky tab, the sky panel shown, and the Sun tab's city.
+    /// </summary>
+    public string[] ShowPanel(string caption)
+    {
+      Panels.OpenPanel(Guid.Empty, Panels.RegisteredPanelIds.Single(p => Panels.PanelCaption(p) == caption));
+      Application.DoEvents();
+      var result = new List<string> { CFlamingoNXtNetApp.ControlPanel.Visible.ToString() };
+      foreach (TabControl tabs in AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().Take(2))
+        result.AddRange(tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+      TabPage sky = ShowLightingTab("tabPageSky");
+      result.AddRange(sky.Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.GetType().Name));
+      result.Add(Find<RhRdkCityComboBox>("cityComboBox").Text);
+      return result.ToArray();
+    }
+
+    /// <summary>A tab of the Lighting page shown as clicks on the dock bar's tabs show it.</summary>
+    static TabPage ShowLightingTab(string name)
+    {
+      TabControl pages = AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First();
+      pages.SelectedTab = pages.TabPages.Cast<TabPage>().Single(p => p.Text == "Lighting");
+      TabPage tab = Find<TabPage>(name);
+      ((TabControl)tab.Parent).SelectedTab = tab;
+      Application.DoEvents();
+      return tab;
+    }
+
+    /// <summary>
+    /// The city picked in the Sun tab's box as a person picks it, then the time set to each hour:
+    /// the latitude and longitude fields, the azimuth and altitude fields at each hour, then the
+    /// SDK's sun: latitude, longitude, azimuth, altitude, time zone.
+    /// </summary>
+    public double[] SunByCity(string city, int hour1, int hour2)
+    {
+      var cities = Find<RhRdkCityComboBox>("cityComboBox");
+      cities.SelectedItem = cities.Items.Cast<CRhRdkCity>().Single(c => c.Name == city);
+      typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cities, new object[] { EventArgs.Empty });
+      var result = new List<double> { (double)Find<NumericUpDown>("Latitude").Value, (double)Find<NumericUpDown>("Longitude").Value };
+      foreach (int hour in new[] { hour1, hour2 })
+      {
+        Find<DateTimePicker>("Time").Value = new DateTime(2000, 1, 1, hour, 0, 0);
+        result.Add((double)Find<NumericUpDown>("Azimuth").Value);
+        result.Add((double)Find<NumericUpDown>("Altitude").Value);
+      }
+      FlamingoNXtSDK.Sun sun = FlamingoNXtSDK.SDK.FlamingoSDK.GetSun();
+      result.AddRange(new double[] { sun.Latitude, sun.Longitude, sun.Azimuth, sun.Altitude, sun.TimeZone });
+      return result.ToArray();
+    }
+
+    /// <summary>
+    /// Two lights added to the document; the Lights tab's rows, then every row selected and its
+    /// lights' watts set in the light edit form (Properties, then OK): the rows, and the watts of
+    /// the document's lights.
+    /// </summary>
+    public string[] EditWattsOfAllLights(int watts)
+    {
+      RhinoDoc.ActiveDoc.Lights.Add(new Light { Location = new Point3d(0, 0, 10) });
+      RhinoDoc.ActiveDoc.Lights.Add(new Light { LightStyle = LightStyle.WorldSpot, Location = new Point3d(5, 0, 10) });
+      ShowPanel("Flamingo nXt");
+      ShowLightingTab("tabPageLights");
+      var list = Find<ListView>("LightList");
+      Func<string> rows = () => list.Items.Count + " lights: " + string.Join(" ", list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+      var result = new List<string> { rows() };
+      foreach (ListViewItem item in list.Items)
+        item.Selected = true;
+      EventHandler idle = (o, e) =>
+      {
+        Form form = Application.OpenForms.OfType<FlamingoNXtLightEditForm>().FirstOrDefault(f => f.Visible);
+        if (null == form)
+          return;
+        ((NumericUpDown)form.Controls.Find("numericUpDownWatts", true).Single()).Value = watts;
+        ((Button)form.Controls.Find("buttonOK", true).Single()).PerformClick();
+      };
+      Application.Idle += idle;
+      try
+      {
+        Find<Button>("buttonProperties").PerformClick();
+      }
+      finally
+      {
+        Application.Idle -= idle;
+      }
+      result.Add(rows());
+      result.Add(string.Join(" ", RhinoDoc.ActiveDoc.Lights.Select(l => l.LightGeometry.PowerWatts)));
+      return result.ToArray();
+    }
+
+    /// <summary>
+    /// The Rendering page's total-pixels field given a number and left (as the field reports its
+    /// leaving): the title of the window that shows then, closed at once.
+    /// </summary>
+    public string LeaveTotalPixelsWith(int pixels)
+    {
+      var field = Find<MIROZO.WinForms.RMAUINumericUpDown>("numericUpDownTotalPixels");
+      field.Value = pixels;
+      string shown = null;
+      EventHandler idle = (o, e) =>
+      {
+        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+        if (null == form)
+          return;
+        shown = form.Text;
+        form.Close();
+      };
+      Application.Idle += idle;
+      try
+      {
+        field.RMAUI_Leave(field, EventArgs.Empty);
+      }
+      finally
+      {
+        Application.Idle -= idle;
+      }
+      return shown;
+    }
+
+    /// <summary>The names the dock bar's library list shows for a folder.</summary>
+    public string[] LibraryList(string folder)
+    {
+      var list = Find<FlamingoNXtMaterialFileListView>(null);
+      list.Path = folder;
+      return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+  }
+}
