@@ -22,6 +22,12 @@ namespace FlamingoNXtNet
     public FlamingoNXtUserControlLightingSun()
     {
       InitializeComponent();
+      // A sun set through the SDK is shown.
+      InternalSDK.OnSunChanged += (sender, e) =>
+      {
+        CFlamingoNXtArDoc doc = sender as CFlamingoNXtArDoc;
+        ResetControls(ref doc);
+      };
     }
 
     /// <summary>Sets the fields to the document's sun; the place fields are off while the angles are manual.</summary>
