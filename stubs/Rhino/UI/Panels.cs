@@ -88,7 +88,7 @@ namespace Rhino.UI
           RhinoApp.WriteLine("Panel {0} is not a WinForms control.", info.Caption);
           return Guid.Empty;
         }
-        var form = new Form { Text = info.Caption, ShowInTaskbar = false, Size = new Size(Math.Max(300, control.Width), Math.Max(400, control.Height)) };
+        var form = new Form { Text = info.Caption, ShowInTaskbar = false, ClientSize = new Size(Math.Max(300, control.Width), Math.Max(400, control.Height)) };
         control.Dock = DockStyle.Fill;
         form.Controls.Add(control);
         info.Window = form;
