@@ -26,6 +26,24 @@ namespace MIROZO.WinForms.RDK
       set { SelectedItem = value; }
     }
 
+    // Mono raises SelectionChangeCommitted for a pick with the mouse only: a key that changes the
+    // selection (arrows, page keys, a typed letter) commits it here, as it does on Windows.
+    protected override void OnKeyDown(KeyEventArgs e)
+    {
+      int index = SelectedIndex;
+      base.OnKeyDown(e);
+      if (SelectedIndex != index)
+        OnSelectionChangeCommitted(EventArgs.Empty);
+    }
+
+    protected override void OnKeyPress(KeyPressEventArgs e)
+    {
+      int index = SelectedIndex;
+      base.OnKeyPress(e);
+      if (SelectedIndex != index)
+        OnSelectionChangeCommitted(EventArgs.Empty);
+    }
+
     protected override void OnSelectionChangeCommitted(EventArgs e)
     {
       base.OnSelectionChangeCommitted(e);

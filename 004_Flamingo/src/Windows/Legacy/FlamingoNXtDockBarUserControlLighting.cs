@@ -396,9 +396,16 @@ namespace Flamingo.Windows.Legacy
     /// </summary>
     void toolStrip1_MouseMove(object sender, MouseEventArgs e)
     {
-      if (!toolStrip1.ClientRectangle.Contains(e.Location) && System.Windows.Input.Mouse.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
+      if (!toolStrip1.ClientRectangle.Contains(e.Location) && !LeftButtonPressed())
         if (toolStrip1.Capture)
           toolStrip1.Capture = false;
+    }
+
+    // Apart from toolStrip1_MouseMove: where WPF cannot load (Mono), a method that names its types
+    // fails as a whole, and every mouse move over the tool strip would fail.
+    static bool LeftButtonPressed()
+    {
+      return System.Windows.Input.Mouse.LeftButton == System.Windows.Input.MouseButtonState.Pressed;
     }
 
     void toolStrip1_MouseLeave(object sender, System.EventArgs e)
@@ -1113,9 +1120,12 @@ namespace Flamingo.Windows.Legacy
       SetTimeZoneText();
       if (doc.Sun != null)
       {
-        doc.Sun.Longitude = m_longitude;
-        doc.Sun.Latitude = m_latitude;
-        doc.Sun.TimeZone = m_time_zone;
+        // Each write below raises the sun's PropertyChanged, whose OnSunChanged reloads these
+        // fields from the document (and moves the map to them), so the place is read first.
+        float latitude = m_latitude, longitude = m_longitude, timeZone = m_time_zone;
+        doc.Sun.Longitude = longitude;
+        doc.Sun.Latitude = latitude;
+        doc.Sun.TimeZone = timeZone;
         doc.Sun.Initialize();
         doc.SceneModified.LightingModified = true;
       }
@@ -1270,9 +1280,11 @@ namespace Flamingo.Windows.Legacy
       FlamingoDoc doc = ActiveDoc;
       if (doc != null)
       {
+        // The preset is set first: applying it can mark the lighting advanced on the way, which
+        // shows Custom on the button.
+        doc.Properties.LightingPresets = (FlamingoLightingPresets)item.Tag;
         toolStripDropDownButtonPresets.Text = item.Text;
         toolStripDropDownButtonPresets.Image = item.Image;
-        doc.Properties.LightingPresets = (FlamingoLightingPresets)item.Tag;
         ResetControls(doc);
       }
       m_suspend_control_notify = false;
