@@ -102,10 +102,56 @@ namespace Flamingo
         background.HdrSaturation = saturation;
     }
 
+    /// <summary>
+    /// Setting a preset applies the lighting it names, as the toolkit's SetLightingFromPreset does:
+    /// which of sun, sky, studio sky, luminaires and indirect light are on, the sky and ambient
+    /// types and the indirect bounces. Custom (and the advanced mask) leave the lighting as it is.
+    /// The preset is stored last: a lighting page that hears the sun change marks the lighting
+    /// advanced (AdvancedMask) while it is applied.
+    /// </summary>
     public FlamingoLightingPresets LightingPresets
     {
       get { return (FlamingoLightingPresets)Get("LightingPresets", (int)FlamingoLightingPresets.Studio); }
-      set { Set(() => LightingPresets, LightingPresets, value); }
+      set
+      {
+        SetLightingFromPreset(value);
+        Set(() => LightingPresets, LightingPresets, value);
+      }
+    }
+
+    void SetLightingFromPreset(FlamingoLightingPresets preset)
+    {
+      bool interior = preset == FlamingoLightingPresets.Interior;
+      switch (preset)
+      {
+        case FlamingoLightingPresets.Studio:
+          SetLighting(false, false, true, false, FlamingoAmbientLightType.Studio);
+          Sky.SkyType = FlamingoSkyType.Hdr;
+          break;
+        case FlamingoLightingPresets.Artificial:
+          SetLighting(false, false, false, true, FlamingoAmbientLightType.Interior);
+          break;
+        case FlamingoLightingPresets.Exterior:
+        case FlamingoLightingPresets.Interior:
+          SetLighting(true, true, false, interior, interior ? FlamingoAmbientLightType.Interior : FlamingoAmbientLightType.Exterior);
+          Sky.SkyType = FlamingoSkyType.Automatic;
+          NumberOfIndirectBounces = interior ? 3 : 1;
+          break;
+        default:
+          return;
+      }
+      // Every preset turns indirect light on (mode 1, the Advanced page's "On").
+      IndirectLightingMode = (FlamingoIndirectLightingMode)1;
+    }
+
+    void SetLighting(bool sun, bool sky, bool studio, bool luminaires, FlamingoAmbientLightType ambient)
+    {
+      if (Document != null && Document.Sun != null)
+        Document.Sun.Enabled = sun;
+      Sky.On = sky;
+      Sky.Studio = studio;
+      Luminaires = luminaires;
+      AmbientLightType = ambient;
     }
 
     public FlamingoAmbientLightType AmbientLightType
