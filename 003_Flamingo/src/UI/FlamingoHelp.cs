@@ -101,12 +101,22 @@ namespace Flamingo.UI
 
     /// <summary>
     /// The full names of the assembly's user controls, and of its forms when includeForms is set:
-    /// the windows that have a help page.
+    /// the windows that have a help page. Types that cannot load (under Mono, those that need WPF)
+    /// are left out.
     /// </summary>
     public static string[] GetLocalizableUserControlsFromAssembly(Assembly assembly, bool includeForms)
     {
-      return assembly.GetTypes()
-        .Where(t => !t.IsAbstract && (typeof(UserControl).IsAssignableFrom(t) || (includeForms && typeof(Form).IsAssignableFrom(t))))
+      Type[] types;
+      try
+      {
+        types = assembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException e)
+      {
+        types = e.Types;
+      }
+      return types
+        .Where(t => t != null && !t.IsAbstract && (typeof(UserControl).IsAssignableFrom(t) || (includeForms && typeof(Form).IsAssignableFrom(t))))
         .Select(t => t.FullName)
         .OrderBy(n => n, StringComparer.Ordinal)
         .ToArray();
