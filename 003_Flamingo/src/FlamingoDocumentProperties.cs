@@ -107,14 +107,16 @@ namespace Flamingo
     /// which of sun, sky, studio sky, luminaires and indirect light are on, the sky and ambient
     /// types and the indirect bounces. Custom (and the advanced mask) leave the lighting as it is.
     /// The preset is stored last: a lighting page that hears the sun change marks the lighting
-    /// advanced (AdvancedMask) while it is applied.
+    /// advanced (AdvancedMask) while it is applied. A document being made only names its preset
+    /// and keeps its default lighting.
     /// </summary>
     public FlamingoLightingPresets LightingPresets
     {
       get { return (FlamingoLightingPresets)Get("LightingPresets", (int)FlamingoLightingPresets.Studio); }
       set
       {
-        SetLightingFromPreset(value);
+        if (Document == null || !Document.InConstructor)
+          SetLightingFromPreset(value);
         Set(() => LightingPresets, LightingPresets, value);
       }
     }
