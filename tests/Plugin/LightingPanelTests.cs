@@ -81,8 +81,10 @@ namespace Flamingo.Tests.Plugin
     [Fact]
     public void HelpListsTheWindowsOfThePlugIn()
     {
-      // Under Mono the plug-in's WPF types do not load; the windows that do are listed.
+      // Under Mono the WPF types do not load (GetTypes throws), or load without a base class
+      // (asking one throws); the windows that load are listed.
       Assert.Contains(typeof(FlamingoNXtDockBarUserControlLighting).FullName, FlamingoHelp.GetLocalizableUserControlsFromAssembly(typeof(FlamingonXtPlugIn).Assembly, true));
+      Assert.Contains(typeof(Flamingo.Windows.ProgressForm).FullName, FlamingoHelp.GetLocalizableUserControlsFromAssembly(typeof(FlamingoHelp).Assembly, true));
     }
   }
 }

@@ -116,10 +116,23 @@ namespace Flamingo.UI
         types = e.Types;
       }
       return types
-        .Where(t => t != null && !t.IsAbstract && (typeof(UserControl).IsAssignableFrom(t) || (includeForms && typeof(Form).IsAssignableFrom(t))))
+        .Where(t => t != null && IsWindow(t, includeForms))
         .Select(t => t.FullName)
         .OrderBy(n => n, StringComparer.Ordinal)
         .ToArray();
+    }
+
+    // A type whose base class cannot load (under Mono, one built on a WPF type) is none.
+    static bool IsWindow(Type type, bool includeForms)
+    {
+      try
+      {
+        return !type.IsAbstract && (typeof(UserControl).IsAssignableFrom(type) || (includeForms && typeof(Form).IsAssignableFrom(type)));
+      }
+      catch (TypeLoadException)
+      {
+        return false;
+      }
     }
   }
 }
