@@ -17,8 +17,8 @@ static obj *doc_new(void)
   obj *d = obj_new(K_DOC);
   obj *sun = obj_add(d, obj_new(K_SUN), 0);
   setd(sun, "Intensity", 1);
-  setd(sun, "Altitude", 45);
-  setd(sun, "Azimuth", 135);
+  setd(sun, "Altitude", M_PI / 4);
+  setd(sun, "Azimuth", M_PI * 3 / 4);
   setd(d, "NumLightingChannels", 1);
   return d;
 }
@@ -254,7 +254,7 @@ EXPORT void CArDoc_RemoveAllGeometry(void *p)
   for (int i = d->nkids - 1; i >= 0; i--)
   {
     int k = d->kids[i]->kind;
-    if (k == K_MESH || k == K_INSTANCE || k == K_MATERIAL || k == K_PLANT)
+    if (k == K_MESH || k == K_INSTANCE || k == K_MATERIAL || k == K_PLANT || k == K_LIGHT)
       obj_remove(d, d->kids[i]);
   }
   setd(d, "Groups", 0);
