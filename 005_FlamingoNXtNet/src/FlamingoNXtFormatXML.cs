@@ -799,11 +799,6 @@ namespace FlamingoNXtNet
               ArchiveHelper.WriteBool(archive, false);                                  // False = No checksum
       }
 
-      if (rc)
-      {
-        rc = ArchiveHelper.WriteOnCheckSum(archive);
-      }
-
 
       // 
       // Version minor 3:

@@ -20,7 +20,6 @@ namespace Flamingo.Tests.Host
     {
       LoadedPlugIn.Load();
       RhinoDoc doc = RhinoDoc.ActiveDoc;
-      Guid previous = Utilities.DefaultRenderPlugInId;
       TextReader input = RhinoApp.CommandInput;
       Assert.True(Utilities.SetDefaultRenderPlugIn(FlamingoIds.PlugIn));
       try
@@ -34,9 +33,7 @@ namespace Flamingo.Tests.Host
       finally
       {
         RhinoApp.CommandInput = input;
-        // The stand-in makes a renderer current but has no call to go back: other tests start with
-        // the renderer they had.
-        typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, previous);
+        LoadedPlugIn.MakeHostRendererCurrent();
       }
     }
   }

@@ -21,12 +21,6 @@ namespace Flamingo.Tests.Legacy
   {
     static readonly string g_plugin_path = Path.Combine(Path.GetDirectoryName(typeof(LegacyDocumentTests).Assembly.Location), "Legacy", "Flamingo.Legacy.dll");
 
-    static LegacyDocumentTests()
-    {
-      // The plug-in sits in Legacy/ beside 004, where the host loads it from.
-      AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => new AssemblyName(e.Name).Name == "Flamingo.Legacy" ? Assembly.LoadFrom(g_plugin_path) : null;
-    }
-
     // A new host document with the plug-in loaded; the plug-in makes its document for it.
     static RhinoDoc NewDocument()
     {
@@ -66,6 +60,9 @@ namespace Flamingo.Tests.Legacy
       Guid point_id = doc.Objects.Add(new Point(new Point3d(4, 5, 6)), attributes);
       var mapping = new CFlamingoNXtMappingOnUserData { MappingType = 2, Origin = new Point3d(1, 0, 0), Scale = new ArNxt3fVector(2, 3, 4) };
       Assert.True(FlamingoNXtCommonUserData<CFlamingoNXtMappingOnUserData>.AttachAttributeUserData(doc.Objects.Find(point_id), mapping));
+      // The fields written after the plant data's checksum flag.
+      var plant = new CFlamingoNXtPlantOnUserData { PlantFileName = "tree.plant", Topiary = true, PlantLegacyName = "Oak", PlantDefScale = 2.5f };
+      Assert.True(FlamingoNXtCommonUserData<CFlamingoNXtPlantOnUserData>.AttachAttributeUserData(doc.Objects.Find(point_id), plant));
 
       string file = TempFile();
       try
@@ -93,6 +90,10 @@ namespace Flamingo.Tests.Legacy
         RhinoObject point = read.Objects.Find(point_id);
         Assert.Equal(object_data.XMLString(), Util.GetObjectUserData(new ObjRef(point)).XMLString());
         Assert.True(mapping.PropertiesAreEqual(FlamingoNXtCommonUserData<CFlamingoNXtMappingOnUserData>.GetAttributeUserData(point)));
+        CFlamingoNXtPlantOnUserData read_plant = FlamingoNXtCommonUserData<CFlamingoNXtPlantOnUserData>.GetAttributeUserData(point);
+        Assert.True(read_plant.Topiary);
+        Assert.Equal("Oak", read_plant.PlantLegacyName);
+        Assert.Equal(2.5f, read_plant.PlantDefScale);
       }
       finally
       {

@@ -36,13 +36,7 @@ namespace Flamingo.Tests.Plugin
     public void Dispose()
     {
       RhinoDoc.Create(null);
-      MakeHostRendererCurrent();
-    }
-
-    static void MakeHostRendererCurrent()
-    {
-      typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
-      LoadedPlugIn.Instance.SetCurrent(false);
+      LoadedPlugIn.MakeHostRendererCurrent();
     }
 
     static Result Run(string command, params string[] answers)
@@ -247,7 +241,7 @@ namespace Flamingo.Tests.Plugin
     [Fact]
     public void MakeCurrentMakesFlamingoTheRendererOnce()
     {
-      MakeHostRendererCurrent();
+      LoadedPlugIn.MakeHostRendererCurrent();
       string output;
       Assert.Equal(Result.Success, Run("FlamingoMakeCurrent", out output));
       Assert.Contains("Flamingo is now the current render plug-in", output);

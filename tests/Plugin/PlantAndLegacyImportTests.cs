@@ -23,19 +23,11 @@ namespace Flamingo.Tests.Plugin
   /// </summary>
   public class PlantAndLegacyImportTests : IDisposable
   {
-    static PlantAndLegacyImportTests()
-    {
-      // 005 sits in Legacy/ beside 004, where the plug-in loads it from.
-      string path = Path.Combine(Path.GetDirectoryName(typeof(PlantAndLegacyImportTests).Assembly.Location), "Legacy", "Flamingo.Legacy.dll");
-      AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => new AssemblyName(e.Name).Name == "Flamingo.Legacy" ? Assembly.LoadFrom(path) : null;
-    }
-
     // The test's document closes and the host's renderer is current again.
     public void Dispose()
     {
       RhinoDoc.Create(null);
-      typeof(Rhino.Render.Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
-      LoadedPlugIn.Instance.SetCurrent(false);
+      LoadedPlugIn.MakeHostRendererCurrent();
     }
 
     // The command's run once the gate has let it through (FlamingoRunCommand), its prompts answered by input.

@@ -35,6 +35,14 @@ namespace Flamingo.Tests.Plugin
     {
       get { Load(); return PlugIn.Find(FlamingoIds.PlugIn) as FlamingonXtPlugIn; }
     }
+
+    // The host stand-in makes a renderer current but has no call to go back to its own: a test that made
+    // Flamingo current puts the host's renderer back, as the other tests start with it.
+    public static void MakeHostRendererCurrent()
+    {
+      typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
+      Instance.SetCurrent(false);
+    }
   }
 
   public class PlugInTests

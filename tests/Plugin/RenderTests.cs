@@ -35,8 +35,7 @@ namespace Flamingo.Tests.Plugin
     {
       Directory.Delete(m_folder, true);
       RhinoDoc.Create(null);
-      typeof(Utilities).GetField("g_default_render_plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Guid.Empty);
-      LoadedPlugIn.Instance.SetCurrent(false);
+      LoadedPlugIn.MakeHostRendererCurrent();
     }
 
     static RhinoDoc Scene()
