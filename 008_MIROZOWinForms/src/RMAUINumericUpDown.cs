@@ -204,6 +204,15 @@ namespace MIROZO.WinForms
       return overUpDown;
     }
 
+    // Mono's spin box gets no EN_KILLFOCUS (WM_COMMAND) from its edit box, which is how it leaves
+    // below: there, losing the focus is leaving.
+    protected override void OnLostFocus(EventArgs e)
+    {
+      base.OnLostFocus(e);
+      if (Type.GetType("Mono.Runtime") != null && !IsMouseOverUpDownControl() && null != RMAUI_Leave)
+        RMAUI_Leave(this, new EventArgs());
+    }
+
     protected override void WndProc(ref Message m)
     {
       base.WndProc(ref m);
