@@ -19,11 +19,11 @@ namespace Flamingo.Tests.Old
   // material library list.
   public class LightingAndLibraryTests : IDisposable
   {
-    readonly LightingSession m_session = LightingSession.Start();
+    readonly Old006Session m_session = Old006Session.Start();
 
     public void Dispose()
     {
-      AppDomain.Unload(m_session.Domain);
+      Old006Session.Stop(m_session);
     }
 
     [Fact]
@@ -143,49 +143,9 @@ namespace Flamingo.Tests.Old
     }
   }
 
-  /// <summary>
-  /// 006 started in the host stand-in in an application domain of its own (as Old006Session does),
-  /// driven through its dock bar as a person drives it.
-  /// </summary>
-  public sealed class LightingSession : MarshalByRefObject
+  // 006 driven through its dock bar as a person drives it.
+  public sealed partial class Old006Session
   {
-    public static LightingSession Start()
-    {
-      string bin = Path.GetDirectoryName(new Uri(typeof(LightingSession).Assembly.CodeBase).LocalPath);
-      AppDomain domain = AppDomain.CreateDomain("FlamingoNXtNet " + Guid.NewGuid(), null, new AppDomainSetup { ApplicationBase = bin });
-      var session = (LightingSession)domain.CreateInstanceAndUnwrap(typeof(LightingSession).Assembly.FullName, typeof(LightingSession).FullName);
-      session.Load(Path.Combine(bin, "FlamingoNXtNet.dll"));
-      return session;
-    }
-
-    public AppDomain Domain
-    {
-      get { return AppDomain.CurrentDomain; }
-    }
-
-    public override object InitializeLifetimeService()
-    {
-      return null;
-    }
-
-    void Load(string path)
-    {
-      Console.SetOut(new StringWriter());
-      RhinoDoc.Create(null);
-      Guid id;
-      PlugIn.LoadPlugIn(path, out id);
-    }
-
-    static IEnumerable<Control> AllControls(Control control)
-    {
-      foreach (Control child in control.Controls)
-      {
-        yield return child;
-        foreach (Control grandchild in AllControls(child))
-          yield return grandchild;
-      }
-    }
-
     static T Find<T>(string name) where T : Control
     {
       return AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<T>().First(c => name == null || c.Name == name);

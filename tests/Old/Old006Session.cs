@@ -19,7 +19,7 @@ namespace Flamingo.Tests.Old
   /// never shares a domain with the other tests. Each method runs there and hands back plain
   /// values.
   /// </summary>
-  public sealed class Old006Session : MarshalByRefObject
+  public sealed partial class Old006Session : MarshalByRefObject
   {
     readonly StringWriter m_output = new StringWriter();
     Guid m_object_id;

@@ -126,7 +126,16 @@ namespace Flamingo.Tests.Plugin
     public void DocumentOf006IsReadBy005AndImported()
     {
       string file = Path.Combine(Path.GetTempPath(), "old006-" + Guid.NewGuid().ToString("N") + ".3dm");
-      Old006Writer.Write(file);
+      // 006 runs in an application domain of its own: it shares its plug-in id and statics with 005.
+      var old006 = Flamingo.Tests.Old.Old006Session.Start();
+      try
+      {
+        old006.WriteDocumentFor005(file);
+      }
+      finally
+      {
+        Flamingo.Tests.Old.Old006Session.Stop(old006);
+      }
       LoadedPlugIn.Load();
       RhinoApp.RaiseIdle();
       // The host runs: the library's document events are hooked when its next document is made.
@@ -177,36 +186,18 @@ namespace Flamingo.Tests.Plugin
       Assert.Equal("tree.plant", ((Legacy::FlamingoNXtNet.CFlamingoNXtPlantOnUserData)plant).PlantFileName);
     }
   }
+}
 
-  /// <summary>
-  /// 006 in an application domain of its own (it shares its plug-in id and statics with 005): a
-  /// box in red with a box mapping, a ball in blue tagged as a plant, the sun on at latitude 40.7
-  /// and the sky on, saved to a file.
-  /// </summary>
-  public sealed class Old006Writer : MarshalByRefObject
+namespace Flamingo.Tests.Old
+{
+  public sealed partial class Old006Session
   {
-    public static void Write(string file)
+    // A document of 006: its box red with a box mapping, a blue ball tagged as a plant, the sun on at
+    // latitude 40.7, the sky on.
+    public void WriteDocumentFor005(string file)
     {
-      string bin = Path.GetDirectoryName(new Uri(typeof(Old006Writer).Assembly.CodeBase).LocalPath);
-      AppDomain domain = AppDomain.CreateDomain("FlamingoNXtNet " + Guid.NewGuid(), null, new AppDomainSetup { ApplicationBase = bin });
-      try
-      {
-        var writer = (Old006Writer)domain.CreateInstanceAndUnwrap(typeof(Old006Writer).Assembly.FullName, typeof(Old006Writer).FullName);
-        writer.WriteIn006(Path.Combine(bin, "FlamingoNXtNet.dll"), file);
-      }
-      finally
-      {
-        AppDomain.Unload(domain);
-      }
-    }
-
-    void WriteIn006(string plugin, string file)
-    {
-      Console.SetOut(new StringWriter());
-      RhinoDoc doc = RhinoDoc.Create(null);
-      Guid id;
-      Rhino.PlugIns.PlugIn.LoadPlugIn(plugin, out id);
-      Guid box = doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(2, 3, 4)), 1, 1, 1));
+      RhinoDoc doc = RhinoDoc.ActiveDoc;
+      Guid box = m_object_id;
       Guid ball = doc.Objects.AddMesh(Mesh.CreateFromSphere(new Sphere(new Point3d(5, 0, 1), 1), 8, 4));
       var legacy = FlamingoNXtNet.Util.ActiveDoc();
       var red = (FlamingoNXtNet.CFlamingoNXtArMaterials.CArMaterial)legacy.Materials.AddMaterial("Red");
