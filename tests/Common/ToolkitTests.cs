@@ -91,19 +91,9 @@ namespace Flamingo.Tests.Common
 
       // A view of its own that frames the box to about three quarters of the height; the active
       // view looks at the origin, far from the box.
-      var viewport = new ViewportInfo { CameraLocation = new Point3d(105, 85, 25) };
-      viewport.SetCameraTarget(new Point3d(105, 105, 5));
-      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, viewport, Rectangle.Empty, FlamingoIds.PlugIn));
-      Assert.Equal(1, model.FlamingoDoc.NumberOfLights);
-      var view = model.FlamingoView;
-      view.Resolution = new Size(64, 48);
-      view.MaxPasses = 1;
-      Assert.True(view.StartRaytracing() > 0);
-      for (var i = 0; i < 3000 && view.IsRaytracing; i++)
-        Thread.Sleep(10);
-
-      using (var bitmap = view.ToBitmap(false))
+      using (var bitmap = Rendered(model, new Point3d(105, 85, 25), new Point3d(105, 105, 5)))
       {
+        Assert.Equal(1, model.FlamingoDoc.NumberOfLights);
         int lit = 0, covered = 0;
         for (var y = 0; y < bitmap.Height; y++)
           for (var x = 0; x < bitmap.Width; x++)
@@ -114,6 +104,21 @@ namespace Flamingo.Tests.Common
         Assert.True(lit > 0);
         Assert.True(covered > bitmap.Width * bitmap.Height / 4, covered + " pixels show the box");
       }
+    }
+
+    // The model made for a view from camera to target (not the active view), rendered 64x48 in one pass.
+    internal static Bitmap Rendered(RenderModel model, Point3d camera, Point3d target)
+    {
+      var viewport = new ViewportInfo { CameraLocation = camera };
+      viewport.SetCameraTarget(target);
+      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, viewport, Rectangle.Empty, FlamingoIds.PlugIn));
+      var view = model.FlamingoView;
+      view.Resolution = new Size(64, 48);
+      view.MaxPasses = 1;
+      Assert.True(view.StartRaytracing() > 0);
+      for (var i = 0; i < 3000 && view.IsRaytracing; i++)
+        Thread.Sleep(10);
+      return view.ToBitmap(false);
     }
 
     [Fact]

@@ -97,52 +97,6 @@ namespace Flamingo.Tests.Old
     }
   }
 
-  public class RenderAspectTests
-  {
-    [Fact]
-    public void ASquareRenderedAt40By30IsSquare()
-    {
-      using (var doc = new MArDoc())
-      using (var material = new MArMaterial())
-      {
-        material.Color = new ArNxtColor(0f, 0f, 1f, 1f);
-        int id = doc.NewMaterial(material);
-        MArMesh mesh = doc.NewMesh();
-        mesh.Begin(4, false, false, 0);
-        var corners = new[] { new ArNxt3fPoint(-1f, 0f, -1f), new ArNxt3fPoint(1f, 0f, -1f), new ArNxt3fPoint(1f, 0f, 1f), new ArNxt3fPoint(-1f, 0f, 1f) };
-        for (int i = 0; i < 4; i++)
-          mesh.AddVertex(i, ref corners[i], null, null, null, null);
-        foreach (var face in new[] { new ArNxt3i(0, 1, 2), new ArNxt3i(0, 2, 3) })
-        {
-          var f = face;
-          mesh.AddFace(ref f);
-        }
-        mesh.SetMaterial(id, null);
-        mesh.End();
-        using (var view = new MArView(doc))
-        {
-          view.SetResolution(40, 30);
-          view.SetPerspectiveCamera(new ArNxt3fPoint(0f, -5f, 0f), new ArNxt3fVector(0f, 1f, 0f), new ArNxt3fVector(0f, 0f, 1f), 0.8f);
-          view.StartRaytracing(false);
-          int width = 0, height = 0;
-          for (int y = 0; y < 30; y++)
-            for (int x = 0; x < 40; x++)
-            {
-              float alpha = 0f;
-              ArNxtColor raw = default(ArNxtColor), mapped = default(ArNxtColor);
-              view.RawPixelEx(x, y, ref alpha, ref raw, ref mapped, false);
-              if (alpha > 0f && y == 15)
-                width++;
-              if (alpha > 0f && x == 20)
-                height++;
-            }
-          Assert.InRange(width, 10, 30);
-          Assert.InRange(height, width - 1, width + 1);
-        }
-      }
-    }
-  }
-
   // 006 driven through its dock bar as a person drives it.
   public sealed partial class Old006Session
   {
@@ -241,12 +195,16 @@ namespace Flamingo.Tests.Old
     }
 
     /// <summary>
-    /// The Rendering page's total-pixels field given a number and left (as the field reports its
-    /// leaving): the title of the window that shows then, closed at once.
+    /// In the dock bar, the Rendering page's total-pixels field given a number and left as a user
+    /// leaves it (the focus moving on, as Tab moves it): the title of the window that shows then,
+    /// closed at once.
     /// </summary>
     public string LeaveTotalPixelsWith(int pixels)
     {
+      Panels.OpenPanel(Guid.Empty, Panels.RegisteredPanelIds.Single(p => Panels.PanelCaption(p) == "Flamingo nXt"));
       var field = Find<MIROZO.WinForms.RMAUINumericUpDown>("numericUpDownTotalPixels");
+      field.Focus();
+      Application.DoEvents();
       field.Value = pixels;
       string shown = null;
       EventHandler idle = (o, e) =>
@@ -260,7 +218,8 @@ namespace Flamingo.Tests.Old
       Application.Idle += idle;
       try
       {
-        field.RMAUI_Leave(field, EventArgs.Empty);
+        field.Parent.SelectNextControl(field, true, true, true, true);
+        Application.DoEvents();
       }
       finally
       {

@@ -79,9 +79,9 @@ namespace Flamingo.Tests.Plugin
     public void RenderConstraintsAnswersSetPassesAndTimeAndAWrongAnswerLeavesThem()
     {
       RenderConstraints constraints = FlamingoDoc.FromRhinoDoc(m_doc).RenderConstraints;
-      // Each option's answer is kept as it is given; the end of the answers cancels.
-      Run("FlamingoRenderConstraints", "Passes", "Enabled=Yes", "Passes=12");
-      Run("FlamingoRenderConstraints", "Time", "Enabled=Yes", "Hours=1", "Minutes=5");
+      // Each option's answer is kept as it is given; Enter in an option's prompt returns to the command's
+      // prompt, and Enter there ends the command; the end of the answers cancels.
+      Assert.Equal(Result.Success, Run("FlamingoRenderConstraints", "Passes", "Enabled=Yes", "Passes=12", "", "Time", "Enabled=Yes", "Hours=1", "Minutes=5", "", ""));
       Assert.True(constraints.IsValidPassConstraintSet);
       Assert.Equal(12, constraints.Passes);
       Assert.True(constraints.IsValidTimeConstraintSet);
@@ -235,6 +235,27 @@ namespace Flamingo.Tests.Plugin
       finally
       {
         Directory.Delete(settings, true);
+      }
+    }
+
+    [Fact]
+    public void CreateHelpWritesThePagesOfTheCommandsAndOfTheWindowsThatLoad()
+    {
+      string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+      string[] folders = { "Flamingo nXt Commands Help", "Flamingo nXt Interface Help for Flamingo", "Flamingo nXt Interface Help for Flamingo.nXt.Common" };
+      try
+      {
+        Assert.Equal(Result.Success, Run("FlamingoCreateHelp"));
+        Assert.True(File.Exists(Path.Combine(desktop, folders[0], "flamingocreatehelp.html")));
+        // Under Mono the WPF windows do not load; the others have their pages.
+        Assert.True(File.Exists(Path.Combine(desktop, folders[1], "flamingo.windows.legacy.flamingonxtdockbarusercontrollighting.html")));
+        Assert.True(File.Exists(Path.Combine(desktop, folders[2], "flamingo.windows.progressform.html")));
+      }
+      finally
+      {
+        foreach (string folder in folders)
+          if (Directory.Exists(Path.Combine(desktop, folder)))
+            Directory.Delete(Path.Combine(desktop, folder), true);
       }
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Flamingo.UI;
 using Flamingo.Windows.Legacy;
 using MIROZO.WinForms.RDK;
 using Rhino.UI;
@@ -76,15 +75,6 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(FlamingoAmbientLightType.Exterior, doc.Properties.AmbientLightType);
         Assert.Equal("Exterior daylight", presets.Text);
       });
-    }
-
-    [Fact]
-    public void HelpListsTheWindowsOfThePlugIn()
-    {
-      // Under Mono the WPF types do not load (GetTypes throws), or load without a base class
-      // (asking one throws); the windows that load are listed.
-      Assert.Contains(typeof(FlamingoNXtDockBarUserControlLighting).FullName, FlamingoHelp.GetLocalizableUserControlsFromAssembly(typeof(FlamingonXtPlugIn).Assembly, true));
-      Assert.Contains(typeof(Flamingo.Windows.ProgressForm).FullName, FlamingoHelp.GetLocalizableUserControlsFromAssembly(typeof(FlamingoHelp).Assembly, true));
     }
   }
 }

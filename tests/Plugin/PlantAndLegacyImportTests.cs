@@ -93,18 +93,9 @@ namespace Flamingo.Tests.Plugin
 
       // The render model grows them into the render document, and the render shows both before
       // the host's white background.
-      var viewport = new ViewportInfo { CameraLocation = new Point3d(10, -40, 5) };
-      viewport.SetCameraTarget(new Point3d(10, 0, 4));
-      Assert.True(model.Initialize(RenderModelFlags.UseSpecifiedView, viewport, Rectangle.Empty, FlamingoIds.PlugIn));
-      Assert.True(model.FlamingoDoc.NumberOfMeshes >= 2);
-      var view = model.FlamingoView;
-      view.Resolution = new Size(64, 48);
-      view.MaxPasses = 1;
-      Assert.True(view.StartRaytracing() > 0);
-      for (var i = 0; i < 3000 && view.IsRaytracing; i++)
-        Thread.Sleep(10);
-      using (var bitmap = view.ToBitmap(false))
+      using (var bitmap = Flamingo.Tests.Common.ToolkitTests.Rendered(model, new Point3d(10, -40, 5), new Point3d(10, 0, 4)))
       {
+        Assert.True(model.FlamingoDoc.NumberOfMeshes >= 2);
         int left = 0, right = 0;
         for (var y = 0; y < bitmap.Height; y++)
           for (var x = 0; x < bitmap.Width; x++)

@@ -58,7 +58,7 @@ namespace Flamingo.Tests.TallaVel
     }
 
     [Fact]
-    public void RenderFillsThePixelsFromTheSceneAndReportsProgress()
+    public void RenderFillsThePixelsFromTheSceneAtTheImagesAspectAndReportsProgress()
     {
       using (var doc = new MArDoc())
       using (var material = new MArMaterial())
@@ -88,6 +88,14 @@ namespace Flamingo.Tests.TallaVel
           Assert.True(view.RawPixelEx(0, 0, ref alpha, ref raw, ref mapped));
           Assert.Equal(0f, alpha);
           Assert.Equal(1f, raw.m_g);
+          // The sphere is round in the 2:1 image: the camera's height follows the image's aspect.
+          int wide = 0, high = 0;
+          for (int i = 0; i < 32; i++)
+          {
+            wide += view.RawPixelEx(i, 8, ref alpha, ref raw, ref mapped) && alpha > 0f ? 1 : 0;
+            high += i < 16 && view.RawPixelEx(16, i, ref alpha, ref raw, ref mapped) && alpha > 0f ? 1 : 0;
+          }
+          Assert.InRange(high, wide - 1, wide + 1);
 
           Assert.Equal((int)MArRaytraceNotify.NotificationCode.kStart, view.Actions[0]);
           Assert.Contains((int)MArRaytraceNotify.NotificationCode.kPassComplete, view.Actions);

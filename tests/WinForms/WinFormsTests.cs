@@ -34,27 +34,6 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal(1, changes);
     }
 
-    // A field's leave handler (006's large-image warning) runs when the focus moves on.
-    [Fact]
-    public void SpinBoxReportsLeavingWhenTheFocusMovesOn()
-    {
-      using (var form = new Form())
-      {
-        var spin = new RMAUINumericUpDown();
-        var next = new TextBox { Top = 40 };
-        form.Controls.Add(spin);
-        form.Controls.Add(next);
-        form.Show();
-        spin.Focus();
-        Application.DoEvents();
-        int left = 0;
-        spin.RMAUI_Leave += (s, e) => left++;
-        next.Focus();
-        Application.DoEvents();
-        Assert.Equal(1, left);
-      }
-    }
-
     [Fact]
     public void ColourSetByRgbReadsBackAsHsvAndBack()
     {
