@@ -26,13 +26,13 @@ namespace MIROZO.WinForms.RDK
       set { SelectedItem = value; }
     }
 
-    // Mono raises SelectionChangeCommitted for a pick with the mouse only: a key that changes the
-    // selection (arrows, page keys, a typed letter) commits it here, as it does on Windows.
+    // Mono raises SelectionChangeCommitted for a pick with the mouse only: there a key that changes
+    // the selection (arrows, page keys, a typed letter) commits it here, as Windows itself does.
     protected override void OnKeyDown(KeyEventArgs e)
     {
       int index = SelectedIndex;
       base.OnKeyDown(e);
-      if (SelectedIndex != index)
+      if (SelectedIndex != index && Type.GetType("Mono.Runtime") != null)
         OnSelectionChangeCommitted(EventArgs.Empty);
     }
 
@@ -40,7 +40,7 @@ namespace MIROZO.WinForms.RDK
     {
       int index = SelectedIndex;
       base.OnKeyPress(e);
-      if (SelectedIndex != index)
+      if (SelectedIndex != index && Type.GetType("Mono.Runtime") != null)
         OnSelectionChangeCommitted(EventArgs.Empty);
     }
 
