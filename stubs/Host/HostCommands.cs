@@ -224,7 +224,10 @@ namespace Host
       if (rc != Result.Success)
         return rc;
       if (!window.SaveRenderImageAs(path, false))
+      {
+        RhinoApp.WriteLine("The render window's image was not saved as {0}.", path);
         return Result.Failure;
+      }
       RhinoApp.WriteLine("Saved the render window's image as {0}.", path);
       return Result.Success;
     }
