@@ -356,6 +356,9 @@ namespace FlamingoNXtNet
                 tableLayoutPanelMain.ResumeLayout();
 
                 // The final width may have changed...
+                // Mono puts a window made before its parent's outside it: the panel's is made first.
+                if (Type.GetType("Mono.Runtime") != null && !IsHandleCreated)
+                    CreateHandle();
                 var rect = tableLayoutPanelMain.RectangleToScreen(comboBoxSkyChannel.Bounds);
                 var rectClient = RectangleToClient(rect);
                 var bottom = rectClient.Bottom + comboBoxSkyChannel.Margin.Bottom;
