@@ -28,8 +28,8 @@ namespace TallaVel
     }
 
     /// <summary>
-    /// A thumbnail of the file sFileName: the file's image when it is one, else null. clrBackground is left as it
-    /// is.
+    /// A thumbnail of the file sFileName: the file's image when it is one, else the toolkit's thumbnail of the
+    /// material the file holds (its colour on the preview sphere), else null. clrBackground is left as it is.
     /// </summary>
     public static Bitmap ThumbnailFromFile(string sFileName, ref Color clrBackground)
     {
@@ -42,6 +42,13 @@ namespace TallaVel
       }
       catch (Exception e)
       {
+        using (MArMaterial material = new MArMaterial())
+        {
+          if (1 == material.Read(sFileName) && material.GenThumbnail())
+          {
+            return material.ThumbnailBitmap();
+          }
+        }
         WriteToThumbnailLogFile(sFileName + ": " + e.Message);
         return null;
       }
