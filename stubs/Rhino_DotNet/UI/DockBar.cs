@@ -1,5 +1,5 @@
 // Stand-in for the host's older .NET SDK: MIROZO.UI dock bars, a plug-in's control shown in a window of
-// the host stand-in (floating here; docking is the host's window layout, which the stand-in has not).
+// the host stand-in, docked at the window's side.
 // The host opens a bar by its caption as it opens panels (ShowPanel).
 using System;
 using System.Collections.Generic;
@@ -60,8 +60,11 @@ namespace MIROZO.UI
     {
       if (bShow && null == m_window && null != m_control)
       {
-        m_window = new Form { Text = m_name, ClientSize = m_floating_size, ShowInTaskbar = false };
-        m_control.Dock = System.Windows.Forms.DockStyle.Fill;
+        // The bar docked at the right side of a window over the screen's working area, as a host
+        // docks it at its window's side: a dialog centred on the bar's window is then on screen.
+        m_window = new Form { Text = m_name, StartPosition = FormStartPosition.Manual, Bounds = Screen.PrimaryScreen.WorkingArea, ShowInTaskbar = false };
+        m_control.Width = m_floating_size.Width;
+        m_control.Dock = System.Windows.Forms.DockStyle.Right;
         m_window.Controls.Add(m_control);
         m_window.FormClosing += (s, e) =>
         {
