@@ -80,6 +80,14 @@ namespace FlamingoNXtNet
       m_bFormInitialized = true;
     }
 
+    /// <summary>The timer, menus and helpers in components go with the form.</summary>
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing && components != null)
+        components.Dispose();
+      base.Dispose(disposing);
+    }
+
     public CFlamingoNXtArMaterials.CArMaterial Material
     {
       get { return m_material; }
