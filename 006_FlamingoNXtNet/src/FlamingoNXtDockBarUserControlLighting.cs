@@ -50,6 +50,8 @@ namespace FlamingoNXtNet
       m_AdvancedPanel.Dock = DockStyle.Fill;
       tabPageAdvanced.Controls.Add(m_AdvancedPanel);
       EventWatchers.Document.NewDocument += (sender, e) => ResetControls(sender as CFlamingoNXtArDoc);
+      // An opened document is new before its file is read: the page is set again once it is read.
+      Util.FlamingoDocumentReadCompleted += (doc, bOpening, rdoc, options) => ResetControls(doc);
       // The start document is made while the panels are (the colours panel asks for it), before
       // NewDocument is listened to, so the page is set to the active document here.
       ResetControls(Util.ActiveDoc());
