@@ -80,12 +80,15 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
-    public void SimpleAndAdvancedEditorsRenameAMaterialOnOk()
+    public void SimpleAndAdvancedEditorsKeepAChangeOkedAtOnceAndLeaveTheMaterialAloneOnceClosed()
     {
       Guid material = m_session.AddMaterial("Before");
-      Assert.Equal(new[] { "OK", "FlamingoNXtMaterialEditorSimpleForm", "After simple" }, m_session.EditMaterialRenaming(material, false, "After simple"));
-      Assert.Equal(new[] { "OK", "FlamingoNXtMaterialEditorAdvancedForm", "After advanced" }, m_session.EditMaterialRenaming(material, true, "After advanced"));
+      Assert.Equal(new[] { "OK", "FlamingoNXtMaterialEditorSimpleForm", "After simple", "0.6" }, m_session.EditMaterial(material, false, "After simple", 0.6m));
+      Assert.Equal(new[] { "OK", "FlamingoNXtMaterialEditorAdvancedForm", "After advanced", "0.7" }, m_session.EditMaterial(material, true, "After advanced", 0.7m));
       Assert.Contains("After advanced", m_session.MaterialNames());
+      // Once closed, an editor leaves the material alone (its OK waits at most 5 s for the preview).
+      string[] thumbnail = m_session.ThumbnailAcrossMessagesOf(material, 6000);
+      Assert.Equal(new[] { thumbnail[0], thumbnail[0] }, thumbnail);
     }
   }
 }

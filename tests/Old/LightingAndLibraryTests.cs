@@ -47,6 +47,20 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
+    public void AfterOpenTheSunAndAdvancedTabsShowTheFilesSun()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "sun-" + Guid.NewGuid().ToString("N") + ".3dm");
+      try
+      {
+        Assert.Equal(new[] { "47.5", "19", "On" }, m_session.LightingPageAfterOpeningASunAt(47.5f, 19f, file));
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+
+    [Fact]
     public void LightsTabListsTheLightsAndTheEditFormChangesTheirWatts()
     {
       Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250" }, m_session.EditWattsOfAllLights(250));

@@ -319,10 +319,11 @@ namespace Flamingo.Tests.Old
 
     /// <summary>
     /// Edits a material of the document in the simple or the advanced editor (as its Edit opens
-    /// them): once the editor shows, its name box gets newName and OK is pressed. The dialog's
-    /// result, the editor's type and the material's name after, then what the editor threw.
+    /// them): once the editor shows, its name box gets newName, its sharpness field sharpness, and
+    /// OK is pressed at once. The dialog's result, the editor's type, the material's name and
+    /// sharpness after, then what the editor threw.
     /// </summary>
-    public string[] EditMaterialRenaming(Guid materialId, bool advanced, string newName)
+    public string[] EditMaterial(Guid materialId, bool advanced, string newName, decimal sharpness)
     {
       var material = (CFlamingoNXtArMaterials.CArMaterial)Util.ActiveDoc().Materials.Material(materialId);
       material.UseAdvancedEditor = advanced;
@@ -338,6 +339,7 @@ namespace Flamingo.Tests.Old
         {
           editor = form.GetType().Name;
           ((TextBox)form.Controls.Find("textBoxName", true).Single()).Text = newName;
+          ((NumericUpDown)form.Controls.Find("numericUpDownSharpness", true).Single()).Value = sharpness;
           ((Button)form.Controls.Find("buttonOK", true).Single()).PerformClick();
         }
         else if (clock.Elapsed > TimeSpan.FromSeconds(30))
@@ -349,7 +351,7 @@ namespace Flamingo.Tests.Old
       try
       {
         DialogResult result = material.Edit(null);
-        var r = new System.Collections.Generic.List<string> { result.ToString(), editor, material.Name };
+        var r = new System.Collections.Generic.List<string> { result.ToString(), editor, material.Name, material.Shininess.ToString() };
         r.AddRange(thrown);
         return r.ToArray();
       }
@@ -358,6 +360,51 @@ namespace Flamingo.Tests.Old
         Application.Idle -= idle;
         Application.ThreadException -= handler;
       }
+    }
+
+    /// <summary>
+    /// A material's thumbnail (its size and middle pixel) before and after that many milliseconds
+    /// of window messages (timers tick in them), then what those messages threw.
+    /// </summary>
+    public string[] ThumbnailAcrossMessagesOf(Guid materialId, int milliseconds)
+    {
+      var material = Util.ActiveDoc().Materials.Material(materialId);
+      Func<string> thumbnail = () =>
+      {
+        using (System.Drawing.Bitmap b = material.ThumbnailImage)
+          return b.Size + " " + b.GetPixel(b.Width / 2, b.Height / 2);
+      };
+      var result = new System.Collections.Generic.List<string> { thumbnail() };
+      var thrown = new System.Collections.Generic.List<string>();
+      for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.ElapsedMilliseconds < milliseconds; System.Threading.Thread.Sleep(50))
+      {
+        try
+        {
+          Application.DoEvents();
+        }
+        catch (Exception e)
+        {
+          thrown.Add(e.ToString());
+        }
+      }
+      result.Add(thumbnail());
+      result.AddRange(thrown);
+      return result.ToArray();
+    }
+
+    /// <summary>
+    /// The sun put at that place and turned on, the document saved, a new one started and the file
+    /// opened: the Lighting page's Sun tab's latitude and longitude, and its Advanced tab's sun.
+    /// </summary>
+    public string[] LightingPageAfterOpeningASunAt(float latitude, float longitude, string file)
+    {
+      CFlamingoNXtArDoc doc = Util.ActiveDoc();
+      doc.Sun.Latitude = latitude;
+      doc.Sun.Longitude = longitude;
+      doc.SunOn = true;
+      SaveNewAndOpen(file);
+      return new[] { Find<NumericUpDown>("Latitude").Value.ToString("0.##"), Find<NumericUpDown>("Longitude").Value.ToString("0.##"),
+        Find<ComboBox>("SunLight").Text };
     }
 
     public string[] MaterialNames()
