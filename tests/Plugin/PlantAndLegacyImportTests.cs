@@ -153,6 +153,9 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(new Color4f(1f, 0f, 0f, 1f), ((FlamingoRenderMaterial)box.GetRenderMaterial(true)).ToFlamingoMaterial().Color);
         Assert.Equal(new Color4f(0f, 0f, 1f, 1f), ((FlamingoRenderMaterial)ball.GetRenderMaterial(true)).ToFlamingoMaterial().Color);
         Assert.NotNull(FlamingoUserData.FromObject<PlantUserData>(ball));
+        // The box's light keeps the watts set in 006 (75 W: 1275 lm), before and after the import.
+        Func<float> lumens = () => { using (var light = FlamingoLightUserData.GetFlamingoUserData(box).GetFlamingoLight()) return light.Lumens; };
+        Assert.Equal(1275f, lumens());
 
         // The import brings the legacy sun and sky back over what was changed since.
         FlamingoDoc flamingo = FlamingoDoc.FromRhinoDoc(doc);
@@ -165,6 +168,7 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(-120.0, flamingo.Sun.Azimuth * 180 / Math.PI, 3);
         Assert.True(flamingo.Properties.Sky.On);
         Assert.Equal(0.7f, flamingo.Properties.Sky.Intensity, 3);
+        Assert.Equal(1275f, lumens());
       }
       finally
       {
@@ -192,8 +196,8 @@ namespace Flamingo.Tests.Old
 {
   public sealed partial class Old006Session
   {
-    // A document of 006: its box red with a box mapping, a blue ball tagged as a plant, the sun on at
-    // latitude 40.7, the sky on.
+    // A document of 006: its box red with a box mapping and tagged as a spot light of 75 W, a blue
+    // ball tagged as a plant, the sun on at latitude 40.7, the sky on.
     public void WriteDocumentFor005(string file)
     {
       RhinoDoc doc = RhinoDoc.ActiveDoc;
@@ -210,6 +214,10 @@ namespace Flamingo.Tests.Old
       sdk.SetMaterialId(box, red.ID);
       sdk.SetMaterialId(ball, blue.ID);
       sdk.SetMappingType(box, FlamingoNXtSDK.MaterialMappingType.Box);
+      // As the light edit form sets a tagged object's watts.
+      var light = new FlamingoNXtNet.CFlamingoNXtLightUserData { FlamingoNXtArLight = new FlamingoNXtNet.CFlamingoNXtArSpotLight() };
+      light.FlamingoNXtArLight.Watts = 75f;
+      FlamingoNXtNet.Util.AttachUserData(new MIROZO.Rhino.MRhinoObjRef(box), light);
       sdk.SetIsSunOn(true);
       sdk.SetSun(new FlamingoNXtSDK.Sun(true, -120f, 35f, 40.7f, -74f, 0f, new DateTime(2018, 6, 21, 12, 0, 0), -5f, false, 0.9f, 0.4f, 0.1f, 1));
       var plant = new FlamingoNXtNet.CFlamingoNXtPlantOnUserData { m_PlantFileName = "tree.plant", m_bObjectTaggedAsPlant = true };

@@ -57,10 +57,11 @@ namespace TallaVel
       get { return m_cptr->m_fFlux; }
     }
 
+    /// <summary>The power in watts; setting it sets the flux too, at 17 lm/W (the default light's 100 W, 1700 lm).</summary>
     public unsafe float Watts
     {
       get { return m_cptr->m_fWatts; }
-      set { Mutable("Watts")->m_fWatts = value; }
+      set { Mutable("Watts")->m_fWatts = value; m_ptr->m_fFlux = value * 17f; }
     }
 
     public unsafe float ColorTemp
