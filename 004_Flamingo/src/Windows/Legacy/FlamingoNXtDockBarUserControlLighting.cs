@@ -1468,7 +1468,7 @@ namespace Flamingo.Windows.Legacy
       // Name takes whatever client width the other columns leave, but never less than the On
       // column. For example, with width 400, On = 36 (24 × 1.5) and 300 for the rest, Name gets
       // 64.
-      LightList.Columns.Add(Localization.LocalizeString("Name", this, 63), Math.Max(onHeaderColumn.Width, ClientRectangle.Width - (onHeaderColumn.Width + distributionWidth + aimWidth + strengthWidth + channelWidth)));
+      LightList.Columns.Add(Localization.LocalizeString("Name", this, 63), Math.Max(onHeaderColumn.Width, LightList.ClientSize.Width - (onHeaderColumn.Width + distributionWidth + aimWidth + strengthWidth + channelWidth)));
       LightList.Columns.Add(Localization.LocalizeString("Distribution", this, 64), distributionWidth);
       LightList.Columns.Add(Localization.LocalizeString("Aim", this, 65), aimWidth);
       LightList.Columns.Add(Localization.LocalizeString("Watts", this, 66), strengthWidth);
