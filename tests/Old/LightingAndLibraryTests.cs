@@ -10,7 +10,6 @@ using Rhino;
 using Rhino.Geometry;
 using Rhino.PlugIns;
 using Rhino.UI;
-using TallaVel;
 using Xunit;
 
 namespace Flamingo.Tests.Old

@@ -1,10 +1,8 @@
 extern alias Legacy;
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Flamingo.Geometry;
 using Flamingo.Render;
 using Rhino;
