@@ -2,8 +2,11 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Flamingo.Geometry;
 using Flamingo.Windows.Legacy;
 using MIROZO.WinForms.RDK;
+using Rhino;
+using Rhino.Geometry;
 using Rhino.UI;
 using Xunit;
 
@@ -55,10 +58,33 @@ namespace Flamingo.Tests.Plugin
     }
 
     [Fact]
-    public void PresetMenuAppliesTheLightingItNames()
+    public void PresetMenuAppliesTheLightingItNamesAndLightMenuSwitchesEverySelectedLight()
     {
       WithPanel(panel =>
       {
+        // Two tagged lights selected in the light list: On in its menu switches both off, then on, and both stay selected.
+        RhinoDoc rhinoDoc = panel.ActiveRhinoDoc;
+        foreach (int x in new[] { 0, 10 })
+        {
+          var data = new FlamingoLightUserData();
+          using (FlamingoLight light = FlamingoLight.CreateFlamingoLight(FlamingoLightType.Point))
+          {
+            light.Name = "lamp" + x;
+            data.SetFlamingoLight(light);
+          }
+          data.AttachTo(rhinoDoc.Objects.Find(rhinoDoc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(x, 0, 0), new Point3d(x + 1, 1, 1)), 1, 1, 1))));
+        }
+        var list = (ListView)panel.Controls.Find("LightList", true).Single();
+        ((TabControl)list.Parent.Parent).SelectedTab = (TabPage)list.Parent;
+        foreach (ListViewItem item in list.Items)
+          item.Selected = item.SubItems[1].Text.StartsWith("lamp");
+        foreach (int on in new[] { 0, 1 })
+        {
+          panel.UpdateLightListContextMenuItems();
+          list.ContextMenuStrip.Items["contextMenuItemOn"].PerformClick();
+          Assert.Equal(new[] { on, on }, list.SelectedItems.Cast<ListViewItem>().Select(item => item.ImageIndex));
+        }
+
         FlamingoDoc doc = panel.ActiveDoc;
         var presets = (ToolStripDropDownButton)((ToolStrip)panel.Controls.Find("toolStrip1", true).Single()).Items["toolStripDropDownButtonPresets"];
 
@@ -74,6 +100,7 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(FlamingoSkyType.Automatic, doc.Properties.Sky.SkyType);
         Assert.Equal(FlamingoAmbientLightType.Exterior, doc.Properties.AmbientLightType);
         Assert.Equal("Exterior daylight", presets.Text);
+
       });
     }
   }

@@ -88,7 +88,8 @@ namespace Flamingo.Geometry
     }
 
     /// <summary>
-    /// Replaces the object's data of this class by this data and commits the object's attributes.
+    /// Replaces the object's data of this class by this data and commits the object's attributes;
+    /// replaced data is not taken off the object, so only AttachedTo is raised.
     /// </summary>
     public bool AttachTo(RhinoObject rhinoObject)
     {
@@ -101,8 +102,6 @@ namespace Flamingo.Geometry
       if (!attributes.UserData.Add(this) || !rhinoObject.Document.Objects.ModifyAttributes(rhinoObject, attributes, true))
         return false;
       var attached = rhinoObject.Document.Objects.Find(rhinoObject.Id) ?? rhinoObject;
-      if (null != old && null != RemovedFrom)
-        RemovedFrom(this, new UserDataEventArgs(attached, old as FlamingoUserData));
       if (null != AttachedTo)
         AttachedTo(this, new UserDataEventArgs(attached, this));
       return true;
