@@ -86,7 +86,7 @@ namespace Flamingo.Windows.Legacy
       m_sky_intensity.ValueChanged += SkyIntensityValueChanged;
       m_sky_channel = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(110, 36), Size = new Size(80, 21) };
       for (int i = 0; i < 8; i++)
-        m_sky_channel.Items.Add((i + 1).ToString());
+        m_sky_channel.Items.Add(i.ToString());
       m_sky_channel.SelectedIndexChanged += SkyChannelSelectedIndexChanged;
       m_cloudiness = new RMAUINumericUpDown { DecimalPlaces = 2, Increment = 0.01m, Maximum = 1m, Location = new Point(110, 64), Size = new Size(80, 20) };
       m_cloudiness.ValueChanged += CloudinessValueChanged;
