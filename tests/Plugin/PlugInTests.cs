@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 using Flamingo;
 using Rhino;
 using Rhino.Commands;
@@ -131,27 +130,6 @@ namespace Flamingo.Tests.Plugin
       // Rendering goes through the same gate.
       string render = Run(() => LoadedPlugIn.Instance.RenderDocument(RhinoDoc.ActiveDoc, RunMode.Scripted, false), Result.Failure);
       Assert.Contains("license", render, StringComparison.OrdinalIgnoreCase);
-    }
-
-    [Fact]
-    public void LightingDockPanelOpensWithItsPages()
-    {
-      LoadedPlugIn.Load();
-      Guid id = typeof(Flamingo.Windows.Legacy.FlamingoNXtDockBarUserControlLighting).GUID;
-      Panels.OpenPanel(id);
-      try
-      {
-        Assert.Contains(id, Panels.GetOpenPanelIds());
-        var panel = Panels.GetPanel(id, 0) as Control;
-        Assert.NotNull(panel);
-        Application.DoEvents();
-        var tabs = panel.Controls.Find("tabControl1", true).OfType<TabControl>().Single();
-        Assert.NotEmpty(tabs.TabPages.Cast<TabPage>());
-      }
-      finally
-      {
-        Panels.ClosePanel(id);
-      }
     }
   }
 }

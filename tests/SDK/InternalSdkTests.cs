@@ -26,12 +26,9 @@ namespace Flamingo.Tests.SDK
       Assert.Equal(2.3, sun[3], 3);
       Assert.Equal(10, sun[4], 3);
       Assert.Equal(new double[] { 1, 0.8, 0.5, 0.2, 3, 6, 21, 14, 30 }, new[] { sun[5], Math.Round(sun[6], 3), sun[7], Math.Round(sun[8], 3), sun[9], sun[10], sun[11], sun[12], sun[13] });
-    }
 
-    [Fact]
-    public void SunOnTheLastDayOfALeapYearIsKeptAsTheLastDay()
-    {
-      double[] sun = m_session.SetAndGetSun(0f, 0f, 0f, 0f, 0f, new DateTime(2016, 12, 31, 23, 59, 0), 0f, 1f, 1f, 0f, 0);
+      // The last day of a leap year is kept as the last day.
+      sun = m_session.SetAndGetSun(0f, 0f, 0f, 0f, 0f, new DateTime(2016, 12, 31, 23, 59, 0), 0f, 1f, 1f, 0f, 0);
       Assert.Equal(new double[] { 12, 31, 23, 59 }, new[] { sun[10], sun[11], sun[12], sun[13] });
     }
 
@@ -56,22 +53,16 @@ namespace Flamingo.Tests.SDK
     }
 
     [Fact]
-    public void MaterialIdRoundTripsOnAnObject()
+    public void MaterialIdRoundTripsOnAnObjectNotForAnUnknownMaterialNorFromTheLayer()
     {
       Guid material = m_session.AddMaterial("Red");
       Assert.True(m_session.SetMaterialId(m_session.ObjectId, material));
       Guid back;
       Assert.True(m_session.GetMaterialId(m_session.ObjectId, out back));
       Assert.Equal(material, back);
-    }
 
-    [Fact]
-    public void MaterialIdIsRefusedForAnUnknownMaterialAndNotReportedFromTheLayer()
-    {
-      Guid back;
       Assert.False(m_session.SetMaterialId(m_session.ObjectId, Guid.NewGuid()));
       Assert.False(m_session.GetMaterialId(Guid.NewGuid(), out back));
-      Assert.True(m_session.SetMaterialId(m_session.ObjectId, m_session.AddMaterial("Blue")));
       m_session.UseLayerMaterial(m_session.ObjectId);
       Assert.False(m_session.GetMaterialId(m_session.ObjectId, out back));
       Assert.Equal(Guid.Empty, back);
