@@ -1,3 +1,5 @@
+// Stand-in for the build-date attribute of an outside library that 006 references (namespace MIROZO.BuildAttributes,
+// as the host's older SDK is MIROZO.Rhino; 006's own code is in FlamingoNXtNet), which the first commit does not hold.
 using System;
 using System.Globalization;
 using System.Reflection;
