@@ -85,7 +85,7 @@ namespace FlamingoNXtNet
             if (EditingMaterialFile)
             {
                 // Rename the material file
-                string sMatFile = Path.GetDirectoryName(m_Material.m_EditingMaterialFile) + "\\" + sName + Path.GetExtension(m_Material.m_EditingMaterialFile);
+                string sMatFile = Path.Combine(Path.GetDirectoryName(m_Material.m_EditingMaterialFile), sName + Path.GetExtension(m_Material.m_EditingMaterialFile));
 
                 // Check if the file name already exists
                 if (String.Compare(m_Material.m_EditingMaterialFile, sMatFile, true) != 0)

@@ -89,6 +89,21 @@ namespace Flamingo.Tests.Old
       }
     }
 
+    [Fact]
+    public void LibraryMaterialEditedUnderItsOwnNameIsSavedWithoutAQuestion()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+      try
+      {
+        Directory.CreateDirectory(folder);
+        Assert.Equal(new[] { "", "True", "0.6" }, m_session.EditLibraryMaterial(folder, 0.6m));
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
+      }
+    }
+
     class Within : IEqualityComparer<double>
     {
       readonly double m_tolerance;
@@ -247,6 +262,52 @@ namespace Flamingo.Tests.Old
       var list = Find<FlamingoNXtMaterialFileListView>(null);
       list.Path = folder;
       return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    /// <summary>
+    /// A material file in the dock bar's library list double-clicked, its sharpness set in the
+    /// editor that opens and OK pressed: what the editor asked (a question is closed, then the
+    /// editor), whether the file is still there, and its sharpness.
+    /// </summary>
+    public string[] EditLibraryMaterial(string folder, decimal sharpness)
+    {
+      string file = Path.Combine(folder, "Red.ArMaterial");
+      new CFlamingoNXtArMaterials.CArMaterial().Export(file);
+      ShowPanel("Flamingo nXt");
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 3;
+      var list = Find<FlamingoNXtMaterialFileListView>(null);
+      list.Path = folder;
+      list.Items[0].Selected = true;
+      string asked = "";
+      EventHandler idle = (o, e) =>
+      {
+        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToArray())
+          if (!form.GetType().Name.StartsWith("FlamingoNXtMaterialEditor"))
+          {
+            asked = form.Text;
+            form.Close();
+          }
+          else if (asked != "")
+            form.Close();
+          else if (form.Tag == null)
+          {
+            form.Tag = form;
+            ((NumericUpDown)form.Controls.Find("numericUpDownSharpness", true).Single()).Value = sharpness;
+            ((Button)form.Controls.Find("buttonOK", true).Single()).PerformClick();
+          }
+      };
+      Application.Idle += idle;
+      try
+      {
+        typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+      }
+      finally
+      {
+        Application.Idle -= idle;
+      }
+      var material = new CFlamingoNXtArMaterials.CArMaterial();
+      material.Read(file);
+      return new[] { asked, File.Exists(file).ToString(), material.Shininess.ToString() };
     }
   }
 }
