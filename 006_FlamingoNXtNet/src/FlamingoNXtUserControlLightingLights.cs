@@ -31,6 +31,13 @@ namespace FlamingoNXtNet
           ResetControls(ref doc);
         }
       };
+      // And the host's new document, active by then (the plug-in's document, and its new-document
+      // event, can be made while the closing document is still the active one).
+      MRhinoEventWatcher.NewDocument += (rhinoDoc) =>
+      {
+        CFlamingoNXtArDoc doc = Util.ActiveDoc();
+        ResetControls(ref doc);
+      };
     }
 
     /// <summary>A row for each light and each object tagged as a light, read as the light edit form reads them.</summary>

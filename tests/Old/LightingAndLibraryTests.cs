@@ -62,7 +62,7 @@ namespace Flamingo.Tests.Old
     [Fact]
     public void LightsTabListsTheLightsAndTheEditFormChangesTheirWatts()
     {
-      Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250" }, m_session.EditWattsOfAllLights(250));
+      Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250", "0 lights: " }, m_session.EditWattsOfAllLights(250));
     }
 
     [Fact]
@@ -187,7 +187,7 @@ namespace Flamingo.Tests.Old
     /// <summary>
     /// Two lights added to the document; the Lights tab's rows, then every row selected and its
     /// lights' watts set in the light edit form (Properties, then OK): the rows, and the watts of
-    /// the document's lights.
+    /// the document's lights, then the rows once a new document is started from the Rendering page.
     /// </summary>
     public string[] EditWattsOfAllLights(int watts)
     {
@@ -219,6 +219,10 @@ namespace Flamingo.Tests.Old
       }
       result.Add(rows());
       result.Add(string.Join(" ", RhinoDoc.ActiveDoc.Lights.Select(l => l.LightGeometry.PowerWatts)));
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 0;
+      RhinoDoc.Create(null);
+      ShowLightingTab("tabPageLights");
+      result.Add(rows());
       return result.ToArray();
     }
 
