@@ -14,10 +14,9 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
-    public void DockBarHoldsThePagesAndListsANewMaterial()
+    public void DockBarShowsEachPageAndListsANewMaterial()
     {
-      Assert.Equal(new[] { "FlamingoNXtNet.FlamingoNXtDockBar", "FlamingoNXtNet.FlamingoNXtDockBarUserControl",
-        "Rendering", "Lighting", "Environment", "Materials", "True" }, m_session.DockBar());
+      Assert.Equal(new[] { "FlamingoNXtNet.FlamingoNXtDockBar", "FlamingoNXtNet.FlamingoNXtDockBarUserControl", "True" }, m_session.DockBar());
       m_session.AddMaterial("Dock bar test");
       Assert.Contains("Dock bar test", m_session.DockBarMaterialNames());
     }

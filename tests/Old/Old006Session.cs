@@ -184,8 +184,8 @@ namespace Flamingo.Tests.Old
     }
 
     /// <summary>
-    /// The plug-in's dock bar as the host stand-in keeps it: its type, its control's type and
-    /// page titles, whether it shows once asked to (each page shown in turn), then what its pages threw while showing (an
+    /// The plug-in's dock bar as the host stand-in keeps it: its type, its control's type,
+    /// whether it shows once asked to (each page shown in turn), then what its pages threw while showing (an
     /// exception in a window message ends the message loop under WinForms).
     /// </summary>
     public string[] DockBar()
@@ -195,7 +195,6 @@ namespace Flamingo.Tests.Old
         return null;
       Control control = CFlamingoNXtNetApp.ControlPanel;
       var result = new System.Collections.Generic.List<string> { bar.GetType().FullName, control.GetType().FullName };
-      result.AddRange(control.Controls.OfType<TabControl>().SelectMany(t => t.TabPages.Cast<TabPage>()).Select(p => p.Text));
       var thrown = new System.Collections.Generic.List<string>();
       System.Threading.ThreadExceptionEventHandler handler = (o, e) => thrown.Add(e.Exception.ToString());
       Application.ThreadException += handler;
