@@ -62,7 +62,7 @@ namespace Flamingo.Tests.Old
     [Fact]
     public void LightsTabListsTheLightsAndTheEditFormChangesTheirWatts()
     {
-      Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250" }, m_session.EditWattsOfAllLights(250));
+      Assert.Equal(new[] { "2 lights: 100 100", "2 lights: 250 250", "250 250", "0 lights: " }, m_session.EditWattsOfAllLights(250));
     }
 
     [Fact]
@@ -82,6 +82,21 @@ namespace Flamingo.Tests.Old
         File.WriteAllText(Path.Combine(folder, "Red.ArMaterial"), "");
         File.WriteAllText(Path.Combine(folder, "Tree.ArPlant"), "");
         Assert.Equal(new[] { "Metals", "Red", "Tree", "Woods" }, m_session.LibraryList(folder).OrderBy(s => s));
+      }
+      finally
+      {
+        Directory.Delete(folder, true);
+      }
+    }
+
+    [Fact]
+    public void LibraryMaterialEditedUnderItsOwnNameIsSavedWithoutAQuestion()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+      try
+      {
+        Directory.CreateDirectory(folder);
+        Assert.Equal(new[] { "", "True", "0.6" }, m_session.EditLibraryMaterial(folder, 0.6m));
       }
       finally
       {
@@ -172,7 +187,7 @@ namespace Flamingo.Tests.Old
     /// <summary>
     /// Two lights added to the document; the Lights tab's rows, then every row selected and its
     /// lights' watts set in the light edit form (Properties, then OK): the rows, and the watts of
-    /// the document's lights.
+    /// the document's lights, then the rows once a new document is started from the Rendering page.
     /// </summary>
     public string[] EditWattsOfAllLights(int watts)
     {
@@ -204,6 +219,10 @@ namespace Flamingo.Tests.Old
       }
       result.Add(rows());
       result.Add(string.Join(" ", RhinoDoc.ActiveDoc.Lights.Select(l => l.LightGeometry.PowerWatts)));
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 0;
+      RhinoDoc.Create(null);
+      ShowLightingTab("tabPageLights");
+      result.Add(rows());
       return result.ToArray();
     }
 
@@ -247,6 +266,52 @@ namespace Flamingo.Tests.Old
       var list = Find<FlamingoNXtMaterialFileListView>(null);
       list.Path = folder;
       return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    /// <summary>
+    /// A material file in the dock bar's library list double-clicked, its sharpness set in the
+    /// editor that opens and OK pressed: what the editor asked (a question is closed, then the
+    /// editor), whether the file is still there, and its sharpness.
+    /// </summary>
+    public string[] EditLibraryMaterial(string folder, decimal sharpness)
+    {
+      string file = Path.Combine(folder, "Red.ArMaterial");
+      new CFlamingoNXtArMaterials.CArMaterial().Export(file);
+      ShowPanel("Flamingo nXt");
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 3;
+      var list = Find<FlamingoNXtMaterialFileListView>(null);
+      list.Path = folder;
+      list.Items[0].Selected = true;
+      string asked = "";
+      EventHandler idle = (o, e) =>
+      {
+        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToArray())
+          if (!form.GetType().Name.StartsWith("FlamingoNXtMaterialEditor"))
+          {
+            asked = form.Text;
+            form.Close();
+          }
+          else if (asked != "")
+            form.Close();
+          else if (form.Tag == null)
+          {
+            form.Tag = form;
+            ((NumericUpDown)form.Controls.Find("numericUpDownSharpness", true).Single()).Value = sharpness;
+            ((Button)form.Controls.Find("buttonOK", true).Single()).PerformClick();
+          }
+      };
+      Application.Idle += idle;
+      try
+      {
+        typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+      }
+      finally
+      {
+        Application.Idle -= idle;
+      }
+      var material = new CFlamingoNXtArMaterials.CArMaterial();
+      material.Read(file);
+      return new[] { asked, File.Exists(file).ToString(), material.Shininess.ToString() };
     }
   }
 }
