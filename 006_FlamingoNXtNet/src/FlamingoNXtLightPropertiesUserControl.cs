@@ -866,7 +866,6 @@ namespace FlamingoNXtNet
                                                     }
                                                 }
                                                 if ((TallaVel.MArLight.kDistribution.kSpot == item.Distribution) ||
-                                                        (TallaVel.MArLight.kDistribution.kDirectional == item.Distribution) ||
                                                         (TallaVel.MArLight.kDistribution.kDirectional == item.Distribution))
                                                     if ((null == ud_attributes_old) && (null == ud_attributes))
                                                         ud_attributes = new CFlamingoNXtLightOnUserData();

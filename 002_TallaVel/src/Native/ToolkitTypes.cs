@@ -3,8 +3,8 @@
 // (ArNxt_Alloc/ArNxt_Free of the toolkit). The toolkit stand-in (stubs/native/ArNxtToolkit/ArNxtToolkit.h) lays out
 // the objects it builds and reads (document, toolkit, view, mesh, image maps, XML, plant meshes) as declared here;
 // the settings objects (material, light, sun, mapping, plant definitions ...) are laid out and kept here only.
-// The offsets the wrapper classes read directly (for example the document's preset at 16) are kept; every pointer
-// and handle slot is pointer-sized.
+// The offsets of plain values the wrapper classes read directly (for example the document's preset at 16) are
+// kept; every pointer and handle slot is pointer-sized (the licence record, in SettingsTypes.cs, is laid out anew).
 using System;
 using System.Runtime.InteropServices;
 using TallaVel;

@@ -1,5 +1,5 @@
-// Stand-in for the build-date attribute of an outside library that 006 references (namespace MIROZO.BuildAttributes,
-// as the host's older SDK is MIROZO.Rhino; 006's own code is in FlamingoNXtNet), which the first commit does not hold.
+// Stand-in for the build-date attribute of the host maker's libraries (namespace MIROZO.BuildAttributes, beside the
+// older SDK's MIROZO.Rhino), which 006's project file stamps on its assembly; the first commit does not hold it.
 using System;
 using System.Globalization;
 using System.Reflection;
