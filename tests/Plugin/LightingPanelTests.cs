@@ -100,7 +100,6 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(FlamingoSkyType.Automatic, doc.Properties.Sky.SkyType);
         Assert.Equal(FlamingoAmbientLightType.Exterior, doc.Properties.AmbientLightType);
         Assert.Equal("Exterior daylight", presets.Text);
-
       });
     }
   }
