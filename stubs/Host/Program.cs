@@ -1,6 +1,7 @@
 // Stand-in for the host CAD program itself (the start of the plug-in): it loads the plug-in
 // assemblies named on its command line into the host API stand-in (stubs/Rhino), prints what
-// loaded, raises the idle event, then runs the commands read from standard input, one a line.
+// loaded, raises the idle event, then runs the commands read from standard input, one a line, from
+// within its message loop: windows are answered while it waits for a line.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,19 +18,41 @@ namespace Host
     static int Main(string[] args)
     {
       string[] plugins = args.Length > 0 ? args : new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Flamingo.dll") };
-      RhinoApp.Start(Console.In);
+      g_ui.CreateControl();
+      g_input = new LineInput(Console.In, () => g_ui.BeginInvoke((MethodInvoker)RunLines));
+      RhinoApp.Start(g_input);
       HostCommands.Register();
       RhinoDoc.Create(null);
       foreach (string path in plugins)
         Load(path);
       Idle();
 
-      while (!HostCommands.ExitRequested)
+      RhinoApp.Write("Command: ");
+      g_busy = false;
+      g_ui.BeginInvoke((MethodInvoker)RunLines);
+      Application.Run(g_loop);
+      RhinoApp.Exit();
+      return 0;
+    }
+
+    static readonly Control g_ui = new Control(); // lines are announced to the UI thread through it
+    static readonly ApplicationContext g_loop = new ApplicationContext();
+    static LineInput g_input;
+    static bool g_busy = true; // the start or a command runs: lines wait
+
+    // Runs the lines that have come, one at a time, on the UI thread (not while a command runs); the
+    // end of input or Exit ends the message loop.
+    static void RunLines()
+    {
+      string line;
+      while (!g_busy && g_input.TryReadLine(out line))
       {
-        RhinoApp.Write("Command: ");
-        string line = Console.In.ReadLine();
+        g_busy = true;
         if (line == null)
-          break;
+        {
+          g_loop.ExitThread();
+          return;
+        }
         RhinoApp.WriteLine(line);
         try
         {
@@ -40,9 +63,14 @@ namespace Host
           RhinoApp.WriteLine("Command failed: {0}", e);
         }
         Idle();
+        if (HostCommands.ExitRequested)
+        {
+          g_loop.ExitThread();
+          return;
+        }
+        RhinoApp.Write("Command: ");
+        g_busy = false;
       }
-      RhinoApp.Exit();
-      return 0;
     }
 
     static void Load(string path)
