@@ -1,11 +1,14 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Flamingo.Geometry;
 using Flamingo.Windows.Legacy;
+using MIROZO.WinForms;
 using MIROZO.WinForms.RDK;
 using Rhino;
+using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI;
 using Xunit;
@@ -83,6 +86,25 @@ namespace Flamingo.Tests.Plugin
           panel.UpdateLightListContextMenuItems();
           list.ContextMenuStrip.Items["contextMenuItemOn"].PerformClick();
           Assert.Equal(new[] { on, on }, list.SelectedItems.Cast<ListViewItem>().Select(item => item.ImageIndex));
+        }
+
+        // A light-table spot carrying Flamingo light data (as the light edit form leaves it): a double-click on its
+        // On cell (the grid's cell lookup, as its double-click runs it) switches the data, the light and the icon.
+        var spot = new Light { LightStyle = LightStyle.WorldSpot, Location = new Point3d(20, 0, 10), Name = "spot" };
+        Guid spotId = rhinoDoc.Lights[rhinoDoc.Lights.Add(spot)].Id;
+        var spotData = new FlamingoLightUserData();
+        spotData.SetFlamingoLight(FlamingoLight.CreateFlamingoLight(spot));
+        spotData.AttachTo(rhinoDoc.Lights[rhinoDoc.Lights.Find(spotId, true)]);
+        foreach (bool on in new[] { false, true })
+        {
+          ListViewItem spotItem = list.Items.Cast<ListViewItem>().Single(item => item.SubItems[1].Text == "spot");
+          Rectangle cell = ((RMAUIGridListView)list).GridList_GetSubItemBounds(spotItem, 0);
+          typeof(RMAUIGridListView).GetMethod("GridList_EditSubitemAt", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { new System.Drawing.Point(cell.Left + 5, cell.Top + cell.Height / 2) });
+          LightObject spotObject = rhinoDoc.Lights[rhinoDoc.Lights.Find(spotId, true)];
+          using (FlamingoLight light = FlamingoLightUserData.GetFlamingoUserData(spotObject).GetFlamingoLight())
+            Assert.Equal(on, light.On);
+          Assert.Equal(on, spotObject.LightGeometry.IsEnabled);
+          Assert.Equal(on ? 1 : 0, spotItem.ImageIndex);
         }
 
         FlamingoDoc doc = panel.ActiveDoc;

@@ -2416,7 +2416,7 @@ namespace Flamingo.Windows.Legacy
           using (FlamingoLight light = ud == null ? null : ud.GetFlamingoLight())
           {
             if (rlight != null && light != null)
-              rlight.IsEnabled = !light.On;
+              rlight.IsEnabled = light.On;
             else if (rlight != null)
               rlight.IsEnabled = !ro.LightGeometry.IsEnabled;
 
