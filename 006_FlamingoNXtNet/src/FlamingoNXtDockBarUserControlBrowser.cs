@@ -22,11 +22,15 @@ namespace FlamingoNXtNet
     public FlamingoNXtDockBarUserControlBrowser()
     {
       m_Back.Image = Properties.Resources.back_blue_24x24;
-      m_Back.ToolTipText = Localization.LocalizeString("Back", 0);
+      m_Back.Text = Localization.LocalizeString("Back", 0);
+      m_Back.DisplayStyle = ToolStripItemDisplayStyle.Text;
       m_Forward.Image = Properties.Resources.forward_blue_24x24;
-      m_Forward.ToolTipText = Localization.LocalizeString("Forward", 0);
+      m_Forward.Text = Localization.LocalizeString("Forward", 0);
+      m_Forward.DisplayStyle = ToolStripItemDisplayStyle.Text;
       m_Up.Image = Properties.Resources.FolderUp_24x24;
+      m_Up.Text = Localization.LocalizeString("Up", 0);
       m_Up.ToolTipText = Localization.LocalizeString("Up one folder", 0);
+      m_Up.DisplayStyle = ToolStripItemDisplayStyle.Text;
       m_Folders.Text = Localization.LocalizeString("Folders", 0);
       m_ToolStrip.Items.AddRange(new ToolStripItem[] { m_Back, m_Forward, m_Up, m_Folders });
       m_FileList = new FlamingoNXtMaterialFileListView();
@@ -52,13 +56,17 @@ namespace FlamingoNXtNet
       m_Forward.Click += (s, e) => m_FileList.GoToNextFolder();
       m_Up.Click += (s, e) => m_FileList.GoToParentFolder();
       m_Folders.Click += (s, e) => m_FileBrowser.ShowDropDown(m_ToolStrip, true, m_FileList.Path);
+      // Only a user's pick moves the list (the tree also selects nodes itself as it is rebuilt).
       m_FileBrowser.AfterSelect += (s, e) =>
       {
         string path = m_FileBrowser.SelectedNodeFilePath;
-        if (!string.IsNullOrEmpty(path))
+        if (e.Action != TreeViewAction.Unknown && !string.IsNullOrEmpty(path))
           m_FileList.Path = path;
       };
+      // Back and Forward finish their history after PathChanged: the buttons follow them too.
       m_FileList.PathChanged += (s, e) => EnableButtons();
+      m_FileList.OnGoToPreviousFolder += (s, e) => EnableButtons();
+      m_FileList.OnGoToNextFolder += (s, e) => EnableButtons();
       EnableButtons();
     }
 

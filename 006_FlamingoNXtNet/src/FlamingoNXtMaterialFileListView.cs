@@ -1013,10 +1013,9 @@ namespace FlamingoNXtNet
                 LoadFileSystemWatcherPath();
                 if (null != PathChanged)
                 {
-                    PathChanged(this, new EventArgs());
                     // The history gets an entry only when a previous folder existed and a
-                    // PathChanged handler is attached. It is capped at iHistoryListLen (25): the
-                    // 26th entry drops the oldest.
+                    // PathChanged handler is attached, before the handler runs. It is capped at
+                    // iHistoryListLen (25): the 26th entry drops the oldest.
                     if (!String.IsNullOrEmpty(sOldPath))
                     {
                         m_sPathBackList.Add(sOldPath);
@@ -1025,6 +1024,7 @@ namespace FlamingoNXtNet
                             m_sPathBackList.RemoveAt(0);
                         }
                     }
+                    PathChanged(this, new EventArgs());
                 }
             }
         }

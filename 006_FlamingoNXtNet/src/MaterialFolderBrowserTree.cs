@@ -9,7 +9,8 @@ namespace FlamingoNXtNet
 {
   /// <summary>
   /// The tree of library folders the file browser drops down: the material and plant libraries
-  /// and the user's documents, each folder listing its sub-folders when it is expanded.
+  /// the directory manager names (which do not move with the list) and the user's documents,
+  /// each folder listing its sub-folders when it is expanded.
   /// </summary>
   public class MaterialFolderBrowserTree : TreeView
   {
@@ -50,9 +51,8 @@ namespace FlamingoNXtNet
     {
       BeginUpdate();
       Nodes.Clear();
-      CFlamingoNxtNetDirectoryManager dirs = Util.AppSettings.DiretoryManager;
-      AddRoot(Localization.LocalizeString("Materials", 0), dirs.m_sInitialMaterialBrowserDirectory);
-      AddRoot(Localization.LocalizeString("Plants", 0), dirs.m_sInitialArPlantDirectory);
+      AddRoot(Localization.LocalizeString("Materials", 0), CFlamingoNxtNetDirectoryManager.BuildDefaultCommonAppPath(Localization.LocalizeString("Materials", 802)));
+      AddRoot(Localization.LocalizeString("Plants", 0), CFlamingoNxtNetDirectoryManager.BuildDefaultCommonAppPath(Localization.LocalizeString("Plants", 801)));
       AddRoot(Localization.LocalizeString("Documents", 0), Environment.GetFolderPath(Environment.SpecialFolder.Personal));
       EndUpdate();
       if (!string.IsNullOrEmpty(sDefaultFolder))
@@ -134,6 +134,12 @@ namespace FlamingoNXtNet
     public MaterialFolderBrowserTree BrowserTree
     {
       get { return m_BrowserTree; }
+    }
+
+    /// <summary>The size the file browser gives it (Mono sizes the drop-down to this).</summary>
+    public override Size GetPreferredSize(Size proposedSize)
+    {
+      return Size;
     }
   }
 }
