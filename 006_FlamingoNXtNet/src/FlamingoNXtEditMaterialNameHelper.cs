@@ -106,12 +106,11 @@ namespace FlamingoNXtNet
                             m_TextBox.Focus();
                             return false; // Error
                         }
-
-                        // The new path is stored only when it matches an existing file and the
-                        // user agrees to overwrite; a free new name leaves the stored path as it
-                        // was.
-                        m_Material.m_EditingMaterialFile = sMatFile;
                     }
+
+                    // A free new name, or an existing file the user agrees to overwrite, is
+                    // the path the material is saved under.
+                    m_Material.m_EditingMaterialFile = sMatFile;
                 }
             }
             else
