@@ -271,7 +271,6 @@ namespace FlamingoNXtNet
     /// </summary>
     private void buttonOK_Click(object sender, EventArgs e)
     {
-      m_bOkToClose = false;
       if (!timerOkayToClose.Enabled && (m_EditMaterialName == null || m_EditMaterialName.ApplyChanges()))
       {
         if (controlPreviewImage == null || controlPreviewImage.PassesCompleted > 1)
@@ -325,7 +324,7 @@ namespace FlamingoNXtNet
       Rhino.UI.Help.HelpDictionary.Dictionary.DoHelp("IDH_ADVANCED_MATERIAL_EDITOR");
     }
 
-    /// <summary>A close the OK button started is held back until the preview is ready.</summary>
+    /// <summary>Stops the preview as the form closes (OK carries no DialogResult: its handler closes the form).</summary>
     private void FlamingoNXtMaterialEditorAdvancedForm_FormClosing(object sender, FormClosingEventArgs e)
     {
       if (m_bOkToClose)

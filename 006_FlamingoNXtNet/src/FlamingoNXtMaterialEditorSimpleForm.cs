@@ -274,10 +274,8 @@ namespace FlamingoNXtNet
 
         private void buttonOK_Click(System.Object sender, System.EventArgs e)
         {
-            // The OK button carries DialogResult.OK, so clicking it closes the modal form on its
-            // own. Clearing this flag first lets FormClosing veto that close when the name is
-            // rejected, when a wait is already running, or while the preview still needs passes.
-            m_bOkToClose = false;
+            // The OK button carries no DialogResult: the form closes only where this handler or
+            // its timer sets it (under Mono a button's own closes a modal form before its Click).
             // The timer check ignores repeated OK clicks during the wait. ApplyChanges returning
             // false keeps the dialog open.
             if (!this.timerOkayToClose.Enabled && this.m_EditMaterialName.ApplyChanges())
@@ -498,7 +496,6 @@ namespace FlamingoNXtNet
             // buttonOK
             // 
             resources.ApplyResources(this.buttonOK, "buttonOK");
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.UseVisualStyleBackColor = true;
             this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
