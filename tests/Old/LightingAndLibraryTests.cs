@@ -90,13 +90,18 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
-    public void LibraryMaterialEditedUnderItsOwnNameIsSavedWithoutAQuestion()
+    public void LibraryMaterialEditorStaysOpenOnARefusedNameAndSavesUnderItsOwnNameOrRenames()
     {
       string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
       try
       {
-        Directory.CreateDirectory(folder);
-        Assert.Equal(new[] { "", "True", "0.6" }, m_session.EditLibraryMaterial(folder, 0.6m));
+        // Its own name: saved in its own file without a question (the advanced editor, template 0).
+        Assert.Equal(new[] { "", "Blue Red", "Blue Red", "0.6" }, m_session.EditLibraryMaterial(Path.Combine(folder, "own"), 0, 0.6m, "Red"));
+        // An empty name, then another file's name answered No, leave the editor open with its change;
+        // a free name then closes it, and the file is renamed (the advanced editor, and the simple one).
+        foreach (int template in new[] { 0, 6 })
+          Assert.Equal(new[] { "Edit Material Name Error, Edit Material", "Blue Crimson", "Blue Crimson", "0.7" },
+            m_session.EditLibraryMaterial(Path.Combine(folder, template.ToString()), template, 0.7m, "", "Blue", "Crimson"));
       }
       finally
       {
@@ -269,36 +274,44 @@ namespace Flamingo.Tests.Old
     }
 
     /// <summary>
-    /// A material file in the dock bar's library list double-clicked, its sharpness set in the
-    /// editor that opens and OK pressed: what the editor asked (a question is closed, then the
-    /// editor), whether the file is still there, and its sharpness.
+    /// The material file Red (of that template; a file Blue beside it) in the dock bar's library
+    /// list double-clicked, its sharpness set in the editor that opens, then each name in turn
+    /// typed in the editor's name box and OK pressed: what was asked (a message is answered OK, a
+    /// question No), the folder's files and the names the list shows after, and the sharpness of
+    /// the file of the last name.
     /// </summary>
-    public string[] EditLibraryMaterial(string folder, decimal sharpness)
+    public string[] EditLibraryMaterial(string folder, int template, decimal sharpness, params string[] names)
     {
-      string file = Path.Combine(folder, "Red.ArMaterial");
-      new CFlamingoNXtArMaterials.CArMaterial().Export(file);
+      Directory.CreateDirectory(folder);
+      new CFlamingoNXtArMaterials.CArMaterial { Template = template }.Export(Path.Combine(folder, "Red.ArMaterial"));
+      new CFlamingoNXtArMaterials.CArMaterial().Export(Path.Combine(folder, "Blue.ArMaterial"));
       ShowPanel("Flamingo nXt");
       AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 3;
       var list = Find<FlamingoNXtMaterialFileListView>(null);
       list.Path = folder;
-      list.Items[0].Selected = true;
-      string asked = "";
+      list.Items.Cast<ListViewItem>().Single(i => i.Text == "Red").Selected = true;
+      var asked = new List<string>();
+      int next = 0;
+      var clock = System.Diagnostics.Stopwatch.StartNew();
       EventHandler idle = (o, e) =>
       {
-        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToArray())
-          if (!form.GetType().Name.StartsWith("FlamingoNXtMaterialEditor"))
-          {
-            asked = form.Text;
-            form.Close();
-          }
-          else if (asked != "")
-            form.Close();
-          else if (form.Tag == null)
-          {
-            form.Tag = form;
-            ((NumericUpDown)form.Controls.Find("numericUpDownSharpness", true).Single()).Value = sharpness;
-            ((Button)form.Controls.Find("buttonOK", true).Single()).PerformClick();
-          }
+        Form[] shown = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToArray();
+        Form editor = shown.FirstOrDefault(f => f.GetType().Name.StartsWith("FlamingoNXtMaterialEditor"));
+        Form question = shown.FirstOrDefault(f => f != editor);
+        if (null != question)
+        {
+          asked.Add(question.Text);
+          question.Controls.OfType<Button>().Single(b => b.Text == "OK" || b.Text == "No").PerformClick();
+        }
+        else if (null != editor && next < names.Length && editor.Enabled)
+        {
+          if (0 == next)
+            ((NumericUpDown)editor.Controls.Find("numericUpDownSharpness", true).Single()).Value = sharpness;
+          ((TextBox)editor.Controls.Find("textBoxName", true).Single()).Text = names[next++];
+          ((Button)editor.Controls.Find("buttonOK", true).Single()).PerformClick();
+        }
+        else if (null != editor && clock.Elapsed > TimeSpan.FromSeconds(30))
+          editor.Close(); // OK with the last name did not close it
       };
       Application.Idle += idle;
       try
@@ -309,9 +322,14 @@ namespace Flamingo.Tests.Old
       {
         Application.Idle -= idle;
       }
+      string[] files = Directory.GetFiles(folder).Select(Path.GetFileNameWithoutExtension).OrderBy(s => s).ToArray();
+      // The list follows the folder through its file system watcher's events.
+      Func<string[]> listed = () => list.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s).ToArray();
+      for (var wait = System.Diagnostics.Stopwatch.StartNew(); wait.ElapsedMilliseconds < 5000 && !listed().SequenceEqual(files); System.Threading.Thread.Sleep(50))
+        Application.DoEvents();
       var material = new CFlamingoNXtArMaterials.CArMaterial();
-      material.Read(file);
-      return new[] { asked, File.Exists(file).ToString(), material.Shininess.ToString() };
+      material.Read(Path.Combine(folder, names.Last() + ".ArMaterial"));
+      return new[] { string.Join(", ", asked), string.Join(" ", files), string.Join(" ", listed()), material.Shininess.ToString() };
     }
   }
 }
