@@ -283,7 +283,8 @@ EXPORT int ArToolkit_ConvertMaterialLibrary(CArToolkit* toolkit, const wchar16* 
   return rc;
 }
 
-/* ---- Legacy libraries: a library file is an XML tree; each element is a node, its name the key ---- */
+/* ---- Legacy libraries: a library file is an XML tree; each element is a node, its name the key: the root the
+ * library, an element holding elements a folder, an empty one a plant ---- */
 typedef struct { CArXmlReader reader; CArXmlNode* node; CArXmlNode** order; int32_t count, cap; } LegacyState;
 
 static void collect(LegacyState* s, CArXmlNode* n)
@@ -337,13 +338,20 @@ EXPORT void ArLegacyLib_Close(CArLegacyLib* lib)
   lib->key[0] = 0;
 }
 
-/* direction: 0 next sibling, 1 first child, 2 parent, 3 is a leaf, 4 + n node n. 1 when moved (or a leaf), 0 not. */
+/* The first of n and its next siblings that is a folder (an element holding elements) when folder, a plant when not. */
+static CArXmlNode* firstOf(CArXmlNode* n, int folder)
+{
+  while (n && (n->child != NULL) != folder) n = n->next;
+  return n;
+}
+
+/* direction: 0 next sibling of its kind, 1 first folder in it, 2 parent, 3 first plant in it, 4 + n node n.
+ * 1 when moved, 0 not. */
 EXPORT int ArLegacyLib_Move(CArLegacyLib* lib, int direction)
 {
   LegacyState* s = lib->state;
   if (!s || !s->node) return 0;
-  CArXmlNode* n = direction == 0 ? s->node->next : direction == 1 ? s->node->child : direction == 2 ? s->node->parent : NULL;
-  if (direction == 3) return s->node->child == NULL;
+  CArXmlNode* n = direction == 0 ? firstOf(s->node->next, s->node->child != NULL) : direction == 1 || direction == 3 ? firstOf(s->node->child, direction == 1) : direction == 2 ? s->node->parent : NULL;
   if (direction >= 4) n = direction - 4 < s->count ? s->order[direction - 4] : NULL;
   if (!n) return 0;
   setNode(lib, n);
