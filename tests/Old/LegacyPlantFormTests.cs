@@ -25,7 +25,7 @@ namespace Flamingo.Tests.Old
       string folder = Path.Combine(Path.GetTempPath(), "plants-" + Guid.NewGuid().ToString("N"));
       try
       {
-        Assert.Equal(new[] { "True", Path.Combine(folder, "Trees.plib"), "", "Oak", "Select Plant", "Plants", "OK Cancel Help", "True" }, m_session.PickLegacyPlant(folder));
+        Assert.Equal(new[] { "True", Path.Combine(folder, "Trees.plib"), "Broadleaf", "Maple", "Select Plant", "Plants", "OK Cancel Help", "True", "Trees(Broadleaf(Oak Maple) Pine)" }, m_session.PickLegacyPlant(folder));
       }
       finally
       {
@@ -37,16 +37,17 @@ namespace Flamingo.Tests.Old
   public sealed partial class Old006Session
   {
     /// <summary>
-    /// A library Trees.plib holding the plant Oak (a library is an XML tree to the toolkit's stand-in),
-    /// beside the document saved in that folder; the SDK's plant browser opened, OK pressed with no plant
-    /// selected (its warning answered OK), then Oak selected and OK pressed: whether a plant was picked, its
+    /// A library Trees.plib holding the folder Broadleaf with the plants Oak and Maple, and the plant Pine (a
+    /// library is an XML tree to the toolkit's stand-in: an element holding elements a folder, an empty one a
+    /// plant), beside the document saved in that folder; the SDK's plant browser opened, OK pressed with no plant
+    /// selected (its warning answered OK), then Maple selected and OK pressed: whether a plant was picked, its
     /// library, folder and name, the title of the warning, then the browser still shown after it: its title, its
-    /// buttons' words, and whether its tree and buttons lie whole in it, apart.
+    /// buttons' words, whether its tree and buttons lie whole in it, apart, and the tree's nodes.
     /// </summary>
     public string[] PickLegacyPlant(string folder)
     {
       Directory.CreateDirectory(folder);
-      File.WriteAllText(Path.Combine(folder, "Trees.plib"), "<Oak/>");
+      File.WriteAllText(Path.Combine(folder, "Trees.plib"), "<Trees><Broadleaf><Oak/><Maple/></Broadleaf><Pine/></Trees>");
       RhinoDoc.ActiveDoc.Write3dmFile(Path.Combine(folder, "model.3dm"), null);
       var asked = new List<string>();
       var open = new List<string>();
@@ -71,11 +72,14 @@ namespace Flamingo.Tests.Old
           // Each control whole in the form and clear of the others.
           open.Add(controls.All(c => browser.ClientRectangle.Contains(c.Bounds) && 1 == controls.Count(d => d.Bounds.IntersectsWith(c.Bounds))).ToString());
           var tree = (TreeView)controls[0];
-          tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Trees").Nodes.Cast<TreeNode>().Single(n => n.Text == "Oak");
+          Func<TreeNodeCollection, string> nodes = null;
+          nodes = ns => string.Join(" ", ns.Cast<TreeNode>().Select(n => n.Text + (0 < n.Nodes.Count ? "(" + nodes(n.Nodes) + ")" : "")));
+          open.Add(nodes(tree.Nodes));
+          tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Trees").Nodes.Cast<TreeNode>().Single(n => n.Text == "Broadleaf").Nodes.Cast<TreeNode>().Single(n => n.Text == "Maple");
           ((Button)controls[1]).PerformClick();
         }
         else if (null != browser && clock.Elapsed > TimeSpan.FromSeconds(30))
-          browser.Close(); // OK with Oak did not close it
+          browser.Close(); // OK with Maple did not close it
       };
       Application.Idle += idle;
       try
