@@ -63,22 +63,29 @@ namespace Flamingo.Tests.Plugin
     [Fact]
     public void PresetMenuAppliesTheLightingItNamesAndLightMenuSwitchesEverySelectedLight()
     {
+      // Two tagged boxes and a light in a new document before the panel is first shown (its window made anew):
+      // the Lights page lists each once.
+      LoadedPlugIn.Load();
+      RhinoDoc rhinoDoc = RhinoDoc.Create(null);
+      foreach (int x in new[] { 0, 10 })
+      {
+        var data = new FlamingoLightUserData();
+        using (FlamingoLight light = FlamingoLight.CreateFlamingoLight(FlamingoLightType.Point))
+        {
+          light.Name = "lamp" + x;
+          data.SetFlamingoLight(light);
+        }
+        data.AttachTo(rhinoDoc.Objects.Find(rhinoDoc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(x, 0, 0), new Point3d(x + 1, 1, 1)), 1, 1, 1))));
+      }
+      rhinoDoc.Lights.Add(new Light { Location = new Point3d(0, 0, 10), Name = "before" });
+      (Panels.GetPanel(typeof(FlamingoNXtDockBarUserControlLighting).GUID, 0) as Control)?.FindForm().Dispose();
       WithPanel(panel =>
       {
-        // Two tagged lights selected in the light list: On in its menu switches both off, then on, and both stay selected.
-        RhinoDoc rhinoDoc = panel.ActiveRhinoDoc;
-        foreach (int x in new[] { 0, 10 })
-        {
-          var data = new FlamingoLightUserData();
-          using (FlamingoLight light = FlamingoLight.CreateFlamingoLight(FlamingoLightType.Point))
-          {
-            light.Name = "lamp" + x;
-            data.SetFlamingoLight(light);
-          }
-          data.AttachTo(rhinoDoc.Objects.Find(rhinoDoc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(x, 0, 0), new Point3d(x + 1, 1, 1)), 1, 1, 1))));
-        }
         var list = (ListView)panel.Controls.Find("LightList", true).Single();
         ((TabControl)list.Parent.Parent).SelectedTab = (TabPage)list.Parent;
+        Assert.Equal(new[] { "before", "lamp0", "lamp10" }, list.Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text).OrderBy(name => name));
+
+        // The two tagged lights selected in the light list: On in its menu switches both off, then on, and both stay selected.
         foreach (ListViewItem item in list.Items)
           item.Selected = item.SubItems[1].Text.StartsWith("lamp");
         foreach (int on in new[] { 0, 1 })

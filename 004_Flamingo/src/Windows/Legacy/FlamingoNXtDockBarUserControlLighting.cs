@@ -1518,6 +1518,7 @@ namespace Flamingo.Windows.Legacy
       LightList.DrawColumnHeader += LightList_DrawColumnHeader;
 
       m_light_tab_initialized = true;
+      LightTabOnLoadFlamingo(this, EventArgs.Empty);
     }
 
     void LightList_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
