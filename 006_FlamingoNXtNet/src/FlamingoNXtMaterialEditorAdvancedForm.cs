@@ -20,7 +20,6 @@ namespace FlamingoNXtNet
     /// <summary>False while the controls get their values, so their handlers leave the material alone.</summary>
     protected bool m_bFormInitialized;
     protected bool m_bEnableTextureValuesChanged;
-    protected bool m_bOkToClose = true;
     protected bool m_bUseSimpleForm;
     protected int m_iTimerStart;
     protected bool bTrackBarValueChanged;
@@ -295,7 +294,6 @@ namespace FlamingoNXtNet
         controlPreviewImage.Stop();
         Material.ThumbnailImage = controlPreviewImage.GetPreviewBitmap();
       }
-      m_bOkToClose = true;
       DialogResult = DialogResult.OK;
       Close();
     }
@@ -315,7 +313,6 @@ namespace FlamingoNXtNet
     private void buttonCancel_Click(object sender, EventArgs e)
     {
       DialogResult = DialogResult.Cancel;
-      m_bOkToClose = true;
       Close();
     }
 
@@ -324,19 +321,11 @@ namespace FlamingoNXtNet
       Rhino.UI.Help.HelpDictionary.Dictionary.DoHelp("IDH_ADVANCED_MATERIAL_EDITOR");
     }
 
-    /// <summary>Stops the preview as the form closes (OK carries no DialogResult: its handler closes the form).</summary>
+    /// <summary>Stops the preview as the form closes.</summary>
     private void FlamingoNXtMaterialEditorAdvancedForm_FormClosing(object sender, FormClosingEventArgs e)
     {
-      if (m_bOkToClose)
-      {
-        if (controlPreviewImage != null)
-          controlPreviewImage.Stop();
-      }
-      else
-      {
-        m_bOkToClose = true;
-        e.Cancel = true;
-      }
+      if (controlPreviewImage != null)
+        controlPreviewImage.Stop();
     }
 
     #endregion

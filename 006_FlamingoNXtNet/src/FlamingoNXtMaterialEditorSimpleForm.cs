@@ -309,8 +309,6 @@ namespace FlamingoNXtNet
         private void buttonCancel_Click(System.Object sender, System.EventArgs e)
         {
             this.DialogResult = DialogResult.Cancel;
-            // Ensures FormClosing does not veto, even when an earlier rejected OK left the flag
-            // false.
             m_bOkToClose = true;
             this.Close();
             return;
