@@ -685,14 +685,14 @@ namespace TallaVel
         }
 
         /// <summary>
-        /// Reads the first int of the native object through the mutable pointer. Compare the result
+        /// Reads the first int of the native object through the read pointer. Compare the result
         /// with the NotificationCode values.
         /// </summary>
         public unsafe int Action
         {
             get
             {
-                return *(int*) this.m_ptr;
+                return *(int*) this.nativeConstPtr;
             }
         }
 
