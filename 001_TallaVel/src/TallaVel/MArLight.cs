@@ -26,8 +26,8 @@ namespace TallaVel
            }
            else
            {
-               // Copies from src.m_ptr, so copying a const view passes a null source pointer.
-               m_ptr = NewCArLight(src.m_ptr);
+               // Copies from src.m_cptr, which is set for const views as well.
+               m_ptr = NewCArLight(src.m_cptr);
            }
            m_cptr = m_ptr;
         }
@@ -138,7 +138,7 @@ namespace TallaVel
             char* pStr;
             // The native string is freed here only when it is non-empty; null or empty gives
             // string.Empty.
-            pStr = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+            pStr = Module1.unmgdToXMLString(m_cptr, bIncludeHeader);
             if(pStr != null && *pStr != 0 )
             {
                 // The native text is copied into a managed string before the buffer is freed.
