@@ -163,9 +163,9 @@ namespace TallaVel
 		{
 			get
 			{
-				// Reads the point from the first floats of the native object through m_ptr, so it
-				// needs a writable wrap.
-				GaltaNor3fPoint A = default(GaltaNor3fPoint); A.Set((float*)m_ptr); return A;
+				// Reads the point from the first floats of the native object through mappingConstPointer,
+				// so a const wrap suffices.
+				GaltaNor3fPoint A = default(GaltaNor3fPoint); A.Set((float*)mappingConstPointer); return A;
 			}
 		}
 
