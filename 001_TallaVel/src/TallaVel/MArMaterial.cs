@@ -252,8 +252,8 @@ namespace TallaVel
 
 		public unsafe Int32 NodeType
 		{
-			// Reads through m_ptr, so a const-wrapped material passes null here.
-			get { return Module1.fsn(m_ptr); }
+			// Reads through the const pointer, so it works on const and writable wraps.
+			get { return Module1.fsn(materialConstPointer); }
 		}
 
 		public unsafe Int32 Type
