@@ -175,8 +175,8 @@ namespace TallaVel
 		/// <returns>The XML version of the plant definition in a .NET string</returns>
 		public unsafe String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)
 		{
-			// Uses m_ptr, so a const-wrapped definition passes null here.
-			char* nativeText = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+			// Uses the read pointer, which is set for const-wrapped definitions too.
+			char* nativeText = Module1.unmgdToXMLString(plantDefConstPointer, bIncludeHeader);
 			string result = string.Empty;
 
 			// Native text is freed only when non-empty; otherwise string.Empty is returned.
