@@ -82,9 +82,8 @@ namespace TallaVel
             {
                 unsafe
                 {
-                    // Reads through m_ptr, so const views built with isConst true read from a null
-                    // handle.
-                    return ( Module1.SunSkyOn (m_ptr) > 0 ) ;
+                    // Reads through m_cptr, which const views and owning wrappers both set.
+                    return ( Module1.SunSkyOn (m_cptr) > 0 ) ;
                 }
             }
         }
@@ -93,7 +92,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyFlags(m_ptr);
+                return Module1.SunSkyFlags(m_cptr);
             }
         }
 
@@ -101,7 +100,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyLatitude(m_ptr);
+                return Module1.SunSkyLatitude(m_cptr);
             }
         }
 
@@ -109,7 +108,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyLongitude(m_ptr);
+                return Module1.SunSkyLongitude(m_cptr);
             }
         }
 
@@ -117,7 +116,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyDate(m_ptr);
+                return Module1.SunSkyDate(m_cptr);
             }
         }
 
@@ -125,7 +124,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyTime(m_ptr);
+                return Module1.SunSkyTime(m_cptr);
             }
         }
 
@@ -133,7 +132,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyTimeZone(m_ptr);
+                return Module1.SunSkyTimeZone(m_cptr);
             }
         }
 
@@ -147,7 +146,7 @@ namespace TallaVel
             {
                 unsafe
                 {
-                    return ( Module1.SunSkyDaylightTime (m_ptr) > 0 ) ;
+                    return ( Module1.SunSkyDaylightTime (m_cptr) > 0 ) ;
                 }
             }
         }
@@ -156,7 +155,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyAzimuth(m_ptr);
+                return Module1.SunSkyAzimuth(m_cptr);
             }
         }
 
@@ -164,7 +163,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyAltitude(m_ptr);
+                return Module1.SunSkyAltitude(m_cptr);
             }
         }
 
@@ -172,7 +171,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyCloudiness(m_ptr);
+                return Module1.SunSkyCloudiness(m_cptr);
             }
         }
 
@@ -180,7 +179,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyNorth(m_ptr);
+                return Module1.SunSkyNorth(m_cptr);
             }
         }
 
@@ -188,7 +187,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyIntensity(m_ptr);
+                return Module1.SunSkyIntensity(m_cptr);
             }
         }
 
@@ -196,18 +195,18 @@ namespace TallaVel
         {
             get
             {
-                return Module1.SunSkyHighlight(m_ptr);
+                return Module1.SunSkyHighlight(m_cptr);
             }
         }
 
         /// <summary>
-        /// Like the other getters this reads m_ptr, not the const pointer m_cptr.
+        /// Like the other getters this reads the const pointer m_cptr.
         /// </summary>
         public unsafe Int32 Channel
         {
             get
             {
-                return Module1.SunSkyChannel(m_ptr);
+                return Module1.SunSkyChannel(m_cptr);
             }
         }
 
@@ -264,7 +263,7 @@ namespace TallaVel
             }
         }
         /// <summary>
-        /// Const view: m_ptr stays null, so every property here receives null.
+        /// Const view: m_ptr stays null, so Init receives null; properties read m_cptr.
         /// </summary>
         internal unsafe SunSky( SunSkyHandle*  ptr, System.Object owner)  
         {
