@@ -818,6 +818,7 @@ internal unsafe partial class Module1
         ((int*)self)[2] = ((int*)source)[2];
         ((int*)self)[3] = ((int*)source)[3];
         ((int*)self)[4] = ((int*)source)[4];
+        ((int*)self)[5] = ((int*)source)[5];
         ((int*)self)[5 + 1] = ((int*)source)[5 + 1];
         ((int*)self)[5 + 2] = ((int*)source)[5 + 2];
         ((int*)self)[5 + 3] = ((int*)source)[5 + 3];
