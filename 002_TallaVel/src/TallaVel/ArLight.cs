@@ -46,8 +46,8 @@ public enum kGeometry : int {
 private static unsafe CArLight* ArNxtToolkit_MArLight_uC_MArLight1() { return Module1.NewLight(null); }
  
 /// <summary>
-/// A null src creates a default light; otherwise the native copy constructor copies src.m_ptr, so a
-/// const src passes a null pointer.
+/// A null src creates a default light; otherwise the native copy constructor copies src.m_cptr, so a
+/// const src can be copied too.
 /// </summary>
 public unsafe MArLight(MArLight src) {
  m_bDoDelete=true;
@@ -56,7 +56,7 @@ public unsafe MArLight(MArLight src) {
     CArLight* ptr=ArNxtToolkit_MArLight_uC_MArLight1();
      m_ptr  = ptr;
  } else {
-    CArLight* ptr=ArNxtToolkit_MArLight_uC_MArLight0(src.m_ptr);
+    CArLight* ptr=ArNxtToolkit_MArLight_uC_MArLight0(src.m_cptr);
      m_ptr  = ptr;
  }
     m_cptr = m_ptr;
@@ -128,7 +128,7 @@ public static unsafe MArLight WrapNativePointer(System.IntPtr ptr,[MarshalAsAttr
 }
  
   /// <summary>
-  /// Bit 0 (kOn). The getter reads through m_ptr, so a const wrapper dereferences null.
+  /// Bit 0 (kOn). The getter reads through m_cptr, so it also works on a const wrapper.
   /// </summary>
   public unsafe bool On { 
     [return:MarshalAs(UnmanagedType.U1)] get {
@@ -172,7 +172,7 @@ public static unsafe MArLight WrapNativePointer(System.IntPtr ptr,[MarshalAsAttr
  /// </summary>
  public unsafe int Flags { 
     get {
-     return m_ptr->_fFlags;
+     return m_cptr->_fFlags;
   } 
      set {
     CArLight* pThis = m_ptr;
