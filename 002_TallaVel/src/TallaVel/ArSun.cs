@@ -8,7 +8,7 @@ namespace TallaVel {
  
 /// <summary>
 /// Sun settings wrapper. Setters throw ConstException when only the read pointer is set; getters
-/// pass m_ptr straight through.
+/// pass m_cptr straight through.
 /// </summary>
 public partial class MArSun : IArSun, IDisposable {
 public enum kFlags : int {
@@ -143,10 +143,12 @@ public static unsafe MArSun WrapNativePointer(System.IntPtr ptr,[MarshalAsAttrib
 private static extern unsafe void ArNxtToolkit_MArSun_uC_Init0(CArSun* pThisPtr);
  
   /// <summary>
-  /// Calls native code with m_ptr, which is null for const or empty wrappers, with no
-  /// ConstException check.
+  /// Calls native code with m_ptr; const or empty wrappers throw ConstException.
   /// </summary>
   public unsafe void Init() {
+  if (m_ptr==null) {
+    throw new ConstException("MArSun","Init");
+   }
   ArNxtToolkit_MArSun_uC_Init0(m_ptr);
 }
 private static unsafe int ArNxtToolkit_MArSun_uC_isOn0(CArSun* pThisPtr) { return pThisPtr->m_bOn; }
@@ -156,7 +158,7 @@ private static unsafe void ArNxtToolkit_MArSun_uC_SetOn0(CArSun* pThisPtr,int va
   /// Native int is true only when greater than zero; the setter sends 1 or 0.
   /// </summary>
   public unsafe bool On { [return:MarshalAs(UnmanagedType.U1)] get {
-  return ArNxtToolkit_MArSun_uC_isOn0(m_ptr) > 0 ;  
+  return ArNxtToolkit_MArSun_uC_isOn0(m_cptr) > 0 ;  
 } 
  [param:MarshalAs(UnmanagedType.U1)] set {
   CArSun* pP = m_ptr;
@@ -170,7 +172,7 @@ private static unsafe int ArNxtToolkit_MArSun_uC_GetFlags0(CArSun* pThisPtr) { r
 private static unsafe void ArNxtToolkit_MArSun_uC_SetFlags0(CArSun* pThisPtr,int value) { pThisPtr->m_iFlags = value; }
  
   public unsafe int Flags { get {
-  return ArNxtToolkit_MArSun_uC_GetFlags0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetFlags0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -184,7 +186,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetLatitude0(CArSun* pThisPtr
 private static unsafe void ArNxtToolkit_MArSun_uC_SetLatitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fLatitude = value; }
  
   public unsafe float Latitude { get {
-  return ArNxtToolkit_MArSun_uC_GetLatitude0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetLatitude0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -199,7 +201,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetLongitude0(CArSun* pThisPt
 private static unsafe void ArNxtToolkit_MArSun_uC_SetLongitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fLongitude = value; }
  
   public unsafe float Longitude { get {
-  return ArNxtToolkit_MArSun_uC_GetLongitude0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetLongitude0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -213,7 +215,7 @@ private static unsafe int ArNxtToolkit_MArSun_uC_GetDate0(CArSun* pThisPtr) { re
 private static unsafe void ArNxtToolkit_MArSun_uC_SetDate0(CArSun* pThisPtr,int value) { pThisPtr->m_iDate = value; }
  
   public unsafe int Date { get {
-  return ArNxtToolkit_MArSun_uC_GetDate0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetDate0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -227,7 +229,7 @@ private static unsafe int ArNxtToolkit_MArSun_uC_GetTime0(CArSun* pThisPtr) { re
 private static unsafe void ArNxtToolkit_MArSun_uC_SetTime0(CArSun* pThisPtr,int value) { pThisPtr->m_iTime = value; }
  
   public unsafe int Time { get {
-  return ArNxtToolkit_MArSun_uC_GetTime0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetTime0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -241,7 +243,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetTimeZone0(CArSun* pThisPtr
 private static unsafe void ArNxtToolkit_MArSun_uC_SetTimeZone0(CArSun* pThisPtr,float value) { pThisPtr->m_fTimeZone = value; }
  
   public unsafe float TimeZone { get {
-  return ArNxtToolkit_MArSun_uC_GetTimeZone0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetTimeZone0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -258,7 +260,7 @@ private static unsafe void ArNxtToolkit_MArSun_uC_SetDaylightTime0(CArSun* pThis
   /// Same int-to-bool mapping as On: positive means true.
   /// </summary>
   public unsafe bool DaylightTime { [return:MarshalAs(UnmanagedType.U1)] get {
-  return ArNxtToolkit_MArSun_uC_hasDaylightTime0(m_ptr) > 0 ;  
+  return ArNxtToolkit_MArSun_uC_hasDaylightTime0(m_cptr) > 0 ;  
 } 
  [param:MarshalAs(UnmanagedType.U1)] set {
   CArSun* pP = m_ptr;
@@ -272,7 +274,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetAzimuth0(CArSun* pThisPtr)
 private static unsafe void ArNxtToolkit_MArSun_uC_SetAzimuth0(CArSun* pThisPtr,float value) { pThisPtr->m_fAzimuth = value; }
  
   public unsafe float Azimuth { get {
-  return ArNxtToolkit_MArSun_uC_GetAzimuth0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetAzimuth0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -286,7 +288,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetAltitude0(CArSun* pThisPtr
 private static unsafe void ArNxtToolkit_MArSun_uC_SetAltitude0(CArSun* pThisPtr,float value) { pThisPtr->m_fAltitude = value; }
  
   public unsafe float Altitude { get {
-  return ArNxtToolkit_MArSun_uC_GetAltitude0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetAltitude0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -300,7 +302,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetCloudiness0(CArSun* pThisP
 private static unsafe void ArNxtToolkit_MArSun_uC_SetCloudiness0(CArSun* pThisPtr,float value) { pThisPtr->m_fCloudiness = value; }
  
   public unsafe float Cloudiness { get {
-  return ArNxtToolkit_MArSun_uC_GetCloudiness0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetCloudiness0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -314,7 +316,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetNorth0(CArSun* pThisPtr) {
 private static unsafe void ArNxtToolkit_MArSun_uC_SetNorth0(CArSun* pThisPtr,float value) { pThisPtr->m_fNorth = value; }
  
   public unsafe float North { get {
-  return ArNxtToolkit_MArSun_uC_GetNorth0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetNorth0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -328,7 +330,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetIntensity0(CArSun* pThisPt
 private static unsafe void ArNxtToolkit_MArSun_uC_SetIntensity0(CArSun* pThisPtr,float value) { pThisPtr->m_fIntensity = value; }
  
   public unsafe float Intensity { get {
-  return ArNxtToolkit_MArSun_uC_GetIntensity0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetIntensity0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -342,7 +344,7 @@ private static unsafe float ArNxtToolkit_MArSun_uC_GetHighlight0(CArSun* pThisPt
 private static unsafe void ArNxtToolkit_MArSun_uC_SetHighlight0(CArSun* pThisPtr,float value) { pThisPtr->m_fHighlight = value; }
  
   public unsafe float Highlight { get {
-  return ArNxtToolkit_MArSun_uC_GetHighlight0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetHighlight0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
@@ -356,7 +358,7 @@ private static unsafe int ArNxtToolkit_MArSun_uC_GetChannel0(CArSun* pThisPtr) {
 private static unsafe void ArNxtToolkit_MArSun_uC_SetChannel0(CArSun* pThisPtr,int value) { pThisPtr->m_iChannel = value; }
  
   public unsafe int Channel { get {
-  return ArNxtToolkit_MArSun_uC_GetChannel0(m_ptr);  
+  return ArNxtToolkit_MArSun_uC_GetChannel0(m_cptr);  
 } 
  set {
   CArSun* pP = m_ptr;
