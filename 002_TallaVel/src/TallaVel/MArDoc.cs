@@ -235,7 +235,7 @@ namespace TallaVel
 		static extern unsafe int ArToolkit_CArDoc_NewGroup_api(CArDoc* pThis);
 		public unsafe string HdrFilename
 		{
-			get { return new string(_unmg_get_HdrFilename(m_ptr)); }
+			get { return new string(_unmg_get_HdrFilename(m_cptr)); }
 			set { Module1.SetChars(Mutable("HdrFilename")->m_szHdrFilename, value, 256); }
 		}
 		[DllImport("ArNxtToolkit", CallingConvention = CallingConvention.Cdecl)]
