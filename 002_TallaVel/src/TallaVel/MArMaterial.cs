@@ -266,8 +266,8 @@ public enum kReflectiveShader
 }
 public unsafe int NodeType 
 { 
-    // Dereferences m_ptr without the null check, so this fails on a read-only wrapper.
-    get {  return m_ptr->NodeType(); }
+    // Reads through m_cptr, so this also works on a read-only wrapper.
+    get {  return m_cptr->NodeType(); }
 }
 public unsafe void CreateNode(int iType)
 {
@@ -491,9 +491,9 @@ public unsafe string ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHead
 {
 	string sXml=string.Empty;
 	char* pXml;
-	// Unlike the other members, this has no null check on m_ptr. The native string is
+	// This reads through m_cptr, so it also works on a read-only wrapper. The native string is
 	// malloc-allocated and returned for the caller to free.
-	pXml= ArNative.unmgdToXMLString(this.m_ptr,bIncludeHeader);
+	pXml= ArNative.unmgdToXMLString(this.m_cptr,bIncludeHeader);
 	// An empty native string is not freed here and the method returns string.Empty.
 	if( null!=pXml && 0!=*pXml)
 	{
