@@ -161,7 +161,7 @@ public partial class MArPlant:IArPlant,IDisposable {
             char *cTmpChar;
 
             // The native string is released with free after being copied into a managed string.
-            cTmpChar = NativeMethods.unmgdToXMLString(m_ptr, bIncludeHeader);
+            cTmpChar = NativeMethods.unmgdToXMLString(m_cptr, bIncludeHeader);
 
             // A null or empty native result yields string.Empty.
             if (null != cTmpChar && cTmpChar[0] != '\0') {
