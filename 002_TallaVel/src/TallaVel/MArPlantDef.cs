@@ -1147,9 +1147,8 @@ namespace TallaVel
 		{
 			unsafe
 			{
-				// Unlike the other getters this uses the write view. On a read-only instance ptr
-				// is null, while the length below is read through m_cptr.
-				CArPlantDef* ptr = m_ptr;
+				// Like the other getters this uses the read view, as does the length below.
+				CArPlantDef* ptr = m_cptr;
 				// The returned pointer refers to native memory still held by the native object. It
 				// is not copied and is only usable while that object is alive.
 				IntPtr p = new IntPtr((void*) ptr->m_ptrThumbnail);
@@ -1530,9 +1529,9 @@ namespace TallaVel
 
 			string sXML = string.Empty;
 
-			// The XML is built from the write view. The native buffer is released only after it
+			// The XML is built from the read view. The native buffer is released only after it
 			// has been copied into a managed string.
-			p = unmgdToXMLString(m_ptr, bIncludeHeader);
+			p = unmgdToXMLString(m_cptr, bIncludeHeader);
 			// A null or empty native result gives string.Empty. Nothing is freed in that case.
 			if (p != null && *p != 0)
 			{
