@@ -326,5 +326,9 @@ public partial class MArPlantMesh:IArPlantMesh,IDisposable {
         Dispose(true);
         System.GC.SuppressFinalize(this);
     }
+
+    ~MArPlantMesh() {
+        Dispose(false);
+    }
 }
 }
