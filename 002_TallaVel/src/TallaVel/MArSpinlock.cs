@@ -128,14 +128,14 @@ public unsafe IntPtr InternalPointer
 	}
 public unsafe void Acquire(int iSpin,int msSleep)
 {
-	// m_ptr is not checked here, so a read-only wrapper passes null to native code.
-	ArNative.ArAcquireSpinlock(m_ptr, iSpin, msSleep);
+	// m_cptr is set for both read-only and writable wrappers.
+	ArNative.ArAcquireSpinlock(m_cptr, iSpin, msSleep);
 }
 	
 public unsafe void Acquire(int iSpin)
 {
 	// Uses a default sleep of 1 ms between spin rounds.
-	ArNative.ArAcquireSpinlock(m_ptr, iSpin, 1);
+	ArNative.ArAcquireSpinlock(m_cptr, iSpin, 1);
 }
   protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing )
   {
