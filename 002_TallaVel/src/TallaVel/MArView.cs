@@ -192,14 +192,14 @@ namespace TallaVel
 		public unsafe float WorldAvgLum
 		{
 			get {
-				return Module1.ekg((CArView*)m_ptr);
+				return Module1.ekg((CArView*)m_cptr);
 			}
 		}
 
 		public unsafe float MaxLum
 		{
 			get {
-				return Module1.ekh((CArView*)m_ptr);
+				return Module1.ekh((CArView*)m_cptr);
 			}
 		}
 
