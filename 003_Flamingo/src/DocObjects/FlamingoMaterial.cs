@@ -76,6 +76,7 @@ namespace Flamingo.DocObjects
           renderMaterial.Name = sName;
         }
 
+        rhinoDoc.RenderMaterials.Add(renderMaterial);
         return renderMaterial.Id;
       }
     }
