@@ -1241,7 +1241,7 @@ namespace Flamingo
 				DontShadow = userData.DontShadow,
 				Faceted = userData.Faceted,
 				Glow = userData.Glow,
-				ReverseNormals = userData.Glow,
+				ReverseNormals = userData.ReverseNormals,
 				Thin = userData.Thin
 			}.AttachTo(obj);
 		}
@@ -1703,9 +1703,8 @@ namespace Flamingo
 
 			private int IndexOf(Guid id)
 			{
-				// BinarySearch requires a sorted list, but Add appends. Lookups are reliable only
-				// while ids happen to be added in ascending order.
-				return m_object_id_list.BinarySearch(id);
+				// Add appends, so the list is unsorted and is searched linearly.
+				return m_object_id_list.IndexOf(id);
 			}
 		}
 		#endregion
