@@ -346,9 +346,9 @@ namespace Flamingo
     {
       public CheckV2Registry(double nVersion, int languageId)
       {
-        // The version is formatted with one decimal in the current culture, e.g. 2.0 becomes "2.0"
+        // The version is formatted with one decimal in the invariant culture, e.g. 2.0 becomes "2.0"
         // with a point as the decimal separator.
-        this.Root = string.Format("SOFTWARE\\McNeel\\Flamingo\\{0:n1}", nVersion);
+        this.Root = string.Format(CultureInfo.InvariantCulture, "SOFTWARE\\McNeel\\Flamingo\\{0:n1}", nVersion);
         this.Rk = Registry.LocalMachine.OpenSubKey(string.Format("{0}\\Paths", this.Root));
         this.RkCu = Registry.CurrentUser.OpenSubKey(string.Format("{0}\\Paths", this.Root));
         this.m_rk_lang_id = Registry.LocalMachine.OpenSubKey(string.Format("{0}\\{1}", this.Root, languageId));
@@ -451,7 +451,7 @@ namespace Flamingo
                          (Runtime.IsRunningAs64BitProcess ? @"Wow6432Node" + Path.DirectorySeparatorChar : ""),
                          "McNeel" + Path.DirectorySeparatorChar,
                          "Flamingo" + Path.DirectorySeparatorChar,
-                         string.Format("{0:N1}", version)));
+                         string.Format(CultureInfo.InvariantCulture, "{0:N1}", version)));
 
         LanguageId = languageId;
 
