@@ -686,7 +686,7 @@ namespace Flamingo
       var bg = DocumentBackgroundForChannel(doc);
 
       Multiplier = bg.Multiplier;
-      FlamingoBackgroundColorType colorMode = ColorMode;
+      FlamingoBackgroundColorType colorMode = bg.ColorType;
 
       // When the angles follow the view, the document background is recomputed from the viewport
       // first, so the gradient angles read below match the current view.
@@ -720,7 +720,7 @@ namespace Flamingo
         HdrFileName = bg.HdrFile;
       }
 
-      bg.ColorType = colorMode;
+      ColorMode = colorMode;
       if (colorMode != FlamingoBackgroundColorType.SolidColor)
         TopColor = bg.TopColor;
       if (colorMode == FlamingoBackgroundColorType.ThreeColor)
@@ -1184,11 +1184,11 @@ namespace Flamingo
       get
       {
         bool using_view;
-        return !Fields.TryGetValue(Keys.ColorAnglesFromView, out using_view) || using_view;
+        return !Fields.TryGetValue(Keys.ImageAnglesFromView, out using_view) || using_view;
       }
       set
       {
-        Fields.Set(Keys.ColorAnglesFromView, value);
+        Fields.Set(Keys.ImageAnglesFromView, value);
       }
     }
 
