@@ -1129,7 +1129,7 @@ namespace Flamingo
 				material_iamge.TileHeight = SimulationUnitsToMeters(simulation, simulation.Repeat.Y);
 				material_iamge.OffsetX = SimulationUnitsToMeters(simulation, simulation.Offset.X);
 				material_iamge.OffsetY = SimulationUnitsToMeters(simulation, simulation.Offset.Y);
-				material_iamge.Rotation = SimulationUnitsToMeters(simulation, simulation.Rotation);
+				material_iamge.Rotation = (float)simulation.Rotation;
 
 				return material_iamge;
 			}
