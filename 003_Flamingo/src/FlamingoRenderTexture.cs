@@ -385,7 +385,7 @@ namespace Flamingo
         FileName = image.FileName,
         TileSize = new Point2f(image.TileWidth, image.TileHeight),
         Offset = new Point2f(image.OffsetX, image.OffsetY),
-        Rotation = image.Rotation,
+        Rotation = (float)RhinoMath.ToDegrees(image.Rotation),
         LockAspectRatio = image.LockAspectRatio,
         BaseColorChannelEnabled = image.BaseColorChannelEnabled,
         HighlightColorChannelEnabled = image.HighlightColorChannelEnabled,
