@@ -66,11 +66,11 @@ namespace Flamingo
         DeleteChild(TextureSlotNameFromIndex(slot), changeContexts);
 
       // Add the textures
+      var tileSizeX = tileX;
+      var tileSizeY = tileY;
       for (int fileNameIndex = 0, textureIndex = 0; textureIndex < 4 && fileNameIndex < fileNames.Length; fileNameIndex++)
       {
         var texture = new FlamingoRenderTexture();
-        var tileSizeX = texture.DefaultTileSize;
-        var tileSizeY = tileSizeX;
 
         // On success the material takes the texture as a child; on failure it is disposed here, so
         // it is not leaked.
