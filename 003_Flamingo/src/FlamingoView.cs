@@ -153,7 +153,7 @@ namespace Flamingo
       using (var output_buffer = new FlamingoStringWrapper())
       {
         var strptr = output_buffer.ConstPointer;
-        UnsafeNativeMethods.CArView_ToXmlString(this.ConstPointer, true, strptr);
+        UnsafeNativeMethods.CArView_ToXmlString(this.ConstPointer, includeXmlHeader, strptr);
         return output_buffer.ToString();
       }
     }
@@ -1117,9 +1117,9 @@ namespace Flamingo
 
       Vector3d ZVec = Vector3d.ZAxis;
 
-      // The dot product of two unit vectors lies in [-1,1], so Atan gives at most ±π/4 and the
+      // The dot product of two unit vectors lies in [-1,1], so Asin gives at most ±π/2 and the
       // fold steps below never fire.
-      alititudeOut = Math.Atan(ZVec * PNormalFromView);
+      alititudeOut = Math.Asin(ZVec * PNormalFromView);
       if (alititudeOut > (float)(Math.PI / 2))
       {
         alititudeOut = alititudeOut - Math.PI;
