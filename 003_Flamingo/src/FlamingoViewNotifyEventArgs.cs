@@ -11,7 +11,7 @@ namespace Flamingo
     /// <summary>
     /// The empty
     /// </summary>
-    public static readonly FlamingoViewNotifyEventArgs Empty = new FlamingoViewNotifyEventArgs(0, 0, 0, 0);
+    public static readonly FlamingoViewNotifyEventArgs Empty = new FlamingoViewNotifyEventArgs(FlamingoViewNotifyAction.Empty, 0, 0, 0);
     /// <summary>
     /// The action start
     /// </summary>
