@@ -347,9 +347,8 @@ namespace Flamingo.Geometry
                 UnsafeNativeMethods.CArDecal_ZAxis(ConstPointer, ref returnValue);
                 return returnValue;
             }
-            // Rebuilds y from the current z and x, reading ZAxis before the new z is stored, then
-            // stores the new z.
-            set { UnsafeNativeMethods.CArDecal_SetAxes(NonConstPointer, XAxis, Vector3f.CrossProduct(ZAxis, XAxis), value); }
+            // Rebuilds y from the new z and the current x, then stores the new z.
+            set { UnsafeNativeMethods.CArDecal_SetAxes(NonConstPointer, XAxis, Vector3f.CrossProduct(value, XAxis), value); }
         }
 
         /// <summary>
