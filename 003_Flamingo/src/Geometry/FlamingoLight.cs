@@ -161,7 +161,7 @@ namespace Flamingo.Geometry
       UnsafeNativeMethods.CArLight_SetString(ConstPointer, IDX_NAME, rhinoLight.Name);
       UnsafeNativeMethods.CArLight_SetColor(ConstPointer, Convert.ToColor4F(rhinoLight.Diffuse));
       var pt = Convert.ToPoint3F(rhinoLight.Location);
-      UnsafeNativeMethods.CArLight_Location(ConstPointer, ref pt);
+      UnsafeNativeMethods.CArLight_SetLocation(ConstPointer, pt);
       // The radius is written only when user data supplied one, so an unset radius never
       // overwrites the native value.
       if (radius != RhinoMath.UnsetSingle)
