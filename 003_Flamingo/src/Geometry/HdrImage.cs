@@ -109,9 +109,9 @@ namespace Flamingo.Geometry
 
           var color = Color(xx, yy);
 
-          // Channels are scaled linearly with no tone mapping; values above 1 give numbers over
-          // 255, which FromArgb rejects with an exception.
-          bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb(255, (int)(color.R * 255.0f + 0.5f), (int)(color.G * 255f + 0.5f), (int)(color.B * 255f + 0.5f)));
+          // Channels are scaled linearly with no tone mapping; values outside 0..1 are clamped
+          // to the 0..255 range that FromArgb accepts.
+          bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb(255, System.Math.Max(0, System.Math.Min(255, (int)(color.R * 255.0f + 0.5f))), System.Math.Max(0, System.Math.Min(255, (int)(color.G * 255f + 0.5f))), System.Math.Max(0, System.Math.Min(255, (int)(color.B * 255f + 0.5f)))));
         }
       }
 
