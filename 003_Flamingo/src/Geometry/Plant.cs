@@ -223,8 +223,8 @@ namespace Flamingo.Geometry
 						Runtime.HostUtils.RestoreAndActivateWindow(process.MainWindowHandle);
 
 						// Polls every 100 ms while letting Rhino process messages. It stops when
-						// the handler has run or HasExited is true.
-						while (!g_process_exited && !process.HasExited)
+						// the handler has run.
+						while (!g_process_exited)
 						{
 							RhinoApp.Wait();
 							System.Threading.Thread.Sleep(100);
