@@ -417,7 +417,7 @@ namespace Flamingo.Geometry
             var isLegacy = IsLegacyPlant;
             if (isLegacy)
             {
-                if (string.IsNullOrWhiteSpace(Toolkit.FindFile(LegacyFileName)))
+                if (!string.IsNullOrWhiteSpace(Toolkit.FindFile(LegacyFileName)))
                 {
                     plant = new Plant(doc);
                 }
@@ -564,8 +564,8 @@ namespace Flamingo.Geometry
         }
         public int Seed
         {
-            // Until a seed is stored, each read returns the current Environment.TickCount.
-            get { return FlamingoDictionary.GetInteger(@"Seed", Environment.TickCount); }
+            // Until a seed is stored, each read returns 0.
+            get { return FlamingoDictionary.GetInteger(@"Seed", 0); }
             set { FlamingoDictionary.Set(@"Seed", value); }
         }
         public bool Topiary
