@@ -99,7 +99,7 @@ namespace Flamingo.Legacy
         // A missing property reads as UnsetDouble.
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
-      set { SetLegacayPropertyValue("x", ref g_x, value); }
+      set { SetLegacayPropertyValue("x", ref g_set_x, value); }
     }
 
 
@@ -113,7 +113,7 @@ namespace Flamingo.Legacy
 
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
-      set { SetLegacayPropertyValue("y", ref g_y, value); }
+      set { SetLegacayPropertyValue("y", ref g_set_y, value); }
     }
 
 
@@ -127,19 +127,21 @@ namespace Flamingo.Legacy
 
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
-      set { SetLegacayPropertyValue("z", ref g_z, value); }
+      set { SetLegacayPropertyValue("z", ref g_set_z, value); }
     }
 
     #endregion
 
     #region Properties Variables
     /// <summary>
-    /// As in On3DVector, each cache serves both the getter and the setter, so whichever runs first
-    /// decides which method is used for both.
+    /// The getters and the setters each keep their own cached method.
     /// </summary>
     private static MethodInfo g_x;
     private static MethodInfo g_y;
     private static MethodInfo g_z;
+    private static MethodInfo g_set_x;
+    private static MethodInfo g_set_y;
+    private static MethodInfo g_set_z;
     #endregion
   }
 }
