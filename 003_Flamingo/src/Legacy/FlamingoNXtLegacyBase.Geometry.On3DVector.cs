@@ -102,7 +102,7 @@ namespace Flamingo.Legacy
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
       // A value the setter cannot take is dropped without an error.
-      set { SetLegacayPropertyValue("x", ref g_x, value); }
+      set { SetLegacayPropertyValue("x", ref g_set_x, value); }
     }
 
 
@@ -116,7 +116,7 @@ namespace Flamingo.Legacy
 
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
-      set { SetLegacayPropertyValue("y", ref g_y, value); }
+      set { SetLegacayPropertyValue("y", ref g_set_y, value); }
     }
 
 
@@ -130,19 +130,21 @@ namespace Flamingo.Legacy
 
         return null == value ? FlamingoGeometry.UnsetDouble : (double)value;
       }
-      set { SetLegacayPropertyValue("z", ref g_z, value); }
+      set { SetLegacayPropertyValue("z", ref g_set_z, value); }
     }
 
     #endregion
 
     #region Private Variables
     /// <summary>
-    /// Getter and setter methods share one cache per axis. After one of them has filled it, the
-    /// other reuses that same method.
+    /// Getter and setter methods each have their own cache per axis.
     /// </summary>
     private static MethodInfo g_x;
     private static MethodInfo g_y;
     private static MethodInfo g_z;
+    private static MethodInfo g_set_x;
+    private static MethodInfo g_set_y;
+    private static MethodInfo g_set_z;
     #endregion
   }
 }
