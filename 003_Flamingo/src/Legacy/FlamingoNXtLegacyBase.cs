@@ -383,10 +383,9 @@ namespace Flamingo.Legacy
 
       var parameter_type = parameters[0].ParameterType;
 
-      // The check is value type assignable from parameter type, the reverse of the usual
-      // direction. It passes for an exact type match and when the parameter's type derives from
-      // the value's type.
-      if (value_type.IsAssignableFrom(parameter_type))
+      // The check is parameter type assignable from value type. It passes for an exact type match
+      // and when the value's type derives from the parameter's type.
+      if (parameter_type.IsAssignableFrom(value_type))
         return methodInfo.Invoke(LegacyObject, new[] { value });
 
       // Rhino geometry structs are converted into new legacy objects. Each one is disposed of as
