@@ -103,7 +103,7 @@ namespace Flamingo.Render
             return await Task.Run(() =>
             {
                 return StartRenderingHelper();
-            });
+            }).ConfigureAwait(false);
         }
 
         private Bitmap StartRenderingHelper()
@@ -300,13 +300,13 @@ namespace Flamingo.Render
                 double preview_aspect_ratio = (double)size.Width / size.Height;
 
                 // Widens the frustum symmetrically so its aspect ratio matches the bitmap.
-                // Example: width 2 with a 2:1 preview gives delta (4-2)/2 = 1, so the span grows
+                // Example: a 2 by 2 frustum with a 2:1 preview gives delta (4-2)/2 = 1, so the span grows
                 // from 2 to 4.
                 if (viewport_aspect_ratio != preview_aspect_ratio)
                 {
-                    if (preview_aspect_ratio > 1.0)
+                    if (preview_aspect_ratio > viewport_aspect_ratio)
                     {
-                        double delta_width = (width * preview_aspect_ratio - width) / 2.0;
+                        double delta_width = (height * preview_aspect_ratio - width) / 2.0;
                         // Flips the delta when the edges are reversed, so the frustum widens
                         // instead of shrinking.
                         if (left > bottom)
@@ -318,7 +318,7 @@ namespace Flamingo.Render
                     }
                     else
                     {
-                        double delta_height = (height / preview_aspect_ratio - height) / 2.0;
+                        double delta_height = (width / preview_aspect_ratio - height) / 2.0;
                         if (right > top)
                         {
                             delta_height = -delta_height;
@@ -516,8 +516,8 @@ namespace Flamingo.Render
             if (m_render_model.FlamingoView.IsRaytracing)
             {
                 m_render_model.FlamingoView.StopRaytracing();
-                m_rendering = Rendering.Stopped;
             }
+            m_rendering = Rendering.Stopped;
         }
 
         public int RenderPasses
