@@ -1019,6 +1019,7 @@ namespace Flamingo.Render
             // Declared outside the loop so the summary message can report how many items were
             // processed.
             int i;    // Must be outside the for loop
+            var all_succeeded = true;
 
             for (i = 0; i < tasks.Length; i++)
             {
@@ -1027,7 +1028,7 @@ namespace Flamingo.Render
               SetCommandPromptUpdateMessage(callbackHandler, interactive, task, string.Format(prompt, i + 1, tasks.Length));
               RhinoApp.Wait();
 
-              // An item whose task cannot be opened is skipped and does not change success.
+              // An item whose task cannot be opened is skipped and marks the job as failed.
               if (OpenTask(i))
               {
                 // Just 'leave' the size 'as is' if supposed to use the Rhino document size
@@ -1089,6 +1090,11 @@ namespace Flamingo.Render
                 if (!CloseTask())
                   success = false;
               }
+              else
+                success = false;
+
+              if (!success)
+                all_succeeded = false;
             }
 
             PrintUpdateMessage(callbackHandler, interactive, null,
@@ -1096,9 +1102,8 @@ namespace Flamingo.Render
 
             RhinoApp.SetCommandPrompt(string.Empty);
 
-            // success reflects the last item handled, and the job is started only if that item
-            // succeeded.
-            if (!success)
+            // The job is started only if every item succeeded.
+            if (!all_succeeded)
               return Result.Failure;
 
             string text;
