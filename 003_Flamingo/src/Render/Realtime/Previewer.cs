@@ -961,6 +961,7 @@ namespace Flamingo.Render.Realtime
           }
           else if (msg.Msg == MsgType.kStop)
           {
+            do_start_raytracing = false;
             RenderReqThread_StopRendering();
             if (msg.Complete != null) msg.Complete.Complete = true;
           }
