@@ -113,11 +113,11 @@ namespace Flamingo.Render
 
     private void CalculateCustomSizeUsingTotalPixels(FlamingoDocumentRenderSizeProperties properties, ViewportInfo viewport)
     {
-      var view = FlamingoDoc.GetViewToRender();
+      var view = viewport ?? FlamingoDoc.GetViewToRender();
       System.Windows.Size size;
-      // The size comes from the document's properties and view. The properties and viewport passed
-      // in are not used.
-      if (FlamingoDoc.RenderSizeSizeProperties.TryGetSizeFromTotalPixels(view, out size))
+      // The size comes from the properties and viewport passed in. Without a viewport, the
+      // document's view is used.
+      if (properties.TryGetSizeFromTotalPixels(view, out size))
       {
         m_custom_render_image_size = new System.Drawing.Size((int)Math.Round(size.Width) , (int)Math.Round(size.Height));
       }
@@ -934,10 +934,10 @@ namespace Flamingo.Render
           flamingoMesh?.SetMaterial(materialId);
           instance?.SetMaterial(materialId, false);
         }
+        return;
       }
 
-      // This runs even after the render-material-off branch above, so the material chosen there is
-      // replaced by the loaded one.
+      // This runs only when render materials are on.
       materialId = LoadRenderMaterial(basicMaterial, renderMaterial, null);
       if (materialId < 0)
       {
@@ -1830,9 +1830,8 @@ namespace Flamingo.Render
 
                 const double k_surface_tolerance = 0.0001;
 
-                // v was already transformed above when bTransform is set, so this applies the
-                // transform to it a second time.
-                var uz = new Vector3d(v);
+                // Starts from the untransformed up vector, so the block transform is applied once.
+                var uz = new Vector3d(rhinoDecal.VectorUp);
                 if (bTransform)
                 {
                   uz.Transform(xform);
@@ -2100,7 +2099,7 @@ namespace Flamingo.Render
                 flamingoMesh.AddVertexTc(meshVertex + initialVertexIndex, listChannels[iRhinoMappingChannels], (float)u, (float)v);
               }
               // IF WE'VE GOT NO MAPPING CHANNELS
-              if (rhino_tcoords.Count == 0 && listChannels.Count == 1)
+              if (rhino_tcoords.Count == 0 && listChannels.Count == 1 && meshVertex < mesh.TextureCoordinates.Count)
               {
                 flamingoMesh.AddVertexTc(meshVertex + initialVertexIndex, 0, mesh.TextureCoordinates[meshVertex].X, mesh.TextureCoordinates[meshVertex].Y);
               }
