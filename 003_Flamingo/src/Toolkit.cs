@@ -141,8 +141,8 @@ namespace Flamingo
       if (String.IsNullOrWhiteSpace(found_file) && OnFindFile != null)
         OnFindFile(fileName, ref found_file);
 
-      // Assumes an active document exists at this point.
-      if (String.IsNullOrWhiteSpace(found_file))
+      // Falls back to the active document, when one exists.
+      if (String.IsNullOrWhiteSpace(found_file) && RhinoDoc.ActiveDoc != null)
         found_file = RhinoDoc.ActiveDoc.FindFile(fileName);
 
       if (!String.IsNullOrWhiteSpace(found_file))
