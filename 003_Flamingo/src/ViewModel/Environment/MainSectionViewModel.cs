@@ -225,10 +225,13 @@ namespace Flamingo.ViewModel.Environment
       RaisePropertyChanged(() => SelectedBackgroundMode);
 
       var reflectedModelField = GetModelField(FlamingoRenderEnvironment.Keys.CustomReflectedSkyMode);
-      // When the field varies, only m_reflected_type is reset; m_selected_reflected_mode keeps its
-      // earlier value. The refraction block below does the same.
+      // When the field varies, both m_reflected_type and m_selected_reflected_mode are reset. The
+      // refraction block below does the same.
       if (null == reflectedModelField || reflectedModelField.Varies)
+      {
         m_reflected_type = -1;
+        m_selected_reflected_mode = -1;
+      }
       else
       {
         // Stored values 0, 1 and 2 map to Sky, Custom and Visible here, but the refraction mapping
@@ -258,7 +261,10 @@ namespace Flamingo.ViewModel.Environment
 
       var refractedModelField = GetModelField(FlamingoRenderEnvironment.Keys.CustomRefractedSkyMode);
       if (null == refractedModelField || refractedModelField.Varies)
+      {
         m_refracted_type = -1;
+        m_selected_refracted_mode = -1;
+      }
       else
       {
         // Stored values 0, 1 and 2 map to Visible, Custom and Sky, which is the reverse of the
@@ -481,7 +487,7 @@ namespace Flamingo.ViewModel.Environment
 
     /// <summary>
     /// Hides all three background sub-pages for Sky and Color and shows just the one that fits the
-    /// other modes. A negative mode falls through to the default case and throws.
+    /// other modes. A negative mode hides all three pages.
     /// </summary>
     private void ShowSelectedPage()
     {
@@ -494,6 +500,7 @@ namespace Flamingo.ViewModel.Environment
       // effect on which page is shown.
       switch ((BackgroundModeIndex)m_selected_background_mode)
       {
+        case (BackgroundModeIndex)(-1):
         case BackgroundModeIndex.Sky:
         case BackgroundModeIndex.Color:
           ShowPages(pages, null);
