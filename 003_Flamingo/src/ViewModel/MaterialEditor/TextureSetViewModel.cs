@@ -135,6 +135,7 @@ namespace Flamingo.ViewModel.MaterialEditor
 
       // Selecting item 0 refreshes the property controls through the setter. With no items they
       // must be refreshed directly.
+      m_selected_item_index = -1;
       if (ItemsCollection.Count > 0)
         SelectedItemIndex = 0;
       else
