@@ -368,8 +368,10 @@ namespace Flamingo.ViewModel.MaterialEditor
             var yz = 1.0F;
 
             // The lock is applied only when it is definitely true. A mixed (null) or false lock
+            // changes just the edited axis. A zero axis leaves the ratios undefined, so it also
             // changes just the edited axis.
-            var lockAspect = m_lock_aspect_ratio[index] == true;
+            var scale = m_scales[index];
+            var lockAspect = m_lock_aspect_ratio[index] == true && scale.X != 0 && scale.Y != 0 && scale.Z != 0;
             if (lockAspect)
             {
                 // The ratios must be read from m_scales before the first SetFieldValue below
@@ -413,7 +415,7 @@ namespace Flamingo.ViewModel.MaterialEditor
                         break;
                     case BumpXyz.Z:
                         newScale.Y = newScale.Z / yz;
-                        newScale.X = newScale.Y * xy;
+                        newScale.X = newScale.Y / xy;
                         break;
                 }
             }
