@@ -167,9 +167,9 @@ namespace Flamingo.ViewModel
       }
 
       ObjectPropertyDictionary objectPropertyDictionary;
-      // A notification with an empty property name finds no entry, because Bind rejects empty
-      // names.
-      m_dictionary.TryGetValue(e.PropertyName, out objectPropertyDictionary);
+      // A notification with a null or empty property name finds no entry, because Bind rejects
+      // empty names.
+      m_dictionary.TryGetValue(e.PropertyName ?? string.Empty, out objectPropertyDictionary);
 
       // Check to see if we have to process this sender
       if (null == objectPropertyDictionary)
