@@ -354,7 +354,7 @@ namespace Flamingo.ViewModel.TextureEditor
       RaisePropertyChanged(() => SelectedMappingTypeIndex);
 
       // Strength
-      StrengthVariesText = GetModelFieldFloatString(() => Strength, FlamingoRenderTexture.Keys.Strength, ref m_float_values[(int)FloatFields.Strength]);
+      StrengthVariesText = GetModelFieldFloatString(() => Strength, (m_selected_mapping_type_index == 1) ? FlamingoRenderTexture.Keys.NormalMapStrength : FlamingoRenderTexture.Keys.Strength, ref m_float_values[(int)FloatFields.Strength]);
 
       // Bump
       BumpVariesText = GetModelFieldFloatString(() => Bump, FlamingoRenderTexture.Keys.Bump, ref m_float_values[(int)FloatFields.Bump]);
