@@ -238,7 +238,8 @@ namespace Flamingo.Windows.UserControls
 
       // If the file cannot be found, the preview is cleared rather than left showing the previous
       // image.
-      if (string.IsNullOrEmpty(Toolkit.FindFile(newValue)))
+      var resolved_path = Toolkit.FindFile(newValue);
+      if (string.IsNullOrEmpty(resolved_path))
       {
         Bitmap = null;
         return;
@@ -250,8 +251,8 @@ namespace Flamingo.Windows.UserControls
 
       var image = new BitmapImage();
       image.BeginInit();
-      // The name must be an absolute path; a relative one makes the Uri constructor throw.
-      image.UriSource = new Uri(newValue, UriKind.Absolute);
+      // The resolved path is used, because the Uri constructor needs an absolute path.
+      image.UriSource = new Uri(resolved_path, UriKind.Absolute);
       // OnLoad decodes the whole file during EndInit and releases the file afterwards.
       image.CacheOption = BitmapCacheOption.OnLoad;
       image.EndInit();
@@ -355,6 +356,9 @@ namespace Flamingo.Windows.UserControls
     {
       var args = new RoutedPropertyChangedEventArgs<bool>(oldValue, newValue) { RoutedEvent = ShowMaskedColorChangedEvent };
       RaiseEvent(args);
+
+      if (m_drawing_bitmap != null)
+        UpdateBitmapFromTexture();
     }
 
     /// <summary>
