@@ -454,8 +454,11 @@ namespace Flamingo.Windows.UserControls
             var control = sender as GradientColorAltitudeControl;
             if (control == null) return;
             // Cast the values to the correct type.
-            double oldValue = (double)e.OldValue;
-            double newValue = (double)e.NewValue;
+            Visibility oldVisibility, newVisibility;
+            Enum.TryParse(e.OldValue as string, out oldVisibility);
+            Enum.TryParse(e.NewValue as string, out newVisibility);
+            double oldValue = (double)oldVisibility;
+            double newValue = (double)newVisibility;
             // Call our sender's instance method.
             control.OnMiddleAngleVisibilityChanged(oldValue, newValue);
         }
