@@ -66,6 +66,7 @@ namespace Flamingo.Windows.UserControls
             if (!fileName.Equals(FileName))
             {
                 ButtonClicked();
+                return;
             }
             // Set after FileName so OnButtonClickedChanged listeners read the accepted name.
             // Picking the same file again raises no change.
