@@ -17,10 +17,10 @@ namespace Flamingo.Windows.UserControls
             var source = PresentationSource.FromVisual(this);
             // A button not yet shown has no presentation source to build key arguments from.
             if (source == null) return;
-            // A synthetic F1 key-down with timestamp 0, raised on the focused element so its help
-            // handling runs.
+            // A synthetic F1 key-down with timestamp 0, raised on the focused element (or this button
+            // when nothing has focus) so its help handling runs.
             var keyDown = new KeyEventArgs(Keyboard.PrimaryDevice, source, 0, Key.F1) { RoutedEvent = Keyboard.KeyDownEvent };
-            Keyboard.FocusedElement.RaiseEvent(keyDown);
+            (Keyboard.FocusedElement ?? this).RaiseEvent(keyDown);
         }
     }
 }
