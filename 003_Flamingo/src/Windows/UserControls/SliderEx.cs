@@ -106,6 +106,7 @@ namespace Flamingo.Windows.UserControls
       // Setting Value here raises OnValueChanged, which finds both equal and stops.
       if (slider_ex.Value != new_value)
         slider_ex.Value = new_value;
+      slider_ex.RaiseEvent(new RoutedPropertyChangedEventArgs<double>(old_value, new_value, ValueExChangedEvent));
     }
 
     /// <summary>
@@ -113,7 +114,7 @@ namespace Flamingo.Windows.UserControls
     /// </summary>
     public event RoutedPropertyChangedEventHandler<double> ValueExChanged
     {
-      // Only handler registration is shown here; nothing in this class raises ValueExChangedEvent.
+      // Only handler registration is shown here; OnValueExChanged raises ValueExChangedEvent.
       add { AddHandler(ValueExChangedEvent, value); }
       remove { RemoveHandler(ValueExChangedEvent, value); }
     }
