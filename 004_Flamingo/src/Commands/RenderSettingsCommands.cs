@@ -127,12 +127,18 @@ namespace Flamingo.Commands
 				{
 					using (var startWhen = new GetStartDateTime())
 					{
-						startWhen.Get();
-						if (startWhen.CommandResult() != Result.Success)
-							return startWhen.CommandResult();
-						// Days up to 31 are accepted for every month, so a date such as the 31st
-						// of a 30-day month makes the DateTime constructor throw here; seconds are
-						// always zero.
+						for (;;)
+						{
+							var getRc = startWhen.Get();
+							if (getRc == GetResult.Option)
+								continue;
+							if (getRc != GetResult.Nothing)
+								return startWhen.CommandResult();
+							if (startWhen.Day.CurrentValue <= DateTime.DaysInMonth(startWhen.Year.CurrentValue, startWhen.Month.CurrentValue))
+								break;
+						}
+						// A day beyond the length of the chosen month asks for the date again;
+						// seconds are always zero.
 						viewmodel.StartDate = new DateTime(startWhen.Year.CurrentValue, startWhen.Month.CurrentValue, startWhen.Day.CurrentValue, startWhen.Hour.CurrentValue, startWhen.Minute.CurrentValue, 0);
 						viewmodel.StartTime = viewmodel.StartDate;
 					}
