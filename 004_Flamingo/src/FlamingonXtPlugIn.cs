@@ -899,7 +899,7 @@ namespace Flamingo
       {
         // 0 means not computed yet. Major 5 and minor 5 format to "5.5" and parse to 5.5.
         if (g_major_minor_version == 0)
-          double.TryParse(string.Format("{0}.{1}", MajorVersion, MinorVersion), out g_major_minor_version);
+          double.TryParse(string.Format(CultureInfo.InvariantCulture, "{0}.{1}", MajorVersion, MinorVersion), NumberStyles.Float, CultureInfo.InvariantCulture, out g_major_minor_version);
         return g_major_minor_version;
       }
     }
