@@ -226,7 +226,9 @@ namespace Flamingo.Internal
         m_web_client.DownloadProgressChanged += WebClientDownloadProgressChanged;
         m_web_client.DownloadFileCompleted += (sender, args) =>
         {
-          DownloadCompleted = CopyTempFileAs(output_file_name);
+          DownloadCompleted = !args.Cancelled && args.Error == null && CopyTempFileAs(output_file_name);
+          if (!DownloadCompleted)
+            DeleteTempFileIfExists();
           IsDownloading = false;
           WebClientDownloadFileCompleted(output_file_name, args);
         };
