@@ -273,12 +273,17 @@ namespace Flamingo.Internal
 
     static void CloseProgressWindow()
     {
-      if (g_progress_window == null || g_progress_window.Visibility != Visibility.Visible)
+      var wnd = g_progress_window;
+      if (wnd == null)
         return;
 
-      // Close is marshalled to the window's dispatcher because download and process events may
-      // arrive on other threads.
-      g_progress_window.Dispatcher.Invoke(new Action(g_progress_window.Close));
+      // The visibility check and Close are marshalled to the window's dispatcher because download
+      // and process events may arrive on other threads.
+      wnd.Dispatcher.Invoke(new Action(() =>
+      {
+        if (wnd.Visibility == Visibility.Visible)
+          wnd.Close();
+      }));
     }
 
     public static bool OutputDirectory(out string libraries, out string materials, out string plants)
