@@ -447,7 +447,7 @@ namespace Flamingo.Legacy
 
       // Returns null both for a missing setter and for an unsupported value type. The setter's own
       // return value for a void setter is also null.
-      if (type0.IsAssignableFrom(type1))
+      if (type1.IsAssignableFrom(type0))
         return methodInfo.Invoke(LegacyObject, new object[] { value });
 
       if (type1.IsAssignableFrom(FlamingoNXtUtil.ArNxt3FVectorType) && value is Rhino.Geometry.Vector3f)
