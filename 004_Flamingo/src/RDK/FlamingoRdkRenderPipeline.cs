@@ -82,8 +82,8 @@ namespace Flamingo.RDK
       }
       m_frame_hwnd = handles.Count > 2 ? handles[handles.Count - 2] : IntPtr.Zero;
 
-      // Add throws on a duplicate session id, so this must run only once per session.
-      g_pipeline_dictionary.Add(RenderSessionId, this);
+      // The indexer replaces any earlier entry, so both a panel and a tab may be attached.
+      g_pipeline_dictionary[RenderSessionId] = this;
       wpf_host.HandleDestroyed += HostHandleDestroyed;
 
 
@@ -131,7 +131,7 @@ namespace Flamingo.RDK
       if (RenderModel.IsQuietFlagSet)
         return;
 
-      if (render_constraints.Type != ViewModel.ConstraintType)
+      if (ViewModel != null && render_constraints.Type != ViewModel.ConstraintType)
         return;
 
       switch (e.PropertyChanged)
