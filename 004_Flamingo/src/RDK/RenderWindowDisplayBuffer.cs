@@ -212,7 +212,7 @@ namespace Flamingo.RDK
               }
               PixelBuffer[pixel_index] = Color4f.FromArgb(1.0f - filmic_pixel_color.A, filmic_pixel_color);
               if (alpha_channel != null)
-                alpha_channel.SetValue(x, y, PixelBuffer[pixel_index].A);
+                alpha_channel.SetValue(x - Left, y - Top, PixelBuffer[pixel_index].A);
 
               int material_index;
               var z_distance = -1.0f;
@@ -220,13 +220,13 @@ namespace Flamingo.RDK
                   ((view != null &&
                     view.PixelDistanceAndMaterial(x, y_reversed, out z_distance, out material_index)) ||
                    (NativeImageFile != null && NativeImageFile.GetZBufferDistance(x, y_reversed, ref z_distance))))
-                z_channel.SetValue(x, y, z_distance);
+                z_channel.SetValue(x - Left, y - Top, z_distance);
               if (red_channel != null)
-                red_channel.SetValue(x, y, luminance.R);
+                red_channel.SetValue(x - Left, y - Top, luminance.R);
               if (green_channel != null)
-                green_channel.SetValue(x, y, luminance.G);
+                green_channel.SetValue(x - Left, y - Top, luminance.G);
               if (blue_channel != null)
-                blue_channel.SetValue(x, y, luminance.B);
+                blue_channel.SetValue(x - Left, y - Top, luminance.B);
               if (histogram != null && histogram_length >= 256)
               {
                 var system_color = PixelBuffer[pixel_index].AsSystemColor();
