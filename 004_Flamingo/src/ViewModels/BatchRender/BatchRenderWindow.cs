@@ -273,15 +273,16 @@ namespace Flamingo.ViewModels.BatchRender
 
     private void AddMenuItemCommand(ViewMenuItem item)
     {
-      // The bitmap name is the active document path with ".3dm" removed plus "_" and the view
+      // The bitmap name is the document path with ".3dm" removed plus "_" and the view
       // name, e.g. "C:\models\car.3dm" and view "Top" give "C:\models\car_Top.jpg".
+      var doc_path = m_flamingo_doc.RhinoDoc.Path;
       var task = new BatchRenderTask
       {
         Enabled = true,
         IsNamedView = item.IsNamedView,
         NamedView = item.ViewName,
         ViewToRender = item.Id,
-        RenderBitmapFile = RhinoDoc.ActiveDoc.Path.Replace(".3dm", "") + "_" + item.ViewName + ".jpg"
+        RenderBitmapFile = string.IsNullOrEmpty(doc_path) ? string.Empty : doc_path.Replace(".3dm", "") + "_" + item.ViewName + ".jpg"
       };
 
       var x = new Task(this, task);
