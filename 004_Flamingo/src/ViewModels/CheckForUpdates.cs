@@ -87,6 +87,13 @@ namespace Flamingo.ViewModels
     public void OnUnloaded()
     {
       StopUpdateTimer();
+      // The refresh inside StopUpdateTimer may start a new timer; release it without refreshing.
+      if (m_update_timer != null)
+      {
+        m_update_timer.Enabled = false;
+        m_update_timer.Dispose();
+        m_update_timer = null;
+      }
     }
 
     /// <summary>
