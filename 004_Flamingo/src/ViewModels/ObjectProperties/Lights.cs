@@ -709,8 +709,8 @@ namespace Flamingo.ViewModels.ObjectProperties
 							continue;
 						if (!ShouldDisplayObject(obj))
 							continue;
-						var userData = FlamingoLightUserData.FromObject<FlamingoLightUserData>(obj);
 						LightObject lightObject = obj as LightObject;
+						var userData = lightObject == null ? FlamingoLightUserData.FromObject<FlamingoLightUserData>(obj) : FlamingoLightUserData.FromObject<FlamingoLightUserData>(lightObject.LightGeometry);
 						if (lightObject == null)
 							ModifyTaggedObject((Field)field, rhinoDoc, obj, userData, ref undoRecord);
 						else
