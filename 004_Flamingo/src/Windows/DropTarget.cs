@@ -172,13 +172,13 @@ namespace Flamingo.Windows
 
     /// <summary>
     /// Enum.IsDefined only accepts exact member values, so a combination such as Copy|Move (3) is
-    /// not defined and maps to None.
+    /// not defined and is kept as the bits of the defined members it holds.
     /// </summary>
     private static DragDropEffects ToDragDropEffects(int value)
     {
       if (Enum.IsDefined(typeof(DragDropEffects), value))
         return (DragDropEffects)value;
-      return DragDropEffects.None;
+      return (DragDropEffects)value & (DragDropEffects.All | DragDropEffects.Link);
     }
 
     /// <summary>
