@@ -65,6 +65,7 @@ namespace Flamingo.Windows.Forms
       // keeps the preview open.
       if(m_bitmap != null && printDialog.ShowDialog(this) == DialogResult.OK)
       {
+        Document.Print();
         DialogResult = DialogResult.OK;
         Close();
       }
