@@ -113,11 +113,13 @@ namespace Flamingo.Windows.Legacy
       m_save_x_offset = m_x_offset;
       // Offsets are shown with the opposite sign, e.g. a stored 0.25 appears as -0.25;
       // CollectSettings negates them back.
+      XOffset.Minimum = -XOffset.Maximum;
       XOffset.Value = Util.ClampDecimal(-m_x_offset);
       XOffset.Increment = (decimal) 0.01;
 
       m_y_offset = background.ImageYOffset;
       m_save_y_offset = m_y_offset;
+      YOffset.Minimum = -YOffset.Maximum;
       YOffset.Value = Util.ClampDecimal(-m_y_offset);
       YOffset.Increment = (decimal) 0.01;
 
