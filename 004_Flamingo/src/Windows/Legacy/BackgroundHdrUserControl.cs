@@ -49,6 +49,7 @@ namespace Flamingo.Windows.Legacy
             // Radians to degrees, e.g. Math.PI / 2 gives 90. Setting HdrAz.Value raises
             // HdrAzValueChanged, which is already wired by InitializeComponent.
             HdrAz.Value = Util.ClampDecimal(Rotation * 180f / (float)Math.PI);
+            Rotation = SaveRotation;
             AzimuthControl.Azimuth = Rotation;
             // Subscribed only after the starting azimuth has been assigned.
             AzimuthControl.AzimuthChanged += HdrAzHolderAzmuthChanged;
@@ -106,7 +107,8 @@ namespace Flamingo.Windows.Legacy
 
         /// <summary>
         /// Settings are read from the controls before comparing. When nothing differs the
-        /// background is left untouched. The resolved FindFileName is stored, not FileName.
+        /// background is left untouched. The resolved FindFileName is stored when there is one,
+        /// otherwise FileName.
         /// </summary>
         public void CommitChanges()
         {
@@ -116,7 +118,7 @@ namespace Flamingo.Windows.Legacy
                 return;
             }
 
-            WhichBackground.HdrFile = FindFileName;
+            WhichBackground.HdrFile = string.IsNullOrEmpty(FindFileName) ? FileName : FindFileName;
             WhichBackground.HdrRotation = Rotation;
             WhichBackground.HdrMirrored = MirrorHdr;
         }
