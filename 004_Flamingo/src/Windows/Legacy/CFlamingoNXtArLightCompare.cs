@@ -101,6 +101,7 @@ namespace Flamingo.Windows.Legacy
             UseIesFile = -1;
             HasIesFile = false;
             IesFile = null;
+            IesRotate = INVALID_IES_ROATE_VALUE;
         }
 
         /// <summary>
@@ -228,11 +229,11 @@ namespace Flamingo.Windows.Legacy
                                                 BeamAngle = flamLight.Beam;
                                             }
                                             if (UnsetValue(Watts)) Watts = flamLight.Watts;
-                                            if (WattsFromFile < 0) WattsFromFile = (flamLight.BrightnessFromFile) ? 0 : 1;
+                                            if (WattsFromFile < 0) WattsFromFile = (flamLight.BrightnessFromFile) ? 1 : 0;
                                             if (Color == UnsertColor4F) Color = new Color4f(flamLight.Color);
                                             if (UseObjectColor < 0) UseObjectColor = flamLight.UseObjectColor ? 1 : 0;
 
-                                            if (HasIesFile)
+                                            if (!HasIesFile)
                                             {
                                                 IesFile = flamLight.FileName;
                                                 HasIesFile = true;
@@ -276,7 +277,7 @@ namespace Flamingo.Windows.Legacy
 
             // With no light, src defaults to visible (1). With a light it defaults to 0.
             if( src.Visible < 0 ) src.Visible = (null == src.Light) ? 1 : 0;
-            if (Visible < 0) Visible = (null == src.Light) ? 1 : 0;
+            if (Visible < 0) Visible = src.Visible;
             if (Visible != src.Visible) Fields.SetFieldVaries((int)ModifyField.Visible);
 
 
