@@ -605,6 +605,15 @@ namespace Flamingo.Windows.Legacy
                 {
                   ud2.UseIesFile = checkBoxUseIESFile.Checked;
                 }
+                if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.IesRotate))
+                {
+                  ud2.RotateXAxis = rot;
+                }
+                if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.Radius) && 0.0f < radius)
+                {
+                  al.Radius = radius;
+                  ud2.Radius = radius;
+                }
                 if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.IesFile) && m_light_compare.HasIesFile)
                 {
                   al.FileName = m_light_compare.IesFile;
@@ -614,6 +623,8 @@ namespace Flamingo.Windows.Legacy
                 // carries this dialog's changes.
                 ud2.SetFlamingoLight(al);
                 ud2.AttachTo(rl);
+                if (null == curdoc)
+                  curdoc = rl.Document;
               }
             }
           }
@@ -695,7 +706,7 @@ namespace Flamingo.Windows.Legacy
     void ButtonColorClick(object sender, EventArgs e)
     {
       // Clicks that arrive before setup has finished are ignored.
-      if (!DoChangeNotifiy)
+      if (!DoChangeNotifiy || null == m_light_compare)
         return;
       var modified_color = m_light_compare.Color;
       // A false return means the picker was cancelled, and nothing is changed or marked.
@@ -718,6 +729,12 @@ namespace Flamingo.Windows.Legacy
         EnableControls();      
     }
 
+    void CheckBoxFromFileCheckedChanged(object sender, EventArgs e)
+    {
+      if (OnValueChanged(CFlamingoNXtArLightCompare.ModifyField.BrightnessFromFile))
+        EnableControls();
+    }
+
     void NumericUpDownRotationValueChanged(object sender, EventArgs e)
     {
       OnValueChanged(CFlamingoNXtArLightCompare.ModifyField.IesRotate);
@@ -730,7 +747,7 @@ namespace Flamingo.Windows.Legacy
 
     void ButtonBrowsePatternClick(object sender, EventArgs e)
     {
-      if (!DoChangeNotifiy)
+      if (!DoChangeNotifiy || null == m_light_compare)
         return;
 
       string default_path = null;
@@ -892,6 +909,7 @@ namespace Flamingo.Windows.Legacy
       this.checkBoxFromFile.Name = "checkBoxFromFile";
       this.checkBoxFromFile.ThreeState = true;
       this.checkBoxFromFile.UseVisualStyleBackColor = true;
+      this.checkBoxFromFile.CheckedChanged += new System.EventHandler(this.CheckBoxFromFileCheckedChanged);
       // 
       // labelWatts
       // 
