@@ -58,8 +58,9 @@ namespace Flamingo.Windows.Legacy
     void SunOnChanged(object sender, FlamingoDocumentPropertyChangedEventArgs e)
     {
       FlamingoDoc doc = e.Doc;
-      // Temporary documents never drive this panel.
-      if (null == doc || doc.IsTempDoc)
+      // Temporary documents, and documents other than the active one it shows, never drive this
+      // panel.
+      if (null == doc || doc.IsTempDoc || doc != ActiveDoc)
       {
         return;
       }
