@@ -477,9 +477,9 @@ namespace Flamingo.Windows.Legacy
 
                   Color4f dc = hdrImage.Color(iX, iY);
 
-                  // Channels are expected in 0..1. A value that maps outside 0..255 makes FromArgb
-                  // throw, which ends in the catch and the text fallback.
-                  b.SetPixel(i, j, System.Drawing.Color.FromArgb(255, (int)(dc.R * 255 + 0.5f), (int)(dc.G * 255 + 0.5f), (int)(dc.B * 255 + 0.5f)));
+                  // HDR channels may lie outside 0..1, so each mapped value is clamped to 0..255
+                  // before FromArgb.
+                  b.SetPixel(i, j, System.Drawing.Color.FromArgb(255, Math.Max(0, Math.Min(255, (int)(dc.R * 255 + 0.5f))), Math.Max(0, Math.Min(255, (int)(dc.G * 255 + 0.5f))), Math.Max(0, Math.Min(255, (int)(dc.B * 255 + 0.5f)))));
                 }
               }
 
