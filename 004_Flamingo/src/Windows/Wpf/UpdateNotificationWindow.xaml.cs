@@ -42,7 +42,7 @@ namespace Flamingo.Windows.Wpf
 				return;
 			var transform_matrix = source.CompositionTarget.TransformFromDevice;
 			var dest_point = SystemParameters.WorkArea.BottomRight;
-			var point = transform_matrix.Transform(new Point(dest_point.X, dest_point.Y));
+			var point = new Point(dest_point.X, dest_point.Y);
 			// Places the popup at the bottom-right of the work area, 25 units in from the right
 			// edge.
 			Left = point.X - ActualWidth - 25;
