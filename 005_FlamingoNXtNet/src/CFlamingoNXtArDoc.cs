@@ -1052,7 +1052,7 @@ namespace FlamingoNXtNet
     }
     public void SetViewToRender( Rhino.DocObjects.ViewportInfo pV )
     {
-      m_view_to_render = new Rhino.DocObjects.ViewportInfo();
+      m_view_to_render = pV;
       this.SetRhinoDocModFlag();
     }
 
