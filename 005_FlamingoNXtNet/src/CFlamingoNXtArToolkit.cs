@@ -413,7 +413,7 @@ namespace FlamingoNXtNet
 
 					string[] s = Directory.GetDirectories(path);
 
-          for (int i = 0; (Util.AppSettings.FindFileRecursSubDirectoryMax < 0 || level < Util.AppSettings.FindFileRecursSubDirectoryMax) && i < s.Length; i++)
+          for (int i = 0; (Util.AppSettings.FindFileRecursSubDirectoryMax <= 0 || level < Util.AppSettings.FindFileRecursSubDirectoryMax) && i < s.Length; i++)
 					{
             if (PathInBogusFolderList(s[i]))
               continue;
