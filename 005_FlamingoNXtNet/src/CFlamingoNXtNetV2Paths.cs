@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Win32;
 using TallaVel;
 
@@ -90,8 +91,8 @@ namespace FlamingoNXtNet
 			public CCheckV2Registry(double nVersion, int langId)
 			{
 				// The version is formatted with one decimal, so 2.0 gives "...\Flamingo\2.0"; the
-				// separator follows the current culture.
-				Root = string.Format(@"SOFTWARE\TelteRa\Flamingo\{0:n1}", nVersion);
+				// separator is always a period.
+				Root = string.Format(CultureInfo.InvariantCulture, @"SOFTWARE\TelteRa\Flamingo\{0:n1}", nVersion);
 				Rk = Registry.LocalMachine.OpenSubKey(string.Format(@"{0}\Paths", Root));
 				RkCu = Registry.CurrentUser.OpenSubKey(string.Format(@"{0}\Paths", Root));
 				m_rk_lang_id = Registry.LocalMachine.OpenSubKey(string.Format(@"{0}\{1}", Root, langId));
