@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using Rhino.Geometry;
 using Rhino.UI;
 
@@ -107,7 +108,9 @@ namespace FlamingoNXtNet
             if (string.IsNullOrWhiteSpace(s1) || string.IsNullOrWhiteSpace(s2) || string.IsNullOrWhiteSpace(s3))
                 return false;            
             double d3;
-            if (!(double.TryParse(s1, out d1) && double.TryParse(s2, out d2) && double.TryParse(s3, out d3)))
+            if (!(double.TryParse(s1, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d1) &&
+                  double.TryParse(s2, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d2) &&
+                  double.TryParse(s3, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d3)))
                 return false;            
 
             // Fields are assigned only after all three parses succeed, so pt is never partly
