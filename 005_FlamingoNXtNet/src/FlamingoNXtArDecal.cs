@@ -71,8 +71,7 @@ namespace FlamingoNXtNet
           case ARNXTMAP_PROJECT_PLANAR:
           default:
             SetPlanarFrame(fnxt_decal.m_location_point, fnxt_decal.m_width_vector, fnxt_decal.m_height_vector);
-            // Planar copies here also keep the z vector, which the typed overload below leaves
-            // unchanged.
+            // Planar copies here also keep the z vector, as the typed overload below does.
             m_z_height_vector = fnxt_decal.m_z_height_vector;
             break;
         }
@@ -105,6 +104,7 @@ namespace FlamingoNXtNet
         case ARNXTMAP_PROJECT_PLANAR:
         default:
           SetPlanarFrame(src.m_location_point, src.m_width_vector, src.m_height_vector);
+          m_z_height_vector = src.m_z_height_vector;
           break;
       }
     }
@@ -215,14 +215,14 @@ namespace FlamingoNXtNet
     }
 
     /// <summary>
-    /// The new radius is the length of the transformed X axis; a uniform scale of 2 doubles it.
+    /// The new radius is the old radius times the length of the transformed X axis; a uniform scale of 2 doubles it.
     /// Under non-uniform scaling it follows X only.
     /// </summary>
     public bool Transform(Transform transform)
     {
       var test_vector = Vector3d.XAxis;
       test_vector.Transform(transform);
-      var nRadius = test_vector.Length;
+      var nRadius = test_vector.Length * m_width_vector.Length;
 
       switch (Projection)
       {
