@@ -49,9 +49,9 @@ namespace FlamingoNXtNet
         if (doc == null)
           return s;
         var set = doc.RenderSettings;
-        // When UseViewportSize is true the stored image size is taken; otherwise the size comes
+        // When UseViewportSize is false the stored image size is taken; otherwise the size comes
         // from a view.
-        if(set.UseViewportSize)
+        if(!set.UseViewportSize)
         {
           s.Width = set.ImageSize.Width;
           s.Height = set.ImageSize.Height;
