@@ -67,12 +67,13 @@ namespace FlamingoNXtNet
       m_render_native = src.m_render_native;
       m_passes = src.m_passes;
       m_use_document_render_size = src.m_use_document_render_size;
+      m_on = src.m_on;
       RenderResolutionSettings = new FlamingoNXtRenderResolutionSettings(src.RenderResolutionSettings);
     }
     public bool SameAs(FlamingoNXtBatchRenderItem other)
     {
-    // IsReference and On are compared but are not copied by CopyFrom, so a copy whose source is a
-    // reference or switched off is not SameAs its source.
+    // IsReference is compared but is not copied by CopyFrom, so a copy whose source is a
+    // reference is not SameAs its source.
     return other != null &&
        m_guid == other.m_guid &&
        m_view_name.Equals(other.m_view_name, StringComparison.Ordinal) &&
