@@ -611,11 +611,15 @@ namespace FlamingoNXtNet
                     switch (render_resolution_mode)
                     {
                         case (int)RenderResolutionModeType.Pixels:
-                            m_render_resolution_mode_type = RenderResolutionModeType.ImageSize;
+                            m_render_resolution_mode_type = RenderResolutionModeType.Pixels;
                             break;
 
                         case (int)RenderResolutionModeType.ImageSize:
                             m_render_resolution_mode_type = RenderResolutionModeType.ImageSize;
+                            break;
+
+                        case (int)RenderResolutionModeType.ViewportResolution:
+                            m_render_resolution_mode_type = RenderResolutionModeType.ViewportResolution;
                             break;
                     }
 
