@@ -363,7 +363,7 @@ namespace FlamingoNXtNet
             }
             if (Util.ObjectIsLightFixture(e.TheObject))
             {
-                nXtDoc.ModifiedFlags.RenderMeshDeleted = true;
+                nXtDoc.ModifiedFlags.LightAdded = true;
             }
             if (e.TheObject.ObjectType == ObjectType.ClipPlane)
             {
@@ -467,9 +467,9 @@ namespace FlamingoNXtNet
                 nXtDoc.ModifiedFlags.RenderMeshModifiedFlag = true;
             }
 
-            // When the result differs from the flag read on entry, that flag is overwritten, so it
-            // can end up false again.
-            if (bModified != bAlreadyMod)
+            // When the result is set and the flag read on entry was not, that flag is set as well;
+            // it is never cleared here.
+            if (bModified && !bAlreadyMod)
             {
                 if (bIsObjectRenderType)
                 {
