@@ -568,9 +568,9 @@ namespace FlamingoNXtNet
 				// name and zone.
 				doc.LoadXml("<tag/>");
 				doc.DocumentElement.InnerText = m_flamingo_ar_light.Name;
-				lightName = doc.DocumentElement.InnerXml;
+				lightName = doc.DocumentElement.InnerXml.Replace("'", "&apos;");
 				doc.DocumentElement.InnerText = m_flamingo_ar_light.Zone;
-				strZone = doc.DocumentElement.InnerXml;
+				strZone = doc.DocumentElement.InnerXml.Replace("'", "&apos;");
 				strLightType = ((int)(m_flamingo_ar_light.FlamingoLightType)).ToString(CultureInfo.InvariantCulture);
 				fXmlMultiplier = m_flamingo_ar_light.Multiplier;
 			}
@@ -584,8 +584,8 @@ namespace FlamingoNXtNet
 				strLightType,
 				lightName,
 				strZone,
-				fXmlMultiplier,
-				m_radius,
+				fXmlMultiplier.ToString(CultureInfo.InvariantCulture),
+				m_radius.ToString(CultureInfo.InvariantCulture),
 				strEmbeddedXML,
 				RotateXAxis.ToString(CultureInfo.InvariantCulture)
 			);
