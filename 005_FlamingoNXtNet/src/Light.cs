@@ -604,6 +604,7 @@ namespace FlamingoNXtNet
             UseIesFile = -1;
             HasIesFile = false;
             IesFile = null;
+            IesRotate = ArNxtUtil.UNSET_VALUE;
         }
         /// <summary>
         /// Makes a deep copy: the light and both user data objects are duplicated rather than
@@ -876,7 +877,7 @@ namespace FlamingoNXtNet
             }
             if (Visible < 0)
             {
-                Visible = src.Light == null ? 1 : 0;
+                Visible = src.Visible;
             }
             if (Visible != src.Visible)
             {
