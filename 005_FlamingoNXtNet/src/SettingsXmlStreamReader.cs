@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.IO;
 using System.Drawing;
+using System.Globalization;
 
 namespace FlamingoNXtNet
 {
@@ -153,10 +154,10 @@ namespace FlamingoNXtNet
 
     public bool GetChunkItemValue(XmlNode chunk, string itemName, ref float outputValue)
     {
-      // Parsing uses the current culture, while the writer formats with the invariant culture, so
-      // under a comma-decimal culture a value such as 1.5 may not round-trip.
+      // Parsing uses the invariant culture, matching the writer, so a value such as 1.5 round-trips
+      // under any current culture.
       return GetChuunkItemString(chunk, itemName, out var itemValue) && !string.IsNullOrEmpty(itemValue) &&
-            float.TryParse(itemValue, out outputValue);
+            float.TryParse(itemValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out outputValue);
     }
 
     public bool GetItemValue(string itemName, ref double outputValue)
@@ -169,7 +170,7 @@ namespace FlamingoNXtNet
     public bool GetChunkItemValue(XmlNode chunk, string itemName, ref double outputValue)
     {
       return GetChuunkItemString(chunk, itemName, out var itemValue) && !string.IsNullOrEmpty(itemValue) &&
-             double.TryParse(itemValue, out outputValue);
+             double.TryParse(itemValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out outputValue);
     }
 
     /// <summary>
@@ -258,7 +259,7 @@ namespace FlamingoNXtNet
       var floats = new List<float>(values.Length);
 
       foreach (var value in values)
-        if (float.TryParse(value.Trim(), out var number))
+        if (float.TryParse(value.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var number))
           floats.Add(number);
 
       return floats.ToArray();
