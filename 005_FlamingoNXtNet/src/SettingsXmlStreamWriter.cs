@@ -211,11 +211,11 @@ namespace FlamingoNXtNet
     }
 
     /// <summary>
-    /// Only Left goes through the invariant culture; Top, Width and Height use the current culture.
+    /// Left, Top, Width and Height all go through the invariant culture.
     /// </summary>
     public bool WriteValue(string tag, RectangleF r)
     {
-      return WriteValue(tag, r.Left.ToString(CultureInfo.InvariantCulture) + "," + r.Top + "," + r.Width + "," + r.Height);
+      return WriteValue(tag, r.Left.ToString(CultureInfo.InvariantCulture) + "," + r.Top.ToString(CultureInfo.InvariantCulture) + "," + r.Width.ToString(CultureInfo.InvariantCulture) + "," + r.Height.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
