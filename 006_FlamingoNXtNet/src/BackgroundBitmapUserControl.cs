@@ -141,11 +141,13 @@ namespace FlamingoNXtNet
       m_sfXOffset = m_fXOffset;		//save original info	
       // The UI shows offsets with the opposite sign, so a stored 0.25 shows as -0.25.
       // CollectSettings negates them back.
+      XOffset.Minimum = -XOffset.Maximum;
       XOffset.Value = Util.ClampDecimal(-m_fXOffset);
       XOffset.Increment = new Decimal(0.01f);
       //y offset
       m_fYOffset = (float)Doc.GetBgImageYOffset(Which);
       m_sfYOffset = m_fYOffset;		//save original info	
+      YOffset.Minimum = -YOffset.Maximum;
       YOffset.Value = Util.ClampDecimal(-m_fYOffset);
       YOffset.Increment = new Decimal(0.01f);
 
