@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 using TallaVel;
@@ -162,8 +163,8 @@ namespace FlamingoNXtNet
       }
 
       // Placeholder {9} comes before {8} in the text on purpose: RotateXAxis is an attribute while
-      // {8} is the nested light XML. Numbers are formatted with the current culture.
-      string str = string.Format(
+      // {8} is the nested light XML. Numbers are formatted with the invariant culture.
+      string str = string.Format(CultureInfo.InvariantCulture,
         "<{0} AtttachedToLight='{1}' UseIESFile='{2}' FlArLightType='{3}'><flArLight Name='{4}' Zone='{5}' Multiplier='{6}' Radius='{7}' RotateXAxis='{9}' >{8}</flArLight></{0}>",
         XMLTag(),
         m_bAtttachedToLight ? "true" : "false",
@@ -174,7 +175,7 @@ namespace FlamingoNXtNet
         flamingo_multiplier,
         m_Radius,
         flamingo_light_xml,
-        RotateXAxis.ToString()
+        RotateXAxis.ToString(CultureInfo.InvariantCulture)
         );
 
       return str;
