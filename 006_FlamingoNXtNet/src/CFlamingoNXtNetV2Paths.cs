@@ -158,8 +158,8 @@ namespace FlamingoNXtNet
             public CCheckV2Registry(Double nVersion, int iLangID)
             {
                 // The version is formatted with one decimal, so 2.0 gives "...\Flamingo\2.0". The
-                // separator comes from the current culture.
-                m_sRoot = String.Format("SOFTWARE\\TelteRa\\Flamingo\\{0:n1}", nVersion);
+                // separator is always a dot, whatever the current culture.
+                m_sRoot = String.Format(System.Globalization.CultureInfo.InvariantCulture, "SOFTWARE\\TelteRa\\Flamingo\\{0:n1}", nVersion);
 
                 m_iLangID = iLangID;
 
