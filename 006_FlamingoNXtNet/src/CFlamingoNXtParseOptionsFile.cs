@@ -2,6 +2,7 @@ using MIROZO.Rhino;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using FlamingoNXtNet.UI;
 
@@ -177,9 +178,9 @@ namespace FlamingoNXtNet
                             // on failure. The setting keeps its old value only because the
                             // assignment is guarded.
                             fFloatValue = CFlamingoNXtNetApp.App.AppSettings.DefaultMaterialPrevewScale;
-                            // float.TryParse uses the current culture, so "1,5" and "1.5" are read
-                            // differently depending on the machine locale.
-                            if (float.TryParse(node.InnerText, out fFloatValue) == true)
+                            // The invariant culture is tried first and the current culture after it,
+                            // so "1.5" is read the same on every machine locale.
+                            if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fFloatValue) == true || float.TryParse(node.InnerText, out fFloatValue) == true)
                             {
                                 CFlamingoNXtNetApp.App.AppSettings.DefaultMaterialPrevewScale = fFloatValue;
                             }
@@ -187,7 +188,7 @@ namespace FlamingoNXtNet
                         else if (string.Compare(node.Name, "RenderDisplayZoomInc", true) == 0)
                         {
                             fFloatValue = CFlamingoNXtNetApp.App.AppSettings.RenderDisplayZoomInc;
-                            if (float.TryParse(node.InnerText, out fFloatValue) == true)
+                            if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fFloatValue) == true || float.TryParse(node.InnerText, out fFloatValue) == true)
                             {
                                 CFlamingoNXtNetApp.App.AppSettings.RenderDisplayZoomInc = fFloatValue;
                             }
@@ -268,7 +269,7 @@ namespace FlamingoNXtNet
                         else if (string.Compare(node.Name, "DecalDragTransparency", true) == 0)
                         {
                             fFloatValue = CFlamingoNXtNetApp.App.AppSettings.DecalDragTransparency;
-                            if (float.TryParse(node.InnerText, out fFloatValue) == true)
+                            if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fFloatValue) == true || float.TryParse(node.InnerText, out fFloatValue) == true)
                             {
                                 CFlamingoNXtNetApp.App.AppSettings.DecalDragTransparency = fFloatValue;
                             }
