@@ -589,11 +589,17 @@ namespace FlamingoNXtNet
         {
             _Initialize(onLight);
 
-			// Only the axis is kept here; the line's length is not stored.
+			// The axis is taken from the host length vector.
 			MIROZO.OpenNURBS.On3dVector length = onLight.Length();
 			length.Unitize();
 
 			XAxis = Util.ArNxt3fVectorFromOn3dVector(length);
+
+			// The host direction carries the line's length, as ModifyOnLight writes it back.
+			MIROZO.OpenNURBS.On3dVector direction = onLight.Direction();
+			Length = (float)direction.Length();
+			direction.Unitize();
+			Direction = Util.ArNxt3fVectorFromOn3dVector(direction);
         }
 
 
