@@ -114,7 +114,7 @@ namespace FlamingoNXtNet
 		}
 
 		/// <summary>
-		/// Resets to the unset state; IESRotate is not reset here, so it keeps its old value.
+		/// Resets to the unset state.
 		/// </summary>
 		public  void ZeroOut()
 		{
@@ -139,6 +139,7 @@ namespace FlamingoNXtNet
 			UseIESFile = -1;           // unset - see above
 			HasIESFile = false;
 			IESFile = null;    // not set
+			IESRotate = MIROZO.OpenNURBS.OnUtil.On_UNSET_VALUE; // not set
 		}
 
 		public void CopyFrom(CFlamingoNXtArLightCompare src)
@@ -388,9 +389,8 @@ namespace FlamingoNXtNet
 									UseObjectColor = arlight.UseObjectColor ? 1 : 0;
 								}
 
-								// HasIESFile is never true at this point after ZeroOut, so this
-								// branch does not run here.
-								if (HasIESFile)
+								// Marks the IES file as read when the renderer light names one.
+								if (!HasIESFile && !string.IsNullOrEmpty(arlight.FileName))
 								{
 									IESFile = arlight.FileName;
 									HasIESFile = true;
@@ -449,7 +449,7 @@ namespace FlamingoNXtNet
 
 			if (Visible < 0) // set default visible 
 			{
-				Visible = (src.Light != null) ? 0 : 1;
+				Visible = src.Visible;
 			}
 
 			if (Visible != src.Visible)
