@@ -69,6 +69,18 @@ namespace FlamingoNXtNet
                     {
                         worker.DoWork += worker_DoWork;
 
+                        // A failed conversion sends no END action, so the progress dialog is closed here.
+                        Exception conversionError = null;
+                        worker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
+                        {
+                            if (null != args.Error)
+                            {
+                                conversionError = args.Error;
+                                if (progressForm.Visible)
+                                    progressForm.Close();
+                            }
+                        };
+
                         PrintToHistory(string.Format(UI.Localization.LocalizeString("Converting file \"{0}\"", 133), m_sFileName));
 
                         if (checkBoxEmbed.Checked)
@@ -82,17 +94,19 @@ namespace FlamingoNXtNet
                             PrintToHistory(UI.Localization.LocalizeString("\tNo material preview image", 137));
 
                         // The worker starts before the modal dialog, so ShowDialog blocks here
-                        // until the END action or Abort closes it. The counts read below are the
-                        // ones the notifier collected.
+                        // until the END action, Abort or a failure closes it. The counts read below
+                        // are the ones the notifier collected.
                         worker.RunWorkerAsync(notif);
                         progressForm.ShowDialog(this);
 
                         string sConversionMsg = string.Empty;
 
-                        // Abort is tested first so a stopped run reports partial counts even when
-                        // Total > 0. Total stays 0 if no START action arrived, and that case is
-                        // reported as an empty library.
-                        if (progressForm.AbortProcessing)
+                        // A failure is reported first, then Abort, so a stopped run reports partial
+                        // counts even when Total > 0. Total stays 0 if no START action arrived, and
+                        // that case is reported as an empty library.
+                        if (null != conversionError)
+                            sConversionMsg = "\t" + conversionError.Message;
+                        else if (progressForm.AbortProcessing)
                             sConversionMsg = string.Format(UI.Localization.LocalizeString("\tConversion aborted, converted {0} of {1} materials", 138), notif.Completed, notif.Total);
                         else if (notif.Total > 0)
                             sConversionMsg = string.Format(UI.Localization.LocalizeString("\tSuccessfully converted {0} of {1} materials", 139), notif.Completed, notif.Total);
