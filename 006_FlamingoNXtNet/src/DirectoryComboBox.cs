@@ -240,10 +240,11 @@ namespace FlamingoNXtNet
             int height = Items.Count * ItemHeight + 2;
             // Adjust height to see the last item and lock scrollbar with item height
             Rectangle rcScreen = RectangleToScreen(this.ClientRectangle);
-            // The height is clipped so the list stays above the bottom of the primary screen's
-            // work area.
-            if (rcScreen.Bottom + height > Screen.PrimaryScreen.WorkingArea.Height)
-                height = Screen.PrimaryScreen.WorkingArea.Height - rcScreen.Bottom;
+            // The height is clipped so the list stays above the bottom of the work area of the
+            // screen holding the control.
+            Rectangle rcWork = Screen.FromRectangle(rcScreen).WorkingArea;
+            if (rcScreen.Bottom + height > rcWork.Bottom)
+                height = Math.Max(ItemHeight + 2, rcWork.Bottom - rcScreen.Bottom);
             // Rounded down to whole items plus the 2-pixel border; for example, with item height
             // 18 a height of 100 becomes 92, which shows 5 rows.
             DropDownHeight = (height - 2) / ItemHeight * ItemHeight + 2;
