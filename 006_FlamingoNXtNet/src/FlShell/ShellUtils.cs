@@ -363,7 +363,7 @@ namespace FlamingoNXtNet.FlShell
                                     IntPtr[] MP = new IntPtr[] { pidlItem };
                                     NativeMethods.SHGFAO pdwAttributes = NativeMethods.SHGFAO.SFGAO_HIDDEN | NativeMethods.SHGFAO.SFGAO_FILESYSANCESTOR | NativeMethods.SHGFAO.SFGAO_FILESYSTEM;
                                     folder.GetAttributesOf(1, MP, ref pdwAttributes);
-                                    if (((int)pdwAttributes & 0x40000000) == 0) //不是隐藏或系统文件夹
+                                    if ((pdwAttributes & NativeMethods.SHGFAO.SFGAO_HIDDEN) == 0) //不是隐藏或系统文件夹
                                     {
                                         if (((int)pdwAttributes & 0x10000000) != 0)//添加有FileSystem属性的文件夹
                                         {
