@@ -314,6 +314,7 @@ namespace FlamingoNXt
 				return (null);
 			MemoryStream ms = new MemoryStream();
 			ms.Write(bytes, 0, bytes.Length);
+			ms.Position = 0;
 			Bitmap b = (Bitmap)Bitmap.FromStream(ms);
 			return (b);
 		}
