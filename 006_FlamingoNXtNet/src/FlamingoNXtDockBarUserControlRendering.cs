@@ -844,7 +844,6 @@ namespace FlamingoNXtNet
             if (null != doc)
             { // set values before calling InitOutputSizeControls(doc);
               doc.RenderResolutionSettings.ResolutionDPIMode = item.Mode;
-              InitOutputSizeControls(doc);
               m_bEnableOnChanged = false;
               SetNumericUpDownPixelsPerInchValue(doc.RenderResolutionSettings.ResolutionDPI);
               m_bEnableOnChanged = true;
@@ -861,6 +860,7 @@ namespace FlamingoNXtNet
                   rhDoc.SetModifiedFlag(true);
                 }
               }
+              InitOutputSizeControls(doc);
             }
           }
         }
@@ -875,7 +875,7 @@ namespace FlamingoNXtNet
         // Acts only when the DPI field is in use: image-size mode, a physical unit and Custom DPI.
         if (null != doc && FlamingoNXtRenderResolutionSettings.kRenderResolutionMode.kImageSize == doc.RenderResolutionSettings.RenderResolutionMode && FlamingoNXtRenderResolutionSettings.kImageSizeMode.kPixels != doc.RenderResolutionSettings.ImageSizeMode && FlamingoNXtRenderResolutionSettings.kResolutionDPIMode.kCustom == doc.RenderResolutionSettings.ResolutionDPIMode)
         {
-          double n = decimal.ToDouble(numericUpDownPixelsPerInch.Value);
+          double n = decimal.ToDouble(numericUpDownPixelsPerInch.Value) / m_nToInchesScale;
           if (n != doc.RenderResolutionSettings.ResolutionDPI)
           {
             doc.RenderResolutionSettings.CustomResolutionDPI = n;
