@@ -31,6 +31,7 @@ namespace FlamingoNXtNet
     {
       // Clears any earlier Escape so each task starts uncancelled.
       this.EscapeKeyPressed = false;
+      this.KeyPressed = false;
       if (m_WindowsHookProcedure == null)
         m_WindowsHookProcedure = new FlamingoNXtNetInteropServices.HookProc(EscapeKeyDownHookProc);
       // Installs the hook only once; a non-zero handle means it is already active. 13 is the Win32
