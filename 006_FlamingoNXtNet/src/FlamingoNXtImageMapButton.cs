@@ -517,9 +517,9 @@ namespace FlamingoNXtNet
 					}
 				}
 			}
-			// Any existing bitmap hides the caption, so the assign prompts show only when no
-			// bitmap could be created.
-			if (null != BackgroundImage)
+			// A loaded image hides the caption, so the assign prompts show when no image is
+			// assigned or its file could not be loaded.
+			if (!String.IsNullOrEmpty(m_sFileName) && null != ImageMap && ImageMap.Width > 0 && ImageMap.Height > 0)
 			{
 				Text = string.Empty;
 			}
