@@ -244,8 +244,8 @@ namespace FlamingoNXtNet
         textBoxIESFile.Text = lights.IESFile;
       if (lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.modify_field.ies_rotate))
         SetRotateControlValue(0);
-      // Off some light types, don't have a radius.
-      else if (SpotCount > 0 && false == CFlamingoNXtArLightCompare.UnsetValue(lights.Radius))
+      // The rotation is shown for every light type.
+      else
         SetRotateControlValue((double)lights.IESRotate);
 
       #endregion Initialize the controls
@@ -433,7 +433,7 @@ namespace FlamingoNXtNet
     #region Event Handlers
     private void buttonOK_Click(object sender, EventArgs e)
     {
-      if (m_LightCompare.Fields.AnyFieldsChanged())
+      if (null != m_LightCompare && m_LightCompare.Fields.AnyFieldsChanged())
       {
         // HasName is false while the box still shows the "varies" placeholder (compared
         // case-insensitively), so the placeholder is never written as a light name.
@@ -715,7 +715,7 @@ namespace FlamingoNXtNet
     /// </summary>
     private void buttonColor_Click(object sender, EventArgs e)
     {
-      if (m_bDoChangeNotifiy)
+      if (m_bDoChangeNotifiy && null != m_LightCompare)
       {
         System.Drawing.Color color = System.Drawing.Color.FromArgb(m_LightCompare.Color.Red(),
           m_LightCompare.Color.Green(), m_LightCompare.Color.Blue());
@@ -752,7 +752,7 @@ namespace FlamingoNXtNet
     }
     private void buttonBrowsePattern_Click(object sender, EventArgs e)
     {
-      if (m_bDoChangeNotifiy)
+      if (m_bDoChangeNotifiy && null != m_LightCompare)
       {
         string currentFile = null;
         // A stored IES file name is resolved to a found path when possible. Otherwise the stored
