@@ -282,6 +282,11 @@ namespace FlamingoNXtNet
 							{
 								taggedLightObject.Points.Append(ConeBaseEdgePoint(light, pt, coneBase));
 							}
+							else
+							{
+								taggedLightObject = null;
+								return false;
+							}
 
 							On3dVector variatorY = new On3dVector(taggedLightObject.Points[1] - taggedLightObject.Points[0]);
 							// Sweep 3 points around
@@ -324,6 +329,7 @@ namespace FlamingoNXtNet
 		{
 			// Rebuild bounding box The bounding box could be empty
 			m_BoundingBox = null;
+			m_TaggedLightDictionary.Clear();
 			ClearRhinoLightMeshes();
 		}
 
@@ -336,6 +342,7 @@ namespace FlamingoNXtNet
 			{
 				// Rebuild bounding box The bounding box could be empty
 				m_BoundingBox = null;
+				m_TaggedLightDictionary.Clear();
 				ClearRhinoLightMeshes();
 			}
 		}
@@ -344,6 +351,7 @@ namespace FlamingoNXtNet
 		{
 			// Rebuild bounding box The bounding box could be empty
 			m_BoundingBox = null;
+			m_TaggedLightDictionary.Clear();
 			ClearRhinoLightMeshes();
 		}
 
