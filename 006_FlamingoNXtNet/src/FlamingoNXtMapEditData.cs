@@ -114,6 +114,9 @@ namespace FlamingoNXtNet
         m_X.Transform(X);
         m_Y.Transform(X);
         m_Z.Transform(X);
+        m_X.Unitize();
+        m_Y.Unitize();
+        m_Z.Unitize();
         OnEndTransform(X);
       }
     }
