@@ -118,7 +118,7 @@ namespace FlamingoNXtNet
       this.toolStripMenuItemRename.Click += new EventHandler(this.toolStripMenuItemRename_Click);
 
       // These are static events, so every browser instance that runs this method stays subscribed
-      // for the life of the process.
+      // until it is disposed.
       CFlamingoNXtArMaterials.MaterialAdded += new CFlamingoNXtArMaterials.MaterialEventHandler(FlamingoNXtMaterialBrowserUserControl_MaterialAdded);
       CFlamingoNXtArMaterials.DeletingMaterial += new CFlamingoNXtArMaterials.MaterialEventHandler(FlamingoNXtMaterialBrowserUserControl_DeletingMaterial);
       CFlamingoNXtArMaterials.MaterialModified += new CFlamingoNXtArMaterials.MaterialModifiedEventHandler(FlamingoNXtMaterialBrowserUserControl_MaterialModified);
@@ -374,15 +374,18 @@ namespace FlamingoNXtNet
           Image picture = GetGraphic(material);
           if (null != picture)
           {
-            // Only the image list now shown gets the new image, so the other list can fall behind
-            // for items that had no image before.
+            // Both image lists get the new image, so they stay in step whichever view is shown.
             if (lvi.ImageIndex < 0)
             {
-              LargeImageList.Images.Add(picture);
+              m_LargeImageList.Images.Add(picture);
+              m_TileImageList.Images.Add(picture);
               lvi.ImageIndex = LargeImageList.Images.Count - 1;
             }
             else
-              LargeImageList.Images[lvi.ImageIndex] = picture;
+            {
+              m_LargeImageList.Images[lvi.ImageIndex] = picture;
+              m_TileImageList.Images[lvi.ImageIndex] = picture;
+            }
           }
           else
             lvi.ImageIndex = -1;
@@ -1421,6 +1424,12 @@ namespace FlamingoNXtNet
     {
       // Disposing the components container also disposes the timers, the context menu, the draw
       // helper and both image lists.
+      if (disposing)
+      {
+        CFlamingoNXtArMaterials.MaterialAdded -= new CFlamingoNXtArMaterials.MaterialEventHandler(FlamingoNXtMaterialBrowserUserControl_MaterialAdded);
+        CFlamingoNXtArMaterials.DeletingMaterial -= new CFlamingoNXtArMaterials.MaterialEventHandler(FlamingoNXtMaterialBrowserUserControl_DeletingMaterial);
+        CFlamingoNXtArMaterials.MaterialModified -= new CFlamingoNXtArMaterials.MaterialModifiedEventHandler(FlamingoNXtMaterialBrowserUserControl_MaterialModified);
+      }
       if (disposing && null != components)
       {
         components.Dispose();
