@@ -61,8 +61,8 @@ namespace FlamingoNXtNet
           Material.ScaleZ = Math.Max(MarbleScaleMin, Decimal.ToSingle(numericUpDownMarbleZScale.Value) * m_Scale);
           if (MarbleLockScale == true)
           {
-            Material.ScaleX = Material.ScaleZ / m_MarbleScaleXtoYRatio;
-            Material.ScaleY = Material.ScaleZ / m_MarbleScaleXtoYRatio;
+            Material.ScaleX = Material.ScaleZ;
+            Material.ScaleY = Material.ScaleZ * m_MarbleScaleXtoYRatio;
 
             m_bFormInitialized = false;
             numericUpDownMarbleScale.Value = Util.ClampDecimal(Math.Max(MarbleScaleMin, Material.ScaleX / m_Scale));
@@ -273,8 +273,8 @@ namespace FlamingoNXtNet
       if ((iImage >= 0) && (iImage < m_BumpButtons.Length))
       {
         btn = m_BumpButtons[iImage];
-        // Material is dereferenced without a null check, so this needs a loaded material.
-        if ((btn != null) && Material.ImageExists(iImage))
+        // Without a loaded material the slot is treated as having no image.
+        if ((btn != null) && (Material != null) && Material.ImageExists(iImage))
         {
           image = Material.GetImage(iImage);
         }
