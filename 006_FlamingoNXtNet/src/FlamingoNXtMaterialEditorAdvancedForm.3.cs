@@ -324,7 +324,7 @@ namespace FlamingoNXtNet
       {
         // The joint width is derived from the tile size and the fraction the tile covers. With
         // Scale 2 and Weight 0.9, the joint is (1-0.9)×2 = 0.2.
-        m_TileJoint[0] = (1.0f - Material.Weight) * Material.Scale;
+        m_TileJoint[0] = (1.0f - Material.Weight) * Material.ScaleX;
         m_TileJoint[1] = (1.0f - Material.WeightY) * Material.ScaleY;
 
         TileReset();
