@@ -1151,10 +1151,10 @@ namespace FlamingoNXtNet {
             0,
             0});
             this.numericUpDownX.Minimum = new decimal(new int[] {
-            1410065407,
-            2,
+            1,
             0,
-            0});
+            0,
+            327680});
             this.numericUpDownX.Name = "numericUpDownX";
             this.numericUpDownX.Value = new decimal(new int[] {
             1410065407,
