@@ -349,6 +349,7 @@ namespace FlamingoNXtNet
     {
       if (Material != null)
       {
+        numericUpDownAngularBlendStart.Maximum = new decimal(90.0f);
         numericUpDownAngularBlendStart.Value =
           Util.ClampDecimal(
             Math.Max(0.0f, Util.RadianToDegree(Material.Angle(0))));
