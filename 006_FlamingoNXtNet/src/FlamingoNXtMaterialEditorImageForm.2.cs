@@ -93,16 +93,17 @@ namespace FlamingoNXtNet
     #endregion class LinkStyleComboBoxItem
 
     /// <summary>
-    /// Strength and bump are enabled only for standard maps. The displacement group is enabled only
-    /// for displacement maps.
+    /// Strength is enabled for standard and normal maps, and bump only for standard maps. The
+    /// displacement group is enabled only for displacement maps.
     /// </summary>
     private void EnableMainTabControls()
     {
       if (null != MaterialImage)
       {
         bool bIsStandard = (int)TallaVel.MArMaterialImage.kMapType.kStandard == MaterialImage.MapType;
-        numericUpDownStrength.Enabled = bIsStandard;
-        labelStrength.Enabled = bIsStandard;
+        bool bIsNormal = (int)TallaVel.MArMaterialImage.kMapType.kNormal == MaterialImage.MapType;
+        numericUpDownStrength.Enabled = bIsStandard || bIsNormal;
+        labelStrength.Enabled = bIsStandard || bIsNormal;
         numericUpDownBump.Enabled = bIsStandard;
         labelBump.Enabled = bIsStandard;
 
