@@ -485,7 +485,7 @@ namespace FlamingoNXtNet
 					if (string.IsNullOrEmpty(sFileName))
 						sFileName = Material.Name;
 					if (!string.IsNullOrEmpty(sFileName) && System.IO.File.Exists(sFileName))
-						MaterialImage.Init(MaterialImage.Name);
+						MaterialImage.Init(sFileName);
 				}
 				Material.SetImage(0, MaterialImage);
 			}
