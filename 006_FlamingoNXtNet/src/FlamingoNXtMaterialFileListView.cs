@@ -564,9 +564,10 @@ namespace FlamingoNXtNet
 
         private void toolStripMenuItemAddToLib_Click(object sender, EventArgs e)
         {
-            for (int i = 0; i < SelectedItems.Count; i++)
+            bool bOnClient = (sender == this.toolStripMenuItemOnClientAddToLib);
+            for (int i = 0; i < (bOnClient ? 1 : SelectedItems.Count); i++)
             {
-                String sName = SelectedItems[i].Name;
+                String sName = bOnClient ? Path : SelectedItems[i].Name;
                 List<String> libFolders = Util.AppSettings.nXtPaths.SearchLibFolders;
                 int iFound = -1;
                 // A folder already in the search list, compared without regard to case, is not
@@ -691,6 +692,9 @@ namespace FlamingoNXtNet
             }
             return (null != img);
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         private void CreateSmallImageList()
         {
@@ -1258,7 +1262,12 @@ namespace FlamingoNXtNet
                                                 g.DrawIcon(icon, new Rectangle((il.ImageSize.Width - icon.Width) / 2, (il.ImageSize.Height - icon.Height) / 2, icon.Width, icon.Height));
                                                 g.Flush();
                                             }
-                                            iconCentered = Icon.FromHandle(bmp.GetHicon());
+                                            IntPtr hIcon = bmp.GetHicon();
+                                            using (Icon iconTemp = Icon.FromHandle(hIcon))
+                                            {
+                                                iconCentered = (Icon)iconTemp.Clone();
+                                            }
+                                            DestroyIcon(hIcon);
                                         }
                                         if (null != iconCentered)
                                         {
