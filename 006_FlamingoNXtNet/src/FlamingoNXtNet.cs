@@ -384,7 +384,7 @@ namespace FlamingoNXtNet
 				if(Util.ObjectIsRenderable(rhobject))
 					flamingoDoc.ModifiedFlags.m_bRenderMeshAdded = true;
 				if(Util.ObjectIsLightFixture(rhobject))
-					flamingoDoc.ModifiedFlags.m_bRenderMeshDeleted = true;
+					flamingoDoc.ModifiedFlags.m_bLightDeleted = true;
 
 				if(IOn.object_type.clipplane_object == rhobject.ObjectType())
 				{
@@ -488,10 +488,9 @@ namespace FlamingoNXtNet
 						flamingoDoc.ModifiedFlags.m_bRenderMeshModified = bSomethingRelevantModified;
 				}
 
-				// When the result differs from the sampled flag, the other category's flag is
-				// overwritten with the result. This can clear a flag that an earlier event had
-				// set.
-				if(bSomethingRelevantModified != bOrigModified)
+				// When the result is set and the sampled flag is not, the other category's flag
+				// is raised as well. A flag that an earlier event had set is never cleared here.
+				if(bSomethingRelevantModified && !bOrigModified)
 				{
 					if(bLightObject)
 						flamingoDoc.ModifiedFlags.m_bRenderMeshModified = bSomethingRelevantModified;
