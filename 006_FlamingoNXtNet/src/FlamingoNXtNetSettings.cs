@@ -548,7 +548,7 @@ namespace FlamingoNXtNet
     public bool RenderLegacyMaterials
     {
       get { return (m_bRenderLegacyMaterials); }
-      set { m_bRenderLegacyMaterials = true;}
+      set { m_bRenderLegacyMaterials = value;}
     }
 
     /// <summary>
