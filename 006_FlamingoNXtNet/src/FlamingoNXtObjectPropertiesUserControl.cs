@@ -356,7 +356,7 @@ namespace FlamingoNXtNet
                 CFlamingoNXtObjectUserData ud = Util.GetObjectUserData(ref objref);
                 if (m_user_data == null)
                 {
-                    m_user_data = ud;
+                    m_user_data = ud == null ? blank_ud : ud;
                 }
                 // The reference check skips comparing the first object with itself.
                 if (m_user_data != null &&  m_user_data != ud)
