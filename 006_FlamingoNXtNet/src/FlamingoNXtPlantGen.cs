@@ -112,8 +112,8 @@ namespace FlamingoNXtNet
             CFlamingoNXtArDoc pDoc = Util.ActiveDoc();
             if (null != pDoc)
             {
-                // A scale of 1 leaves m_OnXform untouched. That means a transform built on an
-                // earlier pass at another scale stays in place.
+                // A scale of 1 leaves m_OnXform null, so no transform is applied on this pass.
+                m_OnXform = null;
                 m_fScale = (float)pDoc.GetRhinoDocScale(false);
                 if (1.0f != m_fScale)
                 {
