@@ -204,6 +204,7 @@ namespace FlamingoNXtNet
                             // The flag must be reset before the Exited handler is attached, or a
                             // flag left over from an earlier run would end the wait at once.
                             m_bProcess_Exited = false;
+                            m_bParentWasEnabled = bParentEnabled;
                             pl.Exited += new System.EventHandler(process_Exited);
                             ArNxtUtil.RestoreAndActivateMainApplicationWindow(pl.MainWindowHandle);
                             // Polls while pumping Rhino messages rather than blocking the thread,
@@ -244,16 +245,18 @@ namespace FlamingoNXtNet
 
         /// <summary>
         /// Runs when the editor process exits, which can be on a worker thread. It re-enables the
-        /// main window and releases the wait loop in PlantEditor.
+        /// main window if it was enabled before, and releases the wait loop in PlantEditor.
         /// </summary>
         protected static void process_Exited(object sender, System.EventArgs e)
         {
             IWin32Window wndParent = MIROZO.Rhino.RhUtil.RhinoApp().MainWnd();
-            if (null != wndParent)
+            if (null != wndParent && m_bParentWasEnabled)
                 FlamingoNXtNetInteropServices.NativeMethods.EnableWindow(wndParent.Handle, true);
             m_bProcess_Exited = true;
         }
 
         protected static bool m_bProcess_Exited = false;
+
+        private static bool m_bParentWasEnabled = false;
     }
 }
