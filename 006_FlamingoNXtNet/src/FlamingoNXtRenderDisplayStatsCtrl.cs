@@ -192,13 +192,13 @@ namespace FlamingoNXtNet
 				else
 					display_rays.Text = "";
 				System.Drawing.Size render_image_size = RenderParams.RenderImageSize;
-				int image_pixel_count = render_image_size.Width * render_image_size.Height;
+				long image_pixel_count = (long)render_image_size.Width * render_image_size.Height;
 				// Pass - 1 counts finished passes, and the scanline term adds progress in the
 				// current pass. For example, 640x480 at Pass 2, Scanline 240 gives 307200 +
-				// 307200*240/640 = 422400. The sum is computed as int before the cast to uint.
-				uint pixels_completed = (uint)(image_pixel_count * (pNotify.Pass - 1) + image_pixel_count * pNotify.Scanline / RenderParams.RenderImageSize.Width);
-				// Whole seconds again. For example, 422400 over 4 s gives 105600.
-				uint pixels_per_second = pixels_completed / elapsed_secs;
+				// 640*240 = 460800. The sum is computed as long.
+				long pixels_completed = image_pixel_count * Math.Max(0, pNotify.Pass - 1) + (long)render_image_size.Width * Math.Max(0, pNotify.Scanline);
+				// Whole seconds again. For example, 460800 over 4 s gives 115200.
+				long pixels_per_second = pixels_completed / elapsed_secs;
 				display_pixels.Text = pixels_per_second.ToString();
 			}
 			else
@@ -310,8 +310,8 @@ namespace FlamingoNXtNet
 			// 
 			resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
 			this.tableLayoutPanel1.Controls.Add(this.label_action, 0, 0);
-			this.tableLayoutPanel1.Controls.Add(this.display_rays, 2, 5);
-			this.tableLayoutPanel1.Controls.Add(this.display_pixels, 2, 4);
+			this.tableLayoutPanel1.Controls.Add(this.display_rays, 2, 4);
+			this.tableLayoutPanel1.Controls.Add(this.display_pixels, 2, 5);
 			this.tableLayoutPanel1.Controls.Add(this.display_action, 1, 0);
 			this.tableLayoutPanel1.Controls.Add(this.label_pass, 0, 1);
 			this.tableLayoutPanel1.Controls.Add(this.display_elapsed, 2, 3);
