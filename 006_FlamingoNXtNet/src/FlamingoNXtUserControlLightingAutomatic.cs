@@ -152,6 +152,7 @@ namespace FlamingoNXtNet
 					doc.Sun.Cloudiness = (float)Cloudiness.Value;
 					// Init runs after the assignment, so it sees the new cloudiness.
 					doc.Sun.Init();
+					doc.SetRhinoDocModifiedFlag(true);
 					doc.ModifiedFlags.SetLightFlags(true);
 				}
 			}
