@@ -490,11 +490,16 @@ namespace FlamingoNXtNet
         doc.SetBackgroundColor(ref color2, BKGND_COLOR_BOTTOM, Which);
         bottomColor.BackColor = Util.ArNxtColorToDrawColor(color2);
         topColor.BackColor = Util.ArNxtColorToDrawColor(color0);
+        DoPostChange(doc);
       }
     }
 
     protected override void Dispose(bool disposing)
     {
+      if ( disposing )
+      {
+        MIROZO.Rhino.MRhinoEventWatcher.SetActiveView -= new MIROZO.Rhino.MRhinoEventWatcher.ViewEventHandler(this.MRhinoEventWatcher_ViewEventHandler);
+      }
       if ( disposing && (components != null) )
       {
         components.Dispose();
