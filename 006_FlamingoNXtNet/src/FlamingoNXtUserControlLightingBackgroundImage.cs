@@ -447,9 +447,9 @@ namespace FlamingoNXtNet
         m_bEnableOnChange = false;
         doc.SetBgImageXScale( new_value.XScale, Which );
         doc.SetBgImageYScale( new_value.YScale, Which );
-        // The doc stores the X offset with the opposite sign from the preview.
+        // The doc stores the offsets with the opposite sign from the preview.
         doc.SetBgImageXOffset( -new_value.XOffset, Which );
-        doc.SetBgImageYOffset( new_value.YOffset, Which );
+        doc.SetBgImageYOffset( -new_value.YOffset, Which );
 				SetNumericUpDownValue(XScale, doc.GetBgImageXScale(Which));
 				SetNumericUpDownValue(YScale, doc.GetBgImageYScale(Which));
 				SetNumericUpDownValue(XOffset, -doc.GetBgImageXOffset(Which));
@@ -482,7 +482,7 @@ namespace FlamingoNXtNet
         else if( ctrl == YOffset )
         {
           doc.SetBgImageYOffset( -new_val, Which );
-          m_BackgroundImageUserControl.YOffset = (float)-new_val;
+          m_BackgroundImageUserControl.YOffset = (float)new_val;
         }
         DoPostChange(doc, true );
       }
