@@ -729,8 +729,12 @@ namespace FlamingoNXtNet
                         doc.SetBgWidthAngle(viewWidth, Which);
 
                         // Copy document values into windows controls...
+                        numberTop.Minimum = -90;
+                        numberBottom.Maximum = 90;
                         numberBottom.Value = (decimal)Util.RadianToDegree(doc.GetBgImageAngle(0, Which));
                         numberTop.Value = (decimal)Util.RadianToDegree(doc.GetBgImageAngle(1, Which));
+                        numberTop.Minimum = numberBottom.Value;
+                        numberBottom.Maximum = numberTop.Value;
 
                         // Update...
                         m_bEnableOnChange = true;
