@@ -218,9 +218,9 @@ namespace FlamingoNXtNet
                             hdrImage.Color(px, py, ref rad);
 
                             hdrBitmap.SetPixel(x, y, Color.FromArgb(255,
-                                            (int)(rad.m_r * 255f + .5f),
-                                            (int)(rad.m_g * 255f + .5f),
-                                            (int)(rad.m_b * 255f + .5f)));
+                                            Math.Max(0, Math.Min(255, (int)(rad.m_r * 255f + .5f))),
+                                            Math.Max(0, Math.Min(255, (int)(rad.m_g * 255f + .5f))),
+                                            Math.Max(0, Math.Min(255, (int)(rad.m_b * 255f + .5f)))));
                         }
                     }
                     #endregion
