@@ -349,8 +349,8 @@ namespace FlamingoNXtNet
         }
 
         /// <summary>
-        /// Returns false for an empty name, for no active document, or when writing throws. The
-        /// exception is printed rather than propagated.
+        /// Returns false for an empty name, for no active document, when the writer cannot be
+        /// initialised, or when writing throws. The exception is printed rather than propagated.
         /// </summary>
         public override bool ExportLightingScheme(string fileName)
         {
@@ -367,8 +367,8 @@ namespace FlamingoNXtNet
                     doc.WriteLightingScheme(xmlWriter);
                     xmlWriter.Close();
                     xmlWriter.Dispose();
+                    return true;
                 }
-                return true;
             }
             catch (Exception ex)
             {
@@ -394,8 +394,9 @@ namespace FlamingoNXtNet
                 flamingoDoc.ModifiedFlags.SetLightFlags(true);
                 flamingoDoc.ModifiedFlags.SetMaterialFlags(true);
                 xmlReader.Dispose();
+                return true;
             }
-            return true;
+            return false;
         }
 
         #endregion
@@ -448,8 +449,8 @@ namespace FlamingoNXtNet
                     success = FlamingoNXtOnUserData<CFlamingoNXtMappingOnUserData>.AttachAttributeUserData(rhinoObject, newUserData);
 
                     // mark object as modified if mapping changed
-                    if (success && old != null && 
-                        old.m_iType != newUserData.m_iType)
+                    if (success && (old == null || 
+                        old.m_iType != newUserData.m_iType))
                         SetObjectModifiedFlag(rhinoObject);
                 }
             }
