@@ -137,9 +137,10 @@ namespace FlamingoNXtNet
 
         private void SelectViewForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            bool bConfirmed = (DialogResult == DialogResult.OK);
             DialogResult = DialogResult.Cancel;
 
-            if (this.listViewViews.SelectedItems.Count > 0)
+            if (bConfirmed && this.listViewViews.SelectedItems.Count > 0)
             {
                 Guid guidSelectedView = (Guid)this.listViewViews.SelectedItems[0].Tag;
                 m_GuidSelectedView = guidSelectedView;
