@@ -78,7 +78,7 @@ namespace FlamingoNXtNet.WinForms
                 {
                     Dictionary<string, string> dictFolders = new Dictionary<string, string>();
                     for (int i = 0, iMax = sFolderToSearch.Count; i < iMax; i++)
-                        if (!dictFolders.ContainsKey(sFolderToSearch[i]) && !string.IsNullOrEmpty(sFolderToSearch[i]))
+                        if (!string.IsNullOrEmpty(sFolderToSearch[i]) && !dictFolders.ContainsKey(sFolderToSearch[i]))
                             ProcessFolders(dictFolders, sFolderToSearch[i], 0);
 
                     // The sorted list puts libraries in name order. A clashing name is prefixed
