@@ -605,7 +605,7 @@ namespace FlamingoNXtNet
 
     /// <summary>
     /// Loads an existing file so the callback can add to it, or builds a new document if loading
-    /// fails. A missing file is not loaded, so it gets an empty document without a declaration.
+    /// fails. A missing file is not loaded, so it gets a new document with a declaration.
     /// Returns true only when a root element exists after saving.
     /// </summary>
     public bool WriteXMLFile(string sFileName, string sRootElement, kEncoding encoding, WriteXMLEvent write)
@@ -627,6 +627,10 @@ namespace FlamingoNXtNet
             if( System.IO.File.Exists(sFileName) )	// doing this check so that Load() wont throw up for no reason
             {
               m_Doc.Load(sFileName);
+            }
+            else
+            {
+              throw new System.IO.FileNotFoundException();
             }
           }
           catch
