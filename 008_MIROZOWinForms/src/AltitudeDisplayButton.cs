@@ -277,7 +277,7 @@ namespace MIROZO.WinForms
 			float x=((float)Math.Cos(Altitude))*radius;
 			// Screen y grows downward, so the sine is negated to make positive altitude point up.
 			float y=-((float)Math.Sin(Altitude))*radius;
-			PointF pt=new PointF(x, y+radius+AlBorder); 
+			PointF pt=new PointF(ptLC.X+x, ptLC.Y+y); 
 			g.DrawLine(pen, ptLC, pt);
 			// Arrow Head
 			RMAUI2dVector vector2d=RMAUI2dVector.SubtractPoints( pt, ptLC);
@@ -349,8 +349,8 @@ namespace MIROZO.WinForms
 				RectangleF r = MakeClientRectSquare(this.ClientRectangle);
 				int nGap = 0;
 				// The mouse is taken relative to the pivot: x from the left edge (nGap 0), y
-				// upward from half the column height.
-				int nCenterY = RMAUI_Util.Round(r.Height) >> 1;
+				// upward from the vertical middle of the column.
+				int nCenterY = RMAUI_Util.Round(r.Top + r.Height / 2.0f);
 									
 				// mouse coordinates to the artifical space
 				// my drawing assumes a 0,0 center space.
