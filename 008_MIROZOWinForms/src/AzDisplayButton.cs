@@ -468,8 +468,8 @@ namespace MIROZO.WinForms
 
 					// The arc starts at ViewEnd and sweeps ViewEnd - ViewStart. Start -Pi/4 with
 					// end Pi/4 gives 225 degrees and a 90 degree sweep.
-					float fS = ComputeDrawArcAngle(ViewStart);
-					float fE = ComputeDrawArcAngle(ViewEnd);
+					float fS = ComputeDrawArcAngle(UseYAxisAsBase ? ViewStart : -ViewStart);
+					float fE = ComputeDrawArcAngle(UseYAxisAsBase ? ViewEnd : -ViewEnd);
 
 					path.AddArc( r, RMAUI_Util.RadianToDegree(fE),
 												RMAUI_Util.RadianToDegree(fS - fE));
