@@ -118,18 +118,18 @@ namespace MIROZO.WinForms
           float left = this.ClientRectangle.Left;
           float right = this.ClientRectangle.Right;
 
-          for (float y = ImageRectangle.Top; y > this.ClientRectangle.Top; y -= ImageRectangle.Height)
+          for (float y = ImageRectangle.Top; ImageRectangle.Height > 0f && y > this.ClientRectangle.Top; y -= ImageRectangle.Height)
             graphicsGC.DrawLine(pen, left, y, right, y);
 
-          for (float y = ImageRectangle.Bottom; y < this.ClientRectangle.Bottom; y += ImageRectangle.Height)
+          for (float y = ImageRectangle.Bottom; ImageRectangle.Height > 0f && y < this.ClientRectangle.Bottom; y += ImageRectangle.Height)
             graphicsGC.DrawLine(pen, left, y, right, y);
 
           float top = this.ClientRectangle.Top;
           float bottom = this.ClientRectangle.Bottom;
-          for (float x = ImageRectangle.Left; x > this.ClientRectangle.Left; x -= ImageRectangle.Width)
+          for (float x = ImageRectangle.Left; ImageRectangle.Width > 0f && x > this.ClientRectangle.Left; x -= ImageRectangle.Width)
             graphicsGC.DrawLine(pen, x, top, x, bottom);
 
-          for (float x = ImageRectangle.Right; x < this.ClientRectangle.Right; x += ImageRectangle.Width)
+          for (float x = ImageRectangle.Right; ImageRectangle.Width > 0f && x < this.ClientRectangle.Right; x += ImageRectangle.Width)
             graphicsGC.DrawLine(pen, x, top, x, bottom);
         }
       }
@@ -281,6 +281,8 @@ namespace MIROZO.WinForms
         if (((int)RMAUIBackgroundImageUserControl.WhatToDrag.Height & (int)m_ImageDraggingMode) != 0)
         {
           this.YScale = m_OnMouseDownData.YScale + ((top ? m_ptOnMouseDown.Y - e.Y: e.Y - m_ptOnMouseDown.Y) / SceneRectangle.Height);
+          this.YOffset = top ? (m_OnMouseDownData.YOffset * m_OnMouseDownData.YScale / this.YScale)
+                             : (1f + m_OnMouseDownData.YScale * (m_OnMouseDownData.YOffset - 1f) / this.YScale);
         }
 
         // Handlers get the live m_Data and the snapshot by reference, with done_dragging false on
@@ -452,7 +454,7 @@ namespace MIROZO.WinForms
       set
       {
         m_Data.BitmapToPlace = value;
-        m_Data.RecalcDisplayImage(ImageRectangle);
+        RecalcLayout(false);
         if ((this.Handle != System.IntPtr.Zero) && this.Visible)
         {
           this.Refresh();
