@@ -310,6 +310,10 @@ namespace MIROZO.WinForms
             }
             // Ascending order, so the sorted view rises from left to right.
             m_SortedHistogram = tmp.ToArray();
+            if (m_bShowSortedGraph)
+            {
+                m_SortedHistogram.CopyTo(Histogram, 0); // keep the sorted view in step with the flag
+            }
             // Must follow the statistics, because the three height scales are derived from max,
             // median and mean.
             RecalcLayout();
