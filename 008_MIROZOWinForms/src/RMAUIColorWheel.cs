@@ -408,17 +408,17 @@ namespace MIROZO.WinForms
 
                         HSVToRGB(h, 1.0, v, out h_r, out h_g, out h_b);
 
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 2] = (byte)RMAUI_Util.Round(h_r * 255.0);  // Red
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 1] = (byte)RMAUI_Util.Round(h_g * 255.0);  // Green
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 0] = (byte)RMAUI_Util.Round(h_b * 255.0);  // Blue
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 2] = (byte)RMAUI_Util.Round(h_r * 255.0);  // Red
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 1] = (byte)RMAUI_Util.Round(h_g * 255.0);  // Green
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 0] = (byte)RMAUI_Util.Round(h_b * 255.0);  // Blue
                         pixels[(r * Bitmap_WIDTH) + (c * 4) + 3] = 255;  // Alpha
                     }
                     else if (d2 < m_nMinRadius2)
                     {
                         // Inner square is rendered in black                    
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 2] = 0;  // Red
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 1] = 0;  // Green
-                        pixels[(((Bitmap_Height) - r - 1) * Bitmap_WIDTH) + (c * 4) + 0] = 0;  // Blue
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 2] = 0;  // Red
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 1] = 0;  // Green
+                        pixels[(((min_side) - r - 1) * Bitmap_WIDTH) + (c * 4) + 0] = 0;  // Blue
                         pixels[(r * Bitmap_WIDTH) + (c * 4) + 3] = 255;  // Alpha
                     }
                 }
@@ -444,7 +444,7 @@ namespace MIROZO.WinForms
             var ptr = bmpData.Scan0;
             var bytesPerPixel = 4;
             var byteCount = m_Bitmap.Width * m_Bitmap.Height * bytesPerPixel;
-            var height = m_Bitmap.Height;
+            var height = Math.Min(m_Bitmap.Width, m_Bitmap.Height);
             var Bitmap_WIDTH = m_Bitmap.Width * bytesPerPixel;
 
             var pixels = new byte[byteCount];
