@@ -109,10 +109,10 @@ namespace MIROZO.WinForms
         else
         {
           // Do cursor tracking during drags
-          WrapMouseCursorAroundScreen();
           desiredCursor = TrackUpDownCursor;
           int deltaY = m_TrackingY - e.Y;
           m_TrackingY = e.Y;
+          WrapMouseCursorAroundScreen();
           if (deltaY != 0)
           {
             // Work out new Value based on increment step
@@ -174,8 +174,8 @@ namespace MIROZO.WinForms
 
     protected T GetPrivateField<T>( string fieldName ) where T : Control
     {
-      // Looks only at NumericUpDown's own fields; returns null if the field is missing or not a T.
-      FieldInfo fi = typeof( NumericUpDown ).GetField(
+      // Looks only at UpDownBase's own fields; returns null if the field is missing or not a T.
+      FieldInfo fi = typeof( UpDownBase ).GetField(
         fieldName,
         BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy );
       if ( fi == null )
