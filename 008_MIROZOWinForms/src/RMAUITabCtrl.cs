@@ -420,6 +420,10 @@ namespace MIROZO.WinForms
 					// An empty rectangle makes hidden tabs take no space and be skipped by
 					// hit-testing.
 					item.m_r = new Rectangle(0,0,0,0);
+					if (item.m_UserCtrl.Visible)
+					{
+						item.m_UserCtrl.Visible = false;
+					}
 					continue;
 				}
 				item.m_r = new Rectangle(item_x, y, user_max_w,lab_h);
@@ -752,6 +756,7 @@ namespace MIROZO.WinForms
 				this.DrawTabCtrlBackground(g);
 				for (int i=0; i < m_Tabs.Count; i++)
 				{
+					if (m_Tabs[i].m_bHidden) continue;
 					DrawTaLabel(g, m_Tabs[i], (i == m_iMouseOver));
 				}
 
