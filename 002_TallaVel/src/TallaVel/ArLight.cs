@@ -190,7 +190,7 @@ private static unsafe char* unmgdToXMLString(CArLight* l,[MarshalAsAttribute(Unm
 public unsafe string ToXMLString([MarshalAsAttribute(UnmanagedType.U1)] bool bIncludeHeader) {
  char* str;
  string r  = System.String.Empty ;
- str = unmgdToXMLString(m_ptr,bIncludeHeader);
+ str = unmgdToXMLString(m_cptr,bIncludeHeader);
 if (str!=null && (*(char*)(str)) != '\0' ) { r = new string(str); MIROZO.native.free((void*)str);   }
  return r;
 }

@@ -261,7 +261,7 @@ public unsafe string ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHead
 {
 	string sXml=string.Empty;
 	char* pXml;
-	pXml= ArNative.unmgdToXMLString(this.m_ptr,bIncludeHeader);
+	pXml= ArNative.unmgdToXMLString(this.m_cptr,bIncludeHeader);
 	if( null!=pXml && 0!=*pXml)
 	{
 		sXml=new string(pXml);

@@ -242,7 +242,7 @@ namespace TallaVel
 		static extern unsafe char* _unmg_get_HdrFilename(CArDoc* pThis);
 		public virtual unsafe string GetBgHdrFilename(int iWhich)
 		{
-			char* __rv = ArToolkit_CArDoc_GetBgHdrFilename_api(m_ptr, iWhich);
+			char* __rv = ArToolkit_CArDoc_GetBgHdrFilename_api(m_cptr, iWhich);
 			// Returns null when native code reports no filename.
 			if (__rv != null)
 				return new string(__rv);
@@ -336,7 +336,7 @@ namespace TallaVel
 		public unsafe string ToXMLString([MarshalAs(UnmanagedType.I1)]bool bIncludeHeader)
 		{
 			char* __rv = null;
-			__rv = unmg_ToXMLString(m_ptr, bIncludeHeader);
+			__rv = unmg_ToXMLString(m_cptr, bIncludeHeader);
 			string __result0 = string.Empty;
 			// A null or empty native result yields string.Empty, never null. The native buffer is
 			// freed after its contents have been copied.
