@@ -854,13 +854,13 @@ namespace TallaVel
         }
 
         /// <summary>
-        /// Reads through the mutable pointer, so this needs a wrapper built with write access.
+        /// Reads through the read pointer, so a read-only wrapper works too.
         /// </summary>
         public unsafe float WorldAvgLum
         {
             get
             {
-                return Module1.GetWorldAvgLum(this.m_ptr);
+                return Module1.GetWorldAvgLum(this.nativeConstPtr);
             }
         }
 
@@ -868,7 +868,7 @@ namespace TallaVel
         {
             get
             {
-                return Module1.GetMaxLum(this.m_ptr);
+                return Module1.GetMaxLum(this.nativeConstPtr);
             }
         }
 

@@ -113,8 +113,8 @@ namespace TallaVel
 		}
 
 		/// <summary>
-		/// Read-only view: m_ptr is null, so members that use m_ptr, such as HdrFilename and
-		/// ToXMLString, receive a null native pointer on such a wrapper.
+		/// Read-only view: m_ptr is null; getters such as HdrFilename and ToXMLString read
+		/// ConstPointer.
 		/// </summary>
 		internal unsafe MArDoc(CArDoc* ptr, object owner)
 		{
@@ -216,7 +216,7 @@ namespace TallaVel
 				CArDoc* intPtr;
 				checked
 				{
-					intPtr = m_ptr;
+					intPtr = ConstPointer;
 				}
 				// Unlike GetBgHdrFilename this does not check for a null result before building
 				// the string.
@@ -229,7 +229,7 @@ namespace TallaVel
 			CArDoc* intPtr;
 			checked
 			{
-				intPtr = m_ptr;
+				intPtr = ConstPointer;
 			}
 			// iWhich is expected to be a kWhich value; a null native result maps to null.
 			char* ptr = Module1.CArDoc_GetBgHdrFilename(intPtr, iWhich);
@@ -280,7 +280,7 @@ namespace TallaVel
 			string text = string.Empty;
 			// The native string is allocated by the callee and released here with free once it has
 			// been copied.
-			char* ptr = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+			char* ptr = Module1.unmgdToXMLString(ConstPointer, bIncludeHeader);
 			if (ptr != null && *(ushort*)ptr != 0)
 			{
 				text = new string(ptr);

@@ -265,7 +265,7 @@ namespace TallaVel
 
 		public unsafe String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)
 		{
-			char* nativeText = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+			char* nativeText = Module1.unmgdToXMLString(materialConstPointer, bIncludeHeader);
 			string result = string.Empty;
 
 			// Native text is freed only when non-empty; an empty or null result returns

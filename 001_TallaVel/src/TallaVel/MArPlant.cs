@@ -163,12 +163,12 @@ namespace TallaVel
         #endregion
 
         /// <summary>
-        /// Uses m_ptr, so it needs a mutable wrapper. A null or empty result gives String.Empty.
+        /// Uses m_cptr, so a read-only wrapper works too. A null or empty result gives String.Empty.
         /// The native buffer is copied into a managed string and then freed.
         /// </summary>
         public unsafe System.String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)
         {
-            char* xml = Module1.unmgdToXMLString(this.m_ptr, bIncludeHeader);
+            char* xml = Module1.unmgdToXMLString(this.m_cptr, bIncludeHeader);
             System.String sTemp = System.String.Empty;
             if (xml != null && *xml != '\0')
             {

@@ -29,7 +29,7 @@ namespace TallaVel
 
 
 		/// <summary>
-		/// Read-only wrap: m_ptr stays null, so Acquire passes null to the native call.
+		/// Read-only wrap: m_ptr stays null; Acquire works through spinlockConstPointer.
 		/// </summary>
 		internal unsafe MArSpinlock(CArSpinlock* ptr, Object owner)
 		{ // to wrap a native pointer that was returned from a function
@@ -124,8 +124,8 @@ namespace TallaVel
 		/// <param name="msSleep"> number of milliseconds to sleep for. </param>
 		public  unsafe void Acquire( int iSpin,  int msSleep)
 		{
-			// Works through m_ptr, so the lock must be a writable wrap.
-			Module1.dqn(m_ptr, iSpin, msSleep);
+			// Works through spinlockConstPointer, which every wrap sets.
+			Module1.dqn(spinlockConstPointer, iSpin, msSleep);
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace TallaVel
 		public  unsafe void Acquire( int iSpin)
 		{
 			// Same as Acquire(iSpin, 1): each wait sleeps one millisecond.
-			Module1.dqn(m_ptr, iSpin, 1);
+			Module1.dqn(spinlockConstPointer, iSpin, 1);
 		}
 
 
