@@ -41,6 +41,15 @@ namespace Flamingo.Tests.TallaVel
         Assert.Equal(0, doc.AddLight(light));
         Assert.Equal(1, doc.NumLights());
 
+        // Read-only views read what the document, its sun and the light hold.
+        doc.Sun.Latitude = 40f;
+        MArDoc docView = MArDoc.WrapNativePointer(doc.InternalPointer, true, false);
+        MArLight lightView = MArLight.WrapNativePointer(light.InternalPointer, true, false);
+        Assert.Equal("probe.hdr", docView.HdrFilename);
+        Assert.Equal(40f, docView.Sun.Latitude);
+        Assert.Equal(light.Flags, lightView.Flags);
+        Assert.Equal(light.ToXMLString(), lightView.ToXMLString());
+
         MArMesh mesh = doc.NewMesh();
         Assert.Equal(1, mesh.Begin(3, false, false, 0));
         var points = new[] { new ArNxt3fPoint(0f, 0f, 0f), new ArNxt3fPoint(1f, 0f, 0f), new ArNxt3fPoint(0f, 1f, 0f) };
