@@ -82,6 +82,7 @@ namespace Flamingo.Legacy
     }
 
     static MethodInfo g_get_location = null;
+    static MethodInfo g_set_location = null;
     public Point3f Location
     {
       get
@@ -90,9 +91,7 @@ namespace Flamingo.Legacy
       }
       set
       {
-        // Reuses the field named for the getter, so that cached method and the type of value have
-        // to fit the setter call.
-        SetLegacayPropertyValue("Location", ref g_get_location, value);
+        SetLegacayPropertyValue("Location", ref g_set_location, value);
       }
     }
 
