@@ -287,6 +287,9 @@ namespace Flamingo.Legacy
 		static MethodInfo g_x;
 		static MethodInfo g_y;
 		static MethodInfo g_z;
+		static MethodInfo g_set_x;
+		static MethodInfo g_set_y;
+		static MethodInfo g_set_z;
 
 
 		/////////////////////////////
@@ -358,7 +361,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "x", ref g_x, value );
+				SetLegacayPropertyValue( "x", ref g_set_x, value );
 			}
 		}
 		public double Y
@@ -371,7 +374,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "y", ref g_y, value );
+				SetLegacayPropertyValue( "y", ref g_set_y, value );
 			}
 		}
 		public double Z
@@ -384,7 +387,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "z", ref g_z, value );
+				SetLegacayPropertyValue( "z", ref g_set_z, value );
 			}
 		}
 	}
@@ -403,6 +406,9 @@ namespace Flamingo.Legacy
 		static MethodInfo g_x;
 		static MethodInfo g_y;
 		static MethodInfo g_z;
+		static MethodInfo g_set_x;
+		static MethodInfo g_set_y;
+		static MethodInfo g_set_z;
 
 
 		/////////////////////////////
@@ -472,7 +478,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "x", ref g_x, value );
+				SetLegacayPropertyValue( "x", ref g_set_x, value );
 			}
 		}
 		public double Y
@@ -485,7 +491,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "y", ref g_y, value );
+				SetLegacayPropertyValue( "y", ref g_set_y, value );
 			}
 		}
 		public double Z
@@ -498,7 +504,7 @@ namespace Flamingo.Legacy
 
 			set
 			{
-				SetLegacayPropertyValue( "z", ref g_z, value );
+				SetLegacayPropertyValue( "z", ref g_set_z, value );
 			}
 		}
 	}
