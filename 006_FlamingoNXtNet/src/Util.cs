@@ -770,7 +770,7 @@ namespace FlamingoNXtNet
 
       On3dVector toOrigin = new On3dVector(-vp.CameraLocation().x, -vp.CameraLocation().y, -vp.CameraLocation().z);
       toOrigin.Unitize();
-      altitude = Math.Atan(toOrigin.z);
+      altitude = Math.Asin(toOrigin.z);
 
       On3dVector dir = new On3dVector(vp.CameraDirection());
       dir.Unitize();
