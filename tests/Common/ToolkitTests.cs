@@ -153,5 +153,21 @@ namespace Flamingo.Tests.Common
         Toolkit.OnFindFile -= handler;
       }
     }
+
+    [Fact]
+    public void EnvironmentTakesTheDocumentsGradientForTheView()
+    {
+      var doc = FlamingoDoc.CreateTemporaryDoc();
+      doc.Properties.VisibleBackground.ColorType = FlamingoBackgroundColorType.TwoColor;
+      var viewport = new ViewportInfo { CameraLocation = new Point3d(0, -10, 10) };
+      viewport.SetCameraTarget(Point3d.Origin);
+      var environment = new FlamingoRenderEnvironment();
+
+      Assert.True(environment.FromDoc(doc, viewport, Rhino.Render.RenderContent.ChangeContexts.Ignore));
+      Assert.Equal(FlamingoBackgroundColorType.TwoColor, environment.ColorMode);
+      Assert.Equal(FlamingoBackgroundColorType.TwoColor, doc.Properties.VisibleBackground.ColorType);
+      // The view looks down at 45 degrees.
+      Assert.Equal(-Math.PI / 4, environment.MiddleGradientAngle, 4);
+    }
   }
 }
