@@ -169,5 +169,13 @@ namespace Flamingo.Tests.Common
       // The view looks down at 45 degrees.
       Assert.Equal(-Math.PI / 4, environment.MiddleGradientAngle, 4);
     }
+
+    [Fact]
+    public void LightFromAHostLightStandsWhereItDoes()
+    {
+      var rhinoLight = new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(1, 2, 3) };
+      using (var light = FlamingoLight.CreateFlamingoLight(rhinoLight))
+        Assert.Equal(new Point3f(1f, 2f, 3f), light.Location);
+    }
   }
 }
