@@ -177,5 +177,21 @@ namespace Flamingo.Tests.Common
       using (var light = FlamingoLight.CreateFlamingoLight(rhinoLight))
         Assert.Equal(new Point3f(1f, 2f, 3f), light.Location);
     }
+
+    [Fact]
+    public void HdrImageBrighterThanWhiteGivesAPreview()
+    {
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bright.hdr");
+      var header = System.Text.Encoding.ASCII.GetBytes("#?RADIANCE\nFORMAT=32-bit_rle_rgbe\n\n-Y 1 +X 2\n");
+      // Two pixels: 4.0 in every channel, and black.
+      var pixels = new byte[] { 128, 128, 128, 131, 0, 0, 0, 0 };
+      System.IO.File.WriteAllBytes(path, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(header, pixels)));
+      using (var image = new HdrImage())
+      {
+        Assert.True(image.Initialize(path));
+        using (var bitmap = image.ToBitmap(new Size(2, 1)))
+          Assert.Equal(Color.FromArgb(255, 255, 255, 255), bitmap.GetPixel(0, 0));
+      }
+    }
   }
 }
