@@ -193,5 +193,19 @@ namespace Flamingo.Tests.Common
           Assert.Equal(Color.FromArgb(255, 255, 255, 255), bitmap.GetPixel(0, 0));
       }
     }
+
+    [Fact]
+    public void ObjectTaggedAsALightIsHeldOnceAndRemoved()
+    {
+      var tagged = FlamingoDoc.CreateTemporaryDoc().LightObjects;
+      var first = new Guid("20000000-0000-0000-0000-000000000000");
+      var second = new Guid("10000000-0000-0000-0000-000000000000");
+      tagged.Add(first);
+      tagged.Add(second);
+
+      Assert.Equal(1, tagged.Add(second));
+      Assert.True(tagged.Remove(second));
+      Assert.Equal(new[] { first }, tagged);
+    }
   }
 }
