@@ -115,7 +115,10 @@ namespace Flamingo.Windows.UserControls
       // the choice was refused, and the dialog opens again until a file is accepted or the user
       // cancels.
       if (!file_name.Equals(FileName))
+      {
         ButtonClicked();
+        return;
+      }
 
       // Raises OnButtonClickedChanged with the accepted name.
       OnButtonClicked = FileName;
