@@ -104,6 +104,35 @@ namespace Flamingo.Tests.Common
         Assert.True(lit > 0);
         Assert.True(covered > bitmap.Width * bitmap.Height / 4, covered + " pixels show the box");
       }
+
+      // Render materials off and object colour on: the box shows its own colour, not its material's.
+      var coloured = RhinoDoc.Create(null);
+      var attributes = new ObjectAttributes
+      {
+        MaterialSource = ObjectMaterialSource.MaterialFromObject,
+        MaterialIndex = coloured.Materials.Add(new Material { DiffuseColor = Color.Red }),
+        ColorSource = ObjectColorSource.ColorFromObject,
+        ObjectColor = Color.Lime
+      };
+      coloured.Objects.Add(Mesh.CreateFromBox(new BoundingBox(new Point3d(100, 100, 0), new Point3d(110, 110, 10)), 1, 1, 1), attributes);
+      coloured.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(100, 100, 20) });
+      var properties = FlamingoDoc.FromRhinoDoc(coloured).Properties;
+      properties.RenderMaterial = false;
+      properties.RenderObjectColor = true;
+      using (var bitmap = Rendered(new RenderModel(FlamingoDoc.FromRhinoDoc(coloured)), new Point3d(105, 85, 25), new Point3d(105, 105, 5)))
+      {
+        var middle = bitmap.GetPixel(32, 24);
+        Assert.True(middle.G > middle.R, middle.ToString());
+      }
+
+      // An object of two meshes, texture coordinates on the first only, goes into the scene whole.
+      var parts = new RenderModel(FlamingoDoc.CreateTemporaryDoc(coloured));
+      Assert.True(parts.Initialize(RenderModelFlags.UseSpecifiedView | RenderModelFlags.ManuallyAddMeshes, new ViewportInfo(), Rectangle.Empty, Guid.Empty));
+      var box = new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1));
+      var plain = Mesh.CreateFromBox(box, 1, 1, 1);
+      plain.TextureCoordinates.Clear();
+      Assert.True(parts.AddObjectMeshToScene(null, null, null, new[] { Mesh.CreateFromBox(box, 1, 1, 1), plain }, Transform.Identity, null, null, null, null, 0));
+      Assert.Equal(1, parts.FlamingoDoc.NumberOfMeshes);
     }
 
     // The model made for a view from camera to target (not the active view), rendered 64x48 in one pass.
