@@ -110,7 +110,7 @@ namespace Flamingo.Commands
             });
           client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(
             delegate(object sender, System.ComponentModel.AsyncCompletedEventArgs args){
-              DownloadCompleted = CopyTempFileAs(outputFileName);
+              DownloadCompleted = !args.Cancelled && args.Error == null && CopyTempFileAs(outputFileName);
               RhinoApp.CommandPrompt = string.Empty;
               IsDownloading = false;
             });
