@@ -91,6 +91,7 @@ namespace FlamingoNXtNet
             m_fRotation = Doc.GetBgHdrRotation(Which);
             m_sfRotation = m_fRotation;
             HdrAz.Value = Util.ClampDecimal((m_fRotation * 180 / (float)MIROZO.OpenNURBS.OnUtil.On_PI));
+            m_fRotation = m_sfRotation;
             AzimuthControl.Azimuth = m_fRotation;
             AzimuthControl.AzimuthChanged += new MIROZO.WinForms.AzDisplayButton.AzimuthChangedEventHandler(HdrAzHolder_AzmuthChanged);
 
@@ -150,7 +151,7 @@ namespace FlamingoNXtNet
             if (Changed())
             {
                 // File name and rotation
-                Doc.SetBgHdrFilename(m_sFindFileName, Which); // return: ignore
+                Doc.SetBgHdrFilename(string.IsNullOrEmpty(m_sFindFileName) ? m_sFileName : m_sFindFileName, Which); // return: ignore
                 Doc.SetBgHdrRotation(m_fRotation, Which); // return: ignore
                 Doc.SetBgHdrMirrored(m_bMirror, Which); // return: ignore
             }
