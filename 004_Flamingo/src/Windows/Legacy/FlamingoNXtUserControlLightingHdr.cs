@@ -178,11 +178,12 @@ x = Math.Max(0, Math.Min(hdr_img.Width - 1, x));
 int y = (int) ( (img.Height - i -1 )* downsample + 0.5f);
 y = Math.Max(0, Math.Min(hdr_img.Height - 1, y));
 var col = hdr_img.Color(x, y);
-// Each channel is scaled by 255 and rounded, so 0.5 becomes 128.
+// Each channel is scaled by 255 and rounded, so 0.5 becomes 128; HDR channels may lie outside
+// 0..1, so each is clamped to 0..255.
 img.SetPixel(j, i, System.Drawing.Color.FromArgb(255,
-(int) (col.R * 255 + 0.5f),
-(int) (col.G * 255 + 0.5f),
-(int) (col.B * 255 + 0.5f)));
+Math.Max(0, Math.Min(255, (int) (col.R * 255 + 0.5f))),
+Math.Max(0, Math.Min(255, (int) (col.G * 255 + 0.5f))),
+Math.Max(0, Math.Min(255, (int) (col.B * 255 + 0.5f)))));
 }
 
 buttonHdrRotation.DrawHotSpotInPreview(img);
