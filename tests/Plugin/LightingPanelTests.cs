@@ -95,6 +95,28 @@ namespace Flamingo.Tests.Plugin
           Assert.Equal(new[] { on, on }, list.SelectedItems.Cast<ListViewItem>().Select(item => item.ImageIndex));
         }
 
+        // The light edit form on the two tagged lights shows brightness from file as they hold it (off); checked, with
+        // a radius and an IES rotation, OK gives both lights all three.
+        Guid[] lamps = rhinoDoc.Objects.GetObjectList(new ObjectEnumeratorSettings()).Where(o => o.ObjectType == ObjectType.Mesh).Select(o => o.Id).ToArray();
+        Type formType = typeof(FlamingoNXtDockBarUserControlLighting).Assembly.GetType("Flamingo.Windows.Legacy.FlamingoNXtLightEditForm");
+        using (var form = (Form)Activator.CreateInstance(formType, rhinoDoc, lamps))
+        {
+          var fromFile = (CheckBox)form.Controls.Find("checkBoxFromFile", true).Single();
+          Assert.False(fromFile.Checked);
+          fromFile.Checked = true;
+          ((NumericUpDown)form.Controls.Find("numericUpDownRadius", true).Single()).Value = 0.5m;
+          ((NumericUpDown)form.Controls.Find("numericUpDownRotate", true).Single()).Value = 30;
+          formType.GetMethod("ButtonOkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+        foreach (Guid id in lamps)
+        {
+          FlamingoLightUserData data = FlamingoLightUserData.GetFlamingoUserData(rhinoDoc.Objects.Find(id));
+          Assert.Equal(0.5f, data.Radius);
+          Assert.Equal(30, data.RotateXAxis);
+          using (FlamingoLight light = data.GetFlamingoLight())
+            Assert.True(light.BrightnessFromFile);
+        }
+
         // A light-table spot carrying Flamingo light data (as the light edit form leaves it): a double-click on its
         // On cell (the grid's cell lookup, as its double-click runs it) switches the data, the light and the icon.
         var spot = new Light { LightStyle = LightStyle.WorldSpot, Location = new Point3d(20, 0, 10), Name = "spot" };
