@@ -151,6 +151,12 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(FlamingoSkyType.Automatic, doc.Properties.Sky.SkyType);
         Assert.Equal(FlamingoAmbientLightType.Exterior, doc.Properties.AmbientLightType);
         Assert.Equal("Exterior daylight", presets.Text);
+
+        // A bitmap sky whose stored X offset is positive: its Sky page shows the offset negated.
+        doc.Properties.Sky.SkyType = FlamingoSkyType.Bitmap;
+        doc.Properties.GetBackground(panel.Which).ImageXOffset = 0.25f;
+        panel.LightingPageModified(doc, FlamingoNXtDockBarUserControlLighting.LightTab.SkyTab);
+        Assert.Equal(-0.25m, ((NumericUpDown)panel.Controls.Find("XOffset", true).Single()).Value);
       });
     }
   }
