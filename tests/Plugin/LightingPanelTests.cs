@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Flamingo.Geometry;
 using Flamingo.Windows.Legacy;
@@ -157,6 +159,15 @@ namespace Flamingo.Tests.Plugin
         doc.Properties.GetBackground(panel.Which).ImageXOffset = 0.25f;
         panel.LightingPageModified(doc, FlamingoNXtDockBarUserControlLighting.LightTab.SkyTab);
         Assert.Equal(-0.25m, ((NumericUpDown)panel.Controls.Find("XOffset", true).Single()).Value);
+
+        // An HDR sky whose image is brighter than 1 (two pixels, 2.0 and 1.0, 0.5, 0.25): its Sky page previews it.
+        string hdr = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hdr");
+        File.WriteAllBytes(hdr, Encoding.ASCII.GetBytes("#?RADIANCE\nFORMAT=32-bit_rle_rgbe\n\n-Y 1 +X 2\n").Concat(new byte[] { 128, 128, 128, 130, 128, 64, 32, 129 }).ToArray());
+        doc.Properties.Sky.SkyType = FlamingoSkyType.Hdr;
+        doc.Properties.GetBackground(panel.Which).HdrFile = hdr;
+        panel.LightingPageModified(doc, FlamingoNXtDockBarUserControlLighting.LightTab.SkyTab);
+        Assert.NotNull(((Button)panel.Controls.Find("BrowseHdr", true).Single()).BackgroundImage);
+        File.Delete(hdr);
       });
     }
   }
