@@ -54,7 +54,8 @@ namespace FlamingoNXtNet
                 return true;
             }
 
-            return (double.TryParse(s.Trim(), out d));
+            // The invariant culture first, as the light user data writes its numbers, then the current one.
+            return (double.TryParse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) || double.TryParse(s.Trim(), out d));
         }
 
         public static bool ToOn3DVector(
