@@ -1,5 +1,6 @@
 extern alias Legacy;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Legacy::FlamingoNXtNet;
@@ -98,6 +99,26 @@ namespace Flamingo.Tests.Legacy
       finally
       {
         File.Delete(file);
+      }
+
+      // A light named with an apostrophe, its numbers written and read under a comma-decimal culture.
+      CultureInfo culture = CultureInfo.CurrentCulture;
+      CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+      try
+      {
+        var quoted_data = new CFlamingoNXtLightUserData { RotateXAxis = 15.5 };
+        quoted_data.FlamingoNXtArLight = new CFlamingoNXtArSpotLight { Name = "Anne's lamp", Multiplier = 1.5f, Radius = 0.5f };
+        var quoted_light = new Light();
+        quoted_light.SetUserString(quoted_data.UserStringKey(), quoted_data.XMLString());
+        CFlamingoNXtLightUserData read_quoted = Util.GetLightUserData(ref quoted_light);
+        Assert.Equal("Anne's lamp", read_quoted.FlamingoNXtArLight.Name);
+        Assert.Equal(1.5f, read_quoted.FlamingoNXtArLight.Multiplier);
+        Assert.Equal(0.5, read_quoted.Radius);
+        Assert.Equal(15.5, read_quoted.RotateXAxis);
+      }
+      finally
+      {
+        CultureInfo.CurrentCulture = culture;
       }
     }
 
