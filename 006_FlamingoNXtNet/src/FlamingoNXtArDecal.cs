@@ -140,9 +140,8 @@ namespace FlamingoNXtNet
 
           case (int)TallaVel.MArDecal.kProjection.kPlanar:
           default:
-            // The depth axis is not copied on this path, so a planar copy keeps its own old depth
-            // vector.
             SetPlanarFrame(src.m_ptLocation, src.m_vWidth, src.m_vHeight);
+            m_vZHeight = new On3dVector(src.m_vZHeight);
             break;
         }
       }
