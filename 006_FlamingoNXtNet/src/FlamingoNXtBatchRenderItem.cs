@@ -37,7 +37,7 @@ namespace FlamingoNXtNet
 
       /// <summary>
       /// With bIncludeViewInfo false the target keeps its own view id, name and named-view flag and
-      /// takes only the output settings. The on flag and the reference flag are never copied.
+      /// takes only the output settings. The reference flag is never copied.
       /// </summary>
       public void CopyFrom(FlamingoNXtBatchRenderItem src, bool bIncludeViewInfo)
       {
@@ -55,6 +55,7 @@ namespace FlamingoNXtNet
          m_sRenderNative = src.m_sRenderNative;
          m_iPasses = src.m_iPasses;
          m_bUseDocumentRenderSize = src.m_bUseDocumentRenderSize;
+         m_bOn = src.m_bOn;
 
          // A fresh settings object, so later edits to the copy never reach the source.
          m_RenderResolutionSettings = new FlamingoNXtRenderResolutionSettings(src.RenderResolutionSettings);
