@@ -218,9 +218,8 @@ namespace Flamingo.Internal
         }
         else
         {
-          // A positive limit caps depth, a zero limit allows no subfolders (see the loop below),
-          // and a negative one allows any depth. With a limit of 2, folders at levels 0 to 2 are
-          // checked.
+          // A positive limit caps depth, and zero allows any depth, as in CacheSearchLocations.
+          // With a limit of 2, folders at levels 0 to 2 are checked.
           if (Settings.FindFileRecursSubDirectoryMax > 0 && level > Settings.FindFileRecursSubDirectoryMax)
           {
             return null;
@@ -245,7 +244,7 @@ namespace Flamingo.Internal
           {
             // Any other sub folders?
             var folders = Directory.GetDirectories(path);
-            for (int i = 0; (Settings.FindFileRecursSubDirectoryMax < 0 || level < Settings.FindFileRecursSubDirectoryMax) && i < folders.Length; i++)
+            for (int i = 0; (Settings.FindFileRecursSubDirectoryMax <= 0 || level < Settings.FindFileRecursSubDirectoryMax) && i < folders.Length; i++)
             {
               if (!PathInBogusFolderList(folders[i]))
               {
