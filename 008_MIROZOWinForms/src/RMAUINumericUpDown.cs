@@ -231,7 +231,7 @@ namespace MIROZO.WinForms
 
           case 256: // WM_KEYDOWN
           case 257:	// WM_KEYUP
-            switch (((int)m.LParam))
+            switch (unchecked((int)m.LParam.ToInt64()))
             {
               case -1073676287:   // escape
                 if (null != RMAUI_SpecialKeyDown)
