@@ -215,6 +215,31 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal(22.5, Deg(left.Azimuth), 2);
     }
 
+    class DraggableImage : RMAUIBackgroundImageUserControl
+    {
+      public void Drag(Point from, Point to)
+      {
+        OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+        OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+        OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+      }
+    }
+
+    [Fact]
+    public void DraggingTheImagesBottomOrTopEdgeMovesOnlyThatEdge()
+    {
+      // 301 x 151: the scene, and the image at its default place and scale, span x 100-200, y 50-100.
+      var bottom = new DraggableImage { Size = new Size(301, 151) };
+      bottom.Drag(new Point(150, 100), new Point(150, 120));
+      Assert.Equal(50.0, bottom.ImageRectangle.Top, 3);
+      Assert.Equal(120.0, bottom.ImageRectangle.Bottom, 3);
+
+      var top = new DraggableImage { Size = new Size(301, 151) };
+      top.Drag(new Point(150, 50), new Point(150, 40));
+      Assert.Equal(40.0, top.ImageRectangle.Top, 3);
+      Assert.Equal(100.0, top.ImageRectangle.Bottom, 3);
+    }
+
     [Fact]
     public void SunPositionForPlaceAndTime()
     {
