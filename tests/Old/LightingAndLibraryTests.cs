@@ -72,6 +72,14 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
+    public void RenderingPageInMillimetresShowsThePickedResolutionsSizeAndStoresPixelsPerMillimetreAsDpi()
+    {
+      // 640 px wide: at the High preset (300 dpi) 54.19 mm; Custom (72 dpi) then 12 px/mm is
+      // 304.8 dpi, and the image keeps its 225.78 mm at 2709 px.
+      Assert.Equal(new[] { 54.19, 304.8, 2709 }, m_session.ImageSizeInMillimetres(4, 12), new Within(0.01));
+    }
+
+    [Fact]
     public void LibraryListShowsEverySubfolderAndFileOfAFolder()
     {
       string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
@@ -263,6 +271,27 @@ namespace Flamingo.Tests.Old
         Application.Idle -= idle;
       }
       return shown;
+    }
+
+    /// <summary>
+    /// The Rendering page set to image size in millimetres, then the resolution item picked: the
+    /// width field; then Custom picked and the pixels per mm typed: the document's dpi and the
+    /// image's width in pixels.
+    /// </summary>
+    public double[] ImageSizeInMillimetres(int resolution, int pixelsPerMillimetre)
+    {
+      ShowPanel("Flamingo nXt");
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 0;
+      Application.DoEvents();
+      Find<RadioButton>("radioButtonImageSize").Checked = true;
+      Find<RadioButton>("radioButtonMillimeters").Checked = true;
+      Find<ComboBox>("comboBoxResolution").SelectedIndex = resolution;
+      var result = new List<double> { (double)Find<NumericUpDown>("numericUpDownWidth").Value };
+      Find<ComboBox>("comboBoxResolution").SelectedIndex = 0;
+      Find<NumericUpDown>("numericUpDownPixelsPerInch").Value = pixelsPerMillimetre;
+      result.Add(Util.ActiveDoc().RenderResolutionSettings.ResolutionDPI);
+      result.Add(Util.ActiveDoc().RhinoDoc.Properties().RenderSettings().m_image_width);
+      return result.ToArray();
     }
 
     /// <summary>The names the dock bar's library list shows for a folder.</summary>
