@@ -75,7 +75,8 @@ namespace FlamingoNXtNet
       }
       else
       {
-        bConverted = double.TryParse(s, out d);
+        // The invariant culture first, as the light user data writes its numbers, then the current one.
+        bConverted = double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) || double.TryParse(s, out d);
       }
 
       return bConverted;
