@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -162,7 +163,7 @@ namespace FlamingoNXtNet
    float fValue;
    if (String.Compare(node.Name, "DefaultMaterialPrevewScale", StringComparison.OrdinalIgnoreCase) == 0)
    {
-    if (float.TryParse(node.InnerText, out fValue))
+    if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) || float.TryParse(node.InnerText, out fValue))
     {
      CFlamingoNXtNetApp.App.AppSettings.DefaultMaterialPrevewScale = fValue;
      return;
@@ -171,7 +172,7 @@ namespace FlamingoNXtNet
 
    if (String.Compare(node.Name, "RenderDisplayZoomInc", StringComparison.OrdinalIgnoreCase) == 0)
    {
-    if (float.TryParse(node.InnerText, out fValue))
+    if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) || float.TryParse(node.InnerText, out fValue))
     {
      CFlamingoNXtNetApp.App.AppSettings.RenderDisplayZoomInc = fValue;
      return;
@@ -271,7 +272,7 @@ namespace FlamingoNXtNet
 
    if (String.Compare(node.Name, "DecalDragTransparency", StringComparison.OrdinalIgnoreCase) == 0)
    {
-    if (float.TryParse(node.InnerText, out fValue))
+    if (float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) || float.TryParse(node.InnerText, out fValue))
     {
      CFlamingoNXtNetApp.App.AppSettings.DecalDragTransparency = fValue;
      return;
