@@ -202,12 +202,12 @@ namespace Flamingo.Windows.Legacy
     }
 
     /// <summary>
-    /// Leaves TaggedLightDictionary untouched; only the bounding box and the light meshes are
-    /// reset.
+    /// The bounding box, the tagged objects' drawings and the light meshes are reset.
     /// </summary>
     void OnRhinoDocClear()
     {
       m_bounding_box = BoundingBox.Empty;
+      TaggedLightDictionary.Clear();
       ClearRhinoLightMeshes();
     }
 
@@ -352,7 +352,9 @@ namespace Flamingo.Windows.Legacy
           }
         }
 
-        // Assumes the cone edge point was added; otherwise Points[1] does not exist.
+        // Without a cone edge point (an object of no size) there is nothing to draw.
+        if (taggedLightObject.Points.Count < 2)
+          return false;
         var v = new Vector3d(taggedLightObject.Points[1] - taggedLightObject.Points[0]);
 
         // Three 90 degree turns about the axis add three more edge points, so Points[1..4] lie at
