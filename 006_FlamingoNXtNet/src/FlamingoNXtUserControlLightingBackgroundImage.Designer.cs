@@ -15,6 +15,8 @@ namespace FlamingoNXtNet
     /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
     protected override void Dispose(bool disposing)
     {
+      if (disposing)
+        MIROZO.Rhino.MRhinoEventWatcher.SetActiveView -= MRhinoEventWatcher_ViewEventHandler;
       if (disposing && (components != null))
       {
         components.Dispose();

@@ -750,6 +750,8 @@ namespace FlamingoNXtNet
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                MRhinoEventWatcher.SetActiveView -= MRhinoEventWatcher_ViewEventHandler;
             if (disposing && (components != null))
             {
                 components.Dispose();
