@@ -141,6 +141,13 @@ namespace Flamingo.Tests.Old
       return FlamingoNXtSDK.SDK.FlamingoSDK.SetMappingType(objectId, type);
     }
 
+    /// <summary>The mapping type set through the SDK with the plug-in document's flags cleared: whether it was set and the render meshes flagged.</summary>
+    public bool RenderMeshesFlaggedBySetMappingType(Guid objectId, MaterialMappingType type)
+    {
+      Util.ActiveDoc().ModifiedFlags.ClearModifiedFlags();
+      return SetMappingType(objectId, type) && Util.ActiveDoc().ModifiedFlags.m_bRenderMeshModified;
+    }
+
     public MaterialMappingType GetMappingType(Guid objectId)
     {
       MaterialMappingType type;

@@ -45,6 +45,10 @@ namespace Flamingo.Tests.SDK
         double[] sun = m_session.SunAzimuthAndLatitude();
         Assert.Equal(-120, sun[0], 3);
         Assert.Equal(40.7, sun[1], 3);
+
+        // An empty file holds no scheme: nothing is imported.
+        System.IO.File.WriteAllText(file, "");
+        Assert.False(m_session.ImportLightingScheme(file));
       }
       finally
       {
@@ -71,6 +75,8 @@ namespace Flamingo.Tests.SDK
     [Fact]
     public void MappingTypeRoundTripsOnAnObject()
     {
+      // The object's first mapping marks its render meshes to be made again.
+      Assert.True(m_session.RenderMeshesFlaggedBySetMappingType(m_session.ObjectId, MaterialMappingType.Planar));
       foreach (MaterialMappingType type in new[] { MaterialMappingType.Box, MaterialMappingType.Spherical, MaterialMappingType.UV })
       {
         Assert.True(m_session.SetMappingType(m_session.ObjectId, type));
