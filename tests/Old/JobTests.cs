@@ -25,6 +25,8 @@ namespace Flamingo.Tests.Old
     public void EventWatcherFlagsAnAddedAndADeletedObject()
     {
       Assert.Equal(new[] { true, true }, m_session.RenderMeshFlagsOfAnAddAndADelete());
+      // A mesh's change that does not touch its render leaves a pending light change alone.
+      Assert.True(m_session.LightFlagAfterTheBoxIsRenamed());
     }
 
     [Fact]

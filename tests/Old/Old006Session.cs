@@ -250,6 +250,18 @@ namespace Flamingo.Tests.Old
       return new[] { added, deleted };
     }
 
+    /// <summary>The plug-in document's light flag, set as a light's change sets it, after the box is renamed.</summary>
+    public bool LightFlagAfterTheBoxIsRenamed()
+    {
+      CFlamingoNXtSceneModified flags = Util.ActiveDoc().ModifiedFlags;
+      flags.ClearModifiedFlags();
+      flags.m_bLightModified = true;
+      var attributes = RhinoDoc.ActiveDoc.Objects.Find(m_object_id).Attributes.Duplicate();
+      attributes.Name = "Renamed";
+      RhinoDoc.ActiveDoc.Objects.ModifyAttributes(m_object_id, attributes, true);
+      return flags.m_bLightModified;
+    }
+
     /// <summary>The titles of the pages the plug-in adds to the host's Options dialog.</summary>
     public string[] OptionsPages()
     {
