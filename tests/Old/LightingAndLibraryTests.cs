@@ -90,6 +90,8 @@ namespace Flamingo.Tests.Old
         File.WriteAllText(Path.Combine(folder, "Red.ArMaterial"), "");
         File.WriteAllText(Path.Combine(folder, "Tree.ArPlant"), "");
         Assert.Equal(new[] { "Metals", "Red", "Tree", "Woods" }, m_session.LibraryList(folder).OrderBy(s => s));
+        // Nothing selected, the folder menu's Add to library adds the folder shown.
+        Assert.True(m_session.AddShownFolderToLibraryFolders(folder));
       }
       finally
       {
@@ -300,6 +302,23 @@ namespace Flamingo.Tests.Old
       var list = Find<FlamingoNXtMaterialFileListView>(null);
       list.Path = folder;
       return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    /// <summary>
+    /// The dock bar's library list at that folder with nothing selected, its folder menu opened and Add to
+    /// library clicked: whether the library folders then hold the folder (it is taken out again).
+    /// </summary>
+    public bool AddShownFolderToLibraryFolders(string folder)
+    {
+      var list = Find<FlamingoNXtMaterialFileListView>(null);
+      list.Path = folder;
+      list.SelectedItems.Clear();
+      var menu = (ContextMenuStrip)typeof(FlamingoNXtMaterialFileListView).GetField("contextMenuStripOnClient", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+      menu.Show(list, new System.Drawing.Point(1, 1));
+      menu.Items.Find("toolStripMenuItemOnClientAddToLib", true).Single().PerformClick();
+      menu.Close();
+      List<string> folders = Util.AppSettings.nXtPaths.SearchLibFolders;
+      return folders.Remove(folder);
     }
 
     /// <summary>
