@@ -364,9 +364,8 @@ namespace FlamingoNXtNet
                 {
                     string[] folders = System.IO.Directory.GetDirectories( sPath );
 
-                    // A negative maximum searches every level. Zero stops at the top level,
-                    // because iLevel < 0 never holds.
-                    for ( int i=0; ( ( ( Util.AppSettings.FindFileRecursSubDirectoryMax < 0 ) ||                        // Search Forever
+                    // Zero or a negative maximum searches every level, as the depth check above takes it.
+                    for ( int i=0; ( ( ( Util.AppSettings.FindFileRecursSubDirectoryMax <= 0 ) ||                        // Search Forever
                                          ( iLevel < Util.AppSettings.FindFileRecursSubDirectoryMax ) ) ) &&
                                          ( i<folders.Length ); i++ )
                     {
