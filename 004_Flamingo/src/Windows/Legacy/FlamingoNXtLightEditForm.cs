@@ -231,7 +231,7 @@ namespace Flamingo.Windows.Legacy
 
       if (lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.ModifyField.IesRotate))
         SetRotateControlValue(0);
-      else if ((0 < SpotCount) && !CFlamingoNXtArLightCompare.UnsetValue(lights.Radius))
+      else
         SetRotateControlValue(lights.IesRotate);
 
       // enable/disable controls based on user side effects
