@@ -637,6 +637,14 @@ namespace FlamingoNXtNet
                   arLight.UseObjectColor = checkBoxColor.Checked;
                 if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.use_ies_file_field))
                   lightUserData.UseIESFile = checkBoxUseIESFile.Checked;
+                if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.ies_rotate))
+                  lightUserData.RotateXAxis = rotateXAxis;
+                if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.radius_field)
+                  && 0 < radius)
+                {
+                  arLight.Radius = radius;
+                  lightUserData.Radius = radius;
+                }
                 if (m_LightCompare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.modify_field.ies_file_field)
                   && m_LightCompare.HasIESFile)
                 {
