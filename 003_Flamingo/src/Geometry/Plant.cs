@@ -217,6 +217,7 @@ namespace Flamingo.Geometry
 						process.EnableRaisingEvents = true;
 						// Reset before subscribing. The flag is static, so every call shares it.
 						g_process_exited = false;
+						g_main_window_was_enabled = mainWindowOriginallyEnabled;
 						process.Exited += ProcessExited;
 
 						// make sure the editor window activates over everything
@@ -291,17 +292,18 @@ namespace Flamingo.Geometry
 		}
 
 		/// <summary>
-		/// Process.Exited runs on a thread-pool thread. It re-enables the main window whatever its
-		/// original state was, then sets the flag that the polling loop reads.
+		/// Process.Exited runs on a thread-pool thread. It re-enables the main window if it was
+		/// enabled before, then sets the flag that the polling loop reads.
 		/// </summary>
 		static void ProcessExited(object sender, EventArgs e)
 		{
 			IWin32Window mainWindow = Flamingo.UI.Windows.MainRhinoWindow();
-			if (mainWindow != null)
+			if (mainWindow != null && g_main_window_was_enabled)
 				Runtime.HostUtils.EnableWindow(mainWindow.Handle, true);
 			g_process_exited = true;
 		}
 		private static bool g_process_exited = false;
+		private static bool g_main_window_was_enabled = false;
 
 		/// <summary>
 		/// Show a file dialog and filter for just the plant file types
