@@ -339,9 +339,11 @@ namespace FlamingoNXtNet
             try
             {
                 // An existing file is loaded so its contents are kept and updated in place. A new
-                // document is built only when that load throws.
+                // document is built when there is no file or its load throws.
                 if (System.IO.File.Exists(fileName))
                     Doc.Load(fileName);
+                else
+                    throw new System.IO.FileNotFoundException();
             }
             catch
             {
