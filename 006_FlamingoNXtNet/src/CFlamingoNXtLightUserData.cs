@@ -146,16 +146,16 @@ namespace FlamingoNXtNet
       float flamingo_multiplier = 1.0F;
       if(null != m_FlamingoNXtArLight)
       {
-        // Setting InnerText and reading InnerXml escapes characters such as quote and angle
-        // bracket, so the name and zone cannot break the attribute markup.
+        // Setting InnerText and reading InnerXml escapes characters such as angle brackets, and the
+        // apostrophe is escaped after it, so the name and zone cannot break the attribute markup.
         XmlDocument doc = new XmlDocument();
         if(null != doc )
         {
           doc.LoadXml("<tag/>");
           doc.DocumentElement.InnerText = m_FlamingoNXtArLight.Name;
-          name = doc.DocumentElement.InnerXml;
+          name = doc.DocumentElement.InnerXml.Replace("'", "&apos;");
           doc.DocumentElement.InnerText = m_FlamingoNXtArLight.Zone;
-          zone = doc.DocumentElement.InnerXml;
+          zone = doc.DocumentElement.InnerXml.Replace("'", "&apos;");
         }
 
         iLightType = (int)m_FlamingoNXtArLight.FlamingoLightType;
