@@ -104,6 +104,35 @@ namespace Flamingo.Tests.Common
         Assert.True(lit > 0);
         Assert.True(covered > bitmap.Width * bitmap.Height / 4, covered + " pixels show the box");
       }
+
+      // Render materials off and object colour on: the box shows its own colour, not its material's.
+      var coloured = RhinoDoc.Create(null);
+      var attributes = new ObjectAttributes
+      {
+        MaterialSource = ObjectMaterialSource.MaterialFromObject,
+        MaterialIndex = coloured.Materials.Add(new Material { DiffuseColor = Color.Red }),
+        ColorSource = ObjectColorSource.ColorFromObject,
+        ObjectColor = Color.Lime
+      };
+      coloured.Objects.Add(Mesh.CreateFromBox(new BoundingBox(new Point3d(100, 100, 0), new Point3d(110, 110, 10)), 1, 1, 1), attributes);
+      coloured.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(100, 100, 20) });
+      var properties = FlamingoDoc.FromRhinoDoc(coloured).Properties;
+      properties.RenderMaterial = false;
+      properties.RenderObjectColor = true;
+      using (var bitmap = Rendered(new RenderModel(FlamingoDoc.FromRhinoDoc(coloured)), new Point3d(105, 85, 25), new Point3d(105, 105, 5)))
+      {
+        var middle = bitmap.GetPixel(32, 24);
+        Assert.True(middle.G > middle.R, middle.ToString());
+      }
+
+      // An object of two meshes, texture coordinates on the first only, goes into the scene whole.
+      var parts = new RenderModel(FlamingoDoc.CreateTemporaryDoc(coloured));
+      Assert.True(parts.Initialize(RenderModelFlags.UseSpecifiedView | RenderModelFlags.ManuallyAddMeshes, new ViewportInfo(), Rectangle.Empty, Guid.Empty));
+      var box = new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1));
+      var plain = Mesh.CreateFromBox(box, 1, 1, 1);
+      plain.TextureCoordinates.Clear();
+      Assert.True(parts.AddObjectMeshToScene(null, null, null, new[] { Mesh.CreateFromBox(box, 1, 1, 1), plain }, Transform.Identity, null, null, null, null, 0));
+      Assert.Equal(1, parts.FlamingoDoc.NumberOfMeshes);
     }
 
     // The model made for a view from camera to target (not the active view), rendered 64x48 in one pass.
@@ -152,6 +181,60 @@ namespace Flamingo.Tests.Common
       {
         Toolkit.OnFindFile -= handler;
       }
+    }
+
+    [Fact]
+    public void EnvironmentTakesTheDocumentsGradientForTheView()
+    {
+      var doc = FlamingoDoc.CreateTemporaryDoc();
+      doc.Properties.VisibleBackground.ColorType = FlamingoBackgroundColorType.TwoColor;
+      var viewport = new ViewportInfo { CameraLocation = new Point3d(0, -10, 10) };
+      viewport.SetCameraTarget(Point3d.Origin);
+      var environment = new FlamingoRenderEnvironment();
+
+      Assert.True(environment.FromDoc(doc, viewport, Rhino.Render.RenderContent.ChangeContexts.Ignore));
+      Assert.Equal(FlamingoBackgroundColorType.TwoColor, environment.ColorMode);
+      Assert.Equal(FlamingoBackgroundColorType.TwoColor, doc.Properties.VisibleBackground.ColorType);
+      // The view looks down at 45 degrees.
+      Assert.Equal(-Math.PI / 4, environment.MiddleGradientAngle, 4);
+    }
+
+    [Fact]
+    public void LightFromAHostLightStandsWhereItDoes()
+    {
+      var rhinoLight = new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(1, 2, 3) };
+      using (var light = FlamingoLight.CreateFlamingoLight(rhinoLight))
+        Assert.Equal(new Point3f(1f, 2f, 3f), light.Location);
+    }
+
+    [Fact]
+    public void HdrImageBrighterThanWhiteGivesAPreview()
+    {
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bright.hdr");
+      var header = System.Text.Encoding.ASCII.GetBytes("#?RADIANCE\nFORMAT=32-bit_rle_rgbe\n\n-Y 1 +X 2\n");
+      // Two pixels: 4.0 in every channel, and black.
+      var pixels = new byte[] { 128, 128, 128, 131, 0, 0, 0, 0 };
+      System.IO.File.WriteAllBytes(path, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(header, pixels)));
+      using (var image = new HdrImage())
+      {
+        Assert.True(image.Initialize(path));
+        using (var bitmap = image.ToBitmap(new Size(2, 1)))
+          Assert.Equal(Color.FromArgb(255, 255, 255, 255), bitmap.GetPixel(0, 0));
+      }
+    }
+
+    [Fact]
+    public void ObjectTaggedAsALightIsHeldOnceAndRemoved()
+    {
+      var tagged = FlamingoDoc.CreateTemporaryDoc().LightObjects;
+      var first = new Guid("20000000-0000-0000-0000-000000000000");
+      var second = new Guid("10000000-0000-0000-0000-000000000000");
+      tagged.Add(first);
+      tagged.Add(second);
+
+      Assert.Equal(1, tagged.Add(second));
+      Assert.True(tagged.Remove(second));
+      Assert.Equal(new[] { first }, tagged);
     }
   }
 }

@@ -72,6 +72,14 @@ namespace Flamingo.Tests.Old
     }
 
     [Fact]
+    public void RenderingPageInMillimetresShowsThePickedResolutionsSizeAndStoresPixelsPerMillimetreAsDpi()
+    {
+      // 640 px wide: at the High preset (300 dpi) 54.19 mm; Custom (72 dpi) then 12 px/mm is
+      // 304.8 dpi, and the image keeps its 225.78 mm at 2709 px.
+      Assert.Equal(new[] { 54.19, 304.8, 2709 }, m_session.ImageSizeInMillimetres(4, 12), new Within(0.01));
+    }
+
+    [Fact]
     public void LibraryListShowsEverySubfolderAndFileOfAFolder()
     {
       string folder = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
@@ -82,6 +90,8 @@ namespace Flamingo.Tests.Old
         File.WriteAllText(Path.Combine(folder, "Red.ArMaterial"), "");
         File.WriteAllText(Path.Combine(folder, "Tree.ArPlant"), "");
         Assert.Equal(new[] { "Metals", "Red", "Tree", "Woods" }, m_session.LibraryList(folder).OrderBy(s => s));
+        // Nothing selected, the folder menu's Add to library adds the folder shown.
+        Assert.True(m_session.AddShownFolderToLibraryFolders(folder));
       }
       finally
       {
@@ -265,12 +275,50 @@ namespace Flamingo.Tests.Old
       return shown;
     }
 
+    /// <summary>
+    /// The Rendering page set to image size in millimetres, then the resolution item picked: the
+    /// width field; then Custom picked and the pixels per mm typed: the document's dpi and the
+    /// image's width in pixels.
+    /// </summary>
+    public double[] ImageSizeInMillimetres(int resolution, int pixelsPerMillimetre)
+    {
+      ShowPanel("Flamingo nXt");
+      AllControls(CFlamingoNXtNetApp.ControlPanel).OfType<TabControl>().First().SelectedIndex = 0;
+      Application.DoEvents();
+      Find<RadioButton>("radioButtonImageSize").Checked = true;
+      Find<RadioButton>("radioButtonMillimeters").Checked = true;
+      Find<ComboBox>("comboBoxResolution").SelectedIndex = resolution;
+      var result = new List<double> { (double)Find<NumericUpDown>("numericUpDownWidth").Value };
+      Find<ComboBox>("comboBoxResolution").SelectedIndex = 0;
+      Find<NumericUpDown>("numericUpDownPixelsPerInch").Value = pixelsPerMillimetre;
+      result.Add(Util.ActiveDoc().RenderResolutionSettings.ResolutionDPI);
+      result.Add(Util.ActiveDoc().RhinoDoc.Properties().RenderSettings().m_image_width);
+      return result.ToArray();
+    }
+
     /// <summary>The names the dock bar's library list shows for a folder.</summary>
     public string[] LibraryList(string folder)
     {
       var list = Find<FlamingoNXtMaterialFileListView>(null);
       list.Path = folder;
       return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    /// <summary>
+    /// The dock bar's library list at that folder with nothing selected, its folder menu opened and Add to
+    /// library clicked: whether the library folders then hold the folder (it is taken out again).
+    /// </summary>
+    public bool AddShownFolderToLibraryFolders(string folder)
+    {
+      var list = Find<FlamingoNXtMaterialFileListView>(null);
+      list.Path = folder;
+      list.SelectedItems.Clear();
+      var menu = (ContextMenuStrip)typeof(FlamingoNXtMaterialFileListView).GetField("contextMenuStripOnClient", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+      menu.Show(list, new System.Drawing.Point(1, 1));
+      menu.Items.Find("toolStripMenuItemOnClientAddToLib", true).Single().PerformClick();
+      menu.Close();
+      List<string> folders = Util.AppSettings.nXtPaths.SearchLibFolders;
+      return folders.Remove(folder);
     }
 
     /// <summary>

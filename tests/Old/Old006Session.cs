@@ -141,6 +141,13 @@ namespace Flamingo.Tests.Old
       return FlamingoNXtSDK.SDK.FlamingoSDK.SetMappingType(objectId, type);
     }
 
+    /// <summary>The mapping type set through the SDK with the plug-in document's flags cleared: whether it was set and the render meshes flagged.</summary>
+    public bool RenderMeshesFlaggedBySetMappingType(Guid objectId, MaterialMappingType type)
+    {
+      Util.ActiveDoc().ModifiedFlags.ClearModifiedFlags();
+      return SetMappingType(objectId, type) && Util.ActiveDoc().ModifiedFlags.m_bRenderMeshModified;
+    }
+
     public MaterialMappingType GetMappingType(Guid objectId)
     {
       MaterialMappingType type;
@@ -241,6 +248,18 @@ namespace Flamingo.Tests.Old
       RhinoDoc.ActiveDoc.Objects.Delete(RhinoDoc.ActiveDoc.Objects.Find(id), true);
       bool deleted = flags.m_bRenderMeshDeleted && !flags.m_bRenderMeshAdded;
       return new[] { added, deleted };
+    }
+
+    /// <summary>The plug-in document's light flag, set as a light's change sets it, after the box is renamed.</summary>
+    public bool LightFlagAfterTheBoxIsRenamed()
+    {
+      CFlamingoNXtSceneModified flags = Util.ActiveDoc().ModifiedFlags;
+      flags.ClearModifiedFlags();
+      flags.m_bLightModified = true;
+      var attributes = RhinoDoc.ActiveDoc.Objects.Find(m_object_id).Attributes.Duplicate();
+      attributes.Name = "Renamed";
+      RhinoDoc.ActiveDoc.Objects.ModifyAttributes(m_object_id, attributes, true);
+      return flags.m_bLightModified;
     }
 
     /// <summary>The titles of the pages the plug-in adds to the host's Options dialog.</summary>

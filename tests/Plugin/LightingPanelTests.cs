@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Flamingo.Geometry;
 using Flamingo.Windows.Legacy;
@@ -95,6 +97,28 @@ namespace Flamingo.Tests.Plugin
           Assert.Equal(new[] { on, on }, list.SelectedItems.Cast<ListViewItem>().Select(item => item.ImageIndex));
         }
 
+        // The light edit form on the two tagged lights shows brightness from file as they hold it (off); checked, with
+        // a radius and an IES rotation, OK gives both lights all three.
+        Guid[] lamps = rhinoDoc.Objects.GetObjectList(new ObjectEnumeratorSettings()).Where(o => o.ObjectType == ObjectType.Mesh).Select(o => o.Id).ToArray();
+        Type formType = typeof(FlamingoNXtDockBarUserControlLighting).Assembly.GetType("Flamingo.Windows.Legacy.FlamingoNXtLightEditForm");
+        using (var form = (Form)Activator.CreateInstance(formType, rhinoDoc, lamps))
+        {
+          var fromFile = (CheckBox)form.Controls.Find("checkBoxFromFile", true).Single();
+          Assert.False(fromFile.Checked);
+          fromFile.Checked = true;
+          ((NumericUpDown)form.Controls.Find("numericUpDownRadius", true).Single()).Value = 0.5m;
+          ((NumericUpDown)form.Controls.Find("numericUpDownRotate", true).Single()).Value = 30;
+          formType.GetMethod("ButtonOkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+        foreach (Guid id in lamps)
+        {
+          FlamingoLightUserData data = FlamingoLightUserData.GetFlamingoUserData(rhinoDoc.Objects.Find(id));
+          Assert.Equal(0.5f, data.Radius);
+          Assert.Equal(30, data.RotateXAxis);
+          using (FlamingoLight light = data.GetFlamingoLight())
+            Assert.True(light.BrightnessFromFile);
+        }
+
         // A light-table spot carrying Flamingo light data (as the light edit form leaves it): a double-click on its
         // On cell (the grid's cell lookup, as its double-click runs it) switches the data, the light and the icon.
         var spot = new Light { LightStyle = LightStyle.WorldSpot, Location = new Point3d(20, 0, 10), Name = "spot" };
@@ -129,6 +153,21 @@ namespace Flamingo.Tests.Plugin
         Assert.Equal(FlamingoSkyType.Automatic, doc.Properties.Sky.SkyType);
         Assert.Equal(FlamingoAmbientLightType.Exterior, doc.Properties.AmbientLightType);
         Assert.Equal("Exterior daylight", presets.Text);
+
+        // A bitmap sky whose stored X offset is positive: its Sky page shows the offset negated.
+        doc.Properties.Sky.SkyType = FlamingoSkyType.Bitmap;
+        doc.Properties.GetBackground(panel.Which).ImageXOffset = 0.25f;
+        panel.LightingPageModified(doc, FlamingoNXtDockBarUserControlLighting.LightTab.SkyTab);
+        Assert.Equal(-0.25m, ((NumericUpDown)panel.Controls.Find("XOffset", true).Single()).Value);
+
+        // An HDR sky whose image is brighter than 1 (two pixels, 2.0 and 1.0, 0.5, 0.25): its Sky page previews it.
+        string hdr = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hdr");
+        File.WriteAllBytes(hdr, Encoding.ASCII.GetBytes("#?RADIANCE\nFORMAT=32-bit_rle_rgbe\n\n-Y 1 +X 2\n").Concat(new byte[] { 128, 128, 128, 130, 128, 64, 32, 129 }).ToArray());
+        doc.Properties.Sky.SkyType = FlamingoSkyType.Hdr;
+        doc.Properties.GetBackground(panel.Which).HdrFile = hdr;
+        panel.LightingPageModified(doc, FlamingoNXtDockBarUserControlLighting.LightTab.SkyTab);
+        Assert.NotNull(((Button)panel.Controls.Find("BrowseHdr", true).Single()).BackgroundImage);
+        File.Delete(hdr);
       });
     }
   }

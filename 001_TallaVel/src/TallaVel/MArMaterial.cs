@@ -252,8 +252,8 @@ namespace TallaVel
 
 		public unsafe Int32 NodeType
 		{
-			// Reads through m_ptr, so a const-wrapped material passes null here.
-			get { return Module1.fsn(m_ptr); }
+			// Reads through the const pointer, so it works on const and writable wraps.
+			get { return Module1.fsn(materialConstPointer); }
 		}
 
 		public unsafe Int32 Type
@@ -265,7 +265,7 @@ namespace TallaVel
 
 		public unsafe String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)
 		{
-			char* nativeText = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+			char* nativeText = Module1.unmgdToXMLString(materialConstPointer, bIncludeHeader);
 			string result = string.Empty;
 
 			// Native text is freed only when non-empty; an empty or null result returns
