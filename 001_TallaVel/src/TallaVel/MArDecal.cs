@@ -72,11 +72,11 @@ namespace TallaVel
 		/// The native call fills a stack point through its address, which is then returned by
 		/// value.
 		/// </summary>
-		public unsafe GaltaNor3fPoint Location { get { GaltaNor3fPoint a; Module1.fpc(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fPoint Location { get { ArNxt3fPoint a; Module1.fpc(m_ptr, &a); return a; } }
 
-		public unsafe GaltaNor3fVector XAxis { get { GaltaNor3fVector a; Module1.fpf(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector XAxis { get { ArNxt3fVector a; Module1.fpf(m_ptr, &a); return a; } }
 
-		public unsafe GaltaNor3fVector YAxis { get { GaltaNor3fVector a; Module1.fpg(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector YAxis { get { ArNxt3fVector a; Module1.fpg(m_ptr, &a); return a; } }
 
 		public unsafe float XScale { get { return Module1.fpi(m_ptr); } }
 

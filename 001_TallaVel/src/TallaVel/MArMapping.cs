@@ -159,13 +159,13 @@ namespace TallaVel
 				return new MArMapping((CArMapping*)ptr.ToPointer(), doDelete, (object)null);
 		}
 
-		public unsafe GaltaNor3fPoint Origin
+		public unsafe ArNxt3fPoint Origin
 		{
 			get
 			{
 				// Reads the point from the first floats of the native object through mappingConstPointer,
 				// so a const wrap suffices.
-				GaltaNor3fPoint A = default(GaltaNor3fPoint); A.Set((float*)mappingConstPointer); return A;
+				ArNxt3fPoint A = default(ArNxt3fPoint); A.Set((float*)mappingConstPointer); return A;
 			}
 		}
 

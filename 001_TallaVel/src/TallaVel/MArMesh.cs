@@ -116,13 +116,13 @@ namespace TallaVel
 
 
 		public int AddSphere(
-			  ref GaltaNor3dPoint pCenter // reference to a 3dpoint
+			  ref ArNxt3dPoint pCenter // reference to a 3dpoint
 			 , double dRadius // radius of the sphere which we are constructing
 		)
 		{
 			// The double-precision centre becomes single precision and the radius is cast to
 			// float, so both lose precision beyond float range.
-			GaltaNor3fPoint v_centerFloat = new GaltaNor3fPoint(pCenter);
+			ArNxt3fPoint v_centerFloat = new ArNxt3fPoint(pCenter);
 
 			return  AddSphere(ref v_centerFloat, (float)dRadius);
 		}

@@ -139,7 +139,7 @@ namespace TallaVel
         }
 
         #region MArPlant Construction
-        public delegate Int32 LegacyWireframeLineOutDelegate(Object data, GaltaNor3fPoint ptStart, GaltaNor3fPoint ptEnd);
+        public delegate Int32 LegacyWireframeLineOutDelegate(Object data, ArNxt3fPoint ptStart, ArNxt3fPoint ptEnd);
 
         /// <summary>
         /// Returns null for a zero pointer. A const wrapper ignores doDelete.

@@ -266,11 +266,11 @@ namespace TallaVel
         /// <summary>
         /// Returns a fresh copy filled by native code, so changing it does not alter the mesh.
         /// </summary>
-        public unsafe GaltaNorColor Color
+        public unsafe ArNxtColor Color
         {
             get
             {
-                GaltaNorColor localColor = new GaltaNorColor();
+                ArNxtColor localColor = new ArNxtColor();
                 Module1.CArPlantMesh_Color(this.m_cptr, localColor.GetPtr());
                 return localColor;
             }
