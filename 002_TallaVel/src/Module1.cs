@@ -1365,11 +1365,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Allocates an empty GCHandle and stores it in the pointer-sized slot; cqh sets its target later
-    /// and cqg frees it.
+    /// Allocates an empty GCHandle and stores it in the pointer-sized slot; SetDocHandleTarget sets its
+    /// target later and FreeDocHandle frees it.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static rq* cqf(rq* self)
+    internal unsafe static DocHandle* AllocDocHandle(DocHandle* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         self->m_handle = intPtr;
@@ -1377,19 +1377,19 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void cqg(rq* self)
+    internal unsafe static void FreeDocHandle(DocHandle* self)
     {
-        // Frees the handle and zeroes the slot; calling this twice, or before cqf, frees a zero
-        // handle.
+        // Frees the handle and zeroes the slot; calling this twice, or before AllocDocHandle, frees a
+        // zero handle.
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
         self->m_handle = IntPtr.Zero;
     }
 
     [DebuggerStepThrough]
-    internal unsafe static rq* cqh(rq* self, MArDoc t)
+    internal unsafe static DocHandle* SetDocHandleTarget(DocHandle* self, MArDoc t)
     {
-        // Replaces the target without allocating, so the handle from cqf must still be live.
+        // Replaces the target without allocating, so the handle from AllocDocHandle must still be live.
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
         return self;
@@ -1578,7 +1578,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ajx* dew(ajx* self)
+    internal unsafe static ModelFilerProgressHandle* AllocModelFilerProgressHandle(ModelFilerProgressHandle* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         self->m_handle = intPtr;
@@ -1586,7 +1586,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void dex(ajx* self)
+    internal unsafe static void FreeModelFilerProgressHandle(ModelFilerProgressHandle* self)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
@@ -1594,7 +1594,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ajx* dey(ajx* self, MArModelFilerProgress t)
+    internal unsafe static ModelFilerProgressHandle* SetModelFilerProgressTarget(ModelFilerProgressHandle* self, MArModelFilerProgress t)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
@@ -1622,7 +1622,7 @@ internal partial class Module1
     /// <summary>
     /// Unlike the other handle constructors, this one allocates the handle already pointing at t.
     /// </summary>
-    internal unsafe static alo* dgh(alo* self, MArNativeImageProgress t)
+    internal unsafe static NativeImageProgressHandle* AllocNativeImageProgressHandle(NativeImageProgressHandle* self, MArNativeImageProgress t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(t);
         self->m_handle = intPtr;
@@ -1630,7 +1630,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void dgi(alo* self)
+    internal unsafe static void FreeNativeImageProgressHandle(NativeImageProgressHandle* self)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();

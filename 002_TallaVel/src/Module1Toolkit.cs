@@ -457,9 +457,9 @@ internal unsafe partial class Module1
 
   internal static CNativeArModelFilerProgress* deu(CNativeArModelFilerProgress* self, MArModelFilerProgress owner)
   {
-    ajx* slot = (ajx*)&self->m_hOwner;
-    dew(slot);
-    dey(slot, owner);
+    ModelFilerProgressHandle* slot = (ModelFilerProgressHandle*)&self->m_hOwner;
+    AllocModelFilerProgressHandle(slot);
+    SetModelFilerProgressTarget(slot, owner);
     return self;
   }
 

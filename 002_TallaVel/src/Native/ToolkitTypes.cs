@@ -509,17 +509,17 @@ public struct CCheckV2Registry
 /// <summary>
 /// The map of handle slots: a pointer-sized GCHandle of a managed wrapper, held by a native object.
 /// </summary>
-public struct rq
+public struct DocHandle
 {
   public IntPtr m_handle;
 }
 
-public struct ajx
+public struct ModelFilerProgressHandle
 {
   public IntPtr m_handle;
 }
 
-public struct alo
+public struct NativeImageProgressHandle
 {
   public IntPtr m_handle;
 }

@@ -29,7 +29,7 @@ namespace TallaVel
 						if (temp != null)
 						{
 							cptr = _cn_ctor(temp, System.IntPtr.Zero);
-							Module1.cqh(Module1.cqf((rq*)&cptr->m_hOwner), this);
+							Module1.SetDocHandleTarget(Module1.AllocDocHandle((DocHandle*)&cptr->m_hOwner), this);
 							Module1.ArDocDefaults(&cptr->m_Base);
 							__moveon = true;
 						}

@@ -793,7 +793,7 @@ namespace TallaVel
         Module1.eaw(ptr);
         if (IntPtr.Zero != ((CNativeArDoc*)ptr)->m_hOwner)
         {
-          Module1.cqg((rq*)&((CNativeArDoc*)ptr)->m_hOwner);
+          Module1.FreeDocHandle((DocHandle*)&((CNativeArDoc*)ptr)->m_hOwner);
         }
         _mtDel(ptr);
       }
