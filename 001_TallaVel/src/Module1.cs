@@ -163,7 +163,7 @@ internal partial class Module1
 		// Only bit 0 is tested. Any other flag bits are ignored.
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -173,7 +173,7 @@ internal partial class Module1
 		Module1.fng(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -193,7 +193,7 @@ internal partial class Module1
 		Module1.fnw(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -209,7 +209,7 @@ internal partial class Module1
 		Module1.fno(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -225,7 +225,7 @@ internal partial class Module1
 		Module1.fny(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -241,7 +241,7 @@ internal partial class Module1
 		Module1.fod(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -251,7 +251,7 @@ internal partial class Module1
 		Module1.fnr(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -261,7 +261,7 @@ internal partial class Module1
 		Module1.fob(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -279,7 +279,7 @@ internal partial class Module1
 		Module1.fof(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -289,7 +289,7 @@ internal partial class Module1
 		Module1.fnt(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -299,7 +299,7 @@ internal partial class Module1
 		Module1.fnh(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -309,7 +309,7 @@ internal partial class Module1
 		Module1.fnn(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -323,7 +323,7 @@ internal partial class Module1
 		Module1.fnv(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -333,7 +333,7 @@ internal partial class Module1
 		Module1.foe(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -358,7 +358,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -379,7 +379,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -400,7 +400,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -421,7 +421,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -442,7 +442,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -463,7 +463,7 @@ internal partial class Module1
 		Module1.fnk((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -478,7 +478,7 @@ internal partial class Module1
 		Module1.fnq(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -523,7 +523,7 @@ internal partial class Module1
 		Module1.fnm(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -533,7 +533,7 @@ internal partial class Module1
 		Module1.fni(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -680,7 +680,7 @@ internal partial class Module1
 		Module1.foo(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -690,7 +690,7 @@ internal partial class Module1
 		Module1.fon(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -702,7 +702,7 @@ internal partial class Module1
 	{
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -712,7 +712,7 @@ internal partial class Module1
 		Module1.fog(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -722,7 +722,7 @@ internal partial class Module1
 		Module1.foi(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -732,7 +732,7 @@ internal partial class Module1
 		Module1.fok(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -742,7 +742,7 @@ internal partial class Module1
 		Module1.fns(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}
@@ -752,7 +752,7 @@ internal partial class Module1
 		Module1.foj(obj);
 		if ((flags & 1u) != 0u)
 		{
-			Module1.fnu((void*)obj);
+			Module1.FreeNative((void*)obj);
 		}
 		return (void*)obj;
 	}

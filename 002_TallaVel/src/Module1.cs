@@ -150,7 +150,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Deleting-destructor pattern: the destructor body always runs. Bit 0 of flags then also frees
-    /// the memory through ebd, and other bits are ignored. The returned pointer is dangling
+    /// the memory through FreeNative, and other bits are ignored. The returned pointer is dangling
     /// whenever bit 0 was set.
     /// </summary>
     internal static void* cdp(CArToolkit* self, uint flags)
@@ -159,7 +159,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -170,7 +170,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -189,7 +189,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -206,7 +206,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -223,7 +223,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -240,7 +240,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -273,7 +273,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -339,7 +339,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -357,7 +357,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -376,7 +376,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -395,7 +395,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -447,7 +447,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -483,7 +483,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -519,7 +519,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -543,7 +543,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -565,7 +565,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -587,7 +587,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -609,7 +609,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -631,7 +631,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -653,7 +653,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -772,7 +772,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -842,7 +842,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -883,7 +883,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
@@ -963,7 +963,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            // Licence records are freed with delete rather than ebd.
+            // Licence records are freed with delete rather than FreeNative.
             delete((void*)self);
         }
         return (void*)self;
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            // Licence records are freed with delete rather than ebd.
+            // Licence records are freed with delete rather than FreeNative.
             delete((void*)self);
         }
         return (void*)self;
@@ -1006,7 +1006,7 @@ internal partial class Module1
         ebx(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1016,7 +1016,7 @@ internal partial class Module1
         ebw(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1029,7 +1029,7 @@ internal partial class Module1
     {
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1039,7 +1039,7 @@ internal partial class Module1
         ebp(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1049,7 +1049,7 @@ internal partial class Module1
         ebr(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1059,7 +1059,7 @@ internal partial class Module1
         ebt(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1069,7 +1069,7 @@ internal partial class Module1
         ebb(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1079,7 +1079,7 @@ internal partial class Module1
         ebs(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }

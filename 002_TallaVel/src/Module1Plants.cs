@@ -37,7 +37,7 @@ internal unsafe partial class Module1
     ArPlantDefDefaults(def);
     if (ReadPlantDef(def, pReader, null) < 1)
     {
-      ebd(def);
+      FreeNative(def);
       return 0;
     }
     SetPlantDef(self, def);
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
     if (self->m_pPlantDef != null)
     {
       eap(self->m_pPlantDef);
-      ebd(self->m_pPlantDef);
+      FreeNative(self->m_pPlantDef);
     }
     self->m_pPlantDef = def;
   }

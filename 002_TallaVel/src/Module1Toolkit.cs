@@ -170,7 +170,7 @@ internal unsafe partial class Module1
       {
         data[i] = self->m_pData[i];
       }
-      ebd(self->m_pData);
+      FreeNative(self->m_pData);
       self->m_pData = data;
       self->m_nMaxSize = max;
     }
@@ -184,12 +184,12 @@ internal unsafe partial class Module1
 
   // ---- Memory ----
 
-  internal static void* ebv(uint size)
+  internal static void* AllocateNativeMemory(uint size)
   {
     return MallocHelper.Alloc((int)size);
   }
 
-  internal static void ebd(void* p)
+  internal static void FreeNative(void* p)
   {
     ArNxtToolkitApi.ArNxt_Free(p);
   }
@@ -290,7 +290,7 @@ internal unsafe partial class Module1
 
   internal static void eap(CArPlantDef* self)
   {
-    ebd(self->m_ptrThumbnail);
+    FreeNative(self->m_ptrThumbnail);
     self->m_ptrThumbnail = null;
     self->m_iThumbnailLength = 0;
   }
@@ -313,7 +313,7 @@ internal unsafe partial class Module1
 
   internal static void SetPlantDefThumbnail(CArPlantDef* self, byte* data, int length)
   {
-    ebd(self->m_ptrThumbnail);
+    FreeNative(self->m_ptrThumbnail);
     self->m_ptrThumbnail = null;
     self->m_iThumbnailLength = 0;
     if (data != null && length > 0)

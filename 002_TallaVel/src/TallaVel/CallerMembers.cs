@@ -253,7 +253,7 @@ namespace TallaVel
         list.Add(new string(Module1.eeb((ATL.du*)Module1.csw(&paths, i))));
       }
       Module1.csv(&paths);
-      Module1.ebd(paths.m_pData);
+      Module1.FreeNative(paths.m_pData);
     }
 
     unsafe IEnumerable<RegistryKey> Keys(bool bLanguageKey)

@@ -93,7 +93,7 @@ namespace TallaVel {
 			CArDibSection *p1, p0;
 			// Allocates raw native storage first; the native constructor runs on it next, and if
 			// that throws the storage is freed before rethrowing.
-			p0 = (CArDibSection*) Module1.ebv( (uint)sizeof(CArDibSection) );
+			p0 = (CArDibSection*) Module1.AllocateNativeMemory( (uint)sizeof(CArDibSection) );
 			try {
 				if (p0==null) {
 				    p1=null;
@@ -101,7 +101,7 @@ namespace TallaVel {
 				    p1=Module1.cfy(p0,iWidth,iHeight,iType);
 				}
 			} catch {
-				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.ebd ), p0 );
+				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.FreeNative ), p0 );
 				throw;
 			}
 			m_ptr = p1;

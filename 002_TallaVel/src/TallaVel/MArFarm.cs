@@ -38,7 +38,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArFarm* ptr;
-			CArFarm* ptr2 = (CArFarm*)Module1.ebv(2056u);
+			CArFarm* ptr2 = (CArFarm*)Module1.AllocateNativeMemory(2056u);
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
@@ -52,7 +52,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;

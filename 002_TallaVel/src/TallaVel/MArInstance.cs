@@ -99,7 +99,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArInstance* ptr;
-			CArInstance* ptr2 = (CArInstance*)Module1.ebv((uint)sizeof(CArInstance));
+			CArInstance* ptr2 = (CArInstance*)Module1.AllocateNativeMemory((uint)sizeof(CArInstance));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
@@ -113,7 +113,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;
@@ -210,7 +210,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;
@@ -226,7 +226,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;

@@ -56,7 +56,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArLegacyLib* ptr;
-			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.ebv((uint)sizeof(CArLegacyLib));
+			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.AllocateNativeMemory((uint)sizeof(CArLegacyLib));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
@@ -70,7 +70,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;
@@ -168,7 +168,7 @@ namespace TallaVel
 				if (m_bDoDelete)
 				{
 					Module1.ebs(ptr);
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;
@@ -185,7 +185,7 @@ namespace TallaVel
 				if (m_bDoDelete)
 				{
 					Module1.ebs(ptr);
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;

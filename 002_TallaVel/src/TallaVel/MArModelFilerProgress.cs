@@ -28,7 +28,7 @@ namespace TallaVel
 		public unsafe MArModelFilerProgress()
 		{
 			CNativeArModelFilerProgress* ptr;
-			CNativeArModelFilerProgress* ptr2 = (CNativeArModelFilerProgress*)Module1.ebv((uint)sizeof(CNativeArModelFilerProgress));
+			CNativeArModelFilerProgress* ptr2 = (CNativeArModelFilerProgress*)Module1.AllocateNativeMemory((uint)sizeof(CNativeArModelFilerProgress));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
@@ -42,7 +42,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = (CArModelFilerProgress*)ptr;
@@ -57,7 +57,7 @@ namespace TallaVel
 			CArModelFilerProgress* ptr = (CArModelFilerProgress*)m_ptr;
 			if (ptr != null)
 			{
-				Module1.ebd(ptr);
+				Module1.FreeNative(ptr);
 			}
 			m_ptr = null;
 		}
@@ -67,7 +67,7 @@ namespace TallaVel
 			CArModelFilerProgress* ptr = (CArModelFilerProgress*)m_ptr;
 			if (ptr != null)
 			{
-				Module1.ebd(ptr);
+				Module1.FreeNative(ptr);
 			}
 			m_ptr = null;
 		}

@@ -445,7 +445,7 @@ namespace TallaVel {
 			CArNativeImageFile *p1, p0;
 			// Allocates the native storage, then runs the native constructor on it; on exception
 			// the storage is released and the exception rethrown.
-			p0 = (CArNativeImageFile*) Module1.ebv( (uint)sizeof(CArNativeImageFile) );
+			p0 = (CArNativeImageFile*) Module1.AllocateNativeMemory( (uint)sizeof(CArNativeImageFile) );
 			try {
 				if (p0==null) {
 				    p1=null;
@@ -453,7 +453,7 @@ namespace TallaVel {
 				    p1=Module1.chu(p0);
 				}
 			} catch {
-				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.ebd ), p0 );
+				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.FreeNative ), p0 );
 				throw;
 			}
 			// A null allocation leaves both pointers null and getters will then dereference null.

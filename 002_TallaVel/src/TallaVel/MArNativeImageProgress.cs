@@ -88,7 +88,7 @@ namespace TallaVel {
 			// Only the writable pointer is freed, so const wrappers never delete native memory.
 			CArNativeImageProgress* tmpPtr = m_ptr;
 			if (tmpPtr!=null && m_bDoDelete) { 
-				Module1.ebd(tmpPtr); 
+				Module1.FreeNative(tmpPtr); 
 			}
 			// Pointers are cleared afterwards so a second Dispose does nothing.
 			m_bDoDelete = false; m_ptr = null; m_cptr = null;
@@ -128,7 +128,7 @@ namespace TallaVel {
 		private void CleanUp() {
 			CArNativeImageProgress* tmpPtr = m_ptr;
 			if (tmpPtr!=null && m_bDoDelete) { 
-				Module1.ebd(tmpPtr); 
+				Module1.FreeNative(tmpPtr); 
 			}
 			m_bDoDelete = false; m_ptr = null; m_cptr = null;
 		}

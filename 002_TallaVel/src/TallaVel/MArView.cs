@@ -81,7 +81,7 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CNativeArView* ptr;
-			CNativeArView* ptr2 = (CNativeArView*)Module1.ebv((uint)sizeof(CNativeArView));
+			CNativeArView* ptr2 = (CNativeArView*)Module1.AllocateNativeMemory((uint)sizeof(CNativeArView));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
@@ -95,7 +95,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = (CArView*)ptr;

@@ -203,7 +203,7 @@ namespace TallaVel
       if (null != ptr && m_bDoDelete)
       {
         Module1.ear(ptr);
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
@@ -252,7 +252,7 @@ namespace TallaVel
       if (null != ptr && m_bDoDelete)
       {
         Module1.eaz(ptr);
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;

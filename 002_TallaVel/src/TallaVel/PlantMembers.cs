@@ -198,7 +198,7 @@ namespace TallaVel
         if (null != ptr->m_pPlantDef)
         {
           Module1.eap(ptr->m_pPlantDef);
-          Module1.ebd(ptr->m_pPlantDef);
+          Module1.FreeNative(ptr->m_pPlantDef);
         }
         NativeMethods.OperatorDelete(ptr);
       }
@@ -296,7 +296,7 @@ namespace TallaVel
       if (null != ptr && m_bDoDelete)
       {
         GCHandle.FromIntPtr(((CNativeArPlantGen*)ptr)->m_hOwner).Free();
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
@@ -385,7 +385,7 @@ namespace TallaVel
           GCHandle.FromIntPtr(native->m_hOwner).Free();
         }
         Module1.eap(ptr);
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
@@ -485,7 +485,7 @@ namespace TallaVel
 
     static unsafe void DestroyNative(CArTernaryPlantOrder* ptr)
     {
-      Module1.ebd(ptr);
+      Module1.FreeNative(ptr);
     }
   }
 }

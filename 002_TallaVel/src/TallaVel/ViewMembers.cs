@@ -185,7 +185,7 @@ namespace TallaVel
         {
           GCHandle.FromIntPtr(native->m_hNotify).Free();
         }
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;

@@ -52,7 +52,7 @@ namespace TallaVel
       if (null != ptr && m_bDoDelete)
       {
         Module1.ebe(ptr);
-        Module1.ebd(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
