@@ -159,7 +159,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void* DestroyToolkit(CArToolkit* obj, uint flags)
 	{
-		Module1.foc(obj);
+		Module1.FinalizeToolkit(obj);
 		// Only bit 0 is tested. Any other flag bits are ignored.
 		if ((flags & 1u) != 0u)
 		{
@@ -170,7 +170,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyPlantDef(CArPlantDef* obj, uint flags)
 	{
-		Module1.fng(obj);
+		Module1.FinalizePlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -184,13 +184,13 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static CArStdPlantDef* AssignStdPlantDef(CArStdPlantDef* dest, CArStdPlantDef* src)
 	{
-		Module1.dol((CArPlantDef*)dest, (CArPlantDef*)src);
+		Module1.AssignPlantDef((CArPlantDef*)dest, (CArPlantDef*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyStdPlantDef(CArStdPlantDef* obj, uint flags)
 	{
-		Module1.fnw(obj);
+		Module1.FinalizeStdPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -200,13 +200,13 @@ internal partial class Module1
 
 	internal unsafe static CArConiferPlantDef* AssignConiferPlantDef(CArConiferPlantDef* dest, CArConiferPlantDef* src)
 	{
-		Module1.dol((CArPlantDef*)dest, (CArPlantDef*)src);
+		Module1.AssignPlantDef((CArPlantDef*)dest, (CArPlantDef*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyConiferPlantDef(CArConiferPlantDef* obj, uint flags)
 	{
-		Module1.fno(obj);
+		Module1.FinalizeConiferPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -216,13 +216,13 @@ internal partial class Module1
 
 	internal unsafe static CArBroadPlantDef* AssignBroadPlantDef(CArBroadPlantDef* dest, CArBroadPlantDef* src)
 	{
-		Module1.dol((CArPlantDef*)dest, (CArPlantDef*)src);
+		Module1.AssignPlantDef((CArPlantDef*)dest, (CArPlantDef*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyBroadPlantDef(CArBroadPlantDef* obj, uint flags)
 	{
-		Module1.fny(obj);
+		Module1.FinalizeBroadPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -232,13 +232,13 @@ internal partial class Module1
 
 	internal unsafe static CArGroundcoverPlantDef* AssignGroundcoverPlantDef(CArGroundcoverPlantDef* dest, CArGroundcoverPlantDef* src)
 	{
-		Module1.dol((CArPlantDef*)dest, (CArPlantDef*)src);
+		Module1.AssignPlantDef((CArPlantDef*)dest, (CArPlantDef*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyGroundcoverPlantDef(CArGroundcoverPlantDef* obj, uint flags)
 	{
-		Module1.fod(obj);
+		Module1.FinalizeGroundcoverPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -248,7 +248,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyPalmPlantDef(CArPalmPlantDef* obj, uint flags)
 	{
-		Module1.fnr(obj);
+		Module1.FinalizePalmPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -258,7 +258,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyTernaryPlantDef(CArTernaryPlantDef* obj, uint flags)
 	{
-		Module1.fob(obj);
+		Module1.FinalizeTernaryPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -270,13 +270,13 @@ internal partial class Module1
 	{
 		// Tussock definitions copy through the ternary-definition assignment, not through the
 		// plant-definition one the other plant types use.
-		Module1.dpl((CArTernaryPlantDef*)dest, (CArTernaryPlantDef*)src);
+		Module1.AssignTernaryPlantDef((CArTernaryPlantDef*)dest, (CArTernaryPlantDef*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyTussockPlantDef(CArTussockPlantDef* obj, uint flags)
 	{
-		Module1.fof(obj);
+		Module1.FinalizeTussockPlantDef(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -286,7 +286,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyPlantGen(CArPlantGen* obj, uint flags)
 	{
-		Module1.fnt(obj);
+		Module1.FinalizePlantGen(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -296,7 +296,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyPlant(CArPlant* obj, uint flags)
 	{
-		Module1.fnh(obj);
+		Module1.FinalizePlant(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -306,7 +306,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyDoc(CArDoc* obj, uint flags)
 	{
-		Module1.fnn(obj);
+		Module1.FinalizeDoc(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -320,7 +320,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyDibSection(CArDibSection* obj, uint flags)
 	{
-		Module1.fnv(obj);
+		Module1.FinalizeDibSection(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -330,7 +330,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyMesh(CArMesh* obj, uint flags)
 	{
-		Module1.foe(obj);
+		Module1.FinalizeMesh(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -344,18 +344,18 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void FinalizeSpotLight(CArSpotLight* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArSpotLight* AssignSpotLight(CArSpotLight* dest, CArSpotLight* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroySpotLight(CArSpotLight* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -365,18 +365,18 @@ internal partial class Module1
 
 	internal unsafe static void FinalizePointLight(CArPointLight* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArPointLight* AssignPointLight(CArPointLight* dest, CArPointLight* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyPointLight(CArPointLight* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -386,18 +386,18 @@ internal partial class Module1
 
 	internal unsafe static void FinalizeRectangularLight(CArRectangularLight* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArRectangularLight* AssignRectangularLight(CArRectangularLight* dest, CArRectangularLight* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyRectangularLight(CArRectangularLight* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -407,18 +407,18 @@ internal partial class Module1
 
 	internal unsafe static void FinalizeLinearLight(CArLinearLight* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArLinearLight* AssignLinearLight(CArLinearLight* dest, CArLinearLight* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyLinearLight(CArLinearLight* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -428,18 +428,18 @@ internal partial class Module1
 
 	internal unsafe static void FinalizeGoniometricLight(CArGoniometricLight* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArGoniometricLight* AssignGoniometricLight(CArGoniometricLight* dest, CArGoniometricLight* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyGoniometricLight(CArGoniometricLight* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -449,18 +449,18 @@ internal partial class Module1
 
 	internal unsafe static void FinalizeDaylightSource(CArDaylightSource* light)
 	{
-		Module1.fnk((CArLight*)light);
+		Module1.FinalizeLight((CArLight*)light);
 	}
 
 	internal unsafe static CArDaylightSource* AssignDaylightSource(CArDaylightSource* dest, CArDaylightSource* src)
 	{
-		Module1.fnl((CArLight*)dest, (CArLight*)src);
+		Module1.AssignLight((CArLight*)dest, (CArLight*)src);
 		return dest;
 	}
 
 	internal unsafe static void* DestroyDaylightSource(CArDaylightSource* obj, uint flags)
 	{
-		Module1.fnk((CArLight*)obj);
+		Module1.FinalizeLight((CArLight*)obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -475,7 +475,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyNativeImageFile(CArNativeImageFile* obj, uint flags)
 	{
-		Module1.fnq(obj);
+		Module1.FinalizeNativeImageFile(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -520,7 +520,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyModelFiler(CArModelFiler* obj, uint flags)
 	{
-		Module1.fnm(obj);
+		Module1.FinalizeModelFiler(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -530,7 +530,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyFarm(CArFarm* obj, uint flags)
 	{
-		Module1.fni(obj);
+		Module1.FinalizeFarm(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -567,7 +567,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DisposeRuntimeError(std.runtime_error* error)
 	{
-		Module1.foa((std.exception*)error);
+		Module1.DisposeException((std.exception*)error);
 	}
 
 	[SpecialName]
@@ -584,12 +584,12 @@ internal partial class Module1
 
 	internal unsafe static void DisposeSystemError(std.system_error* error)
 	{
-		Module1.foa((std.exception*)error);
+		Module1.DisposeException((std.exception*)error);
 	}
 
 	internal unsafe static void DisposeIosFailure(std.ios_base.failure* error)
 	{
-		Module1.foa((std.exception*)error);
+		Module1.DisposeException((std.exception*)error);
 	}
 
 	/// <summary>
@@ -667,7 +667,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyCheckV2Registry(CCheckV2Registry* obj, uint flags)
 	{
-		Module1.edy(obj);
+		Module1.FinalizeCheckV2Registry(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.delete((void*)obj);
@@ -677,7 +677,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyXmlReader(CArXmlReader* obj, uint flags)
 	{
-		Module1.foo(obj);
+		Module1.FinalizeXmlReader(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -687,7 +687,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyXmlWriter(CArXmlWriter* obj, uint flags)
 	{
-		Module1.fon(obj);
+		Module1.FinalizeXmlWriter(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -709,7 +709,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyMapping(CArMapping* obj, uint flags)
 	{
-		Module1.fog(obj);
+		Module1.FinalizeMapping(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -719,7 +719,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyPlantMesh(CArPlantMesh* obj, uint flags)
 	{
-		Module1.foi(obj);
+		Module1.FinalizePlantMesh(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -729,7 +729,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyHdrImage(CArHdrImage* obj, uint flags)
 	{
-		Module1.fok(obj);
+		Module1.FinalizeHdrImage(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -739,7 +739,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyTempFolder(CArTempFolder* obj, uint flags)
 	{
-		Module1.fns(obj);
+		Module1.FinalizeTempFolder(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);
@@ -749,7 +749,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyLegacyLib(CArLegacyLib* obj, uint flags)
 	{
-		Module1.foj(obj);
+		Module1.FinalizeLegacyLib(obj);
 		if ((flags & 1u) != 0u)
 		{
 			Module1.FreeNative((void*)obj);

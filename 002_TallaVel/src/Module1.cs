@@ -25,7 +25,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static ATL.CComBSTR* cbp(ATL.CComBSTR* self, ATL.CComBSTR* src)
+    internal static ATL.CComBSTR* AssignBstr(ATL.CComBSTR* self, ATL.CComBSTR* src)
     {
         char* bstr;
         // The first field is the BSTR pointer, not a length, despite the local's name. It is
@@ -70,7 +70,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static ATL.CComVariant* ccy(ATL.CComVariant* self, ATL.CComVariant* varSrc)
+    internal static ATL.CComVariant* AssignComVariant(ATL.CComVariant* self, ATL.CComVariant* varSrc)
     {
         ((short*)self)[0] = default;
         int num = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
@@ -85,8 +85,8 @@ internal unsafe partial class Module1
 
     internal static int ccz(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
-        // Unlike ccy, self is not pre-cleared, and the HRESULT is returned instead of raised. self
-        // must already hold a valid VARIANT, because VariantCopy clears it first.
+        // Unlike AssignComVariant, self is not pre-cleared, and the HRESULT is returned instead of
+        // raised. self must already hold a valid VARIANT, because VariantCopy clears it first.
         return VariantCopy((tagVARIANT*)self, pSrc);
     }
 
@@ -103,7 +103,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static ATL.CFileTimeSpan* cdb(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
+    internal static ATL.CFileTimeSpan* AssignTimeSpan(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
     {
         ((long*)self)[0] = ((long*)span)[0];
         return self;
@@ -128,7 +128,7 @@ internal unsafe partial class Module1
     internal static void cdg(CObject* self, CDumpContext* dc) { }
 
     [SpecialName]
-    internal static CArchive* cdh(CArchive* self, CArchive* arSrc)
+    internal static CArchive* AssignArchive(CArchive* self, CArchive* arSrc)
     {
         // Only the member at byte offset 20 is handed to eah. Nothing is read from arSrc.
         eah((ATL.ca*)((nint)self + 20));
@@ -136,7 +136,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static CDumpContext* cdi(CDumpContext* self, CDumpContext* dcSrc)
+    internal static CDumpContext* AssignDumpContext(CDumpContext* self, CDumpContext* dcSrc)
     {
         // Assignment leaves the target unchanged. Nothing is copied from dcSrc.
         return self;
@@ -153,9 +153,9 @@ internal unsafe partial class Module1
     /// the memory through FreeNative, and other bits are ignored. The returned pointer is dangling
     /// whenever bit 0 was set.
     /// </summary>
-    internal static void* cdp(CArToolkit* self, uint flags)
+    internal static void* DestroyToolkit(CArToolkit* self, uint flags)
     {
-        ebl(self);
+        FinalizeToolkit(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -164,9 +164,9 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void* cdu(CArPlantDef* self, uint flags)
+    internal static void* DestroyPlantDef(CArPlantDef* self, uint flags)
     {
-        eap(self);
+        FinalizePlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -175,17 +175,17 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArStdPlantDef* cdx(CArStdPlantDef* self, CArStdPlantDef* source)
+    internal static CArStdPlantDef* AssignStdPlantDef(CArStdPlantDef* self, CArStdPlantDef* source)
     {
         // Only the CArPlantDef part is copied. The same holds for the conifer, broad and
         // groundcover copies below.
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cdy(CArStdPlantDef* self, uint flags)
+    internal static void* DestroyStdPlantDef(CArStdPlantDef* self, uint flags)
     {
-        ebf(self);
+        FinalizeStdPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -194,15 +194,15 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArConiferPlantDef* ceb(CArConiferPlantDef* self, CArConiferPlantDef* source)
+    internal static CArConiferPlantDef* AssignConiferPlantDef(CArConiferPlantDef* self, CArConiferPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cec(CArConiferPlantDef* self, uint flags)
+    internal static void* DestroyConiferPlantDef(CArConiferPlantDef* self, uint flags)
     {
-        eax(self);
+        FinalizeConiferPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -211,15 +211,15 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArBroadPlantDef* cef(CArBroadPlantDef* self, CArBroadPlantDef* source)
+    internal static CArBroadPlantDef* AssignBroadPlantDef(CArBroadPlantDef* self, CArBroadPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* ceg(CArBroadPlantDef* self, uint flags)
+    internal static void* DestroyBroadPlantDef(CArBroadPlantDef* self, uint flags)
     {
-        ebh(self);
+        FinalizeBroadPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -228,15 +228,15 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArGroundcoverPlantDef* cej(CArGroundcoverPlantDef* self, CArGroundcoverPlantDef* source)
+    internal static CArGroundcoverPlantDef* AssignGroundcoverPlantDef(CArGroundcoverPlantDef* self, CArGroundcoverPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cek(CArGroundcoverPlantDef* self, uint flags)
+    internal static void* DestroyGroundcoverPlantDef(CArGroundcoverPlantDef* self, uint flags)
     {
-        ebm(self);
+        FinalizeGroundcoverPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -245,9 +245,9 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArPalmPlantDef* cen(CArPalmPlantDef* self, CArPalmPlantDef* source)
+    internal static CArPalmPlantDef* AssignPalmPlantDef(CArPalmPlantDef* self, CArPalmPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         ((int*)self)[848] = ((int*)source)[848];
         // The distance from self to source lets one pointer walk both objects at the same offsets.
         nint num = (nint)source - (nint)self;
@@ -267,9 +267,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* ceo(CArPalmPlantDef* self, uint flags)
+    internal static void* DestroyPalmPlantDef(CArPalmPlantDef* self, uint flags)
     {
-        eba(self);
+        FinalizePalmPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -280,9 +280,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Slot 0 is never copied. The copy covers bytes 4 to 99, so one order is 100 bytes, matching
-    /// the stride in cet.
+    /// the stride in AssignTernaryPlantDef.
     /// </summary>
-    internal static CArTernaryPlantOrder* cer(CArTernaryPlantOrder* self, CArTernaryPlantOrder* source)
+    internal static CArTernaryPlantOrder* AssignTernaryPlantOrder(CArTernaryPlantOrder* self, CArTernaryPlantOrder* source)
     {
         ((float*)self)[1] = ((float*)source)[1];
         ((float*)self)[2] = ((float*)source)[2];
@@ -311,21 +311,21 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static CArTernaryPlantDef* cet(CArTernaryPlantDef* self, CArTernaryPlantDef* source)
+    internal static CArTernaryPlantDef* AssignTernaryPlantDef(CArTernaryPlantDef* self, CArTernaryPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         ((int*)self)[848] = ((int*)source)[848];
         ((int*)self)[849] = ((int*)source)[849];
         ((float*)self)[850] = ((float*)source)[850];
         ((float*)self)[851] = ((float*)source)[851];
         CArTernaryPlantDef* ptr = (CArTernaryPlantDef*)((nint)self + 3408);
-        // 16 orders of 100 bytes fill bytes 3408 to 5007. Each order goes through cer, so each
-        // order's slot 0 keeps the destination's value.
+        // 16 orders of 100 bytes fill bytes 3408 to 5007. Each order goes through
+        // AssignTernaryPlantOrder, so each order's slot 0 keeps the destination's value.
         uint num = 16u;
         nint num2 = (nint)source - (nint)self;
         do
         {
-            cer((CArTernaryPlantOrder*)ptr, (CArTernaryPlantOrder*)((nint)ptr + num2));
+            AssignTernaryPlantOrder((CArTernaryPlantOrder*)ptr, (CArTernaryPlantOrder*)((nint)ptr + num2));
             ptr = (CArTernaryPlantDef*)((nint)ptr + 100);
             num -= 1u;
         }
@@ -333,9 +333,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* ceu(CArTernaryPlantDef* self, uint flags)
+    internal static void* DestroyTernaryPlantDef(CArTernaryPlantDef* self, uint flags)
     {
-        ebk(self);
+        FinalizeTernaryPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -344,16 +344,16 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArTussockPlantDef* cex(CArTussockPlantDef* self, CArTussockPlantDef* source)
+    internal static CArTussockPlantDef* AssignTussockPlantDef(CArTussockPlantDef* self, CArTussockPlantDef* source)
     {
         // The tussock copy is exactly the ternary copy, including the 16 orders.
-        cet((CArTernaryPlantDef*)self, (CArTernaryPlantDef*)source);
+        AssignTernaryPlantDef((CArTernaryPlantDef*)self, (CArTernaryPlantDef*)source);
         return self;
     }
 
-    internal static void* cey(CArTussockPlantDef* self, uint flags)
+    internal static void* DestroyTussockPlantDef(CArTussockPlantDef* self, uint flags)
     {
-        ebo(self);
+        FinalizeTussockPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -362,7 +362,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArPlantGen* cfc(CArPlantGen* self, CArPlantGen* source)
+    internal static CArPlantGen* AssignPlantGen(CArPlantGen* self, CArPlantGen* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -370,9 +370,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfd(CArPlantGen* self, uint flags)
+    internal static void* DestroyPlantGen(CArPlantGen* self, uint flags)
     {
-        ebc(self);
+        FinalizePlantGen(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -381,7 +381,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArPlant* cfg(CArPlant* self, CArPlant* source)
+    internal static CArPlant* AssignPlant(CArPlant* self, CArPlant* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -389,9 +389,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfh(CArPlant* self, uint flags)
+    internal static void* DestroyPlant(CArPlant* self, uint flags)
     {
-        eaq(self);
+        FinalizePlant(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -400,7 +400,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArDoc* cfn(CArDoc* self, CArDoc* source)
+    internal static CArDoc* AssignDoc(CArDoc* self, CArDoc* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -441,9 +441,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfo(CArDoc* self, uint flags)
+    internal static void* DestroyDoc(CArDoc* self, uint flags)
     {
-        eaw(self);
+        FinalizeDoc(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -452,7 +452,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArDocScanner* cfr(CArDocScanner* self, CArDocScanner* source)
+    internal static CArDocScanner* AssignDocScanner(CArDocScanner* self, CArDocScanner* source)
     {
         ((float*)self)[1] = ((float*)source)[1];
         ((float*)self)[2] = ((float*)source)[2];
@@ -475,11 +475,11 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void cft(CArSpinlock* self) { }
+    internal static void ResetSpinlock(CArSpinlock* self) { }
 
-    internal static void* cga(CArDibSection* self, uint flags)
+    internal static void* DestroyDibSection(CArDibSection* self, uint flags)
     {
-        ebe(self);
+        FinalizeDibSection(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -496,11 +496,11 @@ internal unsafe partial class Module1
 
     internal static int cgg(CArMesh* self)
     {
-        // Reads slot 7 (byte 28), one of the fields cgi copies.
+        // Reads slot 7 (byte 28), one of the fields AssignMesh copies.
         return ((int*)self)[7];
     }
 
-    internal static CArMesh* cgi(CArMesh* self, CArMesh* source)
+    internal static CArMesh* AssignMesh(CArMesh* self, CArMesh* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -513,9 +513,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cgj(CArMesh* self, uint flags)
+    internal static void* DestroyMesh(CArMesh* self, uint flags)
     {
-        ebn(self);
+        FinalizeMesh(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -524,22 +524,22 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void cgl(CArSpotLight* self)
+    internal static void FinalizeSpotLight(CArSpotLight* self)
     {
         // Only the shared CArLight teardown runs. The same holds for every light type below.
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArSpotLight* cgn(CArSpotLight* self, CArSpotLight* source)
+    internal static CArSpotLight* AssignSpotLight(CArSpotLight* self, CArSpotLight* source)
     {
         // Only the CArLight part is copied, for this and every light type below.
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgo(CArSpotLight* self, uint flags)
+    internal static void* DestroySpotLight(CArSpotLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -548,20 +548,20 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void cgq(CArPointLight* self)
+    internal static void FinalizePointLight(CArPointLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArPointLight* cgs(CArPointLight* self, CArPointLight* source)
+    internal static CArPointLight* AssignPointLight(CArPointLight* self, CArPointLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgt(CArPointLight* self, uint flags)
+    internal static void* DestroyPointLight(CArPointLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -570,20 +570,20 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void cgv(CArRectangularLight* self)
+    internal static void FinalizeRectangularLight(CArRectangularLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArRectangularLight* cgx(CArRectangularLight* self, CArRectangularLight* source)
+    internal static CArRectangularLight* AssignRectangularLight(CArRectangularLight* self, CArRectangularLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgy(CArRectangularLight* self, uint flags)
+    internal static void* DestroyRectangularLight(CArRectangularLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -592,20 +592,20 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void cha(CArLinearLight* self)
+    internal static void FinalizeLinearLight(CArLinearLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArLinearLight* chc(CArLinearLight* self, CArLinearLight* source)
+    internal static CArLinearLight* AssignLinearLight(CArLinearLight* self, CArLinearLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chd(CArLinearLight* self, uint flags)
+    internal static void* DestroyLinearLight(CArLinearLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -614,20 +614,20 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void chf(CArGoniometricLight* self)
+    internal static void FinalizeGoniometricLight(CArGoniometricLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArGoniometricLight* chh(CArGoniometricLight* self, CArGoniometricLight* source)
+    internal static CArGoniometricLight* AssignGoniometricLight(CArGoniometricLight* self, CArGoniometricLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chi(CArGoniometricLight* self, uint flags)
+    internal static void* DestroyGoniometricLight(CArGoniometricLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -636,20 +636,20 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static void chk(CArDaylightSource* self)
+    internal static void FinalizeDaylightSource(CArDaylightSource* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArDaylightSource* chm(CArDaylightSource* self, CArDaylightSource* source)
+    internal static CArDaylightSource* AssignDaylightSource(CArDaylightSource* self, CArDaylightSource* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chn(CArDaylightSource* self, uint flags)
+    internal static void* DestroyDaylightSource(CArDaylightSource* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -658,12 +658,12 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArNativeImageProgress* cht(CArNativeImageProgress* self, CArNativeImageProgress* source)
+    internal static CArNativeImageProgress* AssignNativeImageProgress(CArNativeImageProgress* self, CArNativeImageProgress* source)
     {
         return self;
     }
 
-    internal static CArNativeImageFile* chv(CArNativeImageFile* self, CArNativeImageFile* source)
+    internal static CArNativeImageFile* AssignNativeImageFile(CArNativeImageFile* self, CArNativeImageFile* source)
     {
         ((float*)self)[2] = ((float*)source)[2];
         ((int*)self)[3] = ((int*)source)[3];
@@ -766,9 +766,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* chw(CArNativeImageFile* self, uint flags)
+    internal static void* DestroyNativeImageFile(CArNativeImageFile* self, uint flags)
     {
-        eaz(self);
+        FinalizeNativeImageFile(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -777,42 +777,42 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArNativeImageOperator* chz(CArNativeImageOperator* self, CArNativeImageOperator* source)
+    internal static CArNativeImageOperator* AssignNativeImageOperator(CArNativeImageOperator* self, CArNativeImageOperator* source)
     {
         return self;
     }
 
-    internal static CarNativeImageAdd* cib(CarNativeImageAdd* self, CarNativeImageAdd* source)
+    internal static CarNativeImageAdd* AssignImageAdd(CarNativeImageAdd* self, CarNativeImageAdd* source)
     {
         return self;
     }
 
-    internal static CarNativeImageSubtract* cid(CarNativeImageSubtract* self, CarNativeImageSubtract* source)
+    internal static CarNativeImageSubtract* AssignImageSubtract(CarNativeImageSubtract* self, CarNativeImageSubtract* source)
     {
         return self;
     }
 
-    internal static CarNativeImageDifference* cif(CarNativeImageDifference* self, CarNativeImageDifference* source)
+    internal static CarNativeImageDifference* AssignImageDifference(CarNativeImageDifference* self, CarNativeImageDifference* source)
     {
         return self;
     }
 
-    internal static CArNativeImageMaskedAdd* cih(CArNativeImageMaskedAdd* self, CArNativeImageMaskedAdd* source)
+    internal static CArNativeImageMaskedAdd* AssignMaskedAdd(CArNativeImageMaskedAdd* self, CArNativeImageMaskedAdd* source)
     {
         return self;
     }
 
-    internal static CArNativeImageChannelAdd* cij(CArNativeImageChannelAdd* self, CArNativeImageChannelAdd* source)
+    internal static CArNativeImageChannelAdd* AssignChannelAdd(CArNativeImageChannelAdd* self, CArNativeImageChannelAdd* source)
     {
         return self;
     }
 
-    internal static CArModelFilerProgress* cil(CArModelFilerProgress* self, CArModelFilerProgress* source)
+    internal static CArModelFilerProgress* AssignModelFilerProgress(CArModelFilerProgress* self, CArModelFilerProgress* source)
     {
         return self;
     }
 
-    internal static CArModelFiler* cin(CArModelFiler* self, CArModelFiler* source)
+    internal static CArModelFiler* AssignModelFiler(CArModelFiler* self, CArModelFiler* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -836,9 +836,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cio(CArModelFiler* self, uint flags)
+    internal static void* DestroyModelFiler(CArModelFiler* self, uint flags)
     {
-        eav(self);
+        FinalizeModelFiler(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -847,7 +847,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArFarm* cir(CArFarm* self, CArFarm* source)
+    internal static CArFarm* AssignFarm(CArFarm* self, CArFarm* source)
     {
         CArFarm* ptr = (CArFarm*)((nint)self + 4);
         // 512 UTF-16 units (1024 bytes) run from byte 4 to 1027. The second buffer follows at
@@ -877,9 +877,9 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cis(CArFarm* self, uint flags)
+    internal static void* DestroyFarm(CArFarm* self, uint flags)
     {
-        ear(self);
+        FinalizeFarm(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
@@ -911,7 +911,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static _bstr_t* cjm(_bstr_t* self, _bstr_t* s)
+    internal static _bstr_t* AssignBstrT(_bstr_t* self, _bstr_t* s)
     {
         // The string data is shared, not copied. Both wrappers point at one Data_t, whose count at
         // byte 16 goes up by one. A null source leaves self null, with no count change.
@@ -943,7 +943,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static _variant_t* cjp(_variant_t* self, _variant_t* varSrc)
+    internal static _variant_t* AssignVariant(_variant_t* self, _variant_t* varSrc)
     {
         // VariantInit comes first because VariantCopy clears the destination, which would
         // otherwise hold uninitialised memory.
@@ -989,9 +989,9 @@ internal partial class Module1
     /// only when bit 0 of flags is set, so the same entry serves both in-place destruction and
     /// delete.
     /// </summary>
-    internal unsafe static void* cmw(CCheckV2Registry* self, uint flags)
+    internal unsafe static void* DestroyCheckV2Registry(CCheckV2Registry* self, uint flags)
     {
-        ctb(self);
+        FinalizeCheckV2Registry(self);
         if ((flags & 1u) != 0u)
         {
             // Returns self even after freeing; callers must not dereference the result when bit 0
@@ -1001,9 +1001,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cmx(CArXmlReader* self, uint flags)
+    internal unsafe static void* DestroyXmlReader(CArXmlReader* self, uint flags)
     {
-        ebx(self);
+        FinalizeXmlReader(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1011,9 +1011,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cmy(CArXmlWriter* self, uint flags)
+    internal unsafe static void* DestroyXmlWriter(CArXmlWriter* self, uint flags)
     {
-        ebw(self);
+        FinalizeXmlWriter(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1025,7 +1025,7 @@ internal partial class Module1
     /// No destructor body runs for this type; only the memory is released when bit 0 of flags is
     /// set.
     /// </summary>
-    internal unsafe static void* cmz(CArSpinlock* self, uint flags)
+    internal unsafe static void* DestroySpinlock(CArSpinlock* self, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -1034,9 +1034,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cna(CArMapping* self, uint flags)
+    internal unsafe static void* DestroyMapping(CArMapping* self, uint flags)
     {
-        ebp(self);
+        FinalizeMapping(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1044,9 +1044,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cnb(CArPlantMesh* self, uint flags)
+    internal unsafe static void* DestroyPlantMesh(CArPlantMesh* self, uint flags)
     {
-        ebr(self);
+        FinalizePlantMesh(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1054,9 +1054,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cnc(CArHdrImage* self, uint flags)
+    internal unsafe static void* DestroyHdrImage(CArHdrImage* self, uint flags)
     {
-        ebt(self);
+        FinalizeHdrImage(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1064,9 +1064,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cnd(CArTempFolder* self, uint flags)
+    internal unsafe static void* DestroyTempFolder(CArTempFolder* self, uint flags)
     {
-        ebb(self);
+        FinalizeTempFolder(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);
@@ -1074,9 +1074,9 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cne(CArLegacyLib* self, uint flags)
+    internal unsafe static void* DestroyLegacyLib(CArLegacyLib* self, uint flags)
     {
-        ebs(self);
+        FinalizeLegacyLib(self);
         if ((flags & 1u) != 0u)
         {
             FreeNative((void*)self);

@@ -48,7 +48,7 @@ internal unsafe partial class Module1
   {
     if (self->m_pPlantDef != null)
     {
-      eap(self->m_pPlantDef);
+      FinalizePlantDef(self->m_pPlantDef);
       FreeNative(self->m_pPlantDef);
     }
     self->m_pPlantDef = def;
@@ -247,7 +247,7 @@ internal unsafe partial class Module1
 
   internal static void ArPlantDefCreate(CArPlantDef* def)
   {
-    eap(def);
+    FinalizePlantDef(def);
     ArPlantDefDefaults(def);
   }
 

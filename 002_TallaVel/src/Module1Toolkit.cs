@@ -248,16 +248,16 @@ internal unsafe partial class Module1
 
   // ---- Destructors and copies of the native objects ----
 
-  internal static void ebl(CArToolkit* self)
+  internal static void FinalizeToolkit(CArToolkit* self)
   {
     ArNxtToolkitApi.ArToolkit_Destruct(self);
   }
 
-  internal static void ebb(CArTempFolder* self)
+  internal static void FinalizeTempFolder(CArTempFolder* self)
   {
   }
 
-  internal static void eaw(CArDoc* self)
+  internal static void FinalizeDoc(CArDoc* self)
   {
     for (int i = 0, n = ArNxtToolkitApi.ArDoc_NumMaterials(self); i < n; i++)
     {
@@ -269,26 +269,26 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void ebn(CArMesh* self)
+  internal static void FinalizeMesh(CArMesh* self)
   {
   }
 
-  internal static void ebe(CArDibSection* self)
+  internal static void FinalizeDibSection(CArDibSection* self)
   {
     ArNxtToolkitApi.ArDibSection_Destroy(self);
   }
 
-  internal static void eat(CArLight* self)
+  internal static void FinalizeLight(CArLight* self)
   {
   }
 
-  internal static CArLight* eau(CArLight* self, CArLight* source)
+  internal static CArLight* AssignLight(CArLight* self, CArLight* source)
   {
     *self = *source;
     return self;
   }
 
-  internal static void eap(CArPlantDef* self)
+  internal static void FinalizePlantDef(CArPlantDef* self)
   {
     FreeNative(self->m_ptrThumbnail);
     self->m_ptrThumbnail = null;
@@ -298,11 +298,11 @@ internal unsafe partial class Module1
   /// <summary>
   /// Copies the plant definition's values and its thumbnail.
   /// </summary>
-  internal static CArPlantDef* cdt(CArPlantDef* self, CArPlantDef* source)
+  internal static CArPlantDef* AssignPlantDef(CArPlantDef* self, CArPlantDef* source)
   {
     if (self != source)
     {
-      eap(self);
+      FinalizePlantDef(self);
       *self = *source;
       self->m_ptrThumbnail = null;
       self->m_iThumbnailLength = 0;
@@ -324,92 +324,92 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void ebf(CArStdPlantDef* self)
+  internal static void FinalizeStdPlantDef(CArStdPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eax(CArConiferPlantDef* self)
+  internal static void FinalizeConiferPlantDef(CArConiferPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebh(CArBroadPlantDef* self)
+  internal static void FinalizeBroadPlantDef(CArBroadPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebm(CArGroundcoverPlantDef* self)
+  internal static void FinalizeGroundcoverPlantDef(CArGroundcoverPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eba(CArPalmPlantDef* self)
+  internal static void FinalizePalmPlantDef(CArPalmPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebk(CArTernaryPlantDef* self)
+  internal static void FinalizeTernaryPlantDef(CArTernaryPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebo(CArTussockPlantDef* self)
+  internal static void FinalizeTussockPlantDef(CArTussockPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eaq(CArPlant* self)
-  {
-  }
-
-  internal static void ebc(CArPlantGen* self)
+  internal static void FinalizePlant(CArPlant* self)
   {
   }
 
-  internal static void ebr(CArPlantMesh* self)
+  internal static void FinalizePlantGen(CArPlantGen* self)
+  {
+  }
+
+  internal static void FinalizePlantMesh(CArPlantMesh* self)
   {
     ArNxtToolkitApi.ArPlantMesh_Destruct(self);
   }
 
-  internal static void ebp(CArMapping* self)
+  internal static void FinalizeMapping(CArMapping* self)
   {
   }
 
-  internal static void ebt(CArHdrImage* self)
+  internal static void FinalizeHdrImage(CArHdrImage* self)
   {
     ArNxtToolkitApi.ArHdrImage_Unload(self);
   }
 
-  internal static void ebs(CArLegacyLib* self)
+  internal static void FinalizeLegacyLib(CArLegacyLib* self)
   {
     ArNxtToolkitApi.ArLegacyLib_Close(self);
   }
 
-  internal static void ebw(CArXmlWriter* self)
+  internal static void FinalizeXmlWriter(CArXmlWriter* self)
   {
     ArNxtToolkitApi.ArXmlWriter_Destruct(self);
   }
 
-  internal static void ebx(CArXmlReader* self)
+  internal static void FinalizeXmlReader(CArXmlReader* self)
   {
     ArNxtToolkitApi.ArXmlReader_Destruct(self);
   }
 
-  internal static void eav(CArModelFiler* self)
+  internal static void FinalizeModelFiler(CArModelFiler* self)
   {
   }
 
-  internal static void eaz(CArNativeImageFile* self)
+  internal static void FinalizeNativeImageFile(CArNativeImageFile* self)
   {
     ArNxtToolkitApi.ArNativeImageFile_Destruct(self);
   }
 
-  internal static void ear(CArFarm* self)
+  internal static void FinalizeFarm(CArFarm* self)
   {
   }
 
-  internal static void ctb(CCheckV2Registry* self)
+  internal static void FinalizeCheckV2Registry(CCheckV2Registry* self)
   {
     ctc(self);
   }
@@ -707,7 +707,7 @@ internal unsafe partial class Module1
 
   internal static void edf(CArDoc* self)
   {
-    eaw(self);
+    FinalizeDoc(self);
     ArNxtToolkitApi.ArDoc_RemoveAllGeometry(self);
   }
 

@@ -132,15 +132,15 @@ namespace TallaVel
 			}
 		}
 		/// <summary>
-		/// For an owned mapping, fog runs before the memory is freed; reversing the order would act
-		/// on freed memory. Pointers and flag are then cleared so a repeat dispose does nothing.
+		/// For an owned mapping, FinalizeMapping runs before the memory is freed; reversing the order
+		/// would act on freed memory. Pointers and flag are then cleared so a repeat dispose does nothing.
 		/// </summary>
-		private unsafe void ReleaseNativeAndSuppressFinalize() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.fog(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; GC.SuppressFinalize(this); }
+		private unsafe void ReleaseNativeAndSuppressFinalize() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.FinalizeMapping(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; GC.SuppressFinalize(this); }
 
 		/// <summary>
 		/// Finaliser-path twin of the method above, without SuppressFinalize.
 		/// </summary>
-		private unsafe void ReleaseNative() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.fog(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; }
+		private unsafe void ReleaseNative() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.FinalizeMapping(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; }
 
 		/// <summary>
 		///  For internal use only.

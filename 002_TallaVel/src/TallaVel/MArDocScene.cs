@@ -790,7 +790,7 @@ namespace TallaVel
       CArDoc* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.eaw(ptr);
+        Module1.FinalizeDoc(ptr);
         if (IntPtr.Zero != ((CNativeArDoc*)ptr)->m_hOwner)
         {
           Module1.FreeDocHandle((DocHandle*)&((CNativeArDoc*)ptr)->m_hOwner);

@@ -167,7 +167,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebs(ptr);
+					Module1.FinalizeLegacyLib(ptr);
 					Module1.FreeNative(ptr);
 				}
 			}
@@ -184,7 +184,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebs(ptr);
+					Module1.FinalizeLegacyLib(ptr);
 					Module1.FreeNative(ptr);
 				}
 			}

@@ -202,7 +202,7 @@ namespace TallaVel
       CArFarm* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.ear(ptr);
+        Module1.FinalizeFarm(ptr);
         Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
@@ -251,7 +251,7 @@ namespace TallaVel
       CArNativeImageFile* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.eaz(ptr);
+        Module1.FinalizeNativeImageFile(ptr);
         Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;

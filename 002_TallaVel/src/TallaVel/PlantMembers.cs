@@ -197,7 +197,7 @@ namespace TallaVel
         }
         if (null != ptr->m_pPlantDef)
         {
-          Module1.eap(ptr->m_pPlantDef);
+          Module1.FinalizePlantDef(ptr->m_pPlantDef);
           Module1.FreeNative(ptr->m_pPlantDef);
         }
         NativeMethods.OperatorDelete(ptr);
@@ -384,7 +384,7 @@ namespace TallaVel
         {
           GCHandle.FromIntPtr(native->m_hOwner).Free();
         }
-        Module1.eap(ptr);
+        Module1.FinalizePlantDef(ptr);
         Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;

@@ -51,7 +51,7 @@ namespace TallaVel
       CArDibSection* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.ebe(ptr);
+        Module1.FinalizeDibSection(ptr);
         Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
