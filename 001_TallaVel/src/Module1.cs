@@ -578,7 +578,7 @@ internal partial class Module1
 		// here.
 		long num = *(long*)src;
 		*(long*)dest = num;
-		Module1.fnc(num);
+		Module1.IncrefLocale(num);
 		return dest;
 	}
 
@@ -825,7 +825,7 @@ internal partial class Module1
 	internal unsafe static void ClearStringArray(CStringArray* array)
 	{
 		// The arguments start at index 0 with count -1, so the whole array is cleared.
-		Module1.fqy(array, 0L, -1L);
+		Module1.StringArrayRemoveAt(array, 0L, -1L);
 	}
 
 	internal unsafe static ATL.CTime* SetTime(ATL.CTime* dest, long time)

@@ -9,13 +9,13 @@ using System.Threading;
 
 internal unsafe partial class Module1
 {
-    internal static void cbj(Inconsistent_definition_of_symbol__ATL_MIXED._Please_define_it_the_same_throughout_your_project* self) { }
+    internal static void Noop(Inconsistent_definition_of_symbol__ATL_MIXED._Please_define_it_the_same_throughout_your_project* self) { }
 
     /// <summary>
     /// Only the out-of-memory HRESULT (E_OUTOFMEMORY) becomes a memory exception. Every other code
     /// becomes an OLE exception. The sign is not checked, so callers here pass only failing codes.
     /// </summary>
-    internal static void cbl(int hr)
+    internal static void ThrowIfHresultFailed(int hr)
     {
         if (hr == -2147024882)
         {
@@ -45,11 +45,11 @@ internal unsafe partial class Module1
         // The out-of-memory error is raised only when the source held a string and the copy came
         // back null. A null source copies as null without error. self is already overwritten with
         // the null result before the throw.
-        if (!(((IntPtr*)src)[0] == IntPtr.Zero || bstr != null)) cbl(-2147024882);
+        if (!(((IntPtr*)src)[0] == IntPtr.Zero || bstr != null)) ThrowIfHresultFailed(-2147024882);
         return self;
     }
 
-    internal static char* cbq(ATL.CComBSTR* self)
+    internal static char* CopyBstr(ATL.CComBSTR* self)
     {
         char* byteLen = (char*)*(IntPtr*)self;
         bool isEmpty = byteLen == null;
@@ -63,7 +63,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool cbr(ATL.CComBSTR* self)
+    internal static bool IsBstrEmpty(ATL.CComBSTR* self)
     {
         // True only when no BSTR is held. An allocated zero-length string counts as non-empty.
         return *(IntPtr*)self == IntPtr.Zero;
@@ -78,19 +78,19 @@ internal unsafe partial class Module1
         {
             ((short*)self)[0] = 10;
             ((int*)self)[2] = num;
-            cbl(num);
+            ThrowIfHresultFailed(num);
         }
         return self;
     }
 
-    internal static int ccz(ATL.CComVariant* self, tagVARIANT* pSrc)
+    internal static int CopyVariant(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
         // Unlike AssignComVariant, self is not pre-cleared, and the HRESULT is returned instead of
         // raised. self must already hold a valid VARIANT, because VariantCopy clears it first.
         return VariantCopy((tagVARIANT*)self, pSrc);
     }
 
-    internal static void cda(ATL.CComVariant* self, tagVARIANT* pSrc)
+    internal static void CopyVariantOrThrow(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
         // self must already be a valid VARIANT. Failure leaves it as VT_ERROR and then throws.
         int num = VariantCopy((tagVARIANT*)self, pSrc);
@@ -98,7 +98,7 @@ internal unsafe partial class Module1
         {
             ((short*)self)[0] = 10;
             ((int*)self)[2] = num;
-            cbl(num);
+            ThrowIfHresultFailed(num);
         }
     }
 
@@ -114,24 +114,24 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static CObject* cdc(CObject* self)
+    internal static CObject* CObjectIdentity(CObject* self)
     {
         return self;
     }
 
-    internal static void cdd(CObject* self) { }
+    internal static void ResetObject(CObject* self) { }
 
-    internal static void cde(CObject* self, CArchive* ar) { }
+    internal static void SerializeObject(CObject* self, CArchive* ar) { }
 
-    internal static void cdf(CObject* self) { }
+    internal static void AssertValidObject(CObject* self) { }
 
-    internal static void cdg(CObject* self, CDumpContext* dc) { }
+    internal static void DumpObject(CObject* self, CDumpContext* dc) { }
 
     [SpecialName]
     internal static CArchive* AssignArchive(CArchive* self, CArchive* arSrc)
     {
-        // Only the member at byte offset 20 is handed to eah. Nothing is read from arSrc.
-        eah((ATL.ca*)((nint)self + 20));
+        // Only the member at byte offset 20 is handed to CString_Construct. Nothing is read from arSrc.
+        CString_Construct((ATL.ca*)((nint)self + 20));
         return self;
     }
 
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static CArBase* cdl(CArBase* self, CArBase* source)
+    internal static CArBase* CopyBase(CArBase* self, CArBase* source)
     {
         // Assignment copies nothing. The target keeps its own state.
         return self;
@@ -488,7 +488,7 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static CArMaterialFile* cgc(CArMaterialFile* self)
+    internal static CArMaterialFile* ConstructMaterialFile(CArMaterialFile* self)
     {
         ((int*)self)[130] = default;
         return self;
@@ -888,19 +888,19 @@ internal unsafe partial class Module1
         return (void*)self;
     }
 
-    internal static sbyte* ciy(std.logic_error* self)
+    internal static sbyte* LogicErrorWhat(std.logic_error* self)
     {
         // The message comes from the member at byte offset 12.
-        return eam((std.cz*)((nint)self + 12));
+        return StdString_CStr((std.cz*)((nint)self + 12));
     }
 
-    internal static sbyte* cjd(std.runtime_error* self)
+    internal static sbyte* RuntimeErrorWhat(std.runtime_error* self)
     {
         // The message comes from the member at byte offset 12.
-        return eam((std.cz*)((nint)self + 12));
+        return StdString_CStr((std.cz*)((nint)self + 12));
     }
 
-    internal static void cjl(int hr)
+    internal static void ThrowIfComError(int hr)
     {
         // Only failing HRESULTs raise an error. Success codes, including positive ones such as
         // S_FALSE, pass silently.
@@ -924,7 +924,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void cjn(_bstr_t* self)
+    internal static void AddRefBstrT(_bstr_t* self)
     {
         // Adds a reference to the held Data_t. A null wrapper does nothing.
         IntPtr num = ((IntPtr*)self)[0];
@@ -934,7 +934,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static uint cjo(_bstr_t.Data_t* self)
+    internal static uint AddRefBstrData(_bstr_t.Data_t* self)
     {
         _bstr_t.Data_t* ptr = (_bstr_t.Data_t*)((nint)self + 2 * IntPtr.Size);
         InterlockedIncrement((int*)ptr);
@@ -1395,19 +1395,19 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static int csu(CStringArray* self)
+    internal unsafe static int StringArrayGetSize(CStringArray* self)
     {
         // The element count follows the data pointer; each element is one CString.
         return self->m_nSize;
     }
 
-    internal unsafe static void csv(CStringArray* self)
+    internal unsafe static void ClearStringArray(CStringArray* self)
     {
         // Removes every element, from index 0, with -1 as the count.
-        eeg(self, 0, -1);
+        StringArrayRemoveAt(self, 0, -1);
     }
 
-    internal unsafe static ATL.ca* csw(CStringArray* self, int nIndex)
+    internal unsafe static ATL.ca* StringArrayElementAt(CStringArray* self, int nIndex)
     {
         // Indexes outside 0 to count-1 throw through AfxThrowInvalidArgException; the null return
         // after it is never reached in normal flow.
@@ -1420,15 +1420,15 @@ internal partial class Module1
         return null;
     }
 
-    internal unsafe static int csx(CStringArray* self, char* newElement)
+    internal unsafe static int StringArrayAdd(CStringArray* self, char* newElement)
     {
         // The new element goes at the current count, so the returned index is where it was placed.
         int num = self->m_nSize;
-        eeh(self, num, newElement);
+        StringArraySetAtGrow(self, num, newElement);
         return num;
     }
 
-    internal unsafe static ATL.ca* csy(CStringArray* self, int nIndex)
+    internal unsafe static ATL.ca* StringArrayGetAt(CStringArray* self, int nIndex)
     {
         if (nIndex >= 0 && nIndex < self->m_nSize)
         {
@@ -1438,7 +1438,7 @@ internal partial class Module1
         return null;
     }
 
-    internal unsafe static REPARSE_DATA_BUFFER* csz(REPARSE_DATA_BUFFER* self)
+    internal unsafe static REPARSE_DATA_BUFFER* ConstructReparseDataBuffer(REPARSE_DATA_BUFFER* self)
     {
         *(int*)((byte*)self + 16) = 0;
         return self;
@@ -1499,7 +1499,7 @@ internal partial class Module1
     /// Adds s to the list only if no entry matches it ignoring case; null or empty strings are
     /// never added.
     /// </summary>
-    internal unsafe static void ctf(char* s, CStringArray* list)
+    internal unsafe static void AddStringIfMissing(char* s, CStringArray* list)
     {
         if (s != null && *(ushort*)s != 0)
         {
@@ -1508,7 +1508,7 @@ internal partial class Module1
             while (num2 < num3)
             {
                 ATL.ca* ptr = list->m_pData + num2;
-                if (0 == _wcsicmp(s, eeb((ATL.du*)ptr)))
+                if (0 == _wcsicmp(s, CString_GetString((ATL.du*)ptr)))
                 {
                     return;
                 }
@@ -1516,11 +1516,11 @@ internal partial class Module1
                 // The count is read again on each pass rather than cached.
                 num3 = list->m_nSize;
             }
-            eeh(list, list->m_nSize, s);
+            StringArraySetAtGrow(list, list->m_nSize, s);
         }
     }
 
-    internal unsafe static ATL.CTime* cup(ATL.CTime* self, long time)
+    internal unsafe static ATL.CTime* SetTime(ATL.CTime* self, long time)
     {
         *(long*)self = time;
         return self;
@@ -2356,9 +2356,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     public unsafe static System.ValueType GCHandleSnapshot()
     {
-        if (Module1.cbg != null)
+        if (Module1.AtexitHandleToken != null)
         {
-            IntPtr value = new IntPtr(Module1.cbg);
+            IntPtr value = new IntPtr(Module1.AtexitHandleToken);
             return GCHandle.FromIntPtr(value);
         }
         return null;
@@ -2369,7 +2369,7 @@ internal partial class Module1
     {
         // The slot is cleared before the new object is kept alive, so any earlier handle is
         // dropped rather than reused.
-        Module1.cbg = null;
+        Module1.AtexitHandleToken = null;
         Module1.GCHandleKeepAlive(value);
     }
 
@@ -2387,11 +2387,11 @@ internal partial class Module1
         if (!Module1.get_ObjectExists())
         {
             object value = new object();
-            Module1.cbg = null;
+            Module1.AtexitHandleToken = null;
             Module1.GCHandleKeepAlive(value);
-            Module1.cbh = 0;
+            Module1.AtexitDepth = 0;
         }
-        Module1.cbh = Module1.cbh + 1;
+        Module1.AtexitDepth = Module1.AtexitDepth + 1;
     }
 
     [DebuggerStepThrough]
@@ -2399,8 +2399,8 @@ internal partial class Module1
     {
         // Every Create call needs exactly one Release. When the count reaches 0 the handle is
         // destroyed and get_ObjectExists turns false.
-        Module1.cbh = Module1.cbh - 1;
-        if (Module1.cbh == 0)
+        Module1.AtexitDepth = Module1.AtexitDepth - 1;
+        if (Module1.AtexitDepth == 0)
         {
             Module1.GCHandleDestroy();
         }
@@ -2456,8 +2456,8 @@ internal partial class Module1
     [DebuggerStepThrough]
     public static void ReleaseInternalLockObjectCounter()
     {
-        Module1.cbh = Module1.cbh - 1;
-        if (Module1.cbh == 0)
+        Module1.AtexitDepth = Module1.AtexitDepth - 1;
+        if (Module1.AtexitDepth == 0)
         {
             Module1.GCHandleDestroy();
         }

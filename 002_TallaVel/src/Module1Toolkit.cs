@@ -124,17 +124,17 @@ internal unsafe partial class Module1
   }
 
   // CString and CStringArray (MFC).
-  internal static void eah(ATL.ca* s)
+  internal static void CString_Construct(ATL.ca* s)
   {
     s->m_pszData = IntPtr.Zero;
   }
 
-  internal static sbyte* eam(std.cz* message)
+  internal static sbyte* StdString_CStr(std.cz* message)
   {
     return (sbyte*)EmptyString;
   }
 
-  internal static char* eeb(ATL.du* s)
+  internal static char* CString_GetString(ATL.du* s)
   {
     return s->m_pszData == IntPtr.Zero ? (char*)EmptyString : (char*)s->m_pszData;
   }
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Removes count strings from nIndex on (-1: to the end).
   /// </summary>
-  internal static void eeg(CStringArray* self, int nIndex, int count)
+  internal static void StringArrayRemoveAt(CStringArray* self, int nIndex, int count)
   {
     int end = count < 0 ? self->m_nSize : Math.Min(self->m_nSize, nIndex + count);
     for (int i = nIndex; i < end; i++)
@@ -160,7 +160,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Sets string nIndex to a copy of s, growing the array when nIndex is past its end.
   /// </summary>
-  internal static void eeh(CStringArray* self, int nIndex, char* s)
+  internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, char* s)
   {
     if (nIndex >= self->m_nMaxSize)
     {
@@ -216,8 +216,8 @@ internal unsafe partial class Module1
 
   static object s_lockObject;
 
-  internal static void* cbg;
-  internal static int cbh;
+  internal static void* AtexitHandleToken;
+  internal static int AtexitDepth;
   internal static delegate*<void>* __onexitbegin_m_optr;
   internal static delegate*<void>* __onexitend_m_optr;
   internal static uint __exit_list_size_m;
@@ -228,15 +228,15 @@ internal unsafe partial class Module1
   internal static void GCHandleKeepAlive(object value)
   {
     s_lockObject = value;
-    cbg = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+    AtexitHandleToken = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
   }
 
   internal static void GCHandleDestroy()
   {
-    if (cbg != null)
+    if (AtexitHandleToken != null)
     {
-      GCHandle.FromIntPtr((IntPtr)cbg).Free();
-      cbg = null;
+      GCHandle.FromIntPtr((IntPtr)AtexitHandleToken).Free();
+      AtexitHandleToken = null;
     }
     s_lockObject = null;
   }

@@ -243,16 +243,16 @@ namespace TallaVel
           {
             fixed (char* s = path)
             {
-              Module1.ctf(s, &paths);
+              Module1.AddStringIfMissing(s, &paths);
             }
           }
         }
       }
-      for (int i = 0; i < Module1.csu(&paths); i++)
+      for (int i = 0; i < Module1.StringArrayGetSize(&paths); i++)
       {
-        list.Add(new string(Module1.eeb((ATL.du*)Module1.csw(&paths, i))));
+        list.Add(new string(Module1.CString_GetString((ATL.du*)Module1.StringArrayElementAt(&paths, i))));
       }
-      Module1.csv(&paths);
+      Module1.ClearStringArray(&paths);
       Module1.FreeNative(paths.m_pData);
     }
 
