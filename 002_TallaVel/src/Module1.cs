@@ -1099,14 +1099,14 @@ internal partial class Module1
     /// call came from the managed side wanting native behaviour, so the native base implementation
     /// runs; otherwise the call goes to the managed MArDoc held by the GCHandle in the owner slot.
     /// </summary>
-    internal unsafe static int cpt(CNativeArDoc* self)
+    internal unsafe static int NativeArDocPrep(CNativeArDoc* self)
     {
         int result;
         // The flag is cleared after every call on either path, so it only ever affects one call; a
         // managed override must set it again before each base call.
         if (self->m_bCallNative != 0)
         {
-            result = ede((CArDoc*)self);
+            result = ArDocPrep((CArDoc*)self);
         }
         else
         {
@@ -1118,11 +1118,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void cpu(CNativeArDoc* self)
+    internal unsafe static void NativeArDocRemoveAllGeometry(CNativeArDoc* self)
     {
         if (self->m_bCallNative != 0)
         {
-            edf((CArDoc*)self);
+            ArDocRemoveAllGeometry((CArDoc*)self);
         }
         else
         {
@@ -1132,14 +1132,14 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cpv(CNativeArDoc* self, CArLight* pLight)
+    internal unsafe static int NativeArDocAddLight(CNativeArDoc* self, CArLight* pLight)
     {
         // -10000 is returned unchanged when the managed path gets a null light, so the managed
         // object is never called with null.
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edh((CArDoc*)self, pLight);
+            num = ArDocAddLight((CArDoc*)self, pLight);
         }
         else if (pLight != null)
         {
@@ -1157,12 +1157,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int cpw(CNativeArDoc* self, CArLight* pLight)
+    internal unsafe static int NativeArDocAddDaylight(CNativeArDoc* self, CArLight* pLight)
     {
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edi((CArDoc*)self, pLight);
+            num = ArDocAddDaylight((CArDoc*)self, pLight);
         }
         else if (pLight != null)
         {
@@ -1177,12 +1177,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int cpx(CNativeArDoc* self)
+    internal unsafe static int NativeArDocAddLuminaire(CNativeArDoc* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edj((CArDoc*)self);
+            result = ArDocAddLuminaire((CArDoc*)self);
         }
         else
         {
@@ -1193,12 +1193,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static int cpy(CNativeArDoc* self, int iLum, int iLight)
+    internal unsafe static int NativeArDocAddLightToLuminaire(CNativeArDoc* self, int iLum, int iLight)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edk((CArDoc*)self, iLum, iLight);
+            result = ArDocAddLightToLuminaire((CArDoc*)self, iLum, iLight);
         }
         else
         {
@@ -1209,11 +1209,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void cpz(CNativeArDoc* self)
+    internal unsafe static void NativeArDocLoadAllMaterials(CNativeArDoc* self)
     {
         if (self->m_bCallNative != 0)
         {
-            edl((CArDoc*)self);
+            ArDocLoadAllMaterials((CArDoc*)self);
         }
         else
         {
@@ -1223,7 +1223,7 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqa(CNativeArDoc* self, char* pLib, char* pName)
+    internal unsafe static int NativeArDocNewMaterial(CNativeArDoc* self, char* pLib, char* pName)
     {
         // Both strings must be non-null on both paths; otherwise nothing is called and -10000 is
         // returned.
@@ -1232,7 +1232,7 @@ internal partial class Module1
         {
             if (pLib != null && pName != null)
             {
-                num = edm((CArDoc*)self, pLib, pName);
+                num = ArDocNewMaterial((CArDoc*)self, pLib, pName);
             }
         }
         else if (pLib != null && pName != null)
@@ -1250,13 +1250,13 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, char* pLib, char* pName)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, char* pLib, char* pName)
     {
         if (self->m_bCallNative != 0)
         {
             if (pLib != null && pName != null)
             {
-                edn((CArDoc*)self, iId, pLib, pName);
+                ArDocSetMaterial((CArDoc*)self, iId, pLib, pName);
             }
         }
         else if (pLib != null && pName != null)
@@ -1272,12 +1272,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqa(CNativeArDoc* self, CArMaterial* pMaterial)
+    internal unsafe static int NativeArDocNewMaterial(CNativeArDoc* self, CArMaterial* pMaterial)
     {
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edm((CArDoc*)self, pMaterial);
+            num = ArDocNewMaterial((CArDoc*)self, pMaterial);
         }
         else if (pMaterial != null)
         {
@@ -1292,11 +1292,11 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, CArMaterial* pMaterial)
     {
         if (self->m_bCallNative != 0)
         {
-            edn((CArDoc*)self, iId, pMaterial);
+            ArDocSetMaterial((CArDoc*)self, iId, pMaterial);
         }
         else if (pMaterial != null)
         {
@@ -1310,11 +1310,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
     {
         if (self->m_bCallNative != 0)
         {
-            edn((CArDoc*)self, iId, pMaterial, bNewFormat);
+            ArDocSetMaterial((CArDoc*)self, iId, pMaterial, bNewFormat);
         }
         else if (pMaterial != null)
         {
@@ -1331,11 +1331,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void cqc(CNativeArDoc* self, int bEnable)
+    internal unsafe static void NativeArDocSetGroundPlaneEnabled(CNativeArDoc* self, int bEnable)
     {
         if (self->m_bCallNative != 0)
         {
-            edp((CArDoc*)self, bEnable);
+            ArDocSetGroundPlaneEnabled((CArDoc*)self, bEnable);
         }
         else
         {
@@ -1347,12 +1347,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqd(CNativeArDoc* self)
+    internal unsafe static int NativeArDocGetGroundPlaneEnabled(CNativeArDoc* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edq((CArDoc*)self);
+            result = ArDocGetGroundPlaneEnabled((CArDoc*)self);
         }
         else
         {
@@ -1562,7 +1562,7 @@ internal partial class Module1
     /// Unlike the document forwarders, here a set call-native flag skips the managed call, clears
     /// the flag and returns 1.
     /// </summary>
-    internal unsafe static int dev(CNativeArModelFilerProgress* self, int iAction, float fComplete)
+    internal unsafe static int NativeArModelFilerProgressUpdate(CNativeArModelFilerProgress* self, int iAction, float fComplete)
     {
         int result = 1;
         if (self->m_bCallNative != 0)
@@ -1601,7 +1601,7 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static int dgg(CMyArNativeImageProgress* self, int iAction, float fComplete)
+    internal unsafe static int NativeArNativeImageProgressUpdate(CMyArNativeImageProgress* self, int iAction, float fComplete)
     {
         int result = 1;
         // Progress is passed on only when the flag is clear and the handle has a live target;
@@ -1641,7 +1641,7 @@ internal partial class Module1
     /// Plant forwarders use the plant's call-native flag and the GCHandle of the managed MArPlant
     /// in its owner slot.
     /// </summary>
-    internal unsafe static int dhr(CNativeArPlant* self, char* pFileName)
+    internal unsafe static int NativeArPlantInit(CNativeArPlant* self, char* pFileName)
     {
         int num;
         if (self->m_bCallNative != 0)
@@ -1649,7 +1649,7 @@ internal partial class Module1
             // On the native path a null or empty file name returns 0 without calling native Init.
             if (pFileName != null && 0 != (int)(*(ushort*)pFileName))
             {
-                num = ego((CArPlant*)self, pFileName);
+                num = ArPlantInit((CArPlant*)self, pFileName);
             }
             else
             {
@@ -1676,12 +1676,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int dhr(CNativeArPlant* self, CArXmlReader* pReader)
+    internal unsafe static int NativeArPlantInit(CNativeArPlant* self, CArXmlReader* pReader)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = ego((CArPlant*)self, pReader);
+            result = ArPlantInit((CArPlant*)self, pReader);
         }
         else
         {
@@ -1698,11 +1698,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void dhs(CNativeArPlant* self, float* pLocation)
+    internal unsafe static void NativeArPlantSetLocation(CNativeArPlant* self, float* pLocation)
     {
         if (self->m_bCallNative != 0)
         {
-            egx((CArPlant*)self, pLocation);
+            ArPlantSetLocation((CArPlant*)self, pLocation);
         }
         else
         {
@@ -1716,11 +1716,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dht(CNativeArPlant* self, float* _Z, float* _X)
+    internal unsafe static void NativeArPlantSetAxes(CNativeArPlant* self, float* _Z, float* _X)
     {
         if (self->m_bCallNative != 0)
         {
-            egy((CArPlant*)self, _Z, _X);
+            ArPlantSetAxes((CArPlant*)self, _Z, _X);
         }
         else
         {
@@ -1734,11 +1734,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhu(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetDiameter(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            egz((CArPlant*)self, x);
+            ArPlantSetDiameter((CArPlant*)self, x);
         }
         else
         {
@@ -1748,11 +1748,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhv(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetSeason(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            eha((CArPlant*)self, x);
+            ArPlantSetSeason((CArPlant*)self, x);
         }
         else
         {
@@ -1762,11 +1762,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhw(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetGroup(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehb((CArPlant*)self, x);
+            ArPlantSetGroup((CArPlant*)self, x);
         }
         else
         {
@@ -1776,11 +1776,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhx(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetPrune(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehc((CArPlant*)self, x);
+            ArPlantSetPrune((CArPlant*)self, x);
         }
         else
         {
@@ -1790,11 +1790,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhy(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetSeed(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egp((CArPlant*)self, x);
+            ArPlantSetSeed((CArPlant*)self, x);
         }
         else
         {
@@ -1804,11 +1804,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhz(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetFoliageDensity(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehd((CArPlant*)self, x);
+            ArPlantSetFoliageDensity((CArPlant*)self, x);
         }
         else
         {
@@ -1818,11 +1818,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dia(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetBranchDensity(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehe((CArPlant*)self, x);
+            ArPlantSetBranchDensity((CArPlant*)self, x);
         }
         else
         {
@@ -1832,11 +1832,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dic(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetAge(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egq((CArPlant*)self, x);
+            ArPlantSetAge((CArPlant*)self, x);
         }
         else
         {
@@ -1846,12 +1846,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int did(CNativeArPlant* self)
+    internal unsafe static int NativeArPlantGetAge(CNativeArPlant* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = egr((CArPlant*)self);
+            result = ArPlantGetAge((CArPlant*)self);
         }
         else
         {
@@ -1862,11 +1862,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void die(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetTopiary(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egs((CArPlant*)self, x);
+            ArPlantSetTopiary((CArPlant*)self, x);
         }
         else
         {
@@ -1878,13 +1878,13 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int dig(CNativeArPlant* self, CArPlantGen* pGen)
+    internal unsafe static int NativeArPlantGenerate(CNativeArPlant* self, CArPlantGen* pGen)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
             self->m_bCallNative = 0;
-            result = egu((CArPlant*)self, pGen);
+            result = ArPlantGenerate((CArPlant*)self, pGen);
         }
         else
         {
@@ -1900,12 +1900,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static int dih(CNativeArPlant* self, CArXmlWriter* pWriter)
+    internal unsafe static int NativeArPlantWrite(CNativeArPlant* self, CArXmlWriter* pWriter)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = egv((CArPlant*)self, pWriter);
+            result = ArPlantWrite((CArPlant*)self, pWriter);
         }
         else
         {

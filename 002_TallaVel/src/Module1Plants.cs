@@ -14,13 +14,13 @@ internal unsafe partial class Module1
   /// Loads the plant's definition from the plant file pFileName (the toolkit's XML of a plant definition). 1 when
   /// loaded.
   /// </summary>
-  internal static int ego(CArPlant* self, char* pFileName)
+  internal static int ArPlantInit(CArPlant* self, char* pFileName)
   {
     CArXmlReader reader;
     ArNxtToolkitApi.ArXmlReader_Construct(&reader);
     try
     {
-      return ArNxtToolkitApi.ArXmlReader_InitFile(&reader, pFileName) < 1 ? 0 : ego(self, &reader);
+      return ArNxtToolkitApi.ArXmlReader_InitFile(&reader, pFileName) < 1 ? 0 : ArPlantInit(self, &reader);
     }
     finally
     {
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Loads the plant's definition from the first ArPlantDef element pReader holds. 1 when loaded.
   /// </summary>
-  internal static int ego(CArPlant* self, CArXmlReader* pReader)
+  internal static int ArPlantInit(CArPlant* self, CArXmlReader* pReader)
   {
     CArPlantDef* def = (CArPlantDef*)MallocHelper.Alloc(sizeof(CArTernaryPlantDef));
     ArPlantDefDefaults(def);
@@ -80,7 +80,7 @@ internal unsafe partial class Module1
     return 1;
   }
 
-  internal static int egv(CArPlant* self, CArXmlWriter* pWriter)
+  internal static int ArPlantWrite(CArPlant* self, CArXmlWriter* pWriter)
   {
     return WritePlant(self, pWriter);
   }
@@ -126,63 +126,63 @@ internal unsafe partial class Module1
     return 1;
   }
 
-  internal static void egx(CArPlant* self, float* pLocation)
+  internal static void ArPlantSetLocation(CArPlant* self, float* pLocation)
   {
     self->m_Location.Set(pLocation);
   }
 
-  internal static void egy(CArPlant* self, float* z, float* x)
+  internal static void ArPlantSetAxes(CArPlant* self, float* z, float* x)
   {
     self->m_ZAxis.Set(z);
     self->m_XAxis.Set(x);
   }
 
-  internal static void egz(CArPlant* self, float x)
+  internal static void ArPlantSetDiameter(CArPlant* self, float x)
   {
     self->m_fDiameter = x;
   }
 
-  internal static void eha(CArPlant* self, int x)
+  internal static void ArPlantSetSeason(CArPlant* self, int x)
   {
     self->m_iSeason = x;
   }
 
-  internal static void ehb(CArPlant* self, int x)
+  internal static void ArPlantSetGroup(CArPlant* self, int x)
   {
     self->m_iGroup = x;
   }
 
-  internal static void ehc(CArPlant* self, float x)
+  internal static void ArPlantSetPrune(CArPlant* self, float x)
   {
     self->m_fPrune = x;
   }
 
-  internal static void egp(CArPlant* self, int x)
+  internal static void ArPlantSetSeed(CArPlant* self, int x)
   {
     self->m_iSeed = x;
   }
 
-  internal static void ehd(CArPlant* self, float x)
+  internal static void ArPlantSetFoliageDensity(CArPlant* self, float x)
   {
     self->m_fFoliageDensity = x;
   }
 
-  internal static void ehe(CArPlant* self, float x)
+  internal static void ArPlantSetBranchDensity(CArPlant* self, float x)
   {
     self->m_fBranchDensity = x;
   }
 
-  internal static void egq(CArPlant* self, int x)
+  internal static void ArPlantSetAge(CArPlant* self, int x)
   {
     self->m_iAge = x;
   }
 
-  internal static int egr(CArPlant* self)
+  internal static int ArPlantGetAge(CArPlant* self)
   {
     return self->m_iAge;
   }
 
-  internal static void egs(CArPlant* self, int x)
+  internal static void ArPlantSetTopiary(CArPlant* self, int x)
   {
     self->m_bTopiary = x;
   }
@@ -191,7 +191,7 @@ internal unsafe partial class Module1
   /// Generates the plant with pGen: the generator's Generate (a managed override, or the toolkit's, which hands
   /// each mesh of the plant to the generator). Without a generator, the number of meshes the plant has.
   /// </summary>
-  internal static int egu(CArPlant* self, CArPlantGen* pGen)
+  internal static int ArPlantGenerate(CArPlant* self, CArPlantGen* pGen)
   {
     if (self->m_pPlantDef == null)
     {
@@ -369,8 +369,8 @@ internal unsafe partial class Module1
       new PlantGenIndexCallback((g, i) => NativeArPlantGenBeginBlock((CNativeArPlantGen*)g, i)),
       new PlantGenCallback(g => NativeArPlantGenEndBlock((CNativeArPlantGen*)g)),
       new PlantGenInstanceCallback((g, i, m) => NativeArPlantGenInstance((CNativeArPlantGen*)g, i, (NativeMath.Matrix4x4f*)m)),
-      new ProgressCallback((p, a, c) => dev((CNativeArModelFilerProgress*)p, a, c)),
-      new ProgressCallback((p, a, c) => dgg((CMyArNativeImageProgress*)p, a, c)),
+      new ProgressCallback((p, a, c) => NativeArModelFilerProgressUpdate((CNativeArModelFilerProgress*)p, a, c)),
+      new ProgressCallback((p, a, c) => NativeArNativeImageProgressUpdate((CMyArNativeImageProgress*)p, a, c)),
       new NotifyCallback((n, a, c, t) => NativeConvertMaterialLibNotify((CNativeConvertMaterialLibNotify*)n, a, c, t)),
       new LineOutCallback((d, a, b) => LegacyWireframeLineOut((void*)d, (float*)a, (float*)b)),
     };

@@ -700,18 +700,18 @@ internal unsafe partial class Module1
 
   // ---- The document's native implementations ----
 
-  internal static int ede(CArDoc* self)
+  internal static int ArDocPrep(CArDoc* self)
   {
     return ArNxtToolkitApi.ArDoc_Prep(self);
   }
 
-  internal static void edf(CArDoc* self)
+  internal static void ArDocRemoveAllGeometry(CArDoc* self)
   {
     FinalizeDoc(self);
     ArNxtToolkitApi.ArDoc_RemoveAllGeometry(self);
   }
 
-  internal static int edh(CArDoc* self, CArLight* pLight)
+  internal static int ArDocAddLight(CArDoc* self, CArLight* pLight)
   {
     return ArNxtToolkitApi.ArDoc_AddLight(self, pLight, sizeof(CArLight));
   }
@@ -719,7 +719,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Adds a daylight source: a light flagged kDaylight.
   /// </summary>
-  internal static int edi(CArDoc* self, CArLight* pLight)
+  internal static int ArDocAddDaylight(CArDoc* self, CArLight* pLight)
   {
     int index = ArNxtToolkitApi.ArDoc_AddLight(self, pLight, sizeof(CArLight));
     if (index >= 0)
@@ -732,12 +732,12 @@ internal unsafe partial class Module1
   /// <summary>
   /// A luminaire is a group of lights; its number is the next group's.
   /// </summary>
-  internal static int edj(CArDoc* self)
+  internal static int ArDocAddLuminaire(CArDoc* self)
   {
     return self->m_iGroupCount++;
   }
 
-  internal static int edk(CArDoc* self, int iLum, int iLight)
+  internal static int ArDocAddLightToLuminaire(CArDoc* self, int iLum, int iLight)
   {
     CArLight* light = ArNxtToolkitApi.ArDoc_Light(self, iLight);
     if (light == null)
@@ -752,7 +752,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Loads the images of every material of the scene.
   /// </summary>
-  internal static void edl(CArDoc* self)
+  internal static void ArDocLoadAllMaterials(CArDoc* self)
   {
     for (int i = 0, n = ArNxtToolkitApi.ArDoc_NumMaterials(self); i < n; i++)
     {
@@ -771,29 +771,29 @@ internal unsafe partial class Module1
   /// <summary>
   /// Adds material pName of the library file pLib: the library is the toolkit's XML of its materials.
   /// </summary>
-  internal static int edm(CArDoc* self, char* pLib, char* pName)
+  internal static int ArDocNewMaterial(CArDoc* self, char* pLib, char* pName)
   {
     CArMaterial material;
     if (ReadLibraryMaterial(pLib, pName, &material) < 1)
     {
       return -10000;
     }
-    int id = edm(self, &material);
+    int id = ArDocNewMaterial(self, &material);
     material.Destruct();
     return id;
   }
 
-  internal static int edm(CArDoc* self, CArMaterial* pMaterial)
+  internal static int ArDocNewMaterial(CArDoc* self, CArMaterial* pMaterial)
   {
     return ArNxtToolkitApi.ArDoc_AddMaterial(self, CArMaterial.Copy(pMaterial), -1);
   }
 
-  internal static void edn(CArDoc* self, int iId, char* pLib, char* pName)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, char* pLib, char* pName)
   {
     CArMaterial material;
     if (ReadLibraryMaterial(pLib, pName, &material) > 0)
     {
-      edn(self, iId, &material);
+      ArDocSetMaterial(self, iId, &material);
       material.Destruct();
     }
   }
@@ -801,7 +801,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Material iId of the scene becomes a copy of pMaterial.
   /// </summary>
-  internal static void edn(CArDoc* self, int iId, CArMaterial* pMaterial)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, CArMaterial* pMaterial)
   {
     CArMaterial* old = ArNxtToolkitApi.ArDoc_Material(self, iId);
     if (old != null)
@@ -811,17 +811,17 @@ internal unsafe partial class Module1
     ArNxtToolkitApi.ArDoc_AddMaterial(self, CArMaterial.Copy(pMaterial), iId);
   }
 
-  internal static void edn(CArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
   {
-    edn(self, iId, pMaterial);
+    ArDocSetMaterial(self, iId, pMaterial);
   }
 
-  internal static void edp(CArDoc* self, int bEnable)
+  internal static void ArDocSetGroundPlaneEnabled(CArDoc* self, int bEnable)
   {
     self->m_Settings.m_bGroundPlaneEnabled = bEnable > 0 ? 1 : 0;
   }
 
-  internal static int edq(CArDoc* self)
+  internal static int ArDocGetGroundPlaneEnabled(CArDoc* self)
   {
     return self->m_Settings.m_bGroundPlaneEnabled;
   }

@@ -588,12 +588,12 @@ namespace TallaVel
 
     public virtual unsafe int Prep()
     {
-      return Module1.cpt(CallNative("Prep"));
+      return Module1.NativeArDocPrep(CallNative("Prep"));
     }
 
     public virtual unsafe void RemoveAllGeometry()
     {
-      Module1.cpu(CallNative("RemoveAllGeometry"));
+      Module1.NativeArDocRemoveAllGeometry(CallNative("RemoveAllGeometry"));
     }
 
     /// <summary>
@@ -601,27 +601,27 @@ namespace TallaVel
     /// </summary>
     public virtual unsafe int AddLight(MArLight light)
     {
-      return null == light ? -10000 : Module1.cpv(CallNative("AddLight"), light.m_cptr);
+      return null == light ? -10000 : Module1.NativeArDocAddLight(CallNative("AddLight"), light.m_cptr);
     }
 
     public virtual unsafe int AddDaylight(MArLight light)
     {
-      return null == light ? -10000 : Module1.cpw(CallNative("AddDaylight"), light.m_cptr);
+      return null == light ? -10000 : Module1.NativeArDocAddDaylight(CallNative("AddDaylight"), light.m_cptr);
     }
 
     public virtual unsafe int AddLuminaire()
     {
-      return Module1.cpx(CallNative("AddLuminaire"));
+      return Module1.NativeArDocAddLuminaire(CallNative("AddLuminaire"));
     }
 
     public virtual unsafe int AddLightToLuminaire(int iLum, int iLight)
     {
-      return Module1.cpy(CallNative("AddLightToLuminaire"), iLum, iLight);
+      return Module1.NativeArDocAddLightToLuminaire(CallNative("AddLightToLuminaire"), iLum, iLight);
     }
 
     public virtual unsafe void LoadAllMaterials()
     {
-      Module1.cpz(CallNative("LoadAllMaterials"));
+      Module1.NativeArDocLoadAllMaterials(CallNative("LoadAllMaterials"));
     }
 
     /// <summary>
@@ -631,7 +631,7 @@ namespace TallaVel
     {
       fixed (char* lib = sLib, name = sName)
       {
-        return Module1.cqa(CallNative("NewMaterial"), lib, name);
+        return Module1.NativeArDocNewMaterial(CallNative("NewMaterial"), lib, name);
       }
     }
 
@@ -639,7 +639,7 @@ namespace TallaVel
     {
       fixed (char* lib = sLib, name = sName)
       {
-        Module1.cqb(CallNative("SetMaterial"), iId, lib, name);
+        Module1.NativeArDocSetMaterial(CallNative("SetMaterial"), iId, lib, name);
       }
     }
 
@@ -648,14 +648,14 @@ namespace TallaVel
     /// </summary>
     public virtual unsafe int NewMaterial(MArMaterial material)
     {
-      return null == material ? -10000 : Module1.cqa(CallNative("NewMaterial"), material.m_cptr);
+      return null == material ? -10000 : Module1.NativeArDocNewMaterial(CallNative("NewMaterial"), material.m_cptr);
     }
 
     public virtual unsafe void SetMaterial(int iId, MArMaterial material)
     {
       if (null != material)
       {
-        Module1.cqb(CallNative("SetMaterial"), iId, material.m_cptr);
+        Module1.NativeArDocSetMaterial(CallNative("SetMaterial"), iId, material.m_cptr);
       }
     }
 
@@ -663,14 +663,14 @@ namespace TallaVel
     {
       if (null != material)
       {
-        Module1.cqb(CallNative("SetMaterial"), iId, material.m_cptr, bNewFormat ? 1 : 0);
+        Module1.NativeArDocSetMaterial(CallNative("SetMaterial"), iId, material.m_cptr, bNewFormat ? 1 : 0);
       }
     }
 
     public virtual unsafe bool GroundPlaneEnabled
     {
-      get { return 0 < Module1.cqd(CallNative("GroundPlaneEnabled")); }
-      set { Module1.cqc(CallNative("GroundPlaneEnabled"), value ? 1 : 0); }
+      get { return 0 < Module1.NativeArDocGetGroundPlaneEnabled(CallNative("GroundPlaneEnabled")); }
+      set { Module1.NativeArDocSetGroundPlaneEnabled(CallNative("GroundPlaneEnabled"), value ? 1 : 0); }
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ namespace TallaVel
     {
       fixed (char* name = sFileName)
       {
-        return Module1.dhr(CallNative("Init"), name);
+        return Module1.NativeArPlantInit(CallNative("Init"), name);
       }
     }
 
@@ -48,7 +48,7 @@ namespace TallaVel
     /// </summary>
     public virtual unsafe int Init(MArXmlReader pReader)
     {
-      return Module1.dhr(CallNative("Init"), null == pReader ? null : pReader.m_cptr);
+      return Module1.NativeArPlantInit(CallNative("Init"), null == pReader ? null : pReader.m_cptr);
     }
 
     public virtual unsafe int Read(MArXmlReader pReader)
@@ -58,7 +58,7 @@ namespace TallaVel
 
     public virtual unsafe int Write(MArXmlWriter pWriter)
     {
-      return Module1.dih(CallNative("Write"), null == pWriter ? null : pWriter.m_ptr);
+      return Module1.NativeArPlantWrite(CallNative("Write"), null == pWriter ? null : pWriter.m_ptr);
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace TallaVel
     /// </summary>
     public virtual unsafe int Generate(MArPlantGen pGen)
     {
-      return Module1.dig(CallNative("Generate"), null == pGen ? null : pGen.m_ptr);
+      return Module1.NativeArPlantGenerate(CallNative("Generate"), null == pGen ? null : pGen.m_ptr);
     }
 
     /// <summary>
@@ -104,67 +104,67 @@ namespace TallaVel
       set
       {
         ArNxt3fPoint p = value;
-        Module1.dhs(CallNative("Location"), (float*)&p);
+        Module1.NativeArPlantSetLocation(CallNative("Location"), (float*)&p);
       }
     }
 
     public virtual unsafe void SetAxes(ArNxt3fVector z, ArNxt3fVector x)
     {
-      Module1.dht(CallNative("SetAxes"), (float*)&z, (float*)&x);
+      Module1.NativeArPlantSetAxes(CallNative("SetAxes"), (float*)&z, (float*)&x);
     }
 
     public virtual unsafe float Diameter
     {
       get { return m_cptr->m_fDiameter; }
-      set { Module1.dhu(CallNative("Diameter"), value); }
+      set { Module1.NativeArPlantSetDiameter(CallNative("Diameter"), value); }
     }
 
     public virtual unsafe int Season
     {
       get { return m_cptr->m_iSeason; }
-      set { Module1.dhv(CallNative("Season"), value); }
+      set { Module1.NativeArPlantSetSeason(CallNative("Season"), value); }
     }
 
     public virtual unsafe int Group
     {
       get { return m_cptr->m_iGroup; }
-      set { Module1.dhw(CallNative("Group"), value); }
+      set { Module1.NativeArPlantSetGroup(CallNative("Group"), value); }
     }
 
     public virtual unsafe float Prune
     {
       get { return m_cptr->m_fPrune; }
-      set { Module1.dhx(CallNative("Prune"), value); }
+      set { Module1.NativeArPlantSetPrune(CallNative("Prune"), value); }
     }
 
     public virtual unsafe int Seed
     {
       get { return m_cptr->m_iSeed; }
-      set { Module1.dhy(CallNative("Seed"), value); }
+      set { Module1.NativeArPlantSetSeed(CallNative("Seed"), value); }
     }
 
     public virtual unsafe float FoliageDensity
     {
       get { return m_cptr->m_fFoliageDensity; }
-      set { Module1.dhz(CallNative("FoliageDensity"), value); }
+      set { Module1.NativeArPlantSetFoliageDensity(CallNative("FoliageDensity"), value); }
     }
 
     public virtual unsafe float BranchDensity
     {
       get { return m_cptr->m_fBranchDensity; }
-      set { Module1.dia(CallNative("BranchDensity"), value); }
+      set { Module1.NativeArPlantSetBranchDensity(CallNative("BranchDensity"), value); }
     }
 
     public virtual unsafe int Age
     {
-      get { return Module1.did(CallNative("Age")); }
-      set { Module1.dic(CallNative("Age"), value); }
+      get { return Module1.NativeArPlantGetAge(CallNative("Age")); }
+      set { Module1.NativeArPlantSetAge(CallNative("Age"), value); }
     }
 
     public virtual unsafe bool Topiary
     {
       get { return 0 != m_cptr->m_bTopiary; }
-      set { Module1.die(CallNative("Topiary"), value ? 1 : 0); }
+      set { Module1.NativeArPlantSetTopiary(CallNative("Topiary"), value ? 1 : 0); }
     }
 
     public unsafe string Name
