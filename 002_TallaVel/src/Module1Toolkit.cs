@@ -419,7 +419,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// A bitmap of iWidth by iHeight pixels of type iType (8, 15 or 24 bits; -1 matches the display, 24 bits).
   /// </summary>
-  internal static CArDibSection* cfy(CArDibSection* self, int iWidth, int iHeight, int iType)
+  internal static CArDibSection* CreateDibSection(CArDibSection* self, int iWidth, int iHeight, int iType)
   {
     ArNxtToolkitApi.ArDibSection_Create(self, iWidth, iHeight, iType);
     return self;
@@ -430,7 +430,7 @@ internal unsafe partial class Module1
     return self->m_pBits;
   }
 
-  internal static CArNativeImageFile* chu(CArNativeImageFile* self)
+  internal static CArNativeImageFile* CreateNativeImageFile(CArNativeImageFile* self)
   {
     self->m_Key = 0.18f;
     self->m_White = 1f;
@@ -447,7 +447,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// The render farm's folders: under the temporary folder of the user.
   /// </summary>
-  internal static CArFarm* ciq(CArFarm* self)
+  internal static CArFarm* CreateFarm(CArFarm* self)
   {
     string farm = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "FlamingoFarm");
     SetChars(self->m_szFarmFolder, farm, 512);
@@ -455,7 +455,7 @@ internal unsafe partial class Module1
     return self;
   }
 
-  internal static CNativeArModelFilerProgress* deu(CNativeArModelFilerProgress* self, MArModelFilerProgress owner)
+  internal static CNativeArModelFilerProgress* CreateModelFilerProgress(CNativeArModelFilerProgress* self, MArModelFilerProgress owner)
   {
     ModelFilerProgressHandle* slot = (ModelFilerProgressHandle*)&self->m_hOwner;
     AllocModelFilerProgressHandle(slot);
@@ -466,14 +466,14 @@ internal unsafe partial class Module1
   /// <summary>
   /// A view of doc; view's own handle and its notifier go in the view's slots.
   /// </summary>
-  internal static CNativeArView* dql(CNativeArView* self, MArDoc doc, MArView view)
+  internal static CNativeArView* CreateView(CNativeArView* self, MArDoc doc, MArView view)
   {
     ArNxtToolkitApi.ArView_Construct(self, null == doc ? null : doc.m_cptr);
     self->m_hOwner = GCHandle.ToIntPtr(GCHandle.Alloc(view, GCHandleType.Weak));
     return self;
   }
 
-  internal static CArInstance* eez(CArInstance* self)
+  internal static CArInstance* CreateInstance(CArInstance* self)
   {
     self->m_Color = new ArNxtColor(1f, 1f, 1f, 1f);
     self->m_iAlternateMaterial = -1;
@@ -525,7 +525,7 @@ internal unsafe partial class Module1
 
   // ---- Legacy material libraries (the toolkit reads them) ----
 
-  internal static CArLegacyLib* efi(CArLegacyLib* self)
+  internal static CArLegacyLib* CreateLegacyLib(CArLegacyLib* self)
   {
     self->m_iThisNode = -1;
     return self;

@@ -51,7 +51,7 @@ namespace TallaVel
 				// If allocation fails, both pointers stay null and no exception is thrown here.
 				if (memory != null)
 				{
-					ptr = Module1.fsk(memory);
+					ptr = Module1.CArMapping_Constructor(memory);
 				}
 			}
 			catch

@@ -54,8 +54,8 @@ namespace TallaVel
 		{
 			m_bDoDelete = true; // We always need to delete
 
-			// A fixed 3960-byte block is allocated and then built in place by euv, which is also
-			// handed this wrapper.
+			// A fixed 3960-byte block is allocated and then built in place by CNativeArPlantDef_ctor,
+			// which is also handed this wrapper.
 			CNativeArPlantDef* memory = (CNativeArPlantDef*)Module1.AllocateNativeMemory(3960);
 			CNativeArPlantDef* ptr = null;
 
@@ -64,7 +64,7 @@ namespace TallaVel
 				// If allocation fails, both pointers stay null and no exception is thrown here.
 				if (memory != null)
 				{
-					ptr = Module1.euv(memory, this);
+					ptr = Module1.CNativeArPlantDef_ctor(memory, this);
 				}
 			}
 			catch

@@ -98,7 +98,7 @@ namespace TallaVel {
 				if (p0==null) {
 				    p1=null;
 				} else {
-				    p1=Module1.cfy(p0,iWidth,iHeight,iType);
+				    p1=Module1.CreateDibSection(p0,iWidth,iHeight,iType);
 				}
 			} catch {
 				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.FreeNative ), p0 );

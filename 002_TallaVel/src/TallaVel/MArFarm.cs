@@ -43,7 +43,7 @@ namespace TallaVel
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.ciq(ptr2);
+					ptr = Module1.CreateFarm(ptr2);
 					done = true;
 				}
 				else

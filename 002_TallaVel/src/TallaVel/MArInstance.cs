@@ -104,7 +104,7 @@ namespace TallaVel
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.eez(ptr2);
+					ptr = Module1.CreateInstance(ptr2);
 					done = true;
 				}
 				else

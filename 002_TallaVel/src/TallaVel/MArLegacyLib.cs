@@ -61,7 +61,7 @@ namespace TallaVel
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.efi(ptr2);
+					ptr = Module1.CreateLegacyLib(ptr2);
 					done = true;
 				}
 				else

@@ -33,7 +33,7 @@ namespace TallaVel
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.deu(ptr2, this);
+					ptr = Module1.CreateModelFilerProgress(ptr2, this);
 					done = true;
 				}
 				else

@@ -450,7 +450,7 @@ namespace TallaVel {
 				if (p0==null) {
 				    p1=null;
 				} else {
-				    p1=Module1.chu(p0);
+				    p1=Module1.CreateNativeImageFile(p0);
 				}
 			} catch {
 				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.FreeNative ), p0 );

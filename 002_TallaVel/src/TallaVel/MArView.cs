@@ -86,7 +86,7 @@ namespace TallaVel
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.dql(ptr2, doc, this);
+					ptr = Module1.CreateView(ptr2, doc, this);
 					done = true;
 				}
 				else
