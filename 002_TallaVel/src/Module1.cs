@@ -494,7 +494,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static int cgg(CArMesh* self)
+    internal static int MeshNumVerts(CArMesh* self)
     {
         // Reads slot 7 (byte 28), one of the fields AssignMesh copies.
         return ((int*)self)[7];
@@ -1530,7 +1530,7 @@ internal partial class Module1
     /// Copies the 4x4 managed matrix row by row into 16 consecutive floats; for example, element
     /// [1,2] lands at float index 6.
     /// </summary>
-    internal unsafe static void cxj(ArNxt4x4fMatrix fm, j.aag* m)
+    internal unsafe static void CopyMatrixToNative(ArNxt4x4fMatrix fm, j.aag* m)
     {
         // A null matrix throws NullReferenceException before anything is written.
         if (null == fm)

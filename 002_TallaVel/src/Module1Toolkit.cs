@@ -425,7 +425,7 @@ internal unsafe partial class Module1
     return self;
   }
 
-  internal static byte* eda(CArDibSection* self)
+  internal static byte* DibSectionBits(CArDibSection* self)
   {
     return self->m_pBits;
   }
@@ -480,17 +480,17 @@ internal unsafe partial class Module1
     return self;
   }
 
-  internal static int efc(CArInstance* self)
+  internal static int GetAlternateMaterial(CArInstance* self)
   {
     return self->m_iAlternateMaterial;
   }
 
-  internal static int efd(CArInstance* self, int iID)
+  internal static int HasMaterial(CArInstance* self, int iID)
   {
     return (uint)iID < 64u ? self->m_bMaterial[iID] : 0;
   }
 
-  internal static void efe(CArInstance* self, int iID, int b)
+  internal static void SetMaterial(CArInstance* self, int iID, int b)
   {
     if ((uint)iID < 64u)
     {
@@ -501,7 +501,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Material iID replaces (b on) or stops replacing (b off) the instance's materials.
   /// </summary>
-  internal static void eff(CArInstance* self, int iID, int b)
+  internal static void SetAlternateMaterial(CArInstance* self, int iID, int b)
   {
     if (b != 0)
     {
@@ -513,12 +513,12 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void efg(CArInstance* self, float* rgba)
+  internal static void GetColor(CArInstance* self, float* rgba)
   {
     *(ArNxtColor*)rgba = self->m_Color;
   }
 
-  internal static void efh(CArInstance* self, float* rgba)
+  internal static void SetColor(CArInstance* self, float* rgba)
   {
     self->m_Color = *(ArNxtColor*)rgba;
   }
@@ -531,91 +531,91 @@ internal unsafe partial class Module1
     return self;
   }
 
-  internal static void efk(CArLegacyLib* self)
+  internal static void LegacyLibClose(CArLegacyLib* self)
   {
     ArNxtToolkitApi.ArLegacyLib_Close(self);
   }
 
-  internal static int efl(CArLegacyLib* self)
+  internal static int LegacyLibThisNode(CArLegacyLib* self)
   {
     return self->m_iThisNode;
   }
 
-  internal static int efm(CArLegacyLib* self)
+  internal static int LegacyLibNext(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 0);
   }
 
-  internal static int efn(CArLegacyLib* self)
+  internal static int LegacyLibChild(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 1);
   }
 
-  internal static int efo(CArLegacyLib* self)
+  internal static int LegacyLibParent(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 2);
   }
 
-  internal static int efp(CArLegacyLib* self)
+  internal static int LegacyLibLeaf(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 3);
   }
 
-  internal static char* efq(CArLegacyLib* self)
+  internal static char* LegacyLibKey(CArLegacyLib* self)
   {
     return self->m_szKey;
   }
 
-  internal static void efr(CArLegacyLib* self, int node)
+  internal static void LegacyLibSetThisNode(CArLegacyLib* self, int node)
   {
     ArNxtToolkitApi.ArLegacyLib_Move(self, 4 + node);
   }
 
   // ---- The raytrace notification's values ----
 
-  internal static int egm(IntPtr notify)
+  internal static int RaytraceNotifyGetAction(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iAction;
   }
 
-  internal static void ego(IntPtr notify, int value)
+  internal static void RaytraceNotifySetAction(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iAction = value;
   }
 
-  internal static int egq(IntPtr notify)
+  internal static int RaytraceNotifyGetElapsed(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iElapsed;
   }
 
-  internal static void egs(IntPtr notify, int value)
+  internal static void RaytraceNotifySetElapsed(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iElapsed = value;
   }
 
-  internal static int egu(IntPtr notify)
+  internal static int RaytraceNotifyGetPass(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iPass;
   }
 
-  internal static void egw(IntPtr notify, int value)
+  internal static void RaytraceNotifySetPass(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iPass = value;
   }
 
-  internal static int egy(IntPtr notify)
+  internal static int RaytraceNotifyGetScanline(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iScanline;
   }
 
-  internal static void ega(IntPtr notify, int value)
+  internal static void RaytraceNotifySetScanline(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iScanline = value;
   }
 
   // ---- Native image files ----
 
-  internal static nint egi(IntPtr file)
+  internal static nint NativeImageFileDibSection(IntPtr file)
   {
     return (nint)((CArNativeImageFile*)file)->m_pDibSection;
   }
@@ -623,7 +623,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Tone-maps a luminance colour with the file's key and white point (Reinhard's operator).
   /// </summary>
-  internal static void egn(CArNativeImageFile* self, float* lum, float* color)
+  internal static void ConvertLumToColor(CArNativeImageFile* self, float* lum, float* color)
   {
     float scale = self->m_Key * self->m_Inv_L_WorldAvg;
     for (int i = 0; i < 3; i++)
@@ -636,33 +636,33 @@ internal unsafe partial class Module1
 
   // ---- Views ----
 
-  internal static float ekg(CArView* self)
+  internal static float GetWorldAvgLum(CArView* self)
   {
     return ArNxtToolkitApi.ArView_GetFloat(self, 0);
   }
 
-  internal static float ekh(CArView* self)
+  internal static float GetMaxLum(CArView* self)
   {
     return ArNxtToolkitApi.ArView_GetFloat(self, 1);
   }
 
-  internal static void eki(CArView* self, float lumAvg, float lumMax)
+  internal static void SetWorldAvgMaxLum(CArView* self, float lumAvg, float lumMax)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 0, lumAvg);
     ArNxtToolkitApi.ArView_SetFloat(self, 1, lumMax);
   }
 
-  internal static int ekj(CArView* self)
+  internal static int GetLockToneOp(CArView* self)
   {
     return (int)ArNxtToolkitApi.ArView_GetFloat(self, 2);
   }
 
-  internal static float ekk(CArView* self, int iChannel)
+  internal static float GetChannelMultiplier(CArView* self, int iChannel)
   {
     return (uint)iChannel < 8u ? ArNxtToolkitApi.ArView_GetFloat(self, 8 + iChannel) : 0f;
   }
 
-  internal static void ekl(CArView* self, int iChannel, float fValue)
+  internal static void SetChannelMultiplier(CArView* self, int iChannel, float fValue)
   {
     if ((uint)iChannel < 8u)
     {
@@ -670,7 +670,7 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static int eks(CArView* self)
+  internal static int ResetPass(CArView* self)
   {
     return ArNxtToolkitApi.ArView_ResetPass(self);
   }
@@ -678,12 +678,12 @@ internal unsafe partial class Module1
   /// <summary>
   /// Locks the tone values (the world's average and maximum luminance) at the current render's.
   /// </summary>
-  internal static void ekt(CArView* self)
+  internal static void PrepToneOp(CArView* self)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 2, 1f);
   }
 
-  internal static void eku(CArView* self)
+  internal static void QueryToneOp(CArView* self)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 2, 0f);
   }

@@ -57,36 +57,36 @@ namespace TallaVel
 		//
 		//  Fields in ArDecal
 		//
-		public unsafe Int32 Projection { get { return Module1.fou(m_ptr); } }
+		public unsafe Int32 Projection { get { return Module1.ArGetProjection(m_ptr); } }
 
 		/// <summary>
 		/// Bit set of kFlags values, to be tested with masks, not compared for equality.
 		/// </summary>
-		public unsafe Int32 Flags { get { return Module1.fow(m_ptr); } }
+		public unsafe Int32 Flags { get { return Module1.ArGetFlags(m_ptr); } }
 
-		public unsafe float Strength { get { return Module1.foy(m_ptr); } }
+		public unsafe float Strength { get { return Module1.ArGetStrength(m_ptr); } }
 
-		public unsafe float Bump { get { return Module1.fpa(m_ptr); } }
+		public unsafe float Bump { get { return Module1.ArGetBump(m_ptr); } }
 
 		/// <summary>
 		/// The native call fills a stack point through its address, which is then returned by
 		/// value.
 		/// </summary>
-		public unsafe ArNxt3fPoint Location { get { ArNxt3fPoint a; Module1.fpc(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fPoint Location { get { ArNxt3fPoint a; Module1.ArGetLocation(m_ptr, &a); return a; } }
 
-		public unsafe ArNxt3fVector XAxis { get { ArNxt3fVector a; Module1.fpf(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector XAxis { get { ArNxt3fVector a; Module1.ArGetXAxis(m_ptr, &a); return a; } }
 
-		public unsafe ArNxt3fVector YAxis { get { ArNxt3fVector a; Module1.fpg(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector YAxis { get { ArNxt3fVector a; Module1.ArGetYAxis(m_ptr, &a); return a; } }
 
-		public unsafe float XScale { get { return Module1.fpi(m_ptr); } }
+		public unsafe float XScale { get { return Module1.ArGetXScale(m_ptr); } }
 
-		public unsafe float YScale { get { return Module1.fpk(m_ptr); } }
+		public unsafe float YScale { get { return Module1.ArGetYScale(m_ptr); } }
 
-		public unsafe float ZScale { get { return Module1.fpm(m_ptr); } }
+		public unsafe float ZScale { get { return Module1.ArGetZScale(m_ptr); } }
 
-		public unsafe float Radius { get { return Module1.fpo(m_ptr); } }
+		public unsafe float Radius { get { return Module1.ArGetRadius(m_ptr); } }
 
-		public unsafe float CylHeight { get { return Module1.fpq(m_ptr); } }
+		public unsafe float CylHeight { get { return Module1.ArGetCylHeight(m_ptr); } }
 
 
 		public unsafe String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)

@@ -253,13 +253,13 @@ namespace TallaVel
 		public unsafe Int32 NodeType
 		{
 			// Reads through the const pointer, so it works on const and writable wraps.
-			get { return Module1.fsn(materialConstPointer); }
+			get { return Module1.CArMaterial_NodeType(materialConstPointer); }
 		}
 
 		public unsafe Int32 Type
 		{
 			// Reads through the const pointer, so it works on const and writable wraps.
-			get { return Module1.ftd(materialConstPointer); }
+			get { return Module1.CArMaterial_Type(materialConstPointer); }
 		}
 
 

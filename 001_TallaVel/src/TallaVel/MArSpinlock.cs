@@ -125,7 +125,7 @@ namespace TallaVel
 		public  unsafe void Acquire( int iSpin,  int msSleep)
 		{
 			// Works through spinlockConstPointer, which every wrap sets.
-			Module1.dqn(spinlockConstPointer, iSpin, msSleep);
+			Module1.ArAcquireSpinlock(spinlockConstPointer, iSpin, msSleep);
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace TallaVel
 		public  unsafe void Acquire( int iSpin)
 		{
 			// Same as Acquire(iSpin, 1): each wait sleeps one millisecond.
-			Module1.dqn(spinlockConstPointer, iSpin, 1);
+			Module1.ArAcquireSpinlock(spinlockConstPointer, iSpin, 1);
 		}
 
 

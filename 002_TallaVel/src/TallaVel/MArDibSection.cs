@@ -148,7 +148,7 @@ namespace TallaVel {
 				byte* ptrTmp;
 				// Reads through m_ptr, so a const wrapper passes a null pointer to the native
 				// call.
-				ptrTmp = Module1.eda(m_ptr);
+				ptrTmp = Module1.DibSectionBits(m_ptr);
 				if (ptrTmp!=null) {
 					retVal = new IntPtr(ptrTmp);
 				} else {

@@ -22,7 +22,7 @@ namespace TallaVel
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool get_Material(int iID)
 		{
-			int num = Module1.efd(m_cptr, iID);
+			int num = Module1.HasMaterial(m_cptr, iID);
 			int result;
 			if (num > 0)
 			{
@@ -42,13 +42,13 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArInstance", "setMaterial");
 			}
-			Module1.efe(ptr, iID, b ? 1 : 0);
+			Module1.SetMaterial(ptr, iID, b ? 1 : 0);
 		}
 
 		public unsafe int AlternateMaterial
 		{
 			get {
-				return Module1.efc(m_cptr);
+				return Module1.GetAlternateMaterial(m_cptr);
 			}
 		}
 
@@ -68,7 +68,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArInstance", "setAlternateMaterial");
 			}
-			Module1.eff(ptr, iID, b ? 1 : 0);
+			Module1.SetAlternateMaterial(ptr, iID, b ? 1 : 0);
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace TallaVel
 		{
 			get {
 				ArNxtColor result = default(ArNxtColor);
-				Module1.efg(m_cptr, result.op_Implicit());
+				Module1.GetColor(m_cptr, result.op_Implicit());
 				return result;
 			}
 			set {
@@ -87,7 +87,7 @@ namespace TallaVel
 				{
 					throw new MIROZO.ConstException("MArInstance", "setColor");
 				}
-				Module1.efh(m_ptr, value.op_Implicit());
+				Module1.SetColor(m_ptr, value.op_Implicit());
 			}
 		}
 

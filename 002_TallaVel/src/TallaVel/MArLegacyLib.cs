@@ -24,7 +24,7 @@ namespace TallaVel
 		public unsafe int ThisNode
 		{
 			get {
-				return Module1.efl(m_cptr);
+				return Module1.LegacyLibThisNode(m_cptr);
 			}
 			set {
 				CArLegacyLib* ptr = (CArLegacyLib*)m_ptr;
@@ -32,7 +32,7 @@ namespace TallaVel
 				{
 					throw new MIROZO.ConstException("MArLegacyLib", "SetThis");
 				}
-				Module1.efr(ptr, value);
+				Module1.LegacyLibSetThisNode(ptr, value);
 			}
 		}
 
@@ -40,7 +40,7 @@ namespace TallaVel
 		{
 			get {
 				// Copies the native null-terminated key into a new managed string on every read.
-				return new string(Module1.efq(m_cptr));
+				return new string(Module1.LegacyLibKey(m_cptr));
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Close");
 			}
-			Module1.efk(ptr);
+			Module1.LegacyLibClose(ptr);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Next");
 			}
-			return Module1.efm(ptr);
+			return Module1.LegacyLibNext(ptr);
 		}
 
 		public unsafe int Child()
@@ -244,7 +244,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Child");
 			}
-			return Module1.efn(ptr);
+			return Module1.LegacyLibChild(ptr);
 		}
 
 		public unsafe int Parent()
@@ -254,7 +254,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Parent");
 			}
-			return Module1.efo(ptr);
+			return Module1.LegacyLibParent(ptr);
 		}
 
 		public unsafe int Leaf()
@@ -264,7 +264,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Leaf");
 			}
-			return Module1.efp(ptr);
+			return Module1.LegacyLibLeaf(ptr);
 		}
 	}
 }

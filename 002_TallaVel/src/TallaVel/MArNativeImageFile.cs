@@ -19,7 +19,7 @@ namespace TallaVel {
 				TallaVel.ArNxtColor retVal;
 				retVal = new TallaVel.ArNxtColor();
 				// Reads through the const pointer, so this also works on read-only wrappers.
-				Module1.egn(m_cptr, cLum.GetConstPtr(), retVal.GetPtr());
+				Module1.ConvertLumToColor(m_cptr, cLum.GetConstPtr(), retVal.GetPtr());
 				return retVal;
 			}
 		}
@@ -116,7 +116,7 @@ namespace TallaVel {
 				MArDibSection retVal;
 				nint val;
 				// A zero result means no bitmap is attached and null is returned.
-				val = (Module1.egi((IntPtr)m_cptr));
+				val = (Module1.NativeImageFileDibSection((IntPtr)m_cptr));
 				if (0==val) {
 					retVal = null;
 				} else {

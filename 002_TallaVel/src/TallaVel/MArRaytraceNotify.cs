@@ -116,7 +116,7 @@ namespace TallaVel {
 			get {
 				int retVal;
 				// Getters read via m_cptr and work on const wrappers.
-				retVal = (Module1.egm((IntPtr)m_cptr));
+				retVal = (Module1.RaytraceNotifyGetAction((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -126,7 +126,7 @@ namespace TallaVel {
 					// The exception names MArView rather than this class.
 					throw new MIROZO.ConstException("MArView","Action");
 				}
-				Module1.ego((IntPtr)pTmpPtr,(value));
+				Module1.RaytraceNotifySetAction((IntPtr)pTmpPtr,(value));
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace TallaVel {
 				uint retVal;
 				// The native value is cast to uint; the setter casts back to int, so values above
 				// int.MaxValue wrap negative on the way in.
-				retVal = ((uint)(Module1.egq((IntPtr)m_cptr)));
+				retVal = ((uint)(Module1.RaytraceNotifyGetElapsed((IntPtr)m_cptr)));
 				return retVal;
 			}
 			set {
@@ -144,14 +144,14 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Elapsed");
 				}
-				Module1.egs((IntPtr)pTmpPtr,((int)value));
+				Module1.RaytraceNotifySetElapsed((IntPtr)pTmpPtr,((int)value));
 			}
 		}
 
 		unsafe public int Pass {
 			get {
 				int retVal;
-				retVal = (Module1.egu((IntPtr)m_cptr));
+				retVal = (Module1.RaytraceNotifyGetPass((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -160,14 +160,14 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Pass");
 				}
-				Module1.egw((IntPtr)pTmpPtr,(value));
+				Module1.RaytraceNotifySetPass((IntPtr)pTmpPtr,(value));
 			}
 		}
 
 		unsafe public int Scanline {
 			get {
 				int retVal;
-				retVal = (Module1.egy((IntPtr)m_cptr));
+				retVal = (Module1.RaytraceNotifyGetScanline((IntPtr)m_cptr));
 				return retVal;
 			}
 			set {
@@ -176,7 +176,7 @@ namespace TallaVel {
 				if (null==pTmpPtr) {
 					throw new MIROZO.ConstException("MArView","Scanline");
 				}
-				Module1.ega((IntPtr)pTmpPtr,(value));
+				Module1.RaytraceNotifySetScanline((IntPtr)pTmpPtr,(value));
 			}
 		}
 

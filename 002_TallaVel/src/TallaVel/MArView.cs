@@ -192,14 +192,14 @@ namespace TallaVel
 		public unsafe float WorldAvgLum
 		{
 			get {
-				return Module1.ekg((CArView*)m_cptr);
+				return Module1.GetWorldAvgLum((CArView*)m_cptr);
 			}
 		}
 
 		public unsafe float MaxLum
 		{
 			get {
-				return Module1.ekh((CArView*)m_cptr);
+				return Module1.GetMaxLum((CArView*)m_cptr);
 			}
 		}
 
@@ -210,7 +210,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "SetWorldAvgMaxLum");
 			}
-			Module1.eki(ptr, lumAvg, lumMax);
+			Module1.SetWorldAvgMaxLum(ptr, lumAvg, lumMax);
 		}
 
 		public virtual void WriteLogFile(MArRaytraceNotify notify, int result)
@@ -243,7 +243,7 @@ namespace TallaVel
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
 			get {
-				return Module1.ekj((CArView*)m_cptr) != 0;
+				return Module1.GetLockToneOp((CArView*)m_cptr) != 0;
 			}
 		}
 
@@ -287,7 +287,7 @@ namespace TallaVel
 
 		public unsafe float ChannelMultiplier(int iChannel)
 		{
-			return Module1.ekk((CArView*)m_cptr, iChannel);
+			return Module1.GetChannelMultiplier((CArView*)m_cptr, iChannel);
 		}
 
 		public unsafe void SetChannelMultiplier(int iChannel, float fValue)
@@ -297,7 +297,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "SetChannelMultiplier");
 			}
-			Module1.ekl(ptr, iChannel, fValue);
+			Module1.SetChannelMultiplier(ptr, iChannel, fValue);
 		}
 
 		public unsafe int ResetPass()
@@ -307,7 +307,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "ResetPass");
 			}
-			return Module1.eks(ptr);
+			return Module1.ResetPass(ptr);
 		}
 
 		public unsafe void PrepToneOp()
@@ -317,7 +317,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "PrepToneOp");
 			}
-			Module1.ekt(ptr);
+			Module1.PrepToneOp(ptr);
 		}
 
 		public unsafe void QueryToneOp()
@@ -327,7 +327,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "QueryToneOp");
 			}
-			Module1.eku(ptr);
+			Module1.QueryToneOp(ptr);
 		}
 
 		/// <summary>
