@@ -1448,7 +1448,7 @@ internal partial class Module1
     /// Each of the four registry handles is closed only when nonzero and then zeroed, so calling
     /// this twice does not close a key twice.
     /// </summary>
-    internal unsafe static void ctc(CCheckV2Registry* self)
+    internal unsafe static void CheckV2RegistryClose(CCheckV2Registry* self)
     {
         IntPtr num = ((IntPtr*)self)[0];
         if (IntPtr.Zero != num)
@@ -1481,7 +1481,7 @@ internal partial class Module1
     /// the language key uses slot 2 and the other key slot 0.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool ctd(CCheckV2Registry* self, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
+    internal unsafe static bool CheckV2RegistryRegPathKeyOpened(CCheckV2Registry* self, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
     {
         bool result;
         if (bCU)

@@ -411,7 +411,7 @@ internal unsafe partial class Module1
 
   internal static void FinalizeCheckV2Registry(CCheckV2Registry* self)
   {
-    ctc(self);
+    CheckV2RegistryClose(self);
   }
 
   // ---- Constructors ----

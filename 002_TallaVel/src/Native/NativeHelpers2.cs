@@ -45,13 +45,13 @@ internal static unsafe class Utilities
 
   internal static void CCheckV2Registry_Close(CCheckV2Registry* p)
   {
-    Module1.ctc(p);
+    Module1.CheckV2RegistryClose(p);
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool CCheckV2Registry_RegPathKeyOpened(CCheckV2Registry* p, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
   {
-    return Module1.ctd(p, bLanguageKey, bCU);
+    return Module1.CheckV2RegistryRegPathKeyOpened(p, bLanguageKey, bCU);
   }
 
   static IntPtr Open(RegistryKey hive, string path, string fallback)
