@@ -300,13 +300,13 @@ namespace TallaVel
 			{
 				// Managed and unmanaged resources are released.
 
-				{ hpp(); }
+				{ unmgdFree(); }
 			}
 			else
 			{
 				// Only unmanaged resources are released.
 
-				{ hpq(); }
+				{ unmgdFinalize(); }
 			}
 		}
 

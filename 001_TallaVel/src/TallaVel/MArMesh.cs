@@ -136,12 +136,12 @@ namespace TallaVel
 			if (disposing)
 			{
 				// Managed and unmanaged resources are released.
-				hpw();
+				DisposeNative();
 			}
 			else
 			{
 				// Only unmanaged resources are released.
-				hpx();
+				FinalizeNative();
 			}
 		}
 

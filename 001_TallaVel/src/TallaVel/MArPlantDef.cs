@@ -215,13 +215,13 @@ namespace TallaVel
 			{
 				// Managed and unmanaged resources are released.
 
-				{ hpy(); }
+				{ IArPlantDef_DisposeRef(); }
 			}
 			else
 			{
 				// Only unmanaged resources are released.
 
-				{ hpz(); }
+				{ IArPlantDef_DisposeUnRef(); }
 			}
 		}
 
