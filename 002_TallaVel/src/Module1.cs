@@ -1530,24 +1530,24 @@ internal partial class Module1
     /// Copies the 4x4 managed matrix row by row into 16 consecutive floats; for example, element
     /// [1,2] lands at float index 6.
     /// </summary>
-    internal unsafe static void CopyMatrixToNative(ArNxt4x4fMatrix fm, j.aag* m)
+    internal unsafe static void CopyMatrixToNative(ArNxt4x4fMatrix fm, NativeMath.Matrix4x4f* m)
     {
         // A null matrix throws NullReferenceException before anything is written.
         if (null == fm)
         {
             throw new NullReferenceException();
         }
-        j.aag* ptr = m;
+        NativeMath.Matrix4x4f* ptr = m;
         int num = 0;
         do
         {
-            j.aag* ptr2 = ptr;
+            NativeMath.Matrix4x4f* ptr2 = ptr;
             int num2 = 0;
             do
             {
                 *(float*)ptr2 = fm.m_xform[num, num2];
                 num2++;
-                ptr2 = (j.aag*)((byte*)ptr2 + 4);
+                ptr2 = (NativeMath.Matrix4x4f*)((byte*)ptr2 + 4);
             }
             while (num2 < 4);
             num++;
@@ -2503,7 +2503,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     public static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(k.ThisModule).Module.ModuleHandle;
+        return typeof(ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

@@ -64,26 +64,15 @@ namespace std
   }
 }
 
-namespace j
+internal class ThisModule
 {
-  /// <summary>
-  /// Sixteen floats, row by row.
-  /// </summary>
-  [StructLayout(LayoutKind.Sequential, Size = 64)]
-  public struct aag
-  {
-  }
-}
-
-namespace k
-{
-  internal class ThisModule
-  {
-  }
 }
 
 namespace NativeMath
 {
+  /// <summary>
+  /// Sixteen floats, row by row.
+  /// </summary>
   [StructLayout(LayoutKind.Sequential, Size = 64)]
   public struct Matrix4x4f
   {

@@ -275,7 +275,7 @@ namespace TallaVel
     public virtual unsafe int Instance(int iIndex, ArNxt4x4fMatrix matrix)
     {
       float* m = stackalloc float[16];
-      Module1.CopyMatrixToNative(matrix, (j.aag*)m);
+      Module1.CopyMatrixToNative(matrix, (NativeMath.Matrix4x4f*)m);
       return Module1.NativeArPlantGenInstance(CallNative("Instance"), iIndex, (NativeMath.Matrix4x4f*)m);
     }
 
