@@ -47,8 +47,7 @@ namespace TallaVel
 		public unsafe nint InternalPointer
 		{
 			get {
-				nint result = new IntPtr((void*) this.m_cptr);
-				return result;
+				return new IntPtr(this.m_cptr);
 			}
 		}
 
