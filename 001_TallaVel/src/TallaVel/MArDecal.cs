@@ -147,9 +147,9 @@ namespace TallaVel
 		// Destructor and stuff
 		//
 		[HandleProcessCorruptedStateExceptions]
-		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				// The finally makes base.Dispose run even if clearing throws, so the native object
 				// is still released.

@@ -60,9 +60,9 @@ namespace TallaVel
         /// class, which runs in finally even if clearing throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 try
                 {

@@ -165,7 +165,7 @@ namespace TallaVel
 			{
 				// Reads the point from the first floats of the native object through mappingConstPointer,
 				// so a const wrap suffices.
-				ArNxt3fPoint A = default(ArNxt3fPoint); A.Set((float*)mappingConstPointer); return A;
+				ArNxt3fPoint origin = default(ArNxt3fPoint); origin.Set((float*)mappingConstPointer); return origin;
 			}
 		}
 
@@ -177,9 +177,9 @@ namespace TallaVel
 		/// Called by Dispose and the finaliser.
 		///
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				ReleaseNativeAndSuppressFinalize();
 			}

@@ -57,9 +57,9 @@ namespace TallaVel
         /// typed pointers throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 try
                 {

@@ -300,9 +300,9 @@ namespace TallaVel
 		// Destructor and stuffs
 		//
 		[HandleProcessCorruptedStateExceptions]
-		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				// The finally makes base.Dispose run even if clearing throws.
 				try { ClearPointers(); }
@@ -366,9 +366,9 @@ namespace TallaVel
 		// Destructor and stuffs
 		//
 		[HandleProcessCorruptedStateExceptions]
-		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				// The finally makes base.Dispose run even if clearing throws.
 				try { ClearPointers(); }
@@ -432,9 +432,9 @@ namespace TallaVel
 		// Destructor and stuffs
 		//
 		[HandleProcessCorruptedStateExceptions]
-		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				// The finally makes base.Dispose run even if clearing throws.
 				try { ClearPointers(); }

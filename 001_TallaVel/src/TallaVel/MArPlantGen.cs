@@ -115,9 +115,9 @@ namespace TallaVel
         /// its own release helper.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 this.FreeGenSuppressFinalize();
             }

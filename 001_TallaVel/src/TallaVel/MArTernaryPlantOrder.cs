@@ -201,9 +201,9 @@ namespace TallaVel
 
         #region Overrides
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 this.FreeOrderSuppressFinalize();
             }

@@ -144,9 +144,9 @@ namespace TallaVel
 			// 0x1028. On a read-only wrapper m_ptr is null and this returns 40, not zero.
 			get { return (nint)m_ptr + 40; }
 		}
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}

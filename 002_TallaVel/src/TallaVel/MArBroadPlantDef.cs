@@ -78,9 +78,9 @@ namespace TallaVel
 			return result;
 		}
 
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = a;
+			bool flag = disposing;
 			if (flag)
 			{
 				try

@@ -66,9 +66,9 @@ namespace TallaVel
 			m_cptr = null;
 		}
 				
-		protected override void Dispose([Interop::MarshalAs(Interop::UnmanagedType.U1)] bool a)
+		protected override void Dispose([Interop::MarshalAs(Interop::UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				try
 				{

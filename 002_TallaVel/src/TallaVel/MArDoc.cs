@@ -355,9 +355,9 @@ namespace TallaVel
 			return ToXMLString(true);
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}

@@ -140,9 +140,9 @@ namespace TallaVel
 		/// True comes from Dispose(). False takes _FinalDispose, which frees the same way but does
 		/// not call GC.SuppressFinalize.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}

@@ -82,9 +82,9 @@ namespace TallaVel
 		/// Only the explicit dispose path clears the typed pointers here; the base class decides
 		/// whether native memory is freed.
 		/// </summary>
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = a;
+			bool flag = disposing;
 			if (flag)
 			{
 				try

@@ -1550,11 +1550,11 @@ namespace TallaVel
 		}
 
 
-		protected virtual void Dispose([Interop::MarshalAs(Interop::UnmanagedType.U1)] bool a)
+		protected virtual void Dispose([Interop::MarshalAs(Interop::UnmanagedType.U1)] bool disposing)
 		{
 			// true means explicit disposal and false means finalizer-style disposal. The two go to
 			// different native release paths.
-			if (a)
+			if (disposing)
 				IArPlantDef_DisposeRef();
 			else
 				IArPlantDef_DisposeUnRef();

@@ -194,9 +194,9 @@ namespace TallaVel
 				return null;
 			}
 		}
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}

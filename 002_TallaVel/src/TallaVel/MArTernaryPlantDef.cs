@@ -178,9 +178,9 @@ namespace TallaVel
 		/// Only the typed pointers are cleared here; freeing native memory is left to the base
 		/// class.
 		/// </summary>
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = a;
+			bool flag = disposing;
 			if (flag)
 			{
 				try

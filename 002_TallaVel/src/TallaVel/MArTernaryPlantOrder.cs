@@ -643,9 +643,9 @@ namespace TallaVel
 			}
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = a;
+			bool flag = disposing;
 			if (flag)
 			{
 				this.DisposeNative();

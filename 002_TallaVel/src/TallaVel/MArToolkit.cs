@@ -171,9 +171,9 @@ namespace TallaVel
 		[DllImport("ArNxtToolkit", EntryPoint = "ArToolkit_Construct", CallingConvention = CallingConvention.Cdecl)]
 		static extern unsafe CNativeArToolkit* _cn_ctor(CNativeArToolkit* pThis, System.IntPtr pDOM);
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}

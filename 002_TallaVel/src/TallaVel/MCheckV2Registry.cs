@@ -201,9 +201,9 @@ namespace TallaVel
             Utilities.CCheckV2Registry_Close(ptr1);
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 this.__dispose();
             }

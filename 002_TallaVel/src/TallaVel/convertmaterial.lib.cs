@@ -77,9 +77,9 @@ namespace TallaVel
 			}
 			m_ptr = null;
 		}
-		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
 		{
-			if(a)
+			if(disposing)
 			{
 				_Dispose();
 			}
