@@ -9,13 +9,13 @@ using System.Threading;
 
 internal unsafe partial class Module1
 {
-    internal static void cbj(Inconsistent_definition_of_symbol__ATL_MIXED._Please_define_it_the_same_throughout_your_project* self) { }
+    internal static void Noop(Inconsistent_definition_of_symbol__ATL_MIXED._Please_define_it_the_same_throughout_your_project* self) { }
 
     /// <summary>
     /// Only the out-of-memory HRESULT (E_OUTOFMEMORY) becomes a memory exception. Every other code
     /// becomes an OLE exception. The sign is not checked, so callers here pass only failing codes.
     /// </summary>
-    internal static void cbl(int hr)
+    internal static void ThrowIfHresultFailed(int hr)
     {
         if (hr == -2147024882)
         {
@@ -25,7 +25,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static ATL.CComBSTR* cbp(ATL.CComBSTR* self, ATL.CComBSTR* src)
+    internal static ATL.CComBSTR* AssignBstr(ATL.CComBSTR* self, ATL.CComBSTR* src)
     {
         char* bstr;
         // The first field is the BSTR pointer, not a length, despite the local's name. It is
@@ -45,11 +45,11 @@ internal unsafe partial class Module1
         // The out-of-memory error is raised only when the source held a string and the copy came
         // back null. A null source copies as null without error. self is already overwritten with
         // the null result before the throw.
-        if (!(((IntPtr*)src)[0] == IntPtr.Zero || bstr != null)) cbl(-2147024882);
+        if (!(((IntPtr*)src)[0] == IntPtr.Zero || bstr != null)) ThrowIfHresultFailed(-2147024882);
         return self;
     }
 
-    internal static char* cbq(ATL.CComBSTR* self)
+    internal static char* CopyBstr(ATL.CComBSTR* self)
     {
         char* byteLen = (char*)*(IntPtr*)self;
         bool isEmpty = byteLen == null;
@@ -63,14 +63,14 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool cbr(ATL.CComBSTR* self)
+    internal static bool IsBstrEmpty(ATL.CComBSTR* self)
     {
         // True only when no BSTR is held. An allocated zero-length string counts as non-empty.
         return *(IntPtr*)self == IntPtr.Zero;
     }
 
     [SpecialName]
-    internal static ATL.CComVariant* ccy(ATL.CComVariant* self, ATL.CComVariant* varSrc)
+    internal static ATL.CComVariant* AssignComVariant(ATL.CComVariant* self, ATL.CComVariant* varSrc)
     {
         ((short*)self)[0] = default;
         int num = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
@@ -78,19 +78,19 @@ internal unsafe partial class Module1
         {
             ((short*)self)[0] = 10;
             ((int*)self)[2] = num;
-            cbl(num);
+            ThrowIfHresultFailed(num);
         }
         return self;
     }
 
-    internal static int ccz(ATL.CComVariant* self, tagVARIANT* pSrc)
+    internal static int CopyVariant(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
-        // Unlike ccy, self is not pre-cleared, and the HRESULT is returned instead of raised. self
-        // must already hold a valid VARIANT, because VariantCopy clears it first.
+        // Unlike AssignComVariant, self is not pre-cleared, and the HRESULT is returned instead of
+        // raised. self must already hold a valid VARIANT, because VariantCopy clears it first.
         return VariantCopy((tagVARIANT*)self, pSrc);
     }
 
-    internal static void cda(ATL.CComVariant* self, tagVARIANT* pSrc)
+    internal static void CopyVariantOrThrow(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
         // self must already be a valid VARIANT. Failure leaves it as VT_ERROR and then throws.
         int num = VariantCopy((tagVARIANT*)self, pSrc);
@@ -98,12 +98,12 @@ internal unsafe partial class Module1
         {
             ((short*)self)[0] = 10;
             ((int*)self)[2] = num;
-            cbl(num);
+            ThrowIfHresultFailed(num);
         }
     }
 
     [SpecialName]
-    internal static ATL.CFileTimeSpan* cdb(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
+    internal static ATL.CFileTimeSpan* AssignTimeSpan(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
     {
         ((long*)self)[0] = ((long*)span)[0];
         return self;
@@ -114,35 +114,35 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static CObject* cdc(CObject* self)
+    internal static CObject* CObjectIdentity(CObject* self)
     {
         return self;
     }
 
-    internal static void cdd(CObject* self) { }
+    internal static void ResetObject(CObject* self) { }
 
-    internal static void cde(CObject* self, CArchive* ar) { }
+    internal static void SerializeObject(CObject* self, CArchive* ar) { }
 
-    internal static void cdf(CObject* self) { }
+    internal static void AssertValidObject(CObject* self) { }
 
-    internal static void cdg(CObject* self, CDumpContext* dc) { }
+    internal static void DumpObject(CObject* self, CDumpContext* dc) { }
 
     [SpecialName]
-    internal static CArchive* cdh(CArchive* self, CArchive* arSrc)
+    internal static CArchive* AssignArchive(CArchive* self, CArchive* arSrc)
     {
-        // Only the member at byte offset 20 is handed to eah. Nothing is read from arSrc.
-        eah((ATL.ca*)((nint)self + 20));
+        // Only the member at byte offset 20 is handed to CString_Construct. Nothing is read from arSrc.
+        CString_Construct((ATL.ca*)((nint)self + 20));
         return self;
     }
 
     [SpecialName]
-    internal static CDumpContext* cdi(CDumpContext* self, CDumpContext* dcSrc)
+    internal static CDumpContext* AssignDumpContext(CDumpContext* self, CDumpContext* dcSrc)
     {
         // Assignment leaves the target unchanged. Nothing is copied from dcSrc.
         return self;
     }
 
-    internal static CArBase* cdl(CArBase* self, CArBase* source)
+    internal static CArBase* CopyBase(CArBase* self, CArBase* source)
     {
         // Assignment copies nothing. The target keeps its own state.
         return self;
@@ -150,104 +150,104 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Deleting-destructor pattern: the destructor body always runs. Bit 0 of flags then also frees
-    /// the memory through ebd, and other bits are ignored. The returned pointer is dangling
+    /// the memory through FreeNative, and other bits are ignored. The returned pointer is dangling
     /// whenever bit 0 was set.
     /// </summary>
-    internal static void* cdp(CArToolkit* self, uint flags)
+    internal static void* DestroyToolkit(CArToolkit* self, uint flags)
     {
-        ebl(self);
+        FinalizeToolkit(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void* cdu(CArPlantDef* self, uint flags)
+    internal static void* DestroyPlantDef(CArPlantDef* self, uint flags)
     {
-        eap(self);
+        FinalizePlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArStdPlantDef* cdx(CArStdPlantDef* self, CArStdPlantDef* source)
+    internal static CArStdPlantDef* AssignStdPlantDef(CArStdPlantDef* self, CArStdPlantDef* source)
     {
         // Only the CArPlantDef part is copied. The same holds for the conifer, broad and
         // groundcover copies below.
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cdy(CArStdPlantDef* self, uint flags)
+    internal static void* DestroyStdPlantDef(CArStdPlantDef* self, uint flags)
     {
-        ebf(self);
+        FinalizeStdPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArConiferPlantDef* ceb(CArConiferPlantDef* self, CArConiferPlantDef* source)
+    internal static CArConiferPlantDef* AssignConiferPlantDef(CArConiferPlantDef* self, CArConiferPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cec(CArConiferPlantDef* self, uint flags)
+    internal static void* DestroyConiferPlantDef(CArConiferPlantDef* self, uint flags)
     {
-        eax(self);
+        FinalizeConiferPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArBroadPlantDef* cef(CArBroadPlantDef* self, CArBroadPlantDef* source)
+    internal static CArBroadPlantDef* AssignBroadPlantDef(CArBroadPlantDef* self, CArBroadPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* ceg(CArBroadPlantDef* self, uint flags)
+    internal static void* DestroyBroadPlantDef(CArBroadPlantDef* self, uint flags)
     {
-        ebh(self);
+        FinalizeBroadPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArGroundcoverPlantDef* cej(CArGroundcoverPlantDef* self, CArGroundcoverPlantDef* source)
+    internal static CArGroundcoverPlantDef* AssignGroundcoverPlantDef(CArGroundcoverPlantDef* self, CArGroundcoverPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         return self;
     }
 
-    internal static void* cek(CArGroundcoverPlantDef* self, uint flags)
+    internal static void* DestroyGroundcoverPlantDef(CArGroundcoverPlantDef* self, uint flags)
     {
-        ebm(self);
+        FinalizeGroundcoverPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArPalmPlantDef* cen(CArPalmPlantDef* self, CArPalmPlantDef* source)
+    internal static CArPalmPlantDef* AssignPalmPlantDef(CArPalmPlantDef* self, CArPalmPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         ((int*)self)[848] = ((int*)source)[848];
         // The distance from self to source lets one pointer walk both objects at the same offsets.
         nint num = (nint)source - (nint)self;
@@ -267,22 +267,22 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* ceo(CArPalmPlantDef* self, uint flags)
+    internal static void* DestroyPalmPlantDef(CArPalmPlantDef* self, uint flags)
     {
-        eba(self);
+        FinalizePalmPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
     /// <summary>
     /// Slot 0 is never copied. The copy covers bytes 4 to 99, so one order is 100 bytes, matching
-    /// the stride in cet.
+    /// the stride in AssignTernaryPlantDef.
     /// </summary>
-    internal static CArTernaryPlantOrder* cer(CArTernaryPlantOrder* self, CArTernaryPlantOrder* source)
+    internal static CArTernaryPlantOrder* AssignTernaryPlantOrder(CArTernaryPlantOrder* self, CArTernaryPlantOrder* source)
     {
         ((float*)self)[1] = ((float*)source)[1];
         ((float*)self)[2] = ((float*)source)[2];
@@ -311,21 +311,21 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static CArTernaryPlantDef* cet(CArTernaryPlantDef* self, CArTernaryPlantDef* source)
+    internal static CArTernaryPlantDef* AssignTernaryPlantDef(CArTernaryPlantDef* self, CArTernaryPlantDef* source)
     {
-        cdt((CArPlantDef*)self, (CArPlantDef*)source);
+        AssignPlantDef((CArPlantDef*)self, (CArPlantDef*)source);
         ((int*)self)[848] = ((int*)source)[848];
         ((int*)self)[849] = ((int*)source)[849];
         ((float*)self)[850] = ((float*)source)[850];
         ((float*)self)[851] = ((float*)source)[851];
         CArTernaryPlantDef* ptr = (CArTernaryPlantDef*)((nint)self + 3408);
-        // 16 orders of 100 bytes fill bytes 3408 to 5007. Each order goes through cer, so each
-        // order's slot 0 keeps the destination's value.
+        // 16 orders of 100 bytes fill bytes 3408 to 5007. Each order goes through
+        // AssignTernaryPlantOrder, so each order's slot 0 keeps the destination's value.
         uint num = 16u;
         nint num2 = (nint)source - (nint)self;
         do
         {
-            cer((CArTernaryPlantOrder*)ptr, (CArTernaryPlantOrder*)((nint)ptr + num2));
+            AssignTernaryPlantOrder((CArTernaryPlantOrder*)ptr, (CArTernaryPlantOrder*)((nint)ptr + num2));
             ptr = (CArTernaryPlantDef*)((nint)ptr + 100);
             num -= 1u;
         }
@@ -333,36 +333,36 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* ceu(CArTernaryPlantDef* self, uint flags)
+    internal static void* DestroyTernaryPlantDef(CArTernaryPlantDef* self, uint flags)
     {
-        ebk(self);
+        FinalizeTernaryPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArTussockPlantDef* cex(CArTussockPlantDef* self, CArTussockPlantDef* source)
+    internal static CArTussockPlantDef* AssignTussockPlantDef(CArTussockPlantDef* self, CArTussockPlantDef* source)
     {
         // The tussock copy is exactly the ternary copy, including the 16 orders.
-        cet((CArTernaryPlantDef*)self, (CArTernaryPlantDef*)source);
+        AssignTernaryPlantDef((CArTernaryPlantDef*)self, (CArTernaryPlantDef*)source);
         return self;
     }
 
-    internal static void* cey(CArTussockPlantDef* self, uint flags)
+    internal static void* DestroyTussockPlantDef(CArTussockPlantDef* self, uint flags)
     {
-        ebo(self);
+        FinalizeTussockPlantDef(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArPlantGen* cfc(CArPlantGen* self, CArPlantGen* source)
+    internal static CArPlantGen* AssignPlantGen(CArPlantGen* self, CArPlantGen* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -370,18 +370,18 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfd(CArPlantGen* self, uint flags)
+    internal static void* DestroyPlantGen(CArPlantGen* self, uint flags)
     {
-        ebc(self);
+        FinalizePlantGen(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArPlant* cfg(CArPlant* self, CArPlant* source)
+    internal static CArPlant* AssignPlant(CArPlant* self, CArPlant* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -389,18 +389,18 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfh(CArPlant* self, uint flags)
+    internal static void* DestroyPlant(CArPlant* self, uint flags)
     {
-        eaq(self);
+        FinalizePlant(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArDoc* cfn(CArDoc* self, CArDoc* source)
+    internal static CArDoc* AssignDoc(CArDoc* self, CArDoc* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -441,18 +441,18 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cfo(CArDoc* self, uint flags)
+    internal static void* DestroyDoc(CArDoc* self, uint flags)
     {
-        eaw(self);
+        FinalizeDoc(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArDocScanner* cfr(CArDocScanner* self, CArDocScanner* source)
+    internal static CArDocScanner* AssignDocScanner(CArDocScanner* self, CArDocScanner* source)
     {
         ((float*)self)[1] = ((float*)source)[1];
         ((float*)self)[2] = ((float*)source)[2];
@@ -475,32 +475,32 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void cft(CArSpinlock* self) { }
+    internal static void ResetSpinlock(CArSpinlock* self) { }
 
-    internal static void* cga(CArDibSection* self, uint flags)
+    internal static void* DestroyDibSection(CArDibSection* self, uint flags)
     {
-        ebe(self);
+        FinalizeDibSection(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArMaterialFile* cgc(CArMaterialFile* self)
+    internal static CArMaterialFile* ConstructMaterialFile(CArMaterialFile* self)
     {
         ((int*)self)[130] = default;
         return self;
     }
 
-    internal static int cgg(CArMesh* self)
+    internal static int MeshNumVerts(CArMesh* self)
     {
-        // Reads slot 7 (byte 28), one of the fields cgi copies.
+        // Reads slot 7 (byte 28), one of the fields AssignMesh copies.
         return ((int*)self)[7];
     }
 
-    internal static CArMesh* cgi(CArMesh* self, CArMesh* source)
+    internal static CArMesh* AssignMesh(CArMesh* self, CArMesh* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -513,157 +513,157 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cgj(CArMesh* self, uint flags)
+    internal static void* DestroyMesh(CArMesh* self, uint flags)
     {
-        ebn(self);
+        FinalizeMesh(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void cgl(CArSpotLight* self)
+    internal static void FinalizeSpotLight(CArSpotLight* self)
     {
         // Only the shared CArLight teardown runs. The same holds for every light type below.
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArSpotLight* cgn(CArSpotLight* self, CArSpotLight* source)
+    internal static CArSpotLight* AssignSpotLight(CArSpotLight* self, CArSpotLight* source)
     {
         // Only the CArLight part is copied, for this and every light type below.
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgo(CArSpotLight* self, uint flags)
+    internal static void* DestroySpotLight(CArSpotLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void cgq(CArPointLight* self)
+    internal static void FinalizePointLight(CArPointLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArPointLight* cgs(CArPointLight* self, CArPointLight* source)
+    internal static CArPointLight* AssignPointLight(CArPointLight* self, CArPointLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgt(CArPointLight* self, uint flags)
+    internal static void* DestroyPointLight(CArPointLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void cgv(CArRectangularLight* self)
+    internal static void FinalizeRectangularLight(CArRectangularLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArRectangularLight* cgx(CArRectangularLight* self, CArRectangularLight* source)
+    internal static CArRectangularLight* AssignRectangularLight(CArRectangularLight* self, CArRectangularLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* cgy(CArRectangularLight* self, uint flags)
+    internal static void* DestroyRectangularLight(CArRectangularLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void cha(CArLinearLight* self)
+    internal static void FinalizeLinearLight(CArLinearLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArLinearLight* chc(CArLinearLight* self, CArLinearLight* source)
+    internal static CArLinearLight* AssignLinearLight(CArLinearLight* self, CArLinearLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chd(CArLinearLight* self, uint flags)
+    internal static void* DestroyLinearLight(CArLinearLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void chf(CArGoniometricLight* self)
+    internal static void FinalizeGoniometricLight(CArGoniometricLight* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArGoniometricLight* chh(CArGoniometricLight* self, CArGoniometricLight* source)
+    internal static CArGoniometricLight* AssignGoniometricLight(CArGoniometricLight* self, CArGoniometricLight* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chi(CArGoniometricLight* self, uint flags)
+    internal static void* DestroyGoniometricLight(CArGoniometricLight* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static void chk(CArDaylightSource* self)
+    internal static void FinalizeDaylightSource(CArDaylightSource* self)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
     }
 
-    internal static CArDaylightSource* chm(CArDaylightSource* self, CArDaylightSource* source)
+    internal static CArDaylightSource* AssignDaylightSource(CArDaylightSource* self, CArDaylightSource* source)
     {
-        eau((CArLight*)self, (CArLight*)source);
+        AssignLight((CArLight*)self, (CArLight*)source);
         return self;
     }
 
-    internal static void* chn(CArDaylightSource* self, uint flags)
+    internal static void* DestroyDaylightSource(CArDaylightSource* self, uint flags)
     {
-        eat((CArLight*)self);
+        FinalizeLight((CArLight*)self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArNativeImageProgress* cht(CArNativeImageProgress* self, CArNativeImageProgress* source)
+    internal static CArNativeImageProgress* AssignNativeImageProgress(CArNativeImageProgress* self, CArNativeImageProgress* source)
     {
         return self;
     }
 
-    internal static CArNativeImageFile* chv(CArNativeImageFile* self, CArNativeImageFile* source)
+    internal static CArNativeImageFile* AssignNativeImageFile(CArNativeImageFile* self, CArNativeImageFile* source)
     {
         ((float*)self)[2] = ((float*)source)[2];
         ((int*)self)[3] = ((int*)source)[3];
@@ -766,53 +766,53 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* chw(CArNativeImageFile* self, uint flags)
+    internal static void* DestroyNativeImageFile(CArNativeImageFile* self, uint flags)
     {
-        eaz(self);
+        FinalizeNativeImageFile(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArNativeImageOperator* chz(CArNativeImageOperator* self, CArNativeImageOperator* source)
+    internal static CArNativeImageOperator* AssignNativeImageOperator(CArNativeImageOperator* self, CArNativeImageOperator* source)
     {
         return self;
     }
 
-    internal static CarNativeImageAdd* cib(CarNativeImageAdd* self, CarNativeImageAdd* source)
+    internal static CarNativeImageAdd* AssignImageAdd(CarNativeImageAdd* self, CarNativeImageAdd* source)
     {
         return self;
     }
 
-    internal static CarNativeImageSubtract* cid(CarNativeImageSubtract* self, CarNativeImageSubtract* source)
+    internal static CarNativeImageSubtract* AssignImageSubtract(CarNativeImageSubtract* self, CarNativeImageSubtract* source)
     {
         return self;
     }
 
-    internal static CarNativeImageDifference* cif(CarNativeImageDifference* self, CarNativeImageDifference* source)
+    internal static CarNativeImageDifference* AssignImageDifference(CarNativeImageDifference* self, CarNativeImageDifference* source)
     {
         return self;
     }
 
-    internal static CArNativeImageMaskedAdd* cih(CArNativeImageMaskedAdd* self, CArNativeImageMaskedAdd* source)
+    internal static CArNativeImageMaskedAdd* AssignMaskedAdd(CArNativeImageMaskedAdd* self, CArNativeImageMaskedAdd* source)
     {
         return self;
     }
 
-    internal static CArNativeImageChannelAdd* cij(CArNativeImageChannelAdd* self, CArNativeImageChannelAdd* source)
+    internal static CArNativeImageChannelAdd* AssignChannelAdd(CArNativeImageChannelAdd* self, CArNativeImageChannelAdd* source)
     {
         return self;
     }
 
-    internal static CArModelFilerProgress* cil(CArModelFilerProgress* self, CArModelFilerProgress* source)
+    internal static CArModelFilerProgress* AssignModelFilerProgress(CArModelFilerProgress* self, CArModelFilerProgress* source)
     {
         return self;
     }
 
-    internal static CArModelFiler* cin(CArModelFiler* self, CArModelFiler* source)
+    internal static CArModelFiler* AssignModelFiler(CArModelFiler* self, CArModelFiler* source)
     {
         ((int*)self)[1] = ((int*)source)[1];
         ((int*)self)[2] = ((int*)source)[2];
@@ -836,18 +836,18 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cio(CArModelFiler* self, uint flags)
+    internal static void* DestroyModelFiler(CArModelFiler* self, uint flags)
     {
-        eav(self);
+        FinalizeModelFiler(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static CArFarm* cir(CArFarm* self, CArFarm* source)
+    internal static CArFarm* AssignFarm(CArFarm* self, CArFarm* source)
     {
         CArFarm* ptr = (CArFarm*)((nint)self + 4);
         // 512 UTF-16 units (1024 bytes) run from byte 4 to 1027. The second buffer follows at
@@ -877,30 +877,30 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void* cis(CArFarm* self, uint flags)
+    internal static void* DestroyFarm(CArFarm* self, uint flags)
     {
-        ear(self);
+        FinalizeFarm(self);
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return (void*)self;
     }
 
-    internal static sbyte* ciy(std.logic_error* self)
+    internal static sbyte* LogicErrorWhat(std.logic_error* self)
     {
         // The message comes from the member at byte offset 12.
-        return eam((std.cz*)((nint)self + 12));
+        return StdString_CStr((std.cz*)((nint)self + 12));
     }
 
-    internal static sbyte* cjd(std.runtime_error* self)
+    internal static sbyte* RuntimeErrorWhat(std.runtime_error* self)
     {
         // The message comes from the member at byte offset 12.
-        return eam((std.cz*)((nint)self + 12));
+        return StdString_CStr((std.cz*)((nint)self + 12));
     }
 
-    internal static void cjl(int hr)
+    internal static void ThrowIfComError(int hr)
     {
         // Only failing HRESULTs raise an error. Success codes, including positive ones such as
         // S_FALSE, pass silently.
@@ -911,7 +911,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static _bstr_t* cjm(_bstr_t* self, _bstr_t* s)
+    internal static _bstr_t* AssignBstrT(_bstr_t* self, _bstr_t* s)
     {
         // The string data is shared, not copied. Both wrappers point at one Data_t, whose count at
         // byte 16 goes up by one. A null source leaves self null, with no count change.
@@ -924,7 +924,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static void cjn(_bstr_t* self)
+    internal static void AddRefBstrT(_bstr_t* self)
     {
         // Adds a reference to the held Data_t. A null wrapper does nothing.
         IntPtr num = ((IntPtr*)self)[0];
@@ -934,7 +934,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static uint cjo(_bstr_t.Data_t* self)
+    internal static uint AddRefBstrData(_bstr_t.Data_t* self)
     {
         _bstr_t.Data_t* ptr = (_bstr_t.Data_t*)((nint)self + 2 * IntPtr.Size);
         InterlockedIncrement((int*)ptr);
@@ -943,7 +943,7 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static _variant_t* cjp(_variant_t* self, _variant_t* varSrc)
+    internal static _variant_t* AssignVariant(_variant_t* self, _variant_t* varSrc)
     {
         // VariantInit comes first because VariantCopy clears the destination, which would
         // otherwise hold uninitialised memory.
@@ -963,7 +963,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            // Licence records are freed with delete rather than ebd.
+            // Licence records are freed with delete rather than FreeNative.
             delete((void*)self);
         }
         return (void*)self;
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
         bool deleteSelf = (flags & 1u) != 0u;
         if (deleteSelf)
         {
-            // Licence records are freed with delete rather than ebd.
+            // Licence records are freed with delete rather than FreeNative.
             delete((void*)self);
         }
         return (void*)self;
@@ -989,9 +989,9 @@ internal partial class Module1
     /// only when bit 0 of flags is set, so the same entry serves both in-place destruction and
     /// delete.
     /// </summary>
-    internal unsafe static void* cmw(CCheckV2Registry* self, uint flags)
+    internal unsafe static void* DestroyCheckV2Registry(CCheckV2Registry* self, uint flags)
     {
-        ctb(self);
+        FinalizeCheckV2Registry(self);
         if ((flags & 1u) != 0u)
         {
             // Returns self even after freeing; callers must not dereference the result when bit 0
@@ -1001,22 +1001,22 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static void* cmx(CArXmlReader* self, uint flags)
+    internal unsafe static void* DestroyXmlReader(CArXmlReader* self, uint flags)
     {
-        ebx(self);
+        FinalizeXmlReader(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cmy(CArXmlWriter* self, uint flags)
+    internal unsafe static void* DestroyXmlWriter(CArXmlWriter* self, uint flags)
     {
-        ebw(self);
+        FinalizeXmlWriter(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1025,61 +1025,61 @@ internal partial class Module1
     /// No destructor body runs for this type; only the memory is released when bit 0 of flags is
     /// set.
     /// </summary>
-    internal unsafe static void* cmz(CArSpinlock* self, uint flags)
+    internal unsafe static void* DestroySpinlock(CArSpinlock* self, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cna(CArMapping* self, uint flags)
+    internal unsafe static void* DestroyMapping(CArMapping* self, uint flags)
     {
-        ebp(self);
+        FinalizeMapping(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cnb(CArPlantMesh* self, uint flags)
+    internal unsafe static void* DestroyPlantMesh(CArPlantMesh* self, uint flags)
     {
-        ebr(self);
+        FinalizePlantMesh(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cnc(CArHdrImage* self, uint flags)
+    internal unsafe static void* DestroyHdrImage(CArHdrImage* self, uint flags)
     {
-        ebt(self);
+        FinalizeHdrImage(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cnd(CArTempFolder* self, uint flags)
+    internal unsafe static void* DestroyTempFolder(CArTempFolder* self, uint flags)
     {
-        ebb(self);
+        FinalizeTempFolder(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
 
-    internal unsafe static void* cne(CArLegacyLib* self, uint flags)
+    internal unsafe static void* DestroyLegacyLib(CArLegacyLib* self, uint flags)
     {
-        ebs(self);
+        FinalizeLegacyLib(self);
         if ((flags & 1u) != 0u)
         {
-            ebd((void*)self);
+            FreeNative((void*)self);
         }
         return self;
     }
@@ -1099,14 +1099,14 @@ internal partial class Module1
     /// call came from the managed side wanting native behaviour, so the native base implementation
     /// runs; otherwise the call goes to the managed MArDoc held by the GCHandle in the owner slot.
     /// </summary>
-    internal unsafe static int cpt(CNativeArDoc* self)
+    internal unsafe static int NativeArDocPrep(CNativeArDoc* self)
     {
         int result;
         // The flag is cleared after every call on either path, so it only ever affects one call; a
         // managed override must set it again before each base call.
         if (self->m_bCallNative != 0)
         {
-            result = ede((CArDoc*)self);
+            result = ArDocPrep((CArDoc*)self);
         }
         else
         {
@@ -1118,11 +1118,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void cpu(CNativeArDoc* self)
+    internal unsafe static void NativeArDocRemoveAllGeometry(CNativeArDoc* self)
     {
         if (self->m_bCallNative != 0)
         {
-            edf((CArDoc*)self);
+            ArDocRemoveAllGeometry((CArDoc*)self);
         }
         else
         {
@@ -1132,14 +1132,14 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cpv(CNativeArDoc* self, CArLight* pLight)
+    internal unsafe static int NativeArDocAddLight(CNativeArDoc* self, CArLight* pLight)
     {
         // -10000 is returned unchanged when the managed path gets a null light, so the managed
         // object is never called with null.
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edh((CArDoc*)self, pLight);
+            num = ArDocAddLight((CArDoc*)self, pLight);
         }
         else if (pLight != null)
         {
@@ -1157,12 +1157,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int cpw(CNativeArDoc* self, CArLight* pLight)
+    internal unsafe static int NativeArDocAddDaylight(CNativeArDoc* self, CArLight* pLight)
     {
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edi((CArDoc*)self, pLight);
+            num = ArDocAddDaylight((CArDoc*)self, pLight);
         }
         else if (pLight != null)
         {
@@ -1177,12 +1177,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int cpx(CNativeArDoc* self)
+    internal unsafe static int NativeArDocAddLuminaire(CNativeArDoc* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edj((CArDoc*)self);
+            result = ArDocAddLuminaire((CArDoc*)self);
         }
         else
         {
@@ -1193,12 +1193,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static int cpy(CNativeArDoc* self, int iLum, int iLight)
+    internal unsafe static int NativeArDocAddLightToLuminaire(CNativeArDoc* self, int iLum, int iLight)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edk((CArDoc*)self, iLum, iLight);
+            result = ArDocAddLightToLuminaire((CArDoc*)self, iLum, iLight);
         }
         else
         {
@@ -1209,11 +1209,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void cpz(CNativeArDoc* self)
+    internal unsafe static void NativeArDocLoadAllMaterials(CNativeArDoc* self)
     {
         if (self->m_bCallNative != 0)
         {
-            edl((CArDoc*)self);
+            ArDocLoadAllMaterials((CArDoc*)self);
         }
         else
         {
@@ -1223,7 +1223,7 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqa(CNativeArDoc* self, char* pLib, char* pName)
+    internal unsafe static int NativeArDocNewMaterial(CNativeArDoc* self, char* pLib, char* pName)
     {
         // Both strings must be non-null on both paths; otherwise nothing is called and -10000 is
         // returned.
@@ -1232,7 +1232,7 @@ internal partial class Module1
         {
             if (pLib != null && pName != null)
             {
-                num = edm((CArDoc*)self, pLib, pName);
+                num = ArDocNewMaterial((CArDoc*)self, pLib, pName);
             }
         }
         else if (pLib != null && pName != null)
@@ -1250,13 +1250,13 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, char* pLib, char* pName)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, char* pLib, char* pName)
     {
         if (self->m_bCallNative != 0)
         {
             if (pLib != null && pName != null)
             {
-                edn((CArDoc*)self, iId, pLib, pName);
+                ArDocSetMaterial((CArDoc*)self, iId, pLib, pName);
             }
         }
         else if (pLib != null && pName != null)
@@ -1272,12 +1272,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqa(CNativeArDoc* self, CArMaterial* pMaterial)
+    internal unsafe static int NativeArDocNewMaterial(CNativeArDoc* self, CArMaterial* pMaterial)
     {
         int num = -10000;
         if (self->m_bCallNative != 0)
         {
-            num = edm((CArDoc*)self, pMaterial);
+            num = ArDocNewMaterial((CArDoc*)self, pMaterial);
         }
         else if (pMaterial != null)
         {
@@ -1292,11 +1292,11 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, CArMaterial* pMaterial)
     {
         if (self->m_bCallNative != 0)
         {
-            edn((CArDoc*)self, iId, pMaterial);
+            ArDocSetMaterial((CArDoc*)self, iId, pMaterial);
         }
         else if (pMaterial != null)
         {
@@ -1310,11 +1310,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void cqb(CNativeArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
+    internal unsafe static void NativeArDocSetMaterial(CNativeArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
     {
         if (self->m_bCallNative != 0)
         {
-            edn((CArDoc*)self, iId, pMaterial, bNewFormat);
+            ArDocSetMaterial((CArDoc*)self, iId, pMaterial, bNewFormat);
         }
         else if (pMaterial != null)
         {
@@ -1331,11 +1331,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void cqc(CNativeArDoc* self, int bEnable)
+    internal unsafe static void NativeArDocSetGroundPlaneEnabled(CNativeArDoc* self, int bEnable)
     {
         if (self->m_bCallNative != 0)
         {
-            edp((CArDoc*)self, bEnable);
+            ArDocSetGroundPlaneEnabled((CArDoc*)self, bEnable);
         }
         else
         {
@@ -1347,12 +1347,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int cqd(CNativeArDoc* self)
+    internal unsafe static int NativeArDocGetGroundPlaneEnabled(CNativeArDoc* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = edq((CArDoc*)self);
+            result = ArDocGetGroundPlaneEnabled((CArDoc*)self);
         }
         else
         {
@@ -1365,11 +1365,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Allocates an empty GCHandle and stores it in the pointer-sized slot; cqh sets its target later
-    /// and cqg frees it.
+    /// Allocates an empty GCHandle and stores it in the pointer-sized slot; SetDocHandleTarget sets its
+    /// target later and FreeDocHandle frees it.
     /// </summary>
     [DebuggerStepThrough]
-    internal unsafe static rq* cqf(rq* self)
+    internal unsafe static DocHandle* AllocDocHandle(DocHandle* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         self->m_handle = intPtr;
@@ -1377,37 +1377,37 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void cqg(rq* self)
+    internal unsafe static void FreeDocHandle(DocHandle* self)
     {
-        // Frees the handle and zeroes the slot; calling this twice, or before cqf, frees a zero
-        // handle.
+        // Frees the handle and zeroes the slot; calling this twice, or before AllocDocHandle, frees a
+        // zero handle.
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
         self->m_handle = IntPtr.Zero;
     }
 
     [DebuggerStepThrough]
-    internal unsafe static rq* cqh(rq* self, MArDoc t)
+    internal unsafe static DocHandle* SetDocHandleTarget(DocHandle* self, MArDoc t)
     {
-        // Replaces the target without allocating, so the handle from cqf must still be live.
+        // Replaces the target without allocating, so the handle from AllocDocHandle must still be live.
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
         return self;
     }
 
-    internal unsafe static int csu(CStringArray* self)
+    internal unsafe static int StringArrayGetSize(CStringArray* self)
     {
         // The element count follows the data pointer; each element is one CString.
         return self->m_nSize;
     }
 
-    internal unsafe static void csv(CStringArray* self)
+    internal unsafe static void ClearStringArray(CStringArray* self)
     {
         // Removes every element, from index 0, with -1 as the count.
-        eeg(self, 0, -1);
+        StringArrayRemoveAt(self, 0, -1);
     }
 
-    internal unsafe static ATL.ca* csw(CStringArray* self, int nIndex)
+    internal unsafe static ATL.ca* StringArrayElementAt(CStringArray* self, int nIndex)
     {
         // Indexes outside 0 to count-1 throw through AfxThrowInvalidArgException; the null return
         // after it is never reached in normal flow.
@@ -1420,15 +1420,15 @@ internal partial class Module1
         return null;
     }
 
-    internal unsafe static int csx(CStringArray* self, char* newElement)
+    internal unsafe static int StringArrayAdd(CStringArray* self, char* newElement)
     {
         // The new element goes at the current count, so the returned index is where it was placed.
         int num = self->m_nSize;
-        eeh(self, num, newElement);
+        StringArraySetAtGrow(self, num, newElement);
         return num;
     }
 
-    internal unsafe static ATL.ca* csy(CStringArray* self, int nIndex)
+    internal unsafe static ATL.ca* StringArrayGetAt(CStringArray* self, int nIndex)
     {
         if (nIndex >= 0 && nIndex < self->m_nSize)
         {
@@ -1438,7 +1438,7 @@ internal partial class Module1
         return null;
     }
 
-    internal unsafe static REPARSE_DATA_BUFFER* csz(REPARSE_DATA_BUFFER* self)
+    internal unsafe static REPARSE_DATA_BUFFER* ConstructReparseDataBuffer(REPARSE_DATA_BUFFER* self)
     {
         *(int*)((byte*)self + 16) = 0;
         return self;
@@ -1448,7 +1448,7 @@ internal partial class Module1
     /// Each of the four registry handles is closed only when nonzero and then zeroed, so calling
     /// this twice does not close a key twice.
     /// </summary>
-    internal unsafe static void ctc(CCheckV2Registry* self)
+    internal unsafe static void CheckV2RegistryClose(CCheckV2Registry* self)
     {
         IntPtr num = ((IntPtr*)self)[0];
         if (IntPtr.Zero != num)
@@ -1481,7 +1481,7 @@ internal partial class Module1
     /// the language key uses slot 2 and the other key slot 0.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool ctd(CCheckV2Registry* self, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
+    internal unsafe static bool CheckV2RegistryRegPathKeyOpened(CCheckV2Registry* self, [MarshalAs(UnmanagedType.U1)] bool bLanguageKey, [MarshalAs(UnmanagedType.U1)] bool bCU)
     {
         bool result;
         if (bCU)
@@ -1499,7 +1499,7 @@ internal partial class Module1
     /// Adds s to the list only if no entry matches it ignoring case; null or empty strings are
     /// never added.
     /// </summary>
-    internal unsafe static void ctf(char* s, CStringArray* list)
+    internal unsafe static void AddStringIfMissing(char* s, CStringArray* list)
     {
         if (s != null && *(ushort*)s != 0)
         {
@@ -1508,7 +1508,7 @@ internal partial class Module1
             while (num2 < num3)
             {
                 ATL.ca* ptr = list->m_pData + num2;
-                if (0 == _wcsicmp(s, eeb((ATL.du*)ptr)))
+                if (0 == _wcsicmp(s, CString_GetString((ATL.du*)ptr)))
                 {
                     return;
                 }
@@ -1516,11 +1516,11 @@ internal partial class Module1
                 // The count is read again on each pass rather than cached.
                 num3 = list->m_nSize;
             }
-            eeh(list, list->m_nSize, s);
+            StringArraySetAtGrow(list, list->m_nSize, s);
         }
     }
 
-    internal unsafe static ATL.CTime* cup(ATL.CTime* self, long time)
+    internal unsafe static ATL.CTime* SetTime(ATL.CTime* self, long time)
     {
         *(long*)self = time;
         return self;
@@ -1530,24 +1530,24 @@ internal partial class Module1
     /// Copies the 4x4 managed matrix row by row into 16 consecutive floats; for example, element
     /// [1,2] lands at float index 6.
     /// </summary>
-    internal unsafe static void cxj(ArNxt4x4fMatrix fm, j.aag* m)
+    internal unsafe static void CopyMatrixToNative(ArNxt4x4fMatrix fm, NativeMath.Matrix4x4f* m)
     {
         // A null matrix throws NullReferenceException before anything is written.
         if (null == fm)
         {
             throw new NullReferenceException();
         }
-        j.aag* ptr = m;
+        NativeMath.Matrix4x4f* ptr = m;
         int num = 0;
         do
         {
-            j.aag* ptr2 = ptr;
+            NativeMath.Matrix4x4f* ptr2 = ptr;
             int num2 = 0;
             do
             {
                 *(float*)ptr2 = fm.m_xform[num, num2];
                 num2++;
-                ptr2 = (j.aag*)((byte*)ptr2 + 4);
+                ptr2 = (NativeMath.Matrix4x4f*)((byte*)ptr2 + 4);
             }
             while (num2 < 4);
             num++;
@@ -1562,7 +1562,7 @@ internal partial class Module1
     /// Unlike the document forwarders, here a set call-native flag skips the managed call, clears
     /// the flag and returns 1.
     /// </summary>
-    internal unsafe static int dev(CNativeArModelFilerProgress* self, int iAction, float fComplete)
+    internal unsafe static int NativeArModelFilerProgressUpdate(CNativeArModelFilerProgress* self, int iAction, float fComplete)
     {
         int result = 1;
         if (self->m_bCallNative != 0)
@@ -1578,7 +1578,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ajx* dew(ajx* self)
+    internal unsafe static ModelFilerProgressHandle* AllocModelFilerProgressHandle(ModelFilerProgressHandle* self)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         self->m_handle = intPtr;
@@ -1586,7 +1586,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void dex(ajx* self)
+    internal unsafe static void FreeModelFilerProgressHandle(ModelFilerProgressHandle* self)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
@@ -1594,14 +1594,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ajx* dey(ajx* self, MArModelFilerProgress t)
+    internal unsafe static ModelFilerProgressHandle* SetModelFilerProgressTarget(ModelFilerProgressHandle* self, MArModelFilerProgress t)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Target = t;
         return self;
     }
 
-    internal unsafe static int dgg(CMyArNativeImageProgress* self, int iAction, float fComplete)
+    internal unsafe static int NativeArNativeImageProgressUpdate(CMyArNativeImageProgress* self, int iAction, float fComplete)
     {
         int result = 1;
         // Progress is passed on only when the flag is clear and the handle has a live target;
@@ -1622,7 +1622,7 @@ internal partial class Module1
     /// <summary>
     /// Unlike the other handle constructors, this one allocates the handle already pointing at t.
     /// </summary>
-    internal unsafe static alo* dgh(alo* self, MArNativeImageProgress t)
+    internal unsafe static NativeImageProgressHandle* AllocNativeImageProgressHandle(NativeImageProgressHandle* self, MArNativeImageProgress t)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(t);
         self->m_handle = intPtr;
@@ -1630,7 +1630,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void dgi(alo* self)
+    internal unsafe static void FreeNativeImageProgressHandle(NativeImageProgressHandle* self)
     {
         GCHandle gchandle = GCHandle.FromIntPtr(self->m_handle);
         gchandle.Free();
@@ -1641,7 +1641,7 @@ internal partial class Module1
     /// Plant forwarders use the plant's call-native flag and the GCHandle of the managed MArPlant
     /// in its owner slot.
     /// </summary>
-    internal unsafe static int dhr(CNativeArPlant* self, char* pFileName)
+    internal unsafe static int NativeArPlantInit(CNativeArPlant* self, char* pFileName)
     {
         int num;
         if (self->m_bCallNative != 0)
@@ -1649,7 +1649,7 @@ internal partial class Module1
             // On the native path a null or empty file name returns 0 without calling native Init.
             if (pFileName != null && 0 != (int)(*(ushort*)pFileName))
             {
-                num = ego((CArPlant*)self, pFileName);
+                num = ArPlantInit((CArPlant*)self, pFileName);
             }
             else
             {
@@ -1676,12 +1676,12 @@ internal partial class Module1
         return num;
     }
 
-    internal unsafe static int dhr(CNativeArPlant* self, CArXmlReader* pReader)
+    internal unsafe static int NativeArPlantInit(CNativeArPlant* self, CArXmlReader* pReader)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = ego((CArPlant*)self, pReader);
+            result = ArPlantInit((CArPlant*)self, pReader);
         }
         else
         {
@@ -1698,11 +1698,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void dhs(CNativeArPlant* self, float* pLocation)
+    internal unsafe static void NativeArPlantSetLocation(CNativeArPlant* self, float* pLocation)
     {
         if (self->m_bCallNative != 0)
         {
-            egx((CArPlant*)self, pLocation);
+            ArPlantSetLocation((CArPlant*)self, pLocation);
         }
         else
         {
@@ -1716,11 +1716,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dht(CNativeArPlant* self, float* _Z, float* _X)
+    internal unsafe static void NativeArPlantSetAxes(CNativeArPlant* self, float* _Z, float* _X)
     {
         if (self->m_bCallNative != 0)
         {
-            egy((CArPlant*)self, _Z, _X);
+            ArPlantSetAxes((CArPlant*)self, _Z, _X);
         }
         else
         {
@@ -1734,11 +1734,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhu(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetDiameter(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            egz((CArPlant*)self, x);
+            ArPlantSetDiameter((CArPlant*)self, x);
         }
         else
         {
@@ -1748,11 +1748,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhv(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetSeason(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            eha((CArPlant*)self, x);
+            ArPlantSetSeason((CArPlant*)self, x);
         }
         else
         {
@@ -1762,11 +1762,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhw(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetGroup(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehb((CArPlant*)self, x);
+            ArPlantSetGroup((CArPlant*)self, x);
         }
         else
         {
@@ -1776,11 +1776,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhx(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetPrune(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehc((CArPlant*)self, x);
+            ArPlantSetPrune((CArPlant*)self, x);
         }
         else
         {
@@ -1790,11 +1790,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhy(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetSeed(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egp((CArPlant*)self, x);
+            ArPlantSetSeed((CArPlant*)self, x);
         }
         else
         {
@@ -1804,11 +1804,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dhz(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetFoliageDensity(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehd((CArPlant*)self, x);
+            ArPlantSetFoliageDensity((CArPlant*)self, x);
         }
         else
         {
@@ -1818,11 +1818,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dia(CNativeArPlant* self, float x)
+    internal unsafe static void NativeArPlantSetBranchDensity(CNativeArPlant* self, float x)
     {
         if (self->m_bCallNative != 0)
         {
-            ehe((CArPlant*)self, x);
+            ArPlantSetBranchDensity((CArPlant*)self, x);
         }
         else
         {
@@ -1832,11 +1832,11 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static void dic(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetAge(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egq((CArPlant*)self, x);
+            ArPlantSetAge((CArPlant*)self, x);
         }
         else
         {
@@ -1846,12 +1846,12 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int did(CNativeArPlant* self)
+    internal unsafe static int NativeArPlantGetAge(CNativeArPlant* self)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = egr((CArPlant*)self);
+            result = ArPlantGetAge((CArPlant*)self);
         }
         else
         {
@@ -1862,11 +1862,11 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static void die(CNativeArPlant* self, int x)
+    internal unsafe static void NativeArPlantSetTopiary(CNativeArPlant* self, int x)
     {
         if (self->m_bCallNative != 0)
         {
-            egs((CArPlant*)self, x);
+            ArPlantSetTopiary((CArPlant*)self, x);
         }
         else
         {
@@ -1878,13 +1878,13 @@ internal partial class Module1
         self->m_bCallNative = 0;
     }
 
-    internal unsafe static int dig(CNativeArPlant* self, CArPlantGen* pGen)
+    internal unsafe static int NativeArPlantGenerate(CNativeArPlant* self, CArPlantGen* pGen)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
             self->m_bCallNative = 0;
-            result = egu((CArPlant*)self, pGen);
+            result = ArPlantGenerate((CArPlant*)self, pGen);
         }
         else
         {
@@ -1900,12 +1900,12 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static int dih(CNativeArPlant* self, CArXmlWriter* pWriter)
+    internal unsafe static int NativeArPlantWrite(CNativeArPlant* self, CArXmlWriter* pWriter)
     {
         int result;
         if (self->m_bCallNative != 0)
         {
-            result = egv((CArPlant*)self, pWriter);
+            result = ArPlantWrite((CArPlant*)self, pWriter);
         }
         else
         {
@@ -2356,9 +2356,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     public unsafe static System.ValueType GCHandleSnapshot()
     {
-        if (Module1.cbg != null)
+        if (Module1.AtexitHandleToken != null)
         {
-            IntPtr value = new IntPtr(Module1.cbg);
+            IntPtr value = new IntPtr(Module1.AtexitHandleToken);
             return GCHandle.FromIntPtr(value);
         }
         return null;
@@ -2369,7 +2369,7 @@ internal partial class Module1
     {
         // The slot is cleared before the new object is kept alive, so any earlier handle is
         // dropped rather than reused.
-        Module1.cbg = null;
+        Module1.AtexitHandleToken = null;
         Module1.GCHandleKeepAlive(value);
     }
 
@@ -2387,11 +2387,11 @@ internal partial class Module1
         if (!Module1.get_ObjectExists())
         {
             object value = new object();
-            Module1.cbg = null;
+            Module1.AtexitHandleToken = null;
             Module1.GCHandleKeepAlive(value);
-            Module1.cbh = 0;
+            Module1.AtexitDepth = 0;
         }
-        Module1.cbh = Module1.cbh + 1;
+        Module1.AtexitDepth = Module1.AtexitDepth + 1;
     }
 
     [DebuggerStepThrough]
@@ -2399,8 +2399,8 @@ internal partial class Module1
     {
         // Every Create call needs exactly one Release. When the count reaches 0 the handle is
         // destroyed and get_ObjectExists turns false.
-        Module1.cbh = Module1.cbh - 1;
-        if (Module1.cbh == 0)
+        Module1.AtexitDepth = Module1.AtexitDepth - 1;
+        if (Module1.AtexitDepth == 0)
         {
             Module1.GCHandleDestroy();
         }
@@ -2456,8 +2456,8 @@ internal partial class Module1
     [DebuggerStepThrough]
     public static void ReleaseInternalLockObjectCounter()
     {
-        Module1.cbh = Module1.cbh - 1;
-        if (Module1.cbh == 0)
+        Module1.AtexitDepth = Module1.AtexitDepth - 1;
+        if (Module1.AtexitDepth == 0)
         {
             Module1.GCHandleDestroy();
         }
@@ -2503,7 +2503,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     public static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(k.ThisModule).Module.ModuleHandle;
+        return typeof(ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

@@ -124,17 +124,17 @@ internal unsafe partial class Module1
   }
 
   // CString and CStringArray (MFC).
-  internal static void eah(ATL.ca* s)
+  internal static void CString_Construct(ATL.ca* s)
   {
     s->m_pszData = IntPtr.Zero;
   }
 
-  internal static sbyte* eam(std.cz* message)
+  internal static sbyte* StdString_CStr(std.cz* message)
   {
     return (sbyte*)EmptyString;
   }
 
-  internal static char* eeb(ATL.du* s)
+  internal static char* CString_GetString(ATL.du* s)
   {
     return s->m_pszData == IntPtr.Zero ? (char*)EmptyString : (char*)s->m_pszData;
   }
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Removes count strings from nIndex on (-1: to the end).
   /// </summary>
-  internal static void eeg(CStringArray* self, int nIndex, int count)
+  internal static void StringArrayRemoveAt(CStringArray* self, int nIndex, int count)
   {
     int end = count < 0 ? self->m_nSize : Math.Min(self->m_nSize, nIndex + count);
     for (int i = nIndex; i < end; i++)
@@ -160,7 +160,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Sets string nIndex to a copy of s, growing the array when nIndex is past its end.
   /// </summary>
-  internal static void eeh(CStringArray* self, int nIndex, char* s)
+  internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, char* s)
   {
     if (nIndex >= self->m_nMaxSize)
     {
@@ -170,7 +170,7 @@ internal unsafe partial class Module1
       {
         data[i] = self->m_pData[i];
       }
-      ebd(self->m_pData);
+      FreeNative(self->m_pData);
       self->m_pData = data;
       self->m_nMaxSize = max;
     }
@@ -184,12 +184,12 @@ internal unsafe partial class Module1
 
   // ---- Memory ----
 
-  internal static void* ebv(uint size)
+  internal static void* AllocateNativeMemory(uint size)
   {
     return MallocHelper.Alloc((int)size);
   }
 
-  internal static void ebd(void* p)
+  internal static void FreeNative(void* p)
   {
     ArNxtToolkitApi.ArNxt_Free(p);
   }
@@ -216,8 +216,8 @@ internal unsafe partial class Module1
 
   static object s_lockObject;
 
-  internal static void* cbg;
-  internal static int cbh;
+  internal static void* AtexitHandleToken;
+  internal static int AtexitDepth;
   internal static delegate*<void>* __onexitbegin_m_optr;
   internal static delegate*<void>* __onexitend_m_optr;
   internal static uint __exit_list_size_m;
@@ -228,15 +228,15 @@ internal unsafe partial class Module1
   internal static void GCHandleKeepAlive(object value)
   {
     s_lockObject = value;
-    cbg = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+    AtexitHandleToken = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
   }
 
   internal static void GCHandleDestroy()
   {
-    if (cbg != null)
+    if (AtexitHandleToken != null)
     {
-      GCHandle.FromIntPtr((IntPtr)cbg).Free();
-      cbg = null;
+      GCHandle.FromIntPtr((IntPtr)AtexitHandleToken).Free();
+      AtexitHandleToken = null;
     }
     s_lockObject = null;
   }
@@ -248,16 +248,16 @@ internal unsafe partial class Module1
 
   // ---- Destructors and copies of the native objects ----
 
-  internal static void ebl(CArToolkit* self)
+  internal static void FinalizeToolkit(CArToolkit* self)
   {
     ArNxtToolkitApi.ArToolkit_Destruct(self);
   }
 
-  internal static void ebb(CArTempFolder* self)
+  internal static void FinalizeTempFolder(CArTempFolder* self)
   {
   }
 
-  internal static void eaw(CArDoc* self)
+  internal static void FinalizeDoc(CArDoc* self)
   {
     for (int i = 0, n = ArNxtToolkitApi.ArDoc_NumMaterials(self); i < n; i++)
     {
@@ -269,28 +269,28 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void ebn(CArMesh* self)
+  internal static void FinalizeMesh(CArMesh* self)
   {
   }
 
-  internal static void ebe(CArDibSection* self)
+  internal static void FinalizeDibSection(CArDibSection* self)
   {
     ArNxtToolkitApi.ArDibSection_Destroy(self);
   }
 
-  internal static void eat(CArLight* self)
+  internal static void FinalizeLight(CArLight* self)
   {
   }
 
-  internal static CArLight* eau(CArLight* self, CArLight* source)
+  internal static CArLight* AssignLight(CArLight* self, CArLight* source)
   {
     *self = *source;
     return self;
   }
 
-  internal static void eap(CArPlantDef* self)
+  internal static void FinalizePlantDef(CArPlantDef* self)
   {
-    ebd(self->m_ptrThumbnail);
+    FreeNative(self->m_ptrThumbnail);
     self->m_ptrThumbnail = null;
     self->m_iThumbnailLength = 0;
   }
@@ -298,11 +298,11 @@ internal unsafe partial class Module1
   /// <summary>
   /// Copies the plant definition's values and its thumbnail.
   /// </summary>
-  internal static CArPlantDef* cdt(CArPlantDef* self, CArPlantDef* source)
+  internal static CArPlantDef* AssignPlantDef(CArPlantDef* self, CArPlantDef* source)
   {
     if (self != source)
     {
-      eap(self);
+      FinalizePlantDef(self);
       *self = *source;
       self->m_ptrThumbnail = null;
       self->m_iThumbnailLength = 0;
@@ -313,7 +313,7 @@ internal unsafe partial class Module1
 
   internal static void SetPlantDefThumbnail(CArPlantDef* self, byte* data, int length)
   {
-    ebd(self->m_ptrThumbnail);
+    FreeNative(self->m_ptrThumbnail);
     self->m_ptrThumbnail = null;
     self->m_iThumbnailLength = 0;
     if (data != null && length > 0)
@@ -324,94 +324,94 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void ebf(CArStdPlantDef* self)
+  internal static void FinalizeStdPlantDef(CArStdPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eax(CArConiferPlantDef* self)
+  internal static void FinalizeConiferPlantDef(CArConiferPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebh(CArBroadPlantDef* self)
+  internal static void FinalizeBroadPlantDef(CArBroadPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebm(CArGroundcoverPlantDef* self)
+  internal static void FinalizeGroundcoverPlantDef(CArGroundcoverPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eba(CArPalmPlantDef* self)
+  internal static void FinalizePalmPlantDef(CArPalmPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebk(CArTernaryPlantDef* self)
+  internal static void FinalizeTernaryPlantDef(CArTernaryPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void ebo(CArTussockPlantDef* self)
+  internal static void FinalizeTussockPlantDef(CArTussockPlantDef* self)
   {
-    eap((CArPlantDef*)self);
+    FinalizePlantDef((CArPlantDef*)self);
   }
 
-  internal static void eaq(CArPlant* self)
-  {
-  }
-
-  internal static void ebc(CArPlantGen* self)
+  internal static void FinalizePlant(CArPlant* self)
   {
   }
 
-  internal static void ebr(CArPlantMesh* self)
+  internal static void FinalizePlantGen(CArPlantGen* self)
+  {
+  }
+
+  internal static void FinalizePlantMesh(CArPlantMesh* self)
   {
     ArNxtToolkitApi.ArPlantMesh_Destruct(self);
   }
 
-  internal static void ebp(CArMapping* self)
+  internal static void FinalizeMapping(CArMapping* self)
   {
   }
 
-  internal static void ebt(CArHdrImage* self)
+  internal static void FinalizeHdrImage(CArHdrImage* self)
   {
     ArNxtToolkitApi.ArHdrImage_Unload(self);
   }
 
-  internal static void ebs(CArLegacyLib* self)
+  internal static void FinalizeLegacyLib(CArLegacyLib* self)
   {
     ArNxtToolkitApi.ArLegacyLib_Close(self);
   }
 
-  internal static void ebw(CArXmlWriter* self)
+  internal static void FinalizeXmlWriter(CArXmlWriter* self)
   {
     ArNxtToolkitApi.ArXmlWriter_Destruct(self);
   }
 
-  internal static void ebx(CArXmlReader* self)
+  internal static void FinalizeXmlReader(CArXmlReader* self)
   {
     ArNxtToolkitApi.ArXmlReader_Destruct(self);
   }
 
-  internal static void eav(CArModelFiler* self)
+  internal static void FinalizeModelFiler(CArModelFiler* self)
   {
   }
 
-  internal static void eaz(CArNativeImageFile* self)
+  internal static void FinalizeNativeImageFile(CArNativeImageFile* self)
   {
     ArNxtToolkitApi.ArNativeImageFile_Destruct(self);
   }
 
-  internal static void ear(CArFarm* self)
+  internal static void FinalizeFarm(CArFarm* self)
   {
   }
 
-  internal static void ctb(CCheckV2Registry* self)
+  internal static void FinalizeCheckV2Registry(CCheckV2Registry* self)
   {
-    ctc(self);
+    CheckV2RegistryClose(self);
   }
 
   // ---- Constructors ----
@@ -419,18 +419,18 @@ internal unsafe partial class Module1
   /// <summary>
   /// A bitmap of iWidth by iHeight pixels of type iType (8, 15 or 24 bits; -1 matches the display, 24 bits).
   /// </summary>
-  internal static CArDibSection* cfy(CArDibSection* self, int iWidth, int iHeight, int iType)
+  internal static CArDibSection* CreateDibSection(CArDibSection* self, int iWidth, int iHeight, int iType)
   {
     ArNxtToolkitApi.ArDibSection_Create(self, iWidth, iHeight, iType);
     return self;
   }
 
-  internal static byte* eda(CArDibSection* self)
+  internal static byte* DibSectionBits(CArDibSection* self)
   {
     return self->m_pBits;
   }
 
-  internal static CArNativeImageFile* chu(CArNativeImageFile* self)
+  internal static CArNativeImageFile* CreateNativeImageFile(CArNativeImageFile* self)
   {
     self->m_Key = 0.18f;
     self->m_White = 1f;
@@ -447,7 +447,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// The render farm's folders: under the temporary folder of the user.
   /// </summary>
-  internal static CArFarm* ciq(CArFarm* self)
+  internal static CArFarm* CreateFarm(CArFarm* self)
   {
     string farm = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "FlamingoFarm");
     SetChars(self->m_szFarmFolder, farm, 512);
@@ -455,42 +455,42 @@ internal unsafe partial class Module1
     return self;
   }
 
-  internal static CNativeArModelFilerProgress* deu(CNativeArModelFilerProgress* self, MArModelFilerProgress owner)
+  internal static CNativeArModelFilerProgress* CreateModelFilerProgress(CNativeArModelFilerProgress* self, MArModelFilerProgress owner)
   {
-    ajx* slot = (ajx*)&self->m_hOwner;
-    dew(slot);
-    dey(slot, owner);
+    ModelFilerProgressHandle* slot = (ModelFilerProgressHandle*)&self->m_hOwner;
+    AllocModelFilerProgressHandle(slot);
+    SetModelFilerProgressTarget(slot, owner);
     return self;
   }
 
   /// <summary>
   /// A view of doc; view's own handle and its notifier go in the view's slots.
   /// </summary>
-  internal static CNativeArView* dql(CNativeArView* self, MArDoc doc, MArView view)
+  internal static CNativeArView* CreateView(CNativeArView* self, MArDoc doc, MArView view)
   {
     ArNxtToolkitApi.ArView_Construct(self, null == doc ? null : doc.m_cptr);
     self->m_hOwner = GCHandle.ToIntPtr(GCHandle.Alloc(view, GCHandleType.Weak));
     return self;
   }
 
-  internal static CArInstance* eez(CArInstance* self)
+  internal static CArInstance* CreateInstance(CArInstance* self)
   {
     self->m_Color = new ArNxtColor(1f, 1f, 1f, 1f);
     self->m_iAlternateMaterial = -1;
     return self;
   }
 
-  internal static int efc(CArInstance* self)
+  internal static int GetAlternateMaterial(CArInstance* self)
   {
     return self->m_iAlternateMaterial;
   }
 
-  internal static int efd(CArInstance* self, int iID)
+  internal static int HasMaterial(CArInstance* self, int iID)
   {
     return (uint)iID < 64u ? self->m_bMaterial[iID] : 0;
   }
 
-  internal static void efe(CArInstance* self, int iID, int b)
+  internal static void SetMaterial(CArInstance* self, int iID, int b)
   {
     if ((uint)iID < 64u)
     {
@@ -501,7 +501,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Material iID replaces (b on) or stops replacing (b off) the instance's materials.
   /// </summary>
-  internal static void eff(CArInstance* self, int iID, int b)
+  internal static void SetAlternateMaterial(CArInstance* self, int iID, int b)
   {
     if (b != 0)
     {
@@ -513,109 +513,109 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static void efg(CArInstance* self, float* rgba)
+  internal static void GetColor(CArInstance* self, float* rgba)
   {
     *(ArNxtColor*)rgba = self->m_Color;
   }
 
-  internal static void efh(CArInstance* self, float* rgba)
+  internal static void SetColor(CArInstance* self, float* rgba)
   {
     self->m_Color = *(ArNxtColor*)rgba;
   }
 
   // ---- Legacy material libraries (the toolkit reads them) ----
 
-  internal static CArLegacyLib* efi(CArLegacyLib* self)
+  internal static CArLegacyLib* CreateLegacyLib(CArLegacyLib* self)
   {
     self->m_iThisNode = -1;
     return self;
   }
 
-  internal static void efk(CArLegacyLib* self)
+  internal static void LegacyLibClose(CArLegacyLib* self)
   {
     ArNxtToolkitApi.ArLegacyLib_Close(self);
   }
 
-  internal static int efl(CArLegacyLib* self)
+  internal static int LegacyLibThisNode(CArLegacyLib* self)
   {
     return self->m_iThisNode;
   }
 
-  internal static int efm(CArLegacyLib* self)
+  internal static int LegacyLibNext(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 0);
   }
 
-  internal static int efn(CArLegacyLib* self)
+  internal static int LegacyLibChild(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 1);
   }
 
-  internal static int efo(CArLegacyLib* self)
+  internal static int LegacyLibParent(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 2);
   }
 
-  internal static int efp(CArLegacyLib* self)
+  internal static int LegacyLibLeaf(CArLegacyLib* self)
   {
     return ArNxtToolkitApi.ArLegacyLib_Move(self, 3);
   }
 
-  internal static char* efq(CArLegacyLib* self)
+  internal static char* LegacyLibKey(CArLegacyLib* self)
   {
     return self->m_szKey;
   }
 
-  internal static void efr(CArLegacyLib* self, int node)
+  internal static void LegacyLibSetThisNode(CArLegacyLib* self, int node)
   {
     ArNxtToolkitApi.ArLegacyLib_Move(self, 4 + node);
   }
 
   // ---- The raytrace notification's values ----
 
-  internal static int egm(IntPtr notify)
+  internal static int RaytraceNotifyGetAction(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iAction;
   }
 
-  internal static void ego(IntPtr notify, int value)
+  internal static void RaytraceNotifySetAction(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iAction = value;
   }
 
-  internal static int egq(IntPtr notify)
+  internal static int RaytraceNotifyGetElapsed(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iElapsed;
   }
 
-  internal static void egs(IntPtr notify, int value)
+  internal static void RaytraceNotifySetElapsed(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iElapsed = value;
   }
 
-  internal static int egu(IntPtr notify)
+  internal static int RaytraceNotifyGetPass(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iPass;
   }
 
-  internal static void egw(IntPtr notify, int value)
+  internal static void RaytraceNotifySetPass(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iPass = value;
   }
 
-  internal static int egy(IntPtr notify)
+  internal static int RaytraceNotifyGetScanline(IntPtr notify)
   {
     return ((CArRaytraceNotify*)notify)->m_iScanline;
   }
 
-  internal static void ega(IntPtr notify, int value)
+  internal static void RaytraceNotifySetScanline(IntPtr notify, int value)
   {
     ((CArRaytraceNotify*)notify)->m_iScanline = value;
   }
 
   // ---- Native image files ----
 
-  internal static nint egi(IntPtr file)
+  internal static nint NativeImageFileDibSection(IntPtr file)
   {
     return (nint)((CArNativeImageFile*)file)->m_pDibSection;
   }
@@ -623,7 +623,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Tone-maps a luminance colour with the file's key and white point (Reinhard's operator).
   /// </summary>
-  internal static void egn(CArNativeImageFile* self, float* lum, float* color)
+  internal static void ConvertLumToColor(CArNativeImageFile* self, float* lum, float* color)
   {
     float scale = self->m_Key * self->m_Inv_L_WorldAvg;
     for (int i = 0; i < 3; i++)
@@ -636,33 +636,33 @@ internal unsafe partial class Module1
 
   // ---- Views ----
 
-  internal static float ekg(CArView* self)
+  internal static float GetWorldAvgLum(CArView* self)
   {
     return ArNxtToolkitApi.ArView_GetFloat(self, 0);
   }
 
-  internal static float ekh(CArView* self)
+  internal static float GetMaxLum(CArView* self)
   {
     return ArNxtToolkitApi.ArView_GetFloat(self, 1);
   }
 
-  internal static void eki(CArView* self, float lumAvg, float lumMax)
+  internal static void SetWorldAvgMaxLum(CArView* self, float lumAvg, float lumMax)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 0, lumAvg);
     ArNxtToolkitApi.ArView_SetFloat(self, 1, lumMax);
   }
 
-  internal static int ekj(CArView* self)
+  internal static int GetLockToneOp(CArView* self)
   {
     return (int)ArNxtToolkitApi.ArView_GetFloat(self, 2);
   }
 
-  internal static float ekk(CArView* self, int iChannel)
+  internal static float GetChannelMultiplier(CArView* self, int iChannel)
   {
     return (uint)iChannel < 8u ? ArNxtToolkitApi.ArView_GetFloat(self, 8 + iChannel) : 0f;
   }
 
-  internal static void ekl(CArView* self, int iChannel, float fValue)
+  internal static void SetChannelMultiplier(CArView* self, int iChannel, float fValue)
   {
     if ((uint)iChannel < 8u)
     {
@@ -670,7 +670,7 @@ internal unsafe partial class Module1
     }
   }
 
-  internal static int eks(CArView* self)
+  internal static int ResetPass(CArView* self)
   {
     return ArNxtToolkitApi.ArView_ResetPass(self);
   }
@@ -678,12 +678,12 @@ internal unsafe partial class Module1
   /// <summary>
   /// Locks the tone values (the world's average and maximum luminance) at the current render's.
   /// </summary>
-  internal static void ekt(CArView* self)
+  internal static void PrepToneOp(CArView* self)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 2, 1f);
   }
 
-  internal static void eku(CArView* self)
+  internal static void QueryToneOp(CArView* self)
   {
     ArNxtToolkitApi.ArView_SetFloat(self, 2, 0f);
   }
@@ -700,18 +700,18 @@ internal unsafe partial class Module1
 
   // ---- The document's native implementations ----
 
-  internal static int ede(CArDoc* self)
+  internal static int ArDocPrep(CArDoc* self)
   {
     return ArNxtToolkitApi.ArDoc_Prep(self);
   }
 
-  internal static void edf(CArDoc* self)
+  internal static void ArDocRemoveAllGeometry(CArDoc* self)
   {
-    eaw(self);
+    FinalizeDoc(self);
     ArNxtToolkitApi.ArDoc_RemoveAllGeometry(self);
   }
 
-  internal static int edh(CArDoc* self, CArLight* pLight)
+  internal static int ArDocAddLight(CArDoc* self, CArLight* pLight)
   {
     return ArNxtToolkitApi.ArDoc_AddLight(self, pLight, sizeof(CArLight));
   }
@@ -719,7 +719,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Adds a daylight source: a light flagged kDaylight.
   /// </summary>
-  internal static int edi(CArDoc* self, CArLight* pLight)
+  internal static int ArDocAddDaylight(CArDoc* self, CArLight* pLight)
   {
     int index = ArNxtToolkitApi.ArDoc_AddLight(self, pLight, sizeof(CArLight));
     if (index >= 0)
@@ -732,12 +732,12 @@ internal unsafe partial class Module1
   /// <summary>
   /// A luminaire is a group of lights; its number is the next group's.
   /// </summary>
-  internal static int edj(CArDoc* self)
+  internal static int ArDocAddLuminaire(CArDoc* self)
   {
     return self->m_iGroupCount++;
   }
 
-  internal static int edk(CArDoc* self, int iLum, int iLight)
+  internal static int ArDocAddLightToLuminaire(CArDoc* self, int iLum, int iLight)
   {
     CArLight* light = ArNxtToolkitApi.ArDoc_Light(self, iLight);
     if (light == null)
@@ -752,7 +752,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Loads the images of every material of the scene.
   /// </summary>
-  internal static void edl(CArDoc* self)
+  internal static void ArDocLoadAllMaterials(CArDoc* self)
   {
     for (int i = 0, n = ArNxtToolkitApi.ArDoc_NumMaterials(self); i < n; i++)
     {
@@ -771,29 +771,29 @@ internal unsafe partial class Module1
   /// <summary>
   /// Adds material pName of the library file pLib: the library is the toolkit's XML of its materials.
   /// </summary>
-  internal static int edm(CArDoc* self, char* pLib, char* pName)
+  internal static int ArDocNewMaterial(CArDoc* self, char* pLib, char* pName)
   {
     CArMaterial material;
     if (ReadLibraryMaterial(pLib, pName, &material) < 1)
     {
       return -10000;
     }
-    int id = edm(self, &material);
+    int id = ArDocNewMaterial(self, &material);
     material.Destruct();
     return id;
   }
 
-  internal static int edm(CArDoc* self, CArMaterial* pMaterial)
+  internal static int ArDocNewMaterial(CArDoc* self, CArMaterial* pMaterial)
   {
     return ArNxtToolkitApi.ArDoc_AddMaterial(self, CArMaterial.Copy(pMaterial), -1);
   }
 
-  internal static void edn(CArDoc* self, int iId, char* pLib, char* pName)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, char* pLib, char* pName)
   {
     CArMaterial material;
     if (ReadLibraryMaterial(pLib, pName, &material) > 0)
     {
-      edn(self, iId, &material);
+      ArDocSetMaterial(self, iId, &material);
       material.Destruct();
     }
   }
@@ -801,7 +801,7 @@ internal unsafe partial class Module1
   /// <summary>
   /// Material iId of the scene becomes a copy of pMaterial.
   /// </summary>
-  internal static void edn(CArDoc* self, int iId, CArMaterial* pMaterial)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, CArMaterial* pMaterial)
   {
     CArMaterial* old = ArNxtToolkitApi.ArDoc_Material(self, iId);
     if (old != null)
@@ -811,17 +811,17 @@ internal unsafe partial class Module1
     ArNxtToolkitApi.ArDoc_AddMaterial(self, CArMaterial.Copy(pMaterial), iId);
   }
 
-  internal static void edn(CArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
+  internal static void ArDocSetMaterial(CArDoc* self, int iId, CArMaterial* pMaterial, int bNewFormat)
   {
-    edn(self, iId, pMaterial);
+    ArDocSetMaterial(self, iId, pMaterial);
   }
 
-  internal static void edp(CArDoc* self, int bEnable)
+  internal static void ArDocSetGroundPlaneEnabled(CArDoc* self, int bEnable)
   {
     self->m_Settings.m_bGroundPlaneEnabled = bEnable > 0 ? 1 : 0;
   }
 
-  internal static int edq(CArDoc* self)
+  internal static int ArDocGetGroundPlaneEnabled(CArDoc* self)
   {
     return self->m_Settings.m_bGroundPlaneEnabled;
   }

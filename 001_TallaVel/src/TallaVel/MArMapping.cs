@@ -51,7 +51,7 @@ namespace TallaVel
 				// If allocation fails, both pointers stay null and no exception is thrown here.
 				if (memory != null)
 				{
-					ptr = Module1.fsk(memory);
+					ptr = Module1.CArMapping_Constructor(memory);
 				}
 			}
 			catch
@@ -132,15 +132,15 @@ namespace TallaVel
 			}
 		}
 		/// <summary>
-		/// For an owned mapping, fog runs before the memory is freed; reversing the order would act
-		/// on freed memory. Pointers and flag are then cleared so a repeat dispose does nothing.
+		/// For an owned mapping, FinalizeMapping runs before the memory is freed; reversing the order
+		/// would act on freed memory. Pointers and flag are then cleared so a repeat dispose does nothing.
 		/// </summary>
-		private unsafe void ReleaseNativeAndSuppressFinalize() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.fog(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; GC.SuppressFinalize(this); }
+		private unsafe void ReleaseNativeAndSuppressFinalize() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.FinalizeMapping(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; GC.SuppressFinalize(this); }
 
 		/// <summary>
 		/// Finaliser-path twin of the method above, without SuppressFinalize.
 		/// </summary>
-		private unsafe void ReleaseNative() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.fog(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; }
+		private unsafe void ReleaseNative() { var nativePointer = m_ptr; if (nativePointer != null && m_bDoDelete) { CArMapping* mapping = nativePointer; Module1.FinalizeMapping(mapping); Module1.FreeNative(mapping); } m_bDoDelete = false; m_ptr = null; mappingConstPointer = null; }
 
 		/// <summary>
 		///  For internal use only.
@@ -159,13 +159,13 @@ namespace TallaVel
 				return new MArMapping((CArMapping*)ptr.ToPointer(), doDelete, (object)null);
 		}
 
-		public unsafe GaltaNor3fPoint Origin
+		public unsafe ArNxt3fPoint Origin
 		{
 			get
 			{
 				// Reads the point from the first floats of the native object through mappingConstPointer,
 				// so a const wrap suffices.
-				GaltaNor3fPoint A = default(GaltaNor3fPoint); A.Set((float*)mappingConstPointer); return A;
+				ArNxt3fPoint origin = default(ArNxt3fPoint); origin.Set((float*)mappingConstPointer); return origin;
 			}
 		}
 
@@ -177,9 +177,9 @@ namespace TallaVel
 		/// Called by Dispose and the finaliser.
 		///
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (a)
+			if (disposing)
 			{
 				ReleaseNativeAndSuppressFinalize();
 			}

@@ -139,7 +139,7 @@ namespace TallaVel
         }
 
         #region MArPlant Construction
-        public delegate Int32 LegacyWireframeLineOutDelegate(Object data, GaltaNor3fPoint ptStart, GaltaNor3fPoint ptEnd);
+        public delegate Int32 LegacyWireframeLineOutDelegate(Object data, ArNxt3fPoint ptStart, ArNxt3fPoint ptEnd);
 
         /// <summary>
         /// Returns null for a zero pointer. A const wrapper ignores doDelete.
@@ -188,9 +188,9 @@ namespace TallaVel
 
         #region Overrides
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 this.FreePlantSuppressFinalize();
             }

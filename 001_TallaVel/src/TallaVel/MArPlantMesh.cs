@@ -266,11 +266,11 @@ namespace TallaVel
         /// <summary>
         /// Returns a fresh copy filled by native code, so changing it does not alter the mesh.
         /// </summary>
-        public unsafe GaltaNorColor Color
+        public unsafe ArNxtColor Color
         {
             get
             {
-                GaltaNorColor localColor = new GaltaNorColor();
+                ArNxtColor localColor = new ArNxtColor();
                 Module1.CArPlantMesh_Color(this.m_cptr, localColor.GetPtr());
                 return localColor;
             }
@@ -286,9 +286,9 @@ namespace TallaVel
 
         #region Overrides
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a == true)
+            if (disposing == true)
             {
                 this.FreeMeshSuppressFinalize();
             }

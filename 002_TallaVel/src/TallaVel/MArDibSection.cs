@@ -93,15 +93,15 @@ namespace TallaVel {
 			CArDibSection *p1, p0;
 			// Allocates raw native storage first; the native constructor runs on it next, and if
 			// that throws the storage is freed before rethrowing.
-			p0 = (CArDibSection*) Module1.ebv( (uint)sizeof(CArDibSection) );
+			p0 = (CArDibSection*) Module1.AllocateNativeMemory( (uint)sizeof(CArDibSection) );
 			try {
 				if (p0==null) {
 				    p1=null;
 				} else {
-				    p1=Module1.cfy(p0,iWidth,iHeight,iType);
+				    p1=Module1.CreateDibSection(p0,iWidth,iHeight,iType);
 				}
 			} catch {
-				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.ebd ), p0 );
+				Module1.___CxxCallUnwindDelDtor( ( delegate* < void*, void > )( &Module1.FreeNative ), p0 );
 				throw;
 			}
 			m_ptr = p1;
@@ -148,7 +148,7 @@ namespace TallaVel {
 				byte* ptrTmp;
 				// Reads through m_ptr, so a const wrapper passes a null pointer to the native
 				// call.
-				ptrTmp = Module1.eda(m_ptr);
+				ptrTmp = Module1.DibSectionBits(m_ptr);
 				if (ptrTmp!=null) {
 					retVal = new IntPtr(ptrTmp);
 				} else {

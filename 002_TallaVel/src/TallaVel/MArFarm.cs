@@ -25,8 +25,7 @@ namespace TallaVel
 		public unsafe nint InternalPointer
 		{
 			get {
-				nint result = new IntPtr((void*) this.m_cptr);
-				return result;
+				return new IntPtr(this.m_cptr);
 			}
 		}
 
@@ -38,12 +37,12 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArFarm* ptr;
-			CArFarm* ptr2 = (CArFarm*)Module1.ebv(2056u);
+			CArFarm* ptr2 = (CArFarm*)Module1.AllocateNativeMemory(2056u);
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.ciq(ptr2);
+					ptr = Module1.CreateFarm(ptr2);
 					done = true;
 				}
 				else
@@ -52,7 +51,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;

@@ -22,7 +22,7 @@ namespace TallaVel
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool get_Material(int iID)
 		{
-			int num = Module1.efd(m_cptr, iID);
+			int num = Module1.HasMaterial(m_cptr, iID);
 			int result;
 			if (num > 0)
 			{
@@ -42,21 +42,20 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArInstance", "setMaterial");
 			}
-			Module1.efe(ptr, iID, b ? 1 : 0);
+			Module1.SetMaterial(ptr, iID, b ? 1 : 0);
 		}
 
 		public unsafe int AlternateMaterial
 		{
 			get {
-				return Module1.efc(m_cptr);
+				return Module1.GetAlternateMaterial(m_cptr);
 			}
 		}
 
 		public unsafe nint InternalPointer
 		{
 			get {
-				nint result = new IntPtr((void*) this.m_cptr);
-				return result;
+				return new IntPtr(this.m_cptr);
 			}
 		}
 
@@ -68,7 +67,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArInstance", "setAlternateMaterial");
 			}
-			Module1.eff(ptr, iID, b ? 1 : 0);
+			Module1.SetAlternateMaterial(ptr, iID, b ? 1 : 0);
 		}
 
 		/// <summary>
@@ -79,7 +78,7 @@ namespace TallaVel
 		{
 			get {
 				ArNxtColor result = default(ArNxtColor);
-				Module1.efg(m_cptr, result.op_Implicit());
+				Module1.GetColor(m_cptr, result.op_Implicit());
 				return result;
 			}
 			set {
@@ -87,7 +86,7 @@ namespace TallaVel
 				{
 					throw new MIROZO.ConstException("MArInstance", "setColor");
 				}
-				Module1.efh(m_ptr, value.op_Implicit());
+				Module1.SetColor(m_ptr, value.op_Implicit());
 			}
 		}
 
@@ -99,12 +98,12 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArInstance* ptr;
-			CArInstance* ptr2 = (CArInstance*)Module1.ebv((uint)sizeof(CArInstance));
+			CArInstance* ptr2 = (CArInstance*)Module1.AllocateNativeMemory((uint)sizeof(CArInstance));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.eez(ptr2);
+					ptr = Module1.CreateInstance(ptr2);
 					done = true;
 				}
 				else
@@ -113,7 +112,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;
@@ -210,7 +209,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;
@@ -226,7 +225,7 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebd(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;

@@ -24,7 +24,7 @@ namespace TallaVel
 		public unsafe int ThisNode
 		{
 			get {
-				return Module1.efl(m_cptr);
+				return Module1.LegacyLibThisNode(m_cptr);
 			}
 			set {
 				CArLegacyLib* ptr = (CArLegacyLib*)m_ptr;
@@ -32,7 +32,7 @@ namespace TallaVel
 				{
 					throw new MIROZO.ConstException("MArLegacyLib", "SetThis");
 				}
-				Module1.efr(ptr, value);
+				Module1.LegacyLibSetThisNode(ptr, value);
 			}
 		}
 
@@ -40,15 +40,14 @@ namespace TallaVel
 		{
 			get {
 				// Copies the native null-terminated key into a new managed string on every read.
-				return new string(Module1.efq(m_cptr));
+				return new string(Module1.LegacyLibKey(m_cptr));
 			}
 		}
 
 		public unsafe nint InternalPointer
 		{
 			get {
-				nint result = new IntPtr((void*) this.m_cptr);
-				return result;
+				return new IntPtr(this.m_cptr);
 			}
 		}
 
@@ -56,12 +55,12 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CArLegacyLib* ptr;
-			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.ebv((uint)sizeof(CArLegacyLib));
+			CArLegacyLib* ptr2 = (CArLegacyLib*)Module1.AllocateNativeMemory((uint)sizeof(CArLegacyLib));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.efi(ptr2);
+					ptr = Module1.CreateLegacyLib(ptr2);
 					done = true;
 				}
 				else
@@ -70,7 +69,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = ptr;
@@ -167,8 +166,8 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebs(ptr);
-					Module1.ebd(ptr);
+					Module1.FinalizeLegacyLib(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;
@@ -184,8 +183,8 @@ namespace TallaVel
 			{
 				if (m_bDoDelete)
 				{
-					Module1.ebs(ptr);
-					Module1.ebd(ptr);
+					Module1.FinalizeLegacyLib(ptr);
+					Module1.FreeNative(ptr);
 				}
 			}
 			m_bDoDelete = false;
@@ -220,7 +219,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Close");
 			}
-			Module1.efk(ptr);
+			Module1.LegacyLibClose(ptr);
 		}
 
 		/// <summary>
@@ -234,7 +233,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Next");
 			}
-			return Module1.efm(ptr);
+			return Module1.LegacyLibNext(ptr);
 		}
 
 		public unsafe int Child()
@@ -244,7 +243,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Child");
 			}
-			return Module1.efn(ptr);
+			return Module1.LegacyLibChild(ptr);
 		}
 
 		public unsafe int Parent()
@@ -254,7 +253,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Parent");
 			}
-			return Module1.efo(ptr);
+			return Module1.LegacyLibParent(ptr);
 		}
 
 		public unsafe int Leaf()
@@ -264,7 +263,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArLegacyLib", "Leaf");
 			}
-			return Module1.efp(ptr);
+			return Module1.LegacyLibLeaf(ptr);
 		}
 	}
 }

@@ -67,8 +67,7 @@ namespace TallaVel
 		public unsafe nint InternalPointer
 		{
 			get {
-				nint result = new IntPtr((void*) this.m_cptr);
-				return result;
+				return new IntPtr(this.m_cptr);
 			}
 		}
 
@@ -81,12 +80,12 @@ namespace TallaVel
 		{
 			m_bDoDelete = true;
 			CNativeArView* ptr;
-			CNativeArView* ptr2 = (CNativeArView*)Module1.ebv((uint)sizeof(CNativeArView));
+			CNativeArView* ptr2 = (CNativeArView*)Module1.AllocateNativeMemory((uint)sizeof(CNativeArView));
 			bool done = false;
 			try {
 				if ((nint)ptr2 != 0)
 				{
-					ptr = Module1.dql(ptr2, doc, this);
+					ptr = Module1.CreateView(ptr2, doc, this);
 					done = true;
 				}
 				else
@@ -95,7 +94,7 @@ namespace TallaVel
 					done = true;
 				}
 			} catch {
-				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.ebd, ptr2); }
+				if (!done) { Module1.___CxxCallUnwindDelDtor(&Module1.FreeNative, ptr2); }
 				throw;
 			}
 			m_ptr = (CArView*)ptr;
@@ -192,14 +191,14 @@ namespace TallaVel
 		public unsafe float WorldAvgLum
 		{
 			get {
-				return Module1.ekg((CArView*)m_cptr);
+				return Module1.GetWorldAvgLum((CArView*)m_cptr);
 			}
 		}
 
 		public unsafe float MaxLum
 		{
 			get {
-				return Module1.ekh((CArView*)m_cptr);
+				return Module1.GetMaxLum((CArView*)m_cptr);
 			}
 		}
 
@@ -210,7 +209,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "SetWorldAvgMaxLum");
 			}
-			Module1.eki(ptr, lumAvg, lumMax);
+			Module1.SetWorldAvgMaxLum(ptr, lumAvg, lumMax);
 		}
 
 		public virtual void WriteLogFile(MArRaytraceNotify notify, int result)
@@ -243,7 +242,7 @@ namespace TallaVel
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
 			get {
-				return Module1.ekj((CArView*)m_cptr) != 0;
+				return Module1.GetLockToneOp((CArView*)m_cptr) != 0;
 			}
 		}
 
@@ -287,7 +286,7 @@ namespace TallaVel
 
 		public unsafe float ChannelMultiplier(int iChannel)
 		{
-			return Module1.ekk((CArView*)m_cptr, iChannel);
+			return Module1.GetChannelMultiplier((CArView*)m_cptr, iChannel);
 		}
 
 		public unsafe void SetChannelMultiplier(int iChannel, float fValue)
@@ -297,7 +296,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "SetChannelMultiplier");
 			}
-			Module1.ekl(ptr, iChannel, fValue);
+			Module1.SetChannelMultiplier(ptr, iChannel, fValue);
 		}
 
 		public unsafe int ResetPass()
@@ -307,7 +306,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "ResetPass");
 			}
-			return Module1.eks(ptr);
+			return Module1.ResetPass(ptr);
 		}
 
 		public unsafe void PrepToneOp()
@@ -317,7 +316,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "PrepToneOp");
 			}
-			Module1.ekt(ptr);
+			Module1.PrepToneOp(ptr);
 		}
 
 		public unsafe void QueryToneOp()
@@ -327,7 +326,7 @@ namespace TallaVel
 			{
 				throw new MIROZO.ConstException("MArView", "QueryToneOp");
 			}
-			Module1.eku(ptr);
+			Module1.QueryToneOp(ptr);
 		}
 
 		/// <summary>

@@ -202,8 +202,8 @@ namespace TallaVel
       CArFarm* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.ear(ptr);
-        Module1.ebd(ptr);
+        Module1.FinalizeFarm(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
@@ -251,8 +251,8 @@ namespace TallaVel
       CArNativeImageFile* ptr = m_ptr;
       if (null != ptr && m_bDoDelete)
       {
-        Module1.eaz(ptr);
-        Module1.ebd(ptr);
+        Module1.FinalizeNativeImageFile(ptr);
+        Module1.FreeNative(ptr);
       }
       m_bDoDelete = false;
       m_ptr = null;
