@@ -654,13 +654,13 @@ namespace Flamingo
     public bool PixelColor(int x, int y, ref Color4f color, bool noColorPremix)
     {
       MeterIfNecessary();
-      return UnsafeNativeMethods.CArView_PixelColor(this.ConstPointer, x, y, ref color, noColorPremix ? (int)1 : (int)0) > 0;
+      return UnsafeNativeMethods.CArView_PixelColor(this.ConstPointer, x, y, ref color, noColorPremix ? 1 : 0) > 0;
     }
 
     public bool Pixel(int x, int y, ref Color4f color, ref Color4f luminence, bool noPremix, bool noToneOperator)
     {
       MeterIfNecessary();
-      return UnsafeNativeMethods.CArView_Pixel(this.ConstPointer, x, y, ref color, ref luminence, noPremix ? (int)1 : (int)0, noToneOperator ? (int)1 : (int)0) > 0;    
+      return UnsafeNativeMethods.CArView_Pixel(this.ConstPointer, x, y, ref color, ref luminence, noPremix ? 1 : 0, noToneOperator ? 1 : 0) > 0;    
     }
 
     public bool PixelDistanceAndMaterial(int x, int y, out float distance, out int materialIndex)
@@ -858,7 +858,7 @@ namespace Flamingo
     public bool LockToneOperator
     {
       get { return UnsafeNativeMethods.CArView_IsToneOpLocked(this.ConstPointer) > 0; }
-      set { UnsafeNativeMethods.CArView_LockToneOp(this.NonConstPointer, value ? (int)1 : (int)0); }
+      set { UnsafeNativeMethods.CArView_LockToneOp(this.NonConstPointer, value ? 1 : 0); }
     }
 
     public void SetWorldAverageMaximumLuminance(float average, float max)
@@ -869,13 +869,13 @@ namespace Flamingo
     public bool AutoAdjust
     {
       get { return UnsafeNativeMethods.CArView_AutoAdjust(this.ConstPointer) > 0; }
-      set { UnsafeNativeMethods.CArView_SetAutoAdjust(this.NonConstPointer, value ? (int)1 : (int)0); }
+      set { UnsafeNativeMethods.CArView_SetAutoAdjust(this.NonConstPointer, value ? 1 : 0); }
     }
 
     public bool AutoDarken
     {
       get { return UnsafeNativeMethods.CArView_AutoDarken(this.ConstPointer) > 0; }
-      set { UnsafeNativeMethods.CArView_SetAutoDarken(this.NonConstPointer, value ? (int)1 : (int)0); }
+      set { UnsafeNativeMethods.CArView_SetAutoDarken(this.NonConstPointer, value ? 1 : 0); }
     }
 
     /// <summary>

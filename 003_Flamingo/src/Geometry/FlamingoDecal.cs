@@ -224,7 +224,7 @@ namespace Flamingo.Geometry
         int Flags
         {
             get { return UnsafeNativeMethods.CArDecal_Flags(ConstPointer); }
-            set { UnsafeNativeMethods.CArDecal_SetFlags(NonConstPointer, (int)value); }
+            set { UnsafeNativeMethods.CArDecal_SetFlags(NonConstPointer, value); }
         }
 
         /// <summary>

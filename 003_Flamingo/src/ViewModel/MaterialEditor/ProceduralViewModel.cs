@@ -528,11 +528,11 @@ namespace Flamingo.ViewModel.MaterialEditor
                 throw new ArgumentNullException("data");
 
             PropertyInfo propertyInfo = material.GetType().GetProperty(propertyName);
-            if (propertyInfo == (PropertyInfo) null)
+            if (propertyInfo == null)
                 throw new Exception("Invalid property name");
 
             MethodInfo setMethod = propertyInfo.GetSetMethod();
-            if (setMethod == (MethodInfo) null)
+            if (setMethod == null)
                 throw new Exception("\"" + propertyName + "\" Property does not include a set method");
 
             setMethod.Invoke(material, new object[] { value });

@@ -243,7 +243,7 @@ namespace Flamingo.Windows.UserControls
 
     public static DependencyProperty XScaleProperty =
       DependencyProperty.Register("XScale", typeof(double), typeof(Planar),
-        new FrameworkPropertyMetadata((double)1.0,
+        new FrameworkPropertyMetadata(1.0,
           FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnXScaleChanged));
 
     private static void OnXScaleChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -289,7 +289,7 @@ namespace Flamingo.Windows.UserControls
 
     public static DependencyProperty YScaleProperty =
       DependencyProperty.Register("YScale", typeof(double), typeof(Planar),
-        new FrameworkPropertyMetadata((double)1.0,
+        new FrameworkPropertyMetadata(1.0,
           FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnYScaleChanged));
 
     private static void OnYScaleChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -331,7 +331,7 @@ namespace Flamingo.Windows.UserControls
 
     public static DependencyProperty XOffsetProperty =
       DependencyProperty.Register("XOffset", typeof(double), typeof(Planar),
-        new FrameworkPropertyMetadata((double)0.0,
+        new FrameworkPropertyMetadata(0.0,
           FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnXOffsetChanged));
 
     private static void OnXOffsetChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -373,7 +373,7 @@ namespace Flamingo.Windows.UserControls
 
     public static DependencyProperty YOffsetProperty =
       DependencyProperty.Register("YOffset", typeof(double), typeof(Planar),
-        new FrameworkPropertyMetadata((double)0.0,
+        new FrameworkPropertyMetadata(0.0,
           FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnYOffsetChanged));
 
     private static void OnYOffsetChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -415,7 +415,7 @@ namespace Flamingo.Windows.UserControls
 
     public static DependencyProperty ShowGridProperty =
       DependencyProperty.Register("ShowGrid", typeof(bool), typeof(Planar),
-        new FrameworkPropertyMetadata((bool)false,
+        new FrameworkPropertyMetadata(false,
           FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnShowGridChanged));
 
     private static void OnShowGridChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
