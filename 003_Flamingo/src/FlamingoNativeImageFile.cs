@@ -706,8 +706,7 @@ namespace Flamingo
     public static Vector3d ToVector3D(Point3f value)
     {
       // Widening float to double is exact, so no precision is lost.
-      var retVal = new Vector3d(value.X, value.Y, value.Z);
-      return retVal;
+      return new Vector3d(value.X, value.Y, value.Z);
     }
 
     /// <summary>
@@ -729,14 +728,12 @@ namespace Flamingo
     public static System.Windows.Media.Color ToMediaColor(Color color)
     {
       // Channels are copied byte for byte with no color-space conversion.
-      var c = System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
-      return c;
+      return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
     }
 
     public static Color ToDrawingColor(System.Windows.Media.Color color)
     {
-      var c = Color.FromArgb(color.A, color.R, color.G, color.B);
-      return c;
+      return Color.FromArgb(color.A, color.R, color.G, color.B);
     }
 
 

@@ -46,8 +46,7 @@ namespace Flamingo.Legacy {
             return null;
         }
 
-        var r = g_rhino_doc.Invoke(m_doc_object, new object[] { });
-        return r;
+        return g_rhino_doc.Invoke(m_doc_object, new object[] { });
       }
     }
 
