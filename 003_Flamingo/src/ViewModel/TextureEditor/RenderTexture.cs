@@ -24,9 +24,9 @@ namespace Flamingo.ViewModel.TextureEditor
     private UInt32 m_document_id;
 
     private Guid m_render_texture_id = Guid.Empty;
-    private float m_tile_width = 1e-45f;
+    private float m_tile_width = DEFAULT_TILE_SIZE;
     private string m_tile_width_varies_text = string.Empty;
-    private float m_tile_height = 1e-45f;
+    private float m_tile_height = DEFAULT_TILE_SIZE;
     private string m_tile_height_varies_text = string.Empty;
     private string m_bitmap_resolution_text = string.Empty;
     private int m_bitmap_width = 10;
@@ -54,7 +54,7 @@ namespace Flamingo.ViewModel.TextureEditor
     /// This is the smallest positive float (denormal), so tile sizes stay above zero without any
     /// practical lower limit.
     /// </summary>
-    private const float DEFAULT_TILE_SIZE = 1e-45f;
+    private const float DEFAULT_TILE_SIZE = float.Epsilon;
 
     #endregion
 
