@@ -26,12 +26,12 @@ partial class UnsafeNativeMethods
   internal static extern int CArDecal_Flags(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArDecal_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArDecal_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArDecal_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArDecal_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_Location(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArDecal_Location(IntPtr pointer, ref Point3f location);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArDecal_New(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -41,43 +41,43 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDecal_SetAxes(IntPtr pointer, Vector3f arg1, Vector3f arg2, Vector3f arg3);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetBump(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetBump(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetCylHeight(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetCylHeight(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetFlags(IntPtr pointer, int arg1);
+  internal static extern void CArDecal_SetFlags(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDecal_SetFlagsOn(IntPtr pointer, int arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetLocation(IntPtr pointer, Point3f arg1);
+  internal static extern void CArDecal_SetLocation(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetProjection(IntPtr pointer, int arg1);
+  internal static extern void CArDecal_SetProjection(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetRadius(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetRadius(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetStrength(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDecal_SetUVConstraints(IntPtr pointer, float arg1, float arg2, float arg3, float arg4);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetXScale(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetXScale(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_SetYScale(IntPtr pointer, float arg1);
+  internal static extern void CArDecal_SetYScale(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArDecal_Strength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArDecal_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArDecal_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArDecal_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_XAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArDecal_XAxis(IntPtr pointer, ref Vector3f xAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArDecal_XScale(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_YAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArDecal_YAxis(IntPtr pointer, ref Vector3f yAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArDecal_YScale(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDecal_ZAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArDecal_ZAxis(IntPtr pointer, ref Vector3f zAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDibSection_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -104,10 +104,10 @@ partial class UnsafeNativeMethods
   internal static extern int CArDoc_Engine(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArDoc_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArDoc_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArDoc_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArDoc_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
   internal static extern bool CArDoc_GetGroundPlaneAlpha(IntPtr pointer);
@@ -162,36 +162,36 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_RemoveAllGeometry(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetBackgroundColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArDoc_SetBackgroundColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetEngine(IntPtr pointer, int arg1);
+  internal static extern void CArDoc_SetEngine(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetGroundPlaneAlpha(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern void CArDoc_SetGroundPlaneAlpha(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetGroundPlaneElevation(IntPtr pointer, float arg1);
+  internal static extern void CArDoc_SetGroundPlaneElevation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetGroundPlaneMapping(IntPtr pointer, IntPtr arg1);
+  internal static extern void CArDoc_SetGroundPlaneMapping(IntPtr pointer, IntPtr value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetGroundPlaneMaterial(IntPtr pointer, int arg1);
+  internal static extern void CArDoc_SetGroundPlaneMaterial(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArDoc_SetMaterial(IntPtr pointer, int arg1, IntPtr arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetNumLightingChannels(IntPtr pointer, int arg1);
+  internal static extern void CArDoc_SetNumLightingChannels(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetSkyIntensity(IntPtr pointer, float arg1);
+  internal static extern void CArDoc_SetSkyIntensity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetSkyOn(IntPtr pointer, int arg1);
+  internal static extern void CArDoc_SetSkyOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_SetSunOn(IntPtr pointer, int arg1);
+  internal static extern void CArDoc_SetSunOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArDoc_Sun(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArDoc_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArDoc_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArDoc_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArDoc_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArDoc_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArDoc_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArDoc_WriteLightingScheme(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -242,12 +242,12 @@ partial class UnsafeNativeMethods
   internal static extern int CArImageMap_Embedded(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArImageMap_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArImageMap_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArImageMap_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArImageMap_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_GetString(IntPtr pointer, int arg1, IntPtr arg2);
+  internal static extern void CArImageMap_GetString(IntPtr pointer, int index, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArImageMap_HasAlpha(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -265,7 +265,7 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArImageMap_MaskBlur(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_MaskColor(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArImageMap_MaskColor(IntPtr pointer, ref Color4f maskColor);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArImageMap_MaskSensitivity(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -282,39 +282,39 @@ partial class UnsafeNativeMethods
   [return: MarshalAs(UnmanagedType.U1)]
   internal static extern bool CArImageMap_ReverseMaskOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetAlphaMax(IntPtr pointer, float arg1);
+  internal static extern void CArImageMap_SetAlphaMax(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetAlphaMin(IntPtr pointer, float arg1);
+  internal static extern void CArImageMap_SetAlphaMin(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetEmbedded(IntPtr pointer, int arg1);
+  internal static extern void CArImageMap_SetEmbedded(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetLinked(IntPtr pointer, int arg1);
+  internal static extern void CArImageMap_SetLinked(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetMaskBlur(IntPtr pointer, float arg1);
+  internal static extern void CArImageMap_SetMaskBlur(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetMaskColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArImageMap_SetMaskColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetMaskSensitivity(IntPtr pointer, float arg1);
+  internal static extern void CArImageMap_SetMaskSensitivity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetMaskType(IntPtr pointer, int arg1);
+  internal static extern void CArImageMap_SetMaskType(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetReverseMaskOn(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern void CArImageMap_SetReverseMaskOn(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_SetTransparentMaskOn(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern void CArImageMap_SetTransparentMaskOn(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArImageMap_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArImageMap_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArImageMap_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArImageMap_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArImageMap_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArImageMap_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
   internal static extern bool CArImageMap_TransparentMaskOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArImageMap_Width(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArInstance_Color(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArInstance_Color(IntPtr pointer, ref Color4f color);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArInstance_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -324,7 +324,7 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArInstance_New(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArInstance_SetColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArInstance_SetColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArInstance_SetMaterial(IntPtr pointer, int arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -332,11 +332,11 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_Channel(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_Color(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArLight_Color(IntPtr pointer, ref Color4f color);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArLight_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_Direction(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArLight_Direction(IntPtr pointer, ref Vector3f direction);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_Distribution(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -345,20 +345,20 @@ partial class UnsafeNativeMethods
   internal static extern float CArLight_Flux(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArLight_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArLight_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArLight_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArLight_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_Geometry(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_GetString(IntPtr pointer, int arg1, IntPtr arg2);
+  internal static extern void CArLight_GetString(IntPtr pointer, int index, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArLight_Length(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_LoadGoniometry(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_Location(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArLight_Location(IntPtr pointer, ref Point3f location);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_Luminaire(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -366,48 +366,48 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArLight_Radius(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetBeam(IntPtr pointer, float arg1);
+  internal static extern void CArLight_SetBeam(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetChannel(IntPtr pointer, int arg1);
+  internal static extern void CArLight_SetChannel(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArLight_SetColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetDirection(IntPtr pointer, Vector3f arg1);
+  internal static extern void CArLight_SetDirection(IntPtr pointer, Vector3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetDistribution(IntPtr pointer, int arg1);
+  internal static extern void CArLight_SetDistribution(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetFlags(IntPtr pointer, int arg1);
+  internal static extern void CArLight_SetFlags(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetFlux(IntPtr pointer, float arg1);
+  internal static extern void CArLight_SetFlux(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetGeometry(IntPtr pointer, int arg1);
+  internal static extern void CArLight_SetGeometry(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetLength(IntPtr pointer, float arg1);
+  internal static extern void CArLight_SetLength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetLocation(IntPtr pointer, Point3f arg1);
+  internal static extern void CArLight_SetLocation(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetRadius(IntPtr pointer, float arg1);
+  internal static extern void CArLight_SetRadius(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetString(IntPtr pointer, int arg1, [MarshalAs(UnmanagedType.LPWStr)] string arg2);
+  internal static extern void CArLight_SetString(IntPtr pointer, int index, [MarshalAs(UnmanagedType.LPWStr)] string value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetUseObjectColor(IntPtr pointer, int arg1);
+  internal static extern void CArLight_SetUseObjectColor(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetWidth(IntPtr pointer, float arg1);
+  internal static extern void CArLight_SetWidth(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_SetXAxis(IntPtr pointer, Vector3f arg1);
+  internal static extern void CArLight_SetXAxis(IntPtr pointer, Vector3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArLight_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArLight_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArLight_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArLight_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArLight_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArLight_UseObjectColor(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArLight_Width(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArLight_XAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArLight_XAxis(IntPtr pointer, ref Vector3f xAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMapping_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -415,23 +415,23 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMapping_Init(IntPtr pointer, int arg1, Point3f arg2, Vector3f arg3, Vector3f arg4, Point3f arg5, int arg6);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMapping_Matrix(IntPtr pointer, ref Transform arg1);
+  internal static extern void CArMapping_Matrix(IntPtr pointer, ref Transform matrix);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArMapping_New(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMapping_Origin(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMapping_Origin(IntPtr pointer, ref Point3f origin);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMapping_Type(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMapping_XAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArMapping_XAxis(IntPtr pointer, ref Vector3f xAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMapping_ZAxis(IntPtr pointer, ref Vector3f arg1);
+  internal static extern void CArMapping_ZAxis(IntPtr pointer, ref Vector3f zAxis);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Angle(IntPtr pointer, int arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Attenuation(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_AverageColor(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArMaterial_AverageColor(IntPtr pointer, ref Color4f averageColor);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Blend(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -449,7 +449,7 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_CollapseNode(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_Color(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArMaterial_Color(IntPtr pointer, ref Color4f color);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_CreateNode(IntPtr pointer, ArMaterialNodeType arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -464,22 +464,22 @@ partial class UnsafeNativeMethods
   internal static extern float CArMaterial_Fresnel(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArMaterial_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArMaterial_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArMaterial_FromFile([MarshalAs(UnmanagedType.LPWStr)] string arg0);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArMaterial_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArMaterial_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_GetImageName(IntPtr pointer, int arg1, IntPtr arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_GetMaterialTreePtr(IntPtr pointer, ref uint arg1, ref uint arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_GetString(IntPtr pointer, int arg1, IntPtr arg2);
+  internal static extern void CArMaterial_GetString(IntPtr pointer, int index, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Glow(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_HighlightColor(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArMaterial_HighlightColor(IntPtr pointer, ref Color4f highlightColor);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_HighlightIntensity(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -495,7 +495,7 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_MarbledOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_MarbledScaleXYZ(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_MarbledScaleXYZ(IntPtr pointer, ref Point3f marbledScaleXYZ);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_MarbledStrength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -521,148 +521,148 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_RubbleOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_RubbleScaleXYZ(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_RubbleScaleXYZ(IntPtr pointer, ref Point3f rubbleScaleXYZ);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_RubbleStrength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_SandpaperOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SandpaperScaleXYZ(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_SandpaperScaleXYZ(IntPtr pointer, ref Point3f sandpaperScaleXYZ);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_SandpaperStrength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_ScaleXYZ(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_ScaleXYZ(IntPtr pointer, ref Point3f scaleXYZ);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Scattering(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_SetAngle(IntPtr pointer, float arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetAttenuation(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetAttenuation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlend(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetBlend(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlendImage(IntPtr pointer, IntPtr arg1);
+  internal static extern void CArMaterial_SetBlendImage(IntPtr pointer, IntPtr value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlendMirrorTiles(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetBlendMirrorTiles(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlendReverseImage(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetBlendReverseImage(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlendUseAlpha(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetBlendUseAlpha(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlendUseImage(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetBlendUseImage(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetBlurryTransparency(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetBlurryTransparency(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArMaterial_SetColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetDispersion(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetDispersion(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetDispSaturation(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetDispSaturation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetEditorTemplate(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetEditorTemplate(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetFresnel(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetFresnel(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetGlow(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetGlow(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetHighlightColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArMaterial_SetHighlightColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetHighlightIntensity(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetHighlightIntensity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetHighlightType(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetHighlightType(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_SetImage(IntPtr pointer, int arg1, IntPtr arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetIndexOfRefraction(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetIndexOfRefraction(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetMarbledOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetMarbledOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetMarbledScaleXYZ(IntPtr pointer, Point3f arg1);
+  internal static extern void CArMaterial_SetMarbledScaleXYZ(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetMarbledStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetMarbledStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern int CArMaterial_SetMaterialTreePtr(IntPtr pointer, CArMaterial_PtrPos arg1);
+  internal static extern int CArMaterial_SetMaterialTreePtr(IntPtr pointer, CArMaterial_PtrPos value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_SetMaterialTreePtrLevelAndPath(IntPtr pointer, uint arg1, uint arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetOffset(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetOffset(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPreviewScale(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetPreviewScale(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPyramidOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetPyramidOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPyramidRotation(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetPyramidRotation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPyramidScaleX(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetPyramidScaleX(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPyramidScaleY(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetPyramidScaleY(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetPyramidStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetPyramidStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetReflectiveShader(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetReflectiveShader(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetRubbleOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetRubbleOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_SetRubbleScaleXYZ(IntPtr pointer, float arg1, float arg2, float arg3);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetRubbleStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetRubbleStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetSandpaperOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetSandpaperOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_SetSandpaperScaleXYZ(IntPtr pointer, float arg1, float arg2, float arg3);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetSandpaperStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetSandpaperStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetScaleXYZ(IntPtr pointer, Point3f arg1);
+  internal static extern void CArMaterial_SetScaleXYZ(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetScattering(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetScattering(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetShininess(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetShininess(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetSpecifyTransColor(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetSpecifyTransColor(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetString(IntPtr pointer, int arg1, [MarshalAs(UnmanagedType.LPWStr)] string arg2);
+  internal static extern void CArMaterial_SetString(IntPtr pointer, int index, [MarshalAs(UnmanagedType.LPWStr)] string value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_SetThumbnail(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetTransColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArMaterial_SetTransColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetTranslucency(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetTranslucency(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetTransparency(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetTransparency(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetTurbulence(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetTurbulence(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetVaryColor(IntPtr pointer, Color4f arg1);
+  internal static extern void CArMaterial_SetVaryColor(IntPtr pointer, Color4f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetVaryOrigin(IntPtr pointer, Point3f arg1);
+  internal static extern void CArMaterial_SetVaryOrigin(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetVeneer(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetVeneer(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetWeight(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetWeight(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetWeightY(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetWeightY(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetWrinkledOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterial_SetWrinkledOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMaterial_SetWrinkledScaleXYZ(IntPtr pointer, float arg1, float arg2, float arg3);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_SetWrinkledStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterial_SetWrinkledStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Shininess(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_SpecifyTransColor(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArMaterial_ThumbnailBytes(IntPtr pointer, ref int arg1);
+  internal static extern IntPtr CArMaterial_ThumbnailBytes(IntPtr pointer, ref int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArMaterial_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArMaterial_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArMaterial_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArMaterial_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArMaterial_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_TransColor(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArMaterial_TransColor(IntPtr pointer, ref Color4f transColor);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Translucency(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -670,9 +670,9 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_Turbulence(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_VaryColor(IntPtr pointer, ref Color4f arg1);
+  internal static extern void CArMaterial_VaryColor(IntPtr pointer, ref Color4f varyColor);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_VaryOrigin(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_VaryOrigin(IntPtr pointer, ref Point3f varyOrigin);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_Veneer(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -682,7 +682,7 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterial_WrinkledOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterial_WrinkledScaleXYZ(IntPtr pointer, ref Point3f arg1);
+  internal static extern void CArMaterial_WrinkledScaleXYZ(IntPtr pointer, ref Point3f wrinkledScaleXYZ);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterial_WrinkledStrength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -703,10 +703,10 @@ partial class UnsafeNativeMethods
   internal static extern float CArMaterialImage_EdgeLength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArMaterialImage_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArMaterialImage_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArMaterialImage_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArMaterialImage_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterialImage_HighlightColorChannelOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -736,55 +736,55 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterialImage_Rotation(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetAttenuationChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetAttenuationChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetBaseColorChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetBaseColorChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetBump(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetBump(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetDisplacement(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetDisplacement(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetDispZ(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetDispZ(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetEdgeLength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetEdgeLength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetHighlightColorChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetHighlightColorChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetHighlightIntensityChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetHighlightIntensityChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetHighlightShininessChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetHighlightShininessChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetHighlightShininessYChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetHighlightShininessYChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetInvertedChannels(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetInvertedChannels(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetLockAspectRatio(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetLockAspectRatio(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetMappingChannel(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetMappingChannel(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetMapType(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetMapType(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetMirrorTilesOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetMirrorTilesOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetNormalMapStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetNormalMapStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetOffsetX(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetOffsetX(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetOffsetY(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetOffsetY(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetRotation(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetRotation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetStrength(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetStrength(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetTileX(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetTileX(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetTileY(IntPtr pointer, float arg1);
+  internal static extern void CArMaterialImage_SetTileY(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetTranslucencyChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetTranslucencyChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetTransparencyChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetTransparencyChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_SetTransparencyColorChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMaterialImage_SetTransparencyColorChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterialImage_Strength(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -792,9 +792,9 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArMaterialImage_TileY(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMaterialImage_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArMaterialImage_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArMaterialImage_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArMaterialImage_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMaterialImage_TranslucencyChannelOn(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -826,35 +826,35 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMesh_FaceCount(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetAlphaChannelOn(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetAlphaChannelOn(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetCastsIndirectSunShadows(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetCastsIndirectSunShadows(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetCastsShadows(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetCastsShadows(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetCaustics(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetCaustics(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetDaylight(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetDaylight(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetDontReflectSunOrSky(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetDontReflectSunOrSky(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetGroundCover(IntPtr pointer, IntPtr arg1);
+  internal static extern void CArMesh_SetGroundCover(IntPtr pointer, IntPtr value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetLightSource(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetLightSource(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetLuminaire(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetLuminaire(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetLuminaireGlow(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetLuminaireGlow(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetMapping(IntPtr pointer, IntPtr arg1);
+  internal static extern void CArMesh_SetMapping(IntPtr pointer, IntPtr value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMesh_SetMappingChannelId(IntPtr pointer, int arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArMesh_SetMaterial(IntPtr pointer, int arg1, Color4f arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetThin(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetThin(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArMesh_SetVisible(IntPtr pointer, int arg1);
+  internal static extern void CArMesh_SetVisible(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArMesh_Thin(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -889,13 +889,13 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArNativeImageFile_Faces(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_GetBrightness(IntPtr pointer, ref float arg1);
+  internal static extern void CArNativeImageFile_GetBrightness(IntPtr pointer, ref float brightness);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_GetBurn(IntPtr pointer, ref float arg1);
+  internal static extern void CArNativeImageFile_GetBurn(IntPtr pointer, ref float burn);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArNativeImageFile_GetRes(IntPtr pointer, ref int arg1, ref int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_GetSaturation(IntPtr pointer, ref float arg1);
+  internal static extern void CArNativeImageFile_GetSaturation(IntPtr pointer, ref float saturation);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
   internal static extern bool CArNativeImageFile_Lum(IntPtr pointer, int arg1, int arg2, ref Color4f arg3);
@@ -915,21 +915,21 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArNativeImageFile_Read(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, Flamingo.FlamingoNativeImageFile.ProgressCallback arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_SetBrightness(IntPtr pointer, float arg1);
+  internal static extern void CArNativeImageFile_SetBrightness(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_SetBurn(IntPtr pointer, float arg1);
+  internal static extern void CArNativeImageFile_SetBurn(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArNativeImageFile_SetChannelMultiplier(IntPtr pointer, int arg1, float arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArNativeImageFile_SetChannelOn(IntPtr pointer, int arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_SetDisplayMode(IntPtr pointer, CArNativeImageFileDisplayMode arg1);
+  internal static extern void CArNativeImageFile_SetDisplayMode(IntPtr pointer, CArNativeImageFileDisplayMode value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_SetMagnification(IntPtr pointer, float arg1);
+  internal static extern void CArNativeImageFile_SetMagnification(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArNativeImageFile_SetOffsetXY(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArNativeImageFile_SetSaturation(IntPtr pointer, float arg1);
+  internal static extern void CArNativeImageFile_SetSaturation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArNativeImageFile_Write(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, Flamingo.FlamingoNativeImageFile.ProgressCallback arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -943,16 +943,16 @@ partial class UnsafeNativeMethods
   internal static extern void CArPlant_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArPlant_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArPlant_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArPlant_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArPlant_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArPlant_Generate(IntPtr pointer, IntPtr arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArPlant_GenLegacyWireframe(IntPtr pointer, Flamingo.Geometry.Plant.PlantGenerateLegacyWireframeDelegate arg1, IntPtr arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_GetString(IntPtr pointer, int arg1, IntPtr arg2);
+  internal static extern void CArPlant_GetString(IntPtr pointer, int index, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArPlant_Init(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -970,50 +970,50 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArPlant_SetAxes(IntPtr pointer, Vector3f arg1, Vector3f arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetBranchDensity(IntPtr pointer, float arg1);
+  internal static extern void CArPlant_SetBranchDensity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetFoliageDensity(IntPtr pointer, float arg1);
+  internal static extern void CArPlant_SetFoliageDensity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetLocation(IntPtr pointer, Point3f arg1);
+  internal static extern void CArPlant_SetLocation(IntPtr pointer, Point3f value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetPrune(IntPtr pointer, float arg1);
+  internal static extern void CArPlant_SetPrune(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetSeason(IntPtr pointer, int arg1);
+  internal static extern void CArPlant_SetSeason(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetSeed(IntPtr pointer, int arg1);
+  internal static extern void CArPlant_SetSeed(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetString(IntPtr pointer, int arg1, [MarshalAs(UnmanagedType.LPWStr)] string arg2);
+  internal static extern void CArPlant_SetString(IntPtr pointer, int index, [MarshalAs(UnmanagedType.LPWStr)] string value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_SetTopiary(IntPtr pointer, int arg1);
+  internal static extern void CArPlant_SetTopiary(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArPlant_Topiary(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlant_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArPlant_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArPlant_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArPlant_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArPlantDef_Create(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArPlantDef_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArPlantDef_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArPlantDef_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArPlantDef_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArPlantDef_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern IntPtr CArPlantDef_New(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArPlantDef_Scale(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlantDef_SetScale(IntPtr pointer, float arg1);
+  internal static extern void CArPlantDef_SetScale(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArPlantDef_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArPlantDef_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArPlantDef_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArPlantDef_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArPlantDef_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArPlantDef_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArPlantGen_BeginBlock(IntPtr pointer, int arg1);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -1089,33 +1089,33 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArSun_North(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetAltitude(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetAltitude(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetAzimuth(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetAzimuth(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetChannel(IntPtr pointer, int arg1);
+  internal static extern void CArSun_SetChannel(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetCloudiness(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetCloudiness(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetDate(IntPtr pointer, int arg1);
+  internal static extern void CArSun_SetDate(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetDaylightTime(IntPtr pointer, int arg1);
+  internal static extern void CArSun_SetDaylightTime(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetFlags(IntPtr pointer, int arg1);
+  internal static extern void CArSun_SetFlags(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetHighlight(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetHighlight(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetIntensity(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetIntensity(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetLatitude(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetLatitude(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetLongitude(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetLongitude(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetNorth(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetNorth(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetTime(IntPtr pointer, int arg1);
+  internal static extern void CArSun_SetTime(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArSun_SetTimeZone(IntPtr pointer, float arg1);
+  internal static extern void CArSun_SetTimeZone(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArSun_Time(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -1153,10 +1153,10 @@ partial class UnsafeNativeMethods
   internal static extern float CArView_FocalDistance(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArView_FromBytes(IntPtr pointer, [In, Out] byte[] arg1, int arg2);
+  internal static extern bool CArView_FromBytes(IntPtr pointer, [In, Out] byte[] bytes, int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArView_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1);
+  internal static extern bool CArView_FromXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string xml);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern uint CArView_Id(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -1195,23 +1195,23 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_Set2PointPerspectiveCamera(IntPtr pointer, Point3f arg1, Vector3f arg2, Vector3f arg3, float arg4);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetAutoAdjust(IntPtr pointer, int arg1);
+  internal static extern void CArView_SetAutoAdjust(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetAutoDarken(IntPtr pointer, int arg1);
+  internal static extern void CArView_SetAutoDarken(IntPtr pointer, int value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetBrightness(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetBrightness(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetBurn(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetBurn(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetChannelMultiplier(IntPtr pointer, int arg1, float arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetClippingPlane(IntPtr pointer, Vector3f arg1, Point3f arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetDepthOfField(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetDepthOfField(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetEquirectangularCamera(IntPtr pointer, Point3f arg1, Vector3f arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetFocalDistance(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetFocalDistance(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetGeneralPurposePerspectiveCamera(IntPtr pointer, Point3f arg1, Vector3f arg2, Vector3f arg3, float arg4, float arg5, float arg6, float arg7, float arg8);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -1223,9 +1223,9 @@ partial class UnsafeNativeMethods
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetResolution(IntPtr pointer, int arg1, int arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetSaturation(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetSaturation(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_SetWorldAvgLum(IntPtr pointer, float arg1);
+  internal static extern void CArView_SetWorldAvgLum(IntPtr pointer, float value);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArView_SetWorldAvgMaxLum(IntPtr pointer, float arg1, float arg2);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
@@ -1234,17 +1234,17 @@ partial class UnsafeNativeMethods
   internal static extern void CArView_StopRaytracing(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static extern bool CArView_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string arg1, [MarshalAs(UnmanagedType.U1)] bool arg2);
+  internal static extern bool CArView_ToFile(IntPtr pointer, [MarshalAs(UnmanagedType.LPWStr)] string fileName, [MarshalAs(UnmanagedType.U1)] bool compressed);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern void CArView_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1, IntPtr arg2);
+  internal static extern void CArView_ToXmlString(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool includeHeader, IntPtr stringHolder);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArView_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool arg1);
+  internal static extern IntPtr CArView_ToXmlWriter(IntPtr pointer, [MarshalAs(UnmanagedType.U1)] bool compress);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern float CArView_WorldAvgLum(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern int CArView_WriteTo(IntPtr pointer, CArViewExportTo arg1, [MarshalAs(UnmanagedType.LPWStr)] string arg2, [MarshalAs(UnmanagedType.U1)] bool arg3);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
-  internal static extern IntPtr CArXmlWriter_CloseToBuffer(IntPtr pointer, ref int arg1);
+  internal static extern IntPtr CArXmlWriter_CloseToBuffer(IntPtr pointer, ref int length);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
   internal static extern void CArXmlWriter_Delete(IntPtr pointer);
   [DllImport(Import.lib, CallingConvention = CallingConvention.Cdecl)]
