@@ -1559,7 +1559,7 @@ namespace Flamingo
 			}
 
 			w = h = 1;
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < (int)FlamingoMaterialImageIndex.Count; i++)
 			{
 				var index = (FlamingoMaterialImageIndex)i;
 				if (m.ImageExists(index))
@@ -1633,7 +1633,7 @@ namespace Flamingo
 		private void UpdateGroundPlaneTextureMapping(FlamingoMaterial m)
 		{
 			// The Flamingo legacy ground plane bbTile size is based on the image tile width/height
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < (int)FlamingoMaterialImageIndex.Count; ++i)
 			{
 				var index = (FlamingoMaterialImageIndex)i;
 				if (m.ImageExists(index))

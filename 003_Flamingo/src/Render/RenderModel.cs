@@ -815,7 +815,7 @@ namespace Flamingo.Render
       var first = true;
       var width = 1.0f;
       var height = 1.0f;
-      for (int image_index = 0; image_index < 4; image_index++)
+      for (int image_index = 0; image_index < (int)FlamingoMaterialImageIndex.Count; image_index++)
       {
         FlamingoMaterialImageIndex mi = (FlamingoMaterialImageIndex) image_index;
         if (m.ImageExists(mi))
