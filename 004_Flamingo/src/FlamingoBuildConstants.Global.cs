@@ -2,7 +2,7 @@
 /// Values are fixed at build time; MAJOR_VERSION and MINOR_VERSION must agree with the version
 /// strings above.
 /// </summary>
-internal static class FlamingoBuildConstants
+internal static partial class FlamingoBuildConstants
 {
   public const string VERSION_STRING = "5.0.18100.1000";
   public const string MAJOR_MINOR_VERSION_STRING = "5.0";
