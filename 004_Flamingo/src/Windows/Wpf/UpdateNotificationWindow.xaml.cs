@@ -40,9 +40,7 @@ namespace Flamingo.Windows.Wpf
 			var source = PresentationSource.FromVisual(this);
 			if (source == null || source.CompositionTarget == null)
 				return;
-			var transform_matrix = source.CompositionTarget.TransformFromDevice;
-			var dest_point = SystemParameters.WorkArea.BottomRight;
-			var point = new Point(dest_point.X, dest_point.Y);
+			var point = SystemParameters.WorkArea.BottomRight;
 			// Places the popup at the bottom-right of the work area, 25 units in from the right
 			// edge.
 			Left = point.X - ActualWidth - 25;
