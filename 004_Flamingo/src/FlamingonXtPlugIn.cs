@@ -278,18 +278,18 @@ namespace Flamingo
           load_plugin_result = PlugIn.LoadPlugIn(legacy_plug_in_path, out plugin_id);
         }
 
-        int fav_color_emotion = -1;
+        int load_state = -1;
         switch (load_plugin_result)
         {
           case LoadPlugInResult.Success:
           case LoadPlugInResult.SuccessAlreadyLoaded:
-            fav_color_emotion = 0; // happy because (PlugIn.LoadPlugIn(legacy_plug_in_path, out plugin_id) == LoadPlugInResult.Success)
+            load_state = 0; // happy because (PlugIn.LoadPlugIn(legacy_plug_in_path, out plugin_id) == LoadPlugInResult.Success)
             break;
         }
 
         // The counter only advances on failure because of short-circuit evaluation. The handler is
         // removed on the 11th failed idle pass, or on the first success.
-        if ((fav_color_emotion >= 0) || (++m_legacy_load_attempts > 10))
+        if ((load_state >= 0) || (++m_legacy_load_attempts > 10))
           RhinoApp.Idle -= LoadLegacyOnIdle; // Stop trying after success or too many attempts
 
         Log.WriteLine("LoadLegacyOnIdle end");

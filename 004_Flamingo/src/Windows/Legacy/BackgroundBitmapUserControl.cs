@@ -28,7 +28,7 @@ namespace Flamingo.Windows.Legacy
     protected float m_x_cale = 1.0f;
     protected float m_save_x_scale = 1.0f;
     protected float m_y_scale = 1.0f;
-    protected float m_save_ycale = 1.0f;
+    protected float m_save_y_scale = 1.0f;
     protected float m_x_offset = 1.0f;
     protected float m_save_x_offset = 1.0f;
     protected float m_y_offset = 1.0f;
@@ -105,7 +105,7 @@ namespace Flamingo.Windows.Legacy
       XScale.Increment = (decimal) 0.1;
 
       m_y_scale = background.ImageYScale;
-      m_save_ycale = m_y_scale;
+      m_save_y_scale = m_y_scale;
       YScale.Value = Util.ClampDecimal(m_y_scale);
       YScale.Increment = (decimal) 0.1;
 
@@ -273,7 +273,7 @@ namespace Flamingo.Windows.Legacy
         || m_top != m_save_top
         || m_bottom != m_save_bottom
         || m_x_cale != m_save_x_scale
-        || m_y_scale != m_save_ycale
+        || m_y_scale != m_save_y_scale
         || m_x_offset != m_save_x_offset
         || m_y_offset != m_save_y_offset
         ;

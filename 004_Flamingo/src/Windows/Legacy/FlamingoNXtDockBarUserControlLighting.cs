@@ -2338,7 +2338,7 @@ namespace Flamingo.Windows.Legacy
         m_light_list_light_table_event_handler                                                    = false;
 
         // The channel is clamped to 0..7.
-        int ninextChannel = Math.Min(7, Math.Max(0, LightList.GridList_EditComboBox.SelectedIndex));
+        int newChannel = Math.Min(7, Math.Max(0, LightList.GridList_EditComboBox.SelectedIndex));
 
         FlamingoLightUserData ud = tag.OkayToModUd;
         // An untagged Rhino light gets new data built from its geometry, so a channel can be set
@@ -2360,12 +2360,12 @@ namespace Flamingo.Windows.Legacy
         {
           using (FlamingoLight light = ud.GetFlamingoLight())
           {
-            if (light != null && light.Channel != ninextChannel)
+            if (light != null && light.Channel != newChannel)
             {
               FlamingoLightUserData newud = ud.Duplicate<FlamingoLightUserData>();
               if (newud != null)
               {
-                light.Channel = ninextChannel;
+                light.Channel = newChannel;
                 newud.SetFlamingoLight(light);
                 rc = tag.AttachUserData(newud);
               }

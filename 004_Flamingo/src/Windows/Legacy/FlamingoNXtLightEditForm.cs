@@ -50,25 +50,25 @@ namespace Flamingo.Windows.Legacy
       if (null == doc || null == editItems || editItems.Count < 1)
         throw new Exception(Rhino.UI.Localization.LocalizeString("Flamingo light edit form error, you must provide a valid document and item list", this, 85));
 
-      var the_lights = new CFlamingoNXtArLightCompare();
+      var work_copy = new CFlamingoNXtArLightCompare();
       foreach (var id in editItems)
       {
         var rhino_object = FlamingoLight.FromLightId(doc, id);
         if (null == rhino_object)
           continue;
 
-        if (!the_lights.FromRhinoObject(rhino_object))
+        if (!work_copy.FromRhinoObject(rhino_object))
           continue;
 
         // The Flamingo light from the user data is disposed after counting. Without user data, al
         // is null and only the Rhino geometry is counted.
-        using (var al = ((null == the_lights.LightUserData) ? null : the_lights.LightUserData.GetFlamingoLight()))
+        using (var al = ((null == work_copy.LightUserData) ? null : work_copy.LightUserData.GetFlamingoLight()))
         {
-          CountLightType(the_lights.Light, al);
+          CountLightType(work_copy.Light, al);
         }
 
         // Save the object for editing later
-        if (the_lights.IsRhinoLight)
+        if (work_copy.IsRhinoLight)
         {
           if (rhino_object is Rhino.DocObjects.LightObject light_object)
             LightObjectList.Add(light_object);
@@ -85,12 +85,12 @@ namespace Flamingo.Windows.Legacy
         if (null == m_light_compare)
         {
           m_light_compare = new CFlamingoNXtArLightCompare();
-          m_light_compare.CopyFrom(the_lights);
+          m_light_compare.CopyFrom(work_copy);
         }
         else
         {
-          m_light_compare.SetFirstOccurance(the_lights);
-          m_light_compare.CompareTo(the_lights);
+          m_light_compare.SetFirstOccurance(work_copy);
+          m_light_compare.CompareTo(work_copy);
         }
       }
 
@@ -171,10 +171,10 @@ namespace Flamingo.Windows.Legacy
 
       // A stored power of zero or less is shown as the default wattage. A value that varies shows
       // as 0.
-      double nmd = lights.Watts;
-      if (nmd <= 0)
-        nmd = FlamingoLight.DefalultValueInWatts;
-      SetWattsControlValue(lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.ModifyField.Watts) ? 0.0f : (float)nmd);
+      double watts = lights.Watts;
+      if (watts <= 0)
+        watts = FlamingoLight.DefalultValueInWatts;
+      SetWattsControlValue(lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.ModifyField.Watts) ? 0.0f : (float)watts);
 
       if (lights.Fields.FieldVaries((int)CFlamingoNXtArLightCompare.ModifyField.BrightnessFromFile))
       {
@@ -249,22 +249,22 @@ namespace Flamingo.Windows.Legacy
 
       // For tagged lights that allow to user to set the distribution directly
       labelDistribution.Enabled = comboBoxPattern.Enabled;
-      var distinumi = comboBoxPattern.SelectedItem as CFlamingoNXtLightDistributionComboItem;
-      int iss = -1;
-      if (null != distinumi)
-        iss = (int)distinumi.Distribution;
+      var item = comboBoxPattern.SelectedItem as CFlamingoNXtLightDistributionComboItem;
+      int distribution = -1;
+      if (null != item)
+        distribution = (int)item.Distribution;
 
       // CheckBox.Checked is also true in the Indeterminate state, so a mixed "use IES file"
       // selection still enables the file, rotate and brightness-from-file controls.
       bool bSetFromFile = checkBoxUseIESFile.Checked;
       checkBoxFromFile.Enabled = checkBoxUseIESFile.Checked;
 
-      numericUpDownBeamAngle.Enabled = ((0 < TotalSpotCount) || 2 == iss)
+      numericUpDownBeamAngle.Enabled = ((0 < TotalSpotCount) || 2 == distribution)
         && (!bSetFromFile || !checkBoxFromFile.Checked);
       labelBeamAngle.Enabled = numericUpDownBeamAngle.Enabled;
 
       // A radius of 0 keeps the control disabled. A radius that varies is shown as 0.
-      numericUpDownRadius.Enabled = ((0 < SpotCount) || 2 == iss)
+      numericUpDownRadius.Enabled = ((0 < SpotCount) || 2 == distribution)
         && (!bSetFromFile || !checkBoxFromFile.Checked) && (0.0f != decimal.ToSingle(numericUpDownRadius.Value));
       labelRadius.Enabled = numericUpDownRadius.Enabled;
 
@@ -395,7 +395,7 @@ namespace Flamingo.Windows.Legacy
         // The dialog shows degrees. Convert back to the radians the lights store.
         var beam_angle = Util.DegreeToRadian(decimal.ToDouble(numericUpDownBeamAngle.Value));
         var radius = decimal.ToSingle(numericUpDownRadius.Value);
-        var nmd = decimal.ToSingle(numericUpDownWatts.Value);
+        var watts = decimal.ToSingle(numericUpDownWatts.Value);
 
         m_light_compare.HasIesFile = (0 != string.Compare(FileNameVaries, m_light_compare.IesFile, StringComparison.OrdinalIgnoreCase));
 
@@ -480,9 +480,9 @@ namespace Flamingo.Windows.Legacy
                   }
                   // A zero power is never applied, so leaving the field at 0 when values vary
                   // keeps each light's own watts.
-                  if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.Watts) && 0.0f < nmd)
+                  if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.Watts) && 0.0f < watts)
                   {
-                    rogeometry.PowerWatts = nmd;
+                    rogeometry.PowerWatts = watts;
                   }
                   if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.BrightnessFromFile))
                   {
@@ -585,9 +585,9 @@ namespace Flamingo.Windows.Legacy
                   // Rhino geometry.
                   al.Beam = (float)beam_angle;
                 }
-                if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.Watts) && 0.0f < nmd)
+                if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.Watts) && 0.0f < watts)
                 {
-                  al.Watts = nmd;
+                  al.Watts = watts;
                 }
                 if (m_light_compare.Fields.FieldChanged((int)CFlamingoNXtArLightCompare.ModifyField.BrightnessFromFile))
                 {

@@ -311,15 +311,15 @@ namespace Flamingo.Windows.Legacy
     void UpdateColorButtonBackground(System.Windows.Forms.Button btn, int iColor, FlamingoDoc doc)
     {
       // Used when there is no background for the channel.
-      Color ftwlightGray = SystemColors.ButtonFace;
+      Color backcolor = SystemColors.ButtonFace;
       FlamingoDocumentProperties.Background bg = WhichBackground(doc);
       if (null != bg)
       {
         // 0 selects the bottom colour, 1 the middle colour, and any other value the top colour.
         Color4f c = (iColor == 1) ? bg.MiddleColor : ((iColor == 0) ? bg.BottomColor : bg.TopColor);
-        ftwlightGray = c.AsSystemColor();
+        backcolor = c.AsSystemColor();
       }
-      btn.BackColor = ftwlightGray;
+      btn.BackColor = backcolor;
     }
 
     /// <summary>
