@@ -11,7 +11,7 @@ namespace Flamingo
   public class FlamingoMainPanelHost : WpfElementHost
   {
     public FlamingoMainPanelHost()
-      : base((System.Windows.FrameworkElement) new Windows.UserControls.ControlPanel.MainPage(), (System.ComponentModel.INotifyPropertyChanged) null)
+      : base(new Windows.UserControls.ControlPanel.MainPage(), (System.ComponentModel.INotifyPropertyChanged) null)
     {
     }
   }

@@ -9,7 +9,7 @@ namespace Flamingo
   public class FlamingoRenderPanelHost : WpfElementHost
   {
     public FlamingoRenderPanelHost()
-      : base((System.Windows.FrameworkElement) new RenderPanelUserControl(), (System.ComponentModel.INotifyPropertyChanged) null)
+      : base(new RenderPanelUserControl(), (System.ComponentModel.INotifyPropertyChanged) null)
     {
       // The view model comes from the control's own data context; if that is not a ViewModel, it
       // is never given its host.
@@ -17,7 +17,7 @@ namespace Flamingo
       if (dataContext == null)
         return;
       // The view model keeps this host as its tab object.
-      dataContext.TabObject = (object) this;
+      dataContext.TabObject = this;
     }
   }
 }

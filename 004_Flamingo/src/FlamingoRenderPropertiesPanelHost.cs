@@ -10,7 +10,7 @@ namespace Flamingo
   public class FlamingoRenderPropertiesPanelHost : WpfElementHost
   {
     public FlamingoRenderPropertiesPanelHost()
-      : base((System.Windows.FrameworkElement) new RenderOptions(), (System.ComponentModel.INotifyPropertyChanged) null)
+      : base(new RenderOptions(), (System.ComponentModel.INotifyPropertyChanged) null)
     {
       RenderOptions renderOptions = this.FrameworkElement as RenderOptions;
       if (renderOptions != null)
