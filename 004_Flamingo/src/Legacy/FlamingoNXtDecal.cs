@@ -140,8 +140,7 @@ namespace Flamingo.Legacy
       {
         object oName = GetLegacayPropertyValue("Name", ref g_get_name);
         // Gives null if the value is missing or is not a string.
-        string name = oName as string;
-        return name;
+        return oName as string;
       }
     }
 

@@ -664,8 +664,7 @@ namespace Flamingo.Windows
         Rhino.RhinoDoc doc = FlamingoDoc.RhinoDocFromRuntimeSerialNumber(pDoc);
         if (null != doc)
         {
-          Rhino.DocObjects.RhinoObject obj = doc.Objects.Find(id);
-          return obj;
+          return doc.Objects.Find(id);
         }
         return null;
       }
