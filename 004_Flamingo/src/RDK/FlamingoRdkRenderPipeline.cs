@@ -10,8 +10,6 @@ using Flamingo.Geometry;
 using Rhino.Commands;
 using Flamingo.Windows.Extensions;
 
-using nint = System.IntPtr;
-
 namespace Flamingo.RDK
 {
   // Here, not at the top: the namespace Flamingo.ViewModel would otherwise hide this type.
@@ -73,8 +71,8 @@ namespace Flamingo.RDK
 
       // Collects the chain of parent windows from the host up to the top; the second from the top
       // is kept as the frame window, or zero when the chain has two windows or fewer.
-      var handles = new System.Collections.Generic.List<nint>();
-      nint hwnd = wpf_host.Handle;
+      var handles = new System.Collections.Generic.List<IntPtr>();
+      IntPtr hwnd = wpf_host.Handle;
       while (hwnd != IntPtr.Zero)
       {
         handles.Add(hwnd);
