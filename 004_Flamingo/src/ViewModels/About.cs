@@ -36,7 +36,7 @@ namespace Flamingo.ViewModels
       // Serial number falls back to empty when no licence is loaded.
       ProductCode = (null == Toolkit.License) ? string.Empty : Toolkit.License.SerialNumber;
 
-      SvnRevision = 1010;
+      SvnRevision = FlamingoBuildConstants.SVN_VERSION;
 
       // The designer stops here, so it never queries the update service and UpdateStatusText stays
       // empty.

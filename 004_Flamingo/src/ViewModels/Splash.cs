@@ -20,7 +20,7 @@ namespace Flamingo.ViewModels
 
     public Splash()
     {
-      SvnRevision = 1010;
+      SvnRevision = FlamingoBuildConstants.SVN_VERSION;
       // Setting this also sets NavigateToUri and may replace Title with the page's title.
       NavigateToFile = GetLocalHtmlFileName();
       ShowSplash = Settings.ShowSplashWindow;

@@ -259,12 +259,12 @@ namespace Flamingo.Windows.Legacy
       bool bSetFromFile = checkBoxUseIESFile.Checked;
       checkBoxFromFile.Enabled = checkBoxUseIESFile.Checked;
 
-      numericUpDownBeamAngle.Enabled = ((0 < TotalSpotCount) || 2 == distribution)
+      numericUpDownBeamAngle.Enabled = ((0 < TotalSpotCount) || (int)FlamingoLightDistribution.Spot == distribution)
         && (!bSetFromFile || !checkBoxFromFile.Checked);
       labelBeamAngle.Enabled = numericUpDownBeamAngle.Enabled;
 
       // A radius of 0 keeps the control disabled. A radius that varies is shown as 0.
-      numericUpDownRadius.Enabled = ((0 < SpotCount) || 2 == distribution)
+      numericUpDownRadius.Enabled = ((0 < SpotCount) || (int)FlamingoLightDistribution.Spot == distribution)
         && (!bSetFromFile || !checkBoxFromFile.Checked) && (0.0f != decimal.ToSingle(numericUpDownRadius.Value));
       labelRadius.Enabled = numericUpDownRadius.Enabled;
 
