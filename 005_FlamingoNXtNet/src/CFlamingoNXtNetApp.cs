@@ -48,7 +48,7 @@ using System.Reflection;
       string sServiceRelease = Rhino.RhinoApp.SdkServiceRelease.ToString(CultureInfo.InvariantCulture);
       // Counts as version 5 when the SDK version is above 201101010, or when the last digit of the
       // service release is '5' or higher.
-      m_rhino5_or_newer = (Rhino.RhinoApp.SdkVersion > 201101010) || ((char)sServiceRelease[sServiceRelease.Length - 1] >= '5');
+      m_rhino5_or_newer = (Rhino.RhinoApp.SdkVersion > 201101010) || (sServiceRelease[sServiceRelease.Length - 1] >= '5');
       FlamingoNXtNet.EventWatchers.Document.NewDocument += Document_NewDocument;
     }
 

@@ -422,7 +422,7 @@ namespace FlamingoNXtNet
 			{
 				// The inner light is duplicated, not shared; with no light, the copy keeps default
 				// values for every other field too.
-				pNew.FlamingoNXtArLight = (CFlamingoNXtArLight)FlamingoNXtArLight.Duplicate();
+				pNew.FlamingoNXtArLight = FlamingoNXtArLight.Duplicate();
 				pNew.AtttachedToLight = AtttachedToLight;
 				pNew.UseIESFile = UseIESFile;
 				pNew.RotateXAxis = RotateXAxis;

@@ -616,7 +616,7 @@ namespace FlamingoNXtNet
             if (src != null)
             {
                 Light = (src.Light == null) ? null : src.Light.Duplicate() as Light;
-                LightUserData = (src.LightUserData == null) ? null : (CFlamingoNXtLightUserData)src.LightUserData.Duplicate();
+                LightUserData = (src.LightUserData == null) ? null : src.LightUserData.Duplicate();
                 LightOnUserData = null;
                 if (src.LightOnUserData != null)
                 {
@@ -662,7 +662,7 @@ namespace FlamingoNXtNet
                 }
                 if (LightUserData == null && src.LightUserData != null)
                 {
-                    LightUserData = (CFlamingoNXtLightUserData)src.LightUserData.Duplicate();
+                    LightUserData = src.LightUserData.Duplicate();
                 }
                 if (LightOnUserData == null && src.LightOnUserData != null)
                 {
@@ -706,7 +706,7 @@ namespace FlamingoNXtNet
                                 {
                                     // The user data and the geometry are duplicated so that later
                                     // edits to this record do not reach the document object.
-                                    LightUserData = (CFlamingoNXtLightUserData)LightUserData.Duplicate();
+                                    LightUserData = LightUserData.Duplicate();
                                 }
                                 if (LightOnUserData != null)
                                 {
