@@ -28,7 +28,7 @@ namespace MIROZO.WinForms
     /// This is float.MinValue, used as the "no value" marker. ViewStart and ViewEnd start with it,
     /// which fails the range checks in the cone painters, so no cone is drawn until both are set.
     /// </summary>
-    public const float UnsetValue = (float)-3.402823466e+038F;
+    public const float UnsetValue = -3.402823466e+038F;
 
     private float m_ViewStart = UnsetValue;
 

@@ -161,7 +161,7 @@ namespace MIROZO.WinForms
                 // Reserves the strip's rows plus one so bars end above the strip.
                 m_rGraph.Height -= (ScaleHeight + 1);
             }
-            m_BarWidth = (float)m_rGraph.Width / (float)Histogram.Length;
+            m_BarWidth = m_rGraph.Width / (float)Histogram.Length;
             // A zero-width client (a collapsed control) would give zero-width bars, so one pixel
             // is used instead.
             if (m_BarWidth <= 0)

@@ -38,7 +38,7 @@ namespace MIROZO.WinForms
           case 0x0100: //handle special keydown
           case 0x0101:
             {
-              uint iLParam = unchecked((uint)((System.IntPtr)m.LParam).ToInt64());
+              uint iLParam = unchecked((uint)m.LParam.ToInt64());
 
               if (iLParam == 3221291009) //0xC0010001 = Escape pressed
               {

@@ -270,7 +270,7 @@ namespace MIROZO.WinForms
       {
         // The cursor is built once and shared by all instances. On any failure the exception is
         // swallowed and null is returned, so the next call tries again.
-        if ( (System.Windows.Forms.Cursor)null == m_TrackUpDownCursor )
+        if ( null == m_TrackUpDownCursor )
         {
           // Create IDC_SIZENS  track cursor
           try
@@ -282,7 +282,7 @@ namespace MIROZO.WinForms
               // temporary file that is deleted after loading.
               string cursorPath = path + System.IO.Path.DirectorySeparatorChar + "TrackUpDownCursor.cur";
               System.Reflection.Assembly a = System.Reflection.Assembly.GetExecutingAssembly();
-              if ((System.Reflection.Assembly)null != a)
+              if (null != a)
               {
                 Stream stream = RMAUI_Util.GetEmbeddedResourceStream("res.NumericUpDownTrack.cur");
                 if (stream != null)
@@ -319,7 +319,7 @@ namespace MIROZO.WinForms
               if ( System.IO.File.Exists( cursorPath ) )
               {
                 IntPtr hCursor = LoadCursorFromFile( cursorPath );
-                if ( ( (System.IntPtr)hCursor ) != System.IntPtr.Zero )
+                if ( hCursor != System.IntPtr.Zero )
                 {
                   m_TrackUpDownCursor = new Cursor( hCursor );
                   m_TrackUpDownCursor.GetType().InvokeMember( "handle", BindingFlags.SetField | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public, null, m_TrackUpDownCursor, new object[] { hCursor } );
