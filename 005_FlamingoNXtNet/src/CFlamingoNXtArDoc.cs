@@ -400,7 +400,7 @@ namespace FlamingoNXtNet
     }
 
     // Type code of the document data chunks
-    private const uint kDocumentChunkTypeCode = 1073774592u;
+    private const uint kDocumentChunkTypeCode = (uint)ChunkTypeCodes.TcodeAnonymousChunk;
 
     public bool WriteDocumentNXt(BinaryArchiveWriter archive, FileWriteOptions options)
     {

@@ -90,7 +90,7 @@ namespace FlamingoNXtNet
     /// <returns>true on success, otherwise false.</returns>
     protected override bool Write(BinaryArchiveWriter archive)
     {
-      var success = archive.BeginWrite3dmChunk(1073774592u, 1, 0);
+      var success = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
 
       if (success)
       {
@@ -118,7 +118,7 @@ namespace FlamingoNXtNet
       // Decals are appended, so Read assumes an empty list, as on a fresh instance.
       int major;
       int minor;
-      var success = archive.BeginRead3dmChunk(1073774592u, out major, out minor);
+      var success = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major, out minor);
       if (success && 1 == major)
       {
         var decalCount = 0;

@@ -63,7 +63,7 @@ namespace FlamingoNXtNet
     /// <returns>true on success, otherwise false.</returns>
     protected override bool Write(BinaryArchiveWriter archive)
     {
-      var success = archive.BeginWrite3dmChunk(1073774592u, 1, 0);
+      var success = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
       if (success)
       {
         // The results of these two writes are not checked, so success reflects only the chunk
@@ -87,7 +87,7 @@ namespace FlamingoNXtNet
     {
       int major;
       int minor;
-      var success = archive.BeginRead3dmChunk(1073774592u, out major, out minor);
+      var success = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major, out minor);
       if (success && 1 == major)
       {
         success = ArchiveHelper.ReadVector(archive, ref Direction)

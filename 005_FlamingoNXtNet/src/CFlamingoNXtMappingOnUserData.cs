@@ -137,7 +137,7 @@ using System;
     /// </summary>
     protected override bool Write(Rhino.FileIO.BinaryArchiveWriter archive)
     {
-      bool rc = archive.BeginWrite3dmChunk(0x40008000u, 1, 0);
+      bool rc = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
       if (rc)
         rc = ArchiveHelper.WriteInt(archive, MappingType) &&
           ArchiveHelper.WritePoint(archive, Origin) &&
@@ -157,7 +157,7 @@ using System;
     {
       int major_version;
       int minor_version;
-      bool rc = archive.BeginRead3dmChunk(0x40008000u, out major_version, out minor_version);
+      bool rc = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major_version, out minor_version);
       // Chunks with any other major version are skipped and only closed, which leaves the current
       // values in place.
       if (rc && 1 == major_version)

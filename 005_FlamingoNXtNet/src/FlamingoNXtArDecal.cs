@@ -249,7 +249,7 @@ namespace FlamingoNXtNet
     {
       // Layout is location, width, height, z vector, then the compressed toolkit XML; Read expects
       // the same order.
-      var success = archive.BeginWrite3dmChunk(1073774592u, 1, 0);
+      var success = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
       var xml_writer = new MArXmlWriter();
       // When XML setup fails the chunk may already be open and is not ended here.
       if (xml_writer.Init("") < 1 || Write(xml_writer) < 1)
@@ -279,7 +279,7 @@ namespace FlamingoNXtNet
     {
       int major;
       int minor;
-      if (!archive.BeginRead3dmChunk(1073774592u, out major, out minor))
+      if (!archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major, out minor))
         return false;
 
       var success = true;

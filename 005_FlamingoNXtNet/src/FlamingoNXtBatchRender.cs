@@ -72,7 +72,7 @@ namespace FlamingoNXtNet
     /// </summary>
     public bool WriteDocumentNXt(CFlamingoNXtArDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
     {
-      if (!archive.BeginWrite3dmChunk(1073774592u, 1, 0))
+      if (!archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0))
         return false;
       
       var itemsToWriteOut = new List<FlamingoNXtBatchRenderItem>();
@@ -125,7 +125,7 @@ namespace FlamingoNXtNet
     {
       int major;
       int minor;
-      if (!archive.BeginRead3dmChunk(1073774592u, out major, out minor))
+      if (!archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major, out minor))
         return false;
 
       var bSuccess = true;

@@ -201,7 +201,7 @@ namespace FlamingoNXtNet
     /// </summary>
     public bool WriteDocumentNXt(CFlamingoNXtArDoc doc, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
     {
-      if (!archive.BeginWrite3dmChunk(0x40008000, 1, 1))
+      if (!archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 1))
         return false;
 
       bool bRet = ArchiveHelper.WriteUuid(archive, ref m_guid) &&
@@ -235,7 +235,7 @@ namespace FlamingoNXtNet
       {
         int iMajor;
         int iMinor;
-        if (!archive.BeginRead3dmChunk(0x40008000, out iMajor, out iMinor))
+        if (!archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out iMajor, out iMinor))
           return null;
         if (1 == iMajor)
         {

@@ -775,7 +775,7 @@ namespace FlamingoNXtNet
       // Chunk layout is positional: Read consumes fields in exactly this order, and each minor
       // version only appends at the end. New fields go after the PlantDefScale block with a higher
       // minor version, and nothing earlier may be reordered or removed.
-      bool rc = archive.BeginWrite3dmChunk(1073774592u, 1, 5);
+      bool rc = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 5);
 
       if (rc)
       {
@@ -841,7 +841,7 @@ namespace FlamingoNXtNet
       int minor_version = 0;
 
       // Begin
-      bool rc = archive.BeginRead3dmChunk(1073774592u, out major_version, out minor_version);
+      bool rc = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major_version, out minor_version);
 
       // Read the chunk items
       if (rc && (1 == major_version))

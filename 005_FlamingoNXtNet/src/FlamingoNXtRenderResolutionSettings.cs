@@ -536,7 +536,7 @@ namespace FlamingoNXtNet
         {
             // Chunk version 1.0. The write order here must match the read order in ReadDocumentNXt
             // field for field.
-            bool rc = archive.BeginWrite3dmChunk(0x40008000u, 1, 0);
+            bool rc = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
             if (rc)
             {
                 rc = ArchiveHelper.WriteDouble(archive, m_custom_resolution_dpi);
@@ -567,7 +567,7 @@ namespace FlamingoNXtNet
             int major_version, minor_version;
             // Only major version 1 is parsed. Other versions are skipped whole by EndRead3dmChunk,
             // which leaves the current values in place.
-            bool rc = archive.BeginRead3dmChunk(0x40008000u, out major_version, out minor_version);
+            bool rc = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, out major_version, out minor_version);
             if (rc)
             {
                 if (major_version == 1)

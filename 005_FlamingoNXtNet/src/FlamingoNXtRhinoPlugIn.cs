@@ -129,10 +129,10 @@ namespace FlamingoNXtNet
 				{
 					// The outer container chunk (major version 1) wraps an inner data chunk; the
 					// reader checks major 1 before it opens the inner chunk.
-					bRet = archive.BeginWrite3dmChunk(0x00020000u, 1, 0);
+					bRet = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.FlTcodeMainChunck, 1, 0);
 					if (!bRet)
 						return;
-					bRet = archive.BeginWrite3dmChunk(0x40008000u, 1, 0);
+					bRet = archive.BeginWrite3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk, 1, 0);
 					if (bRet)
 					{
 						// save whether doc is null so reader can know whether to 
@@ -199,7 +199,7 @@ namespace FlamingoNXtNet
 			// fetch document 
 			int uContainerMajor, uDataMajor;
 			int nContainerMinor, nDataMinor; // NOTE: not currently processing minor versions
-			bool bRet = archive.BeginRead3dmChunk(0x00020000u,
+			bool bRet = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.FlTcodeMainChunck,
 						 out uContainerMajor, out nContainerMinor);
 
 			// Need the start chunk at least
@@ -212,7 +212,7 @@ namespace FlamingoNXtNet
 			// is left unread and the outer chunk is still ended.
 			if (1 == uContainerMajor)
 			{ 
-				bRet = archive.BeginRead3dmChunk(0x40008000u,
+				bRet = archive.BeginRead3dmChunk((uint)ChunkTypeCodes.TcodeAnonymousChunk,
 					out uDataMajor, out nDataMinor);
 
 				if (bRet)
