@@ -287,8 +287,7 @@ namespace FlamingoNXtNet
         {
             UInt32 hour, minute, second, centisecond;
             Util.FomatElapsedTime(nElapsedTime, out hour, out minute, out second, out centisecond);
-            String sem = String.Format("{0:d2}:{1:d2}:{2:d2}.{3:d2}", hour, minute, second, centisecond);
-            return sem;
+            return String.Format("{0:d2}:{1:d2}:{2:d2}.{3:d2}", hour, minute, second, centisecond);
         }
     }
 }

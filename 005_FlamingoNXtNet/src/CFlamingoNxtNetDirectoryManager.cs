@@ -201,8 +201,7 @@ namespace FlamingoNXtNet
 
     // The culture name forms the folder, e.g. 1031 gives "Language Packs\de-DE".
     CultureInfo language = new CultureInfo((int)g_language_identifier);
-    string language_folder = @"Language Packs\" + language.Name;
-    return language_folder;
+    return @"Language Packs\" + language.Name;
    } 
   }//end of get LanguageFolder
 

@@ -475,8 +475,7 @@ namespace FlamingoNXtNet
                 {
                     case RenderResolutionModeType.ViewportResolution:
                         var view = FlamingoDoc.CalculateViewToRender();
-                        Size view_size = Util.RhinoViewportSize(view);
-                        return view_size;
+                        return Util.RhinoViewportSize(view);
 
                     case RenderResolutionModeType.Pixels:
                         Size viewport_size = Util.RhinoViewportSize(FlamingoDoc.CalculateViewToRender());
