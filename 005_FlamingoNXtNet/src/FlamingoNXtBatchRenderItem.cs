@@ -230,7 +230,7 @@ namespace FlamingoNXtNet
     /// </summary>
     public static FlamingoNXtBatchRenderItem ReadDocumentNXt(CFlamingoNXtArDoc doc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options, bool bOpening)
     {
-      FlamingoNXtBatchRenderItem grt = null;
+      FlamingoNXtBatchRenderItem rc = null;
       try
       {
         int iMajor;
@@ -276,7 +276,7 @@ namespace FlamingoNXtNet
           {
             // Initialisers assign the fields directly, so Passes here skips the clamp to at least
             // 1. An item read while importing by reference is marked as a reference.
-            grt = new FlamingoNXtBatchRenderItem(g, sViewName, bNamedView)
+            rc = new FlamingoNXtBatchRenderItem(g, sViewName, bNamedView)
             {
               m_farm_png_file = sPngFile,
               m_farm_png_alpha = bPngAlpha,
@@ -290,8 +290,8 @@ namespace FlamingoNXtNet
               IsReference=options.ImportReferenceMode
        	};
             // Copied into the settings made by the constructor rather than replacing them.
-            grt.RenderResolutionSettings.CopyFrom(rs);
-            grt.m_on = bOnThis;
+            rc.RenderResolutionSettings.CopyFrom(rs);
+            rc.m_on = bOnThis;
           }
         }
         archive.EndRead3dmChunk(ArchiveHelper.EndReadChunkArg);
@@ -300,7 +300,7 @@ namespace FlamingoNXtNet
       {
         Util.PrintExceptionMessage(uwantsomethingdotried);
       }
-      return grt;
+      return rc;
     }
   }
 }
