@@ -331,8 +331,7 @@ namespace MIROZO.WinForms
     }
     private Brush GetBackgroundBrush(Rectangle r)
     {
-      Brush b = new LinearGradientBrush(r, ColorStartBackground, ColorEndBackground, LinearGradientMode.Vertical);
-      return b;
+      return new LinearGradientBrush(r, ColorStartBackground, ColorEndBackground, LinearGradientMode.Vertical);
     }
     private Brush GetTextBrush(bool bSpecial, Rectangle r)
     {
