@@ -76,7 +76,7 @@ namespace FlamingoNXtNet
     /// Internal images are reloaded before the disposing notification. Any exception during
     /// disposal is logged and swallowed so teardown continues.
     /// </summary>
-    protected override void Dispose(bool p1)
+    protected override void Dispose(bool disposing)
     {
       Util.Toolkit().ReloadAllInternalImages();
 
@@ -85,7 +85,7 @@ namespace FlamingoNXtNet
         // Notify the world
         EventWatchers.Document.SendDisposing(this);
 
-        if (p1)
+        if (disposing)
         {
           m_post_process_list_table.Dispose();
           m_render_resolution_settings.Dispose();
@@ -96,7 +96,7 @@ namespace FlamingoNXtNet
           m_clipping_planes.Clear();
         }
 
-        base.Dispose(p1);
+        base.Dispose(disposing);
       }
       catch (Exception e)
       {
