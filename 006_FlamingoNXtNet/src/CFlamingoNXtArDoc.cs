@@ -393,7 +393,7 @@ namespace FlamingoNXtNet
 			if (pObjectUD != null && pObjectUD.Daylight && light == null)
 			{
 				MArLight pDaylight = new MArLight();
-				pDaylight.Distribution = 32;// dl_lalpar
+				pDaylight.Distribution = (int)MArLight.kDistribution.kDaylight;// dl_lalpar
 				pDaylight.Geometry = 5;// g_disk
 				n = AddDaylight(pDaylight);
 				pDaylight.Dispose();

@@ -56,7 +56,7 @@ namespace FlamingoNXtNet
         {
           // Keeps the old distribution so a failed goniometry load leaves the light as it was.
           int old_dist = l.Distribution; 
-          l.Distribution = 5;
+          l.Distribution = (int)MArLight.kDistribution.kGoniometric;
           rc = l.LoadGoniometry(fname);
           if(!rc)
             l.Distribution = old_dist;
@@ -141,7 +141,7 @@ namespace FlamingoNXtNet
 
       string name = "";
       // Same default as m_iFlamingoLightType, written when there is no light.
-      int iLightType = 268435455;
+      int iLightType = (int)CFlamingoNXtArLight.kFlamingoLightType.kUnknown;
       string zone = "";
       float flamingo_multiplier = 1.0F;
       if(null != m_FlamingoNXtArLight)
@@ -313,6 +313,6 @@ namespace FlamingoNXtNet
     }
 
     protected string m_sStringToParse = "";
-    protected int m_iFlamingoLightType = 268435455;
+    protected int m_iFlamingoLightType = (int)CFlamingoNXtArLight.kFlamingoLightType.kUnknown;
   }
 }
