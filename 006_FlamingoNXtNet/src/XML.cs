@@ -861,7 +861,7 @@ namespace FlamingoNXtNet
       string sColor = CFlamingoNXtStringUtils.ColorToString(c); 
       if(!string.IsNullOrEmpty(sColor))
       {
-        return SetElementInnerText(root, sElementName, (object)sColor);
+        return SetElementInnerText(root, sElementName, sColor);
       }
       return null;
     }

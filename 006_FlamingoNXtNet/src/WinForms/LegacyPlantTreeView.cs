@@ -130,7 +130,7 @@ namespace FlamingoNXtNet.WinForms
                                     m_tnDefLib = tn;
 
                                 NodeTag tag = new NodeTag(NodeTag.kNodeType.Library, sPath, string.Empty, string.Empty);
-                                tn.Tag = (object)tag;
+                                tn.Tag = tag;
                                 tn.SelectedImageIndex = tn.ImageIndex = 0;
 
                                 Init(lib, tn, lib.ThisNode, sPath, string.Empty);
