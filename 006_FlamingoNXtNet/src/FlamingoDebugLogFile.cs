@@ -118,8 +118,7 @@ namespace FlamingoNXtNet
       get
       {
         DateTime now = DateTime.Now;
-        string s = string.Format("{0:d2}:{1:d2}:{2:d2}:{3:d3} ", now.Hour, now.Minute, now.Second, now.Millisecond);
-        return s;
+        return string.Format("{0:d2}:{1:d2}:{2:d2}:{3:d3} ", now.Hour, now.Minute, now.Second, now.Millisecond);
       }
     }
 

@@ -60,8 +60,7 @@ namespace FlamingoNXtNet
 
         public bool FieldVaries(int field)
         {
-            bool bFieldVaries = FieldState(field) == field_state.varies;
-            return bFieldVaries;
+            return FieldState(field) == field_state.varies;
         }
 
         private bool FieldSame(int field)

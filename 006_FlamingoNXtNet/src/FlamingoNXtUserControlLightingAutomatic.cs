@@ -108,8 +108,7 @@ namespace FlamingoNXtNet
 			// Returns null while ResetControls is filling the controls, so every handler skips its
 			// document update.
 			if (m_bSuspendControlNotify) return null;
-			CFlamingoNXtArDoc doc = Util.ActiveDoc();
-			return doc;
+			return Util.ActiveDoc();
 		}
 
 		private void AutoSkyIntensity_ValueChanged(object sender, EventArgs e)
