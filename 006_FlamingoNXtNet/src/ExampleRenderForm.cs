@@ -60,7 +60,7 @@ namespace FlamingoNXtNet
 
         public int RaytraceNotify(MArRaytraceNotify pNotify)
         {
-            int num = 1;
+            int rc = 1;
             // Off the UI thread the call is queued with BeginInvoke and not awaited, so 1 is
             // returned even for ABORTED.
             this.m_RaytraceNotify = pNotify;
@@ -71,9 +71,9 @@ namespace FlamingoNXtNet
             }
             else
             {
-                num = this.MyRaytraceNotify(pNotify);
+                rc = this.MyRaytraceNotify(pNotify);
             }
-            return num;
+            return rc;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace FlamingoNXtNet
             if (g != null)
             {
                 Rectangle rect = this.ClientRectangle;
-                bool flag = true;
+                bool bShowGray = true;
                 if (this.m_ArView != null)
                 {
                     // The DIB is dropped when the client size changes, so it is rebuilt at the
@@ -110,8 +110,8 @@ namespace FlamingoNXtNet
                     }
                     if (this.m_PaintRhinoDib.SizeBits() > 0)
                     {
-                        flag = !this.m_ArView.DisplayRaytracingInDibSection(this.m_PaintRhinoDib.Bitmap(), this.m_PaintRhinoDib.FindDIBBits(), m_PaintRhinoDib.Width(), m_PaintRhinoDib.Height(), m_PaintRhinoDib.ScanWidth(), 0x18);
-                        if (!flag)
+                        bShowGray = !this.m_ArView.DisplayRaytracingInDibSection(this.m_PaintRhinoDib.Bitmap(), this.m_PaintRhinoDib.FindDIBBits(), m_PaintRhinoDib.Width(), m_PaintRhinoDib.Height(), m_PaintRhinoDib.ScanWidth(), 0x18);
+                        if (!bShowGray)
                         {
                             this.m_PaintRhinoDib.Draw(g, rect);
                         }
@@ -119,7 +119,7 @@ namespace FlamingoNXtNet
                 }
                 // Gray is shown when there is no view, the DIB could not be created, or
                 // DisplayRaytracingInDibSection returned false.
-                if (flag)
+                if (bShowGray)
                 {
                     g.Clear(Color.Gray);
                 }
@@ -135,28 +135,28 @@ namespace FlamingoNXtNet
             pMaterial.HighlightIntensity = 0.1f;
             int materialIndex = this.m_ArDoc.NewMaterial(pMaterial);
             // Eight corners of a cube with edge 1.5 centred on the origin.
-            float[,] numArray = new float[,] { 
+            float[,] vertices = new float[,] { 
                 { -0.75f, -0.75f, -0.75f }, { 0.75f, -0.75f, -0.75f }, { 0.75f, 0.75f, -0.75f }, { -0.75f, 0.75f, -0.75f }, { -0.75f, -0.75f, 0.75f }, { 0.75f, -0.75f, 0.75f }, { 0.75f, 0.75f, 0.75f }, { -0.75f, 0.75f, 0.75f }
              };
             // Twelve triangles, two per side, wound counter-clockwise seen from outside: {0,1,5}
             // gives normal (0,-2.25,0) on the -y side.
-            int[,] numArray2 = new int[,] { 
+            int[,] faces = new int[,] { 
                 { 0, 1, 5 }, { 0, 5, 4 }, { 1, 2, 6 }, { 1, 6, 5 }, { 2, 3, 7 }, { 2, 7, 6 }, { 3, 0, 4 }, { 3, 4, 7 }, { 2, 1, 0 }, { 3, 2, 0 }, 
                 { 4, 5, 6 }, { 4, 6, 7 }
              };
             MArMesh newMesh = this.m_ArDoc.NewMesh();
             // Length on a two-dimensional array counts all elements, so 24 / 3 gives 8 vertices
             // and 36 / 3 gives 12 faces.
-            newMesh.Begin(numArray.Length / 3, false, false, 0);
+            newMesh.Begin(vertices.Length / 3, false, false, 0);
             newMesh.SetMaterial(materialIndex, null);
-            for (int i = 0; i < (numArray.Length / 3); i++)
+            for (int i = 0; i < (vertices.Length / 3); i++)
             {
-                ArNxt3fPoint pVertex = new ArNxt3fPoint(numArray[i, 0], numArray[i, 1], numArray[i, 2]);
+                ArNxt3fPoint pVertex = new ArNxt3fPoint(vertices[i, 0], vertices[i, 1], vertices[i, 2]);
                 newMesh.AddVertex(i, ref pVertex, null, null, null, null);
             }
-            for (int j = 0; j < (numArray2.Length / 3); j++)
+            for (int j = 0; j < (faces.Length / 3); j++)
             {
-                ArNxt3i pFace = new ArNxt3i(numArray2[j, 0], numArray2[j, 1], numArray2[j, 2]);
+                ArNxt3i pFace = new ArNxt3i(faces[j, 0], faces[j, 1], faces[j, 2]);
                 newMesh.AddFace(ref pFace);
             }
             newMesh.End();
@@ -181,13 +181,13 @@ namespace FlamingoNXtNet
                 this.m_ArView.Resolution(ref width, ref height);
                 ArNxt3fPoint pCameraLocation = new ArNxt3fPoint(4.107f, -2.8223f, 1.7979f);
                 ArNxt3fVector pCameraDirection = new ArNxt3fVector(0f, 0f, 0f);
-                float num4 = 0f;
+                float distance = 0f;
                 // Unit vector toward the origin, where the cube sits: length about 5.298,
                 // direction about (-0.775, 0.533, -0.339).
-                num4 = (float) Math.Sqrt((double) (((pCameraLocation.m_x * pCameraLocation.m_x) + (pCameraLocation.m_y * pCameraLocation.m_y)) + (pCameraLocation.m_z * pCameraLocation.m_z)));
-                pCameraDirection.m_x = -pCameraLocation.m_x / num4;
-                pCameraDirection.m_y = -pCameraLocation.m_y / num4;
-                pCameraDirection.m_z = -pCameraLocation.m_z / num4;
+                distance = (float) Math.Sqrt((double) (((pCameraLocation.m_x * pCameraLocation.m_x) + (pCameraLocation.m_y * pCameraLocation.m_y)) + (pCameraLocation.m_z * pCameraLocation.m_z)));
+                pCameraDirection.m_x = -pCameraLocation.m_x / distance;
+                pCameraDirection.m_y = -pCameraLocation.m_y / distance;
+                pCameraDirection.m_z = -pCameraLocation.m_z / distance;
                 ArNxt3fVector pCameraUp = new ArNxt3fVector(0f, 0f, 1f);
                 // Full view angle from its half-angle tangent: 2 * atan(0.2618) is about 0.512
                 // radians, roughly 29.3 degrees.

@@ -1264,8 +1264,8 @@ namespace FlamingoNXtNet
                                         // for this object instead of adding another one.
                                         flamingoPlant.ReplaceObject = new MIROZO.Rhino.MRhinoObjRef(objectId);
 
-                                        var plantring = flamingoPlant.CreatePlant(filename, ud.m_Location, ud.m_Xaxis, ud.m_Normal, ud.m_Seed, true);
-                                        if (plantring != null)
+                                        var newPlant = flamingoPlant.CreatePlant(filename, ud.m_Location, ud.m_Xaxis, ud.m_Normal, ud.m_Seed, true);
+                                        if (newPlant != null)
                                         {
                                             // The new mesh object is looked up because the user
                                             // data has to be written onto it, not onto the
