@@ -266,11 +266,11 @@ namespace FlamingoNXtNet
             /// Exceptions from the base Dispose are swallowed, so disposing a material never
             /// throws; this matters because the collection disposes its materials in a loop.
             /// </summary>
-            protected override void Dispose(bool p1) 
+            protected override void Dispose(bool disposing) 
             {
                 try
                 {
-                    base.Dispose(p1);
+                    base.Dispose(disposing);
                 }
                 catch
                 { }
