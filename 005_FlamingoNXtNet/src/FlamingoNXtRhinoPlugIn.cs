@@ -449,7 +449,7 @@ namespace FlamingoNXtNet
 			int nLocalDistribution = pGo.Distribution;
 			// The old distribution is saved first so it can be restored if the goniometry file
 			// fails to load.
-			pGo.Distribution = 5; // IES distribution
+			pGo.Distribution = (int)MArLight.kDistribution.kGoniometric; // IES distribution
 
 			bool bRet = pGo.LoadGoniometry(sFileName);
 			if (!bRet)
@@ -521,7 +521,7 @@ namespace FlamingoNXtNet
 		/// Stays 0x0FFFFFFF unless FlArLightType is parsed; this value is cast to a light type for
 		/// NewFlamingoLight.
 		/// </summary>
-		private int m_flamingo_light_type = 0x0FFFFFFF;
+		private int m_flamingo_light_type = (int)CFlamingoNXtArLight.LightType.Unknown;
 		private CFlamingoNXtArLight m_flamingo_ar_light;
 		private bool m_use_ies_file;
 		private double m_rotate_x_axis;
@@ -556,7 +556,7 @@ namespace FlamingoNXtNet
 
 			string lightName = string.Empty;
 			// Written when there is no light, matching the default light type used when parsing.
-			string strLightType = 0x0FFFFFFF.ToString(CultureInfo.InvariantCulture);
+			string strLightType = ((int)CFlamingoNXtArLight.LightType.Unknown).ToString(CultureInfo.InvariantCulture);
 			string strZone = "";
 			float fXmlMultiplier = 1.0f;
 			if (null != m_flamingo_ar_light)
