@@ -17,6 +17,8 @@ namespace Flamingo.Tests.TallaVel
       using (var doc = new MArDoc())
       using (var material = new MArMaterial())
       using (var light = new MArLight())
+      using (var decal = new MArDecal())
+      using (var decalCopy = new MArDecal())
       {
         doc.Engine = 2;
         doc.NoTransparentAlpha = true;
@@ -49,6 +51,11 @@ namespace Flamingo.Tests.TallaVel
         Assert.Equal(40f, docView.Sun.Latitude);
         Assert.Equal(light.Flags, lightView.Flags);
         Assert.Equal(light.ToXMLString(), lightView.ToXMLString());
+        decal.Projection = (int)MArDecal.kProjection.kSpherical;
+        MArDecal decalView = MArDecal.WrapNativePointer(decal.InternalPointer, true, false);
+        Assert.Equal((int)MArDecal.kProjection.kSpherical, decalView.Projection);
+        Assert.True(decalCopy.CopyFrom(decalView));
+        Assert.Equal((int)MArDecal.kProjection.kSpherical, decalCopy.Projection);
 
         MArMesh mesh = doc.NewMesh();
         Assert.Equal(1, mesh.Begin(3, false, false, 0));

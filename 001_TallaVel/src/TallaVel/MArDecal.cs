@@ -57,41 +57,41 @@ namespace TallaVel
 		//
 		//  Fields in ArDecal
 		//
-		public unsafe Int32 Projection { get { return Module1.ArGetProjection(m_ptr); } }
+		public unsafe Int32 Projection { get { return Module1.ArGetProjection(decalConstPointer); } }
 
 		/// <summary>
 		/// Bit set of kFlags values, to be tested with masks, not compared for equality.
 		/// </summary>
-		public unsafe Int32 Flags { get { return Module1.ArGetFlags(m_ptr); } }
+		public unsafe Int32 Flags { get { return Module1.ArGetFlags(decalConstPointer); } }
 
-		public unsafe float Strength { get { return Module1.ArGetStrength(m_ptr); } }
+		public unsafe float Strength { get { return Module1.ArGetStrength(decalConstPointer); } }
 
-		public unsafe float Bump { get { return Module1.ArGetBump(m_ptr); } }
+		public unsafe float Bump { get { return Module1.ArGetBump(decalConstPointer); } }
 
 		/// <summary>
 		/// The native call fills a stack point through its address, which is then returned by
 		/// value.
 		/// </summary>
-		public unsafe ArNxt3fPoint Location { get { ArNxt3fPoint a; Module1.ArGetLocation(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fPoint Location { get { ArNxt3fPoint a; Module1.ArGetLocation(decalConstPointer, &a); return a; } }
 
-		public unsafe ArNxt3fVector XAxis { get { ArNxt3fVector a; Module1.ArGetXAxis(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector XAxis { get { ArNxt3fVector a; Module1.ArGetXAxis(decalConstPointer, &a); return a; } }
 
-		public unsafe ArNxt3fVector YAxis { get { ArNxt3fVector a; Module1.ArGetYAxis(m_ptr, &a); return a; } }
+		public unsafe ArNxt3fVector YAxis { get { ArNxt3fVector a; Module1.ArGetYAxis(decalConstPointer, &a); return a; } }
 
-		public unsafe float XScale { get { return Module1.ArGetXScale(m_ptr); } }
+		public unsafe float XScale { get { return Module1.ArGetXScale(decalConstPointer); } }
 
-		public unsafe float YScale { get { return Module1.ArGetYScale(m_ptr); } }
+		public unsafe float YScale { get { return Module1.ArGetYScale(decalConstPointer); } }
 
-		public unsafe float ZScale { get { return Module1.ArGetZScale(m_ptr); } }
+		public unsafe float ZScale { get { return Module1.ArGetZScale(decalConstPointer); } }
 
-		public unsafe float Radius { get { return Module1.ArGetRadius(m_ptr); } }
+		public unsafe float Radius { get { return Module1.ArGetRadius(decalConstPointer); } }
 
-		public unsafe float CylHeight { get { return Module1.ArGetCylHeight(m_ptr); } }
+		public unsafe float CylHeight { get { return Module1.ArGetCylHeight(decalConstPointer); } }
 
 
 		public unsafe String ToXMLString([MarshalAs(UnmanagedType.U1)] bool bIncludeHeader)
 		{
-			char* nativeText = Module1.unmgdToXMLString(m_ptr, bIncludeHeader);
+			char* nativeText = Module1.unmgdToXMLString(decalConstPointer, bIncludeHeader);
 			string result = string.Empty;
 
 			if (nativeText != null && *nativeText != '\0')

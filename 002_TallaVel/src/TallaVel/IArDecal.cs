@@ -67,9 +67,9 @@ virtual public unsafe bool CopyFrom( MArDecal src )
 		throw new MIROZO.ConstException("MArDecal","Projection");
 	if( null==src )
 		return false;
-	// Copies from src into this decal. CopyTo below reverses the direction. src.m_ptr is not
-	// checked for null.
-	ArNative.ArCopy( ptr, src.m_ptr );
+	// Copies from src into this decal. CopyTo below reverses the direction. src is read through
+	// its read-only pointer, so a read-only src can be copied.
+	ArNative.ArCopy( ptr, src.m_cptr );
 	return true;
 }
 [return: MarshalAs(UnmanagedType.U1)] 
@@ -87,7 +87,7 @@ virtual public unsafe bool CopyTo( MArDecal src )
 
 public unsafe  int Projection
 {
- 	get{ return ArNative.ArGetProjection(m_ptr);}
+ 	get{ return ArNative.ArGetProjection(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -106,7 +106,7 @@ public unsafe void SetFlags(int Flags, [MarshalAs(UnmanagedType.U1)] bool bOn)
 
 public unsafe int Flags
 {
- 	get{ return ArNative.ArGetFlags(m_ptr);}
+ 	get{ return ArNative.ArGetFlags(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -117,7 +117,7 @@ public unsafe int Flags
 
 public unsafe float Strength
 {
- 	get{ return ArNative.ArGetStrength(m_ptr);}
+ 	get{ return ArNative.ArGetStrength(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -128,7 +128,7 @@ public unsafe float Strength
 
 public unsafe float Bump
 {
- 	get{ return ArNative.ArGetBump(m_ptr);}
+ 	get{ return ArNative.ArGetBump(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -140,7 +140,7 @@ public unsafe float Bump
 public unsafe ArNxt3fPoint Location
 {
  	get{ 	ArNxt3fPoint v=new ArNxt3fPoint();
-		ArNative.ArGetLocation(m_ptr,ref v);
+		ArNative.ArGetLocation(m_cptr,ref v);
 		return v;
 		}
 	set{ 
@@ -155,7 +155,7 @@ public unsafe ArNxt3fPoint Location
 public unsafe ArNxt3fVector XAxis
 {
  	get{ 	ArNxt3fVector v=new ArNxt3fVector();
-		ArNative.ArGetXAxis(m_ptr,ref v);
+		ArNative.ArGetXAxis(m_cptr,ref v);
 		return v;
 		}
 }
@@ -164,7 +164,7 @@ public unsafe ArNxt3fVector XAxis
 public unsafe ArNxt3fVector YAxis
 {
  	get{ 	ArNxt3fVector v=new ArNxt3fVector();
-		ArNative.ArGetYAxis(m_ptr,ref v);
+		ArNative.ArGetYAxis(m_cptr,ref v);
 		return v;
 		}
 }
@@ -180,7 +180,7 @@ public unsafe MArMaterial Material
 
 public unsafe float XScale
 {
- 	get{ return ArNative.ArGetXScale(m_ptr);}
+ 	get{ return ArNative.ArGetXScale(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -191,7 +191,7 @@ public unsafe float XScale
 
 public unsafe float YScale
 {
- 	get{ return ArNative.ArGetYScale(m_ptr);}
+ 	get{ return ArNative.ArGetYScale(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -202,7 +202,7 @@ public unsafe float YScale
 
 public unsafe float ZScale
 {
- 	get{ return ArNative.ArGetZScale(m_ptr);}
+ 	get{ return ArNative.ArGetZScale(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -213,7 +213,7 @@ public unsafe float ZScale
 
 public unsafe float Radius
 {
- 	get{ return ArNative.ArGetRadius(m_ptr);}
+ 	get{ return ArNative.ArGetRadius(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
@@ -224,7 +224,7 @@ public unsafe float Radius
 
 public unsafe float CylHeight
 {
- 	get{ return ArNative.ArGetCylHeight(m_ptr);}
+ 	get{ return ArNative.ArGetCylHeight(m_cptr);}
 	set{ 
     		CArDecal* ptr=m_ptr; 
 		if( null==ptr  )
