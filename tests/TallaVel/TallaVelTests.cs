@@ -56,6 +56,7 @@ namespace Flamingo.Tests.TallaVel
         Assert.Equal((int)MArDecal.kProjection.kSpherical, decalView.Projection);
         Assert.True(decalCopy.CopyFrom(decalView));
         Assert.Equal((int)MArDecal.kProjection.kSpherical, decalCopy.Projection);
+        Assert.NotNull(decalView.Material);
 
         MArMesh mesh = doc.NewMesh();
         Assert.Equal(1, mesh.Begin(3, false, false, 0));

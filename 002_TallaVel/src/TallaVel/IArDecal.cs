@@ -171,10 +171,11 @@ public unsafe ArNxt3fVector YAxis
 	
 public unsafe MArMaterial Material
 {
- 	get{ 	CArMaterial* ptr=m_ptr->m_pMaterial;
-		// The returned material is borrowed from this decal and never freed by the wrapper.
-		// Passing this as owner keeps the decal alive while the material wrapper exists.
-		return ( null!=ptr ) ? new MArMaterial( ptr, false, this) : null;
+ 	get{ 	CArMaterial* ptr=m_cptr->m_pMaterial;
+		// The returned material is borrowed from this decal and never freed by the wrapper; it is
+		// read-only when this decal is. Passing this as owner keeps the decal alive while the
+		// material wrapper exists.
+		return ( null!=ptr ) ? ( null==m_ptr ? new MArMaterial( ptr, this) : new MArMaterial( ptr, false, this) ) : null;
 		}
 }
 
