@@ -62,12 +62,12 @@ namespace TallaVel
 		}
 
 		/// <summary>
-		/// Cylindrical and planar both equal 0 and cannot be told apart once converted to a number.
+		/// The document's background projection: planar 0, cylindrical 1, spherical 2.
 		/// </summary>
 		public enum kBackgroundProjection
 		{
 			kBgSpherical = 2,
-			kBgCylindrical = 0,
+			kBgCylindrical = 1,
 			kBgPlanar = 0
 		}
 

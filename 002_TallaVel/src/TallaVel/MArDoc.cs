@@ -160,7 +160,7 @@ namespace TallaVel
 		};
 		public enum kBackgroundProjection
 		{
-			kBgCylindrical = 0,
+			kBgCylindrical = 1,
 			kBgPlanar = 0,
 			kBgSpherical = 2
 		};
