@@ -6,11 +6,11 @@ namespace TallaVel
 	public partial class MArToolkit : IArToolkit, IDisposable
 	{
 		/// <summary>
-		/// kUpdateEmbed and kUseLink share the value 4 and cannot be told apart.
+		/// How a texture is resolved; each way has its own value (kLinkResolved 1, kUpdateEmbed 2, kUseLink 4).
 		/// </summary>
 		public enum kResolveTexture
 		{
-			kUpdateEmbed = 4,
+			kUpdateEmbed = 2,
 			kUseLink = 4,
 			kLinkResolved = 1
 		}

@@ -139,7 +139,7 @@ namespace TallaVel
 		public enum kResolveTexture
 		{
 			kUseLink = 4,
-			kUpdateEmbed = 4,
+			kUpdateEmbed = 2,
 			kLinkResolved = 1,
 		};
 		public unsafe ArNxtColor ColorTempToRGB(float fTemp)
