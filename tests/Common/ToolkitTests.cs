@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using Flamingo.DocObjects;
 using Flamingo.Geometry;
@@ -148,6 +149,30 @@ namespace Flamingo.Tests.Common
       for (var i = 0; i < 3000 && view.IsRaytracing; i++)
         Thread.Sleep(10);
       return view.ToBitmap(false);
+    }
+
+    [Fact]
+    public void MaterialPanelsShowTheSelectedMaterialsValues()
+    {
+      // Two materials of one point, of parts that a float cannot hold exactly.
+      Assert.False(Varies("Point3F", material => material.Fields.Set("value", new Point3d(0.1, 0.2, 0.3))));
+    }
+
+    // Whether the material panels' field of the given type finds two materials, each set by set, to vary.
+    static bool Varies(string dataType, Action<FlamingoRenderMaterial> set)
+    {
+      var panel = typeof(FlamingoRenderMaterial).Assembly.GetType("Flamingo.ViewModel.MaterialEditor.SimpleViewModel").BaseType;
+      var modelField = panel.GetNestedType("ModelField", BindingFlags.NonPublic).MakeGenericType(panel.GetGenericArguments());
+      var type = modelField.GetNestedType("FieldDataType").MakeGenericType(panel.GetGenericArguments());
+      var field = Activator.CreateInstance(modelField, Enum.Parse(type, dataType), null);
+      var varies = false;
+      for (var i = 0; i < 2; i++)
+      {
+        var material = new FlamingoPlasticRenderMaterial();
+        set(material);
+        varies = (bool)modelField.GetMethod("ProcessDisplayDataItem").Invoke(field, new object[] { "value", material });
+      }
+      return varies;
     }
 
     [Fact]

@@ -167,7 +167,8 @@ namespace Flamingo.ViewModel {
                 var systemPoint = pointField.Value;
                 if (Initialized)
                 {
-                  var lastPoint = Point;
+                  // Value holds the first Point3d as it was; Point would round it to float.
+                  var lastPoint = (Point3d)Value;
                   Varies = (lastPoint != systemPoint);
                 }
                 else
