@@ -152,10 +152,11 @@ namespace Flamingo.Tests.Common
     }
 
     [Fact]
-    public void MaterialPanelsShowTheSelectedMaterialsValues()
+    public void SelectedMaterialsOfOneValueDoNotVary()
     {
-      // Two materials of one point, of parts that a float cannot hold exactly.
+      // Two materials of one point or one vector, of parts that a float cannot hold exactly.
       Assert.False(Varies("Point3F", material => material.Fields.Set("value", new Point3d(0.1, 0.2, 0.3))));
+      Assert.False(Varies("Vector3F", material => material.Fields.Set("value", new Vector3d(0.1, 0.2, 0.3))));
     }
 
     // Whether the material panels' field of the given type finds two materials, each set by set, to vary.

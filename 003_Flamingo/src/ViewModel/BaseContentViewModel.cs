@@ -191,10 +191,8 @@ namespace Flamingo.ViewModel {
                 var systemPoint = vectorField.Value;
                 if (Initialized)
                 {
-                  var lastPoint = Point;
-                  // Value holds a Vector3d, but Point returns it rounded to float. The comparison
-                  // is therefore made against the float-rounded first value.
-                  var asVector = new Vector3d(lastPoint.X, lastPoint.Y, lastPoint.Z);
+                  // Value holds the first Vector3d as it was; Point would round it to float.
+                  var asVector = (Vector3d)Value;
                   Varies = (asVector != systemPoint);
                 }
                 else
