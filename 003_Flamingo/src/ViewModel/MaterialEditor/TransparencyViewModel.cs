@@ -123,8 +123,8 @@ namespace Flamingo.ViewModel.MaterialEditor
             #endregion
             #region Glow
             modelField = GetModelField(FlamingoRenderMaterial.Keys.Glow);
-            GlowText = modelField != null && modelField.Varies ? VariesString() : string.Empty;
             SetInitialPropertyValue(() => Glow, ref m_glow, IsValidModelField(modelField) ? modelField.Float : 0.0f);
+            GlowText = modelField != null && modelField.Varies ? VariesString() : string.Empty;
             #endregion
         }
 
