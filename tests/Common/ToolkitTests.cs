@@ -177,6 +177,22 @@ namespace Flamingo.Tests.Common
     }
 
     [Fact]
+    public void PlantWrittenToAFileReadsBackItsDefinition()
+    {
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "written plant.plant");
+      using (var plant = new Plant())
+      {
+        plant.PlantDefinition.Scale = 2f;
+        Assert.True(plant.WriteToFile(path, false));
+      }
+      using (var read = new Plant())
+      {
+        Assert.True(read.Initialize(path));
+        Assert.Equal(2f, read.PlantDefinition.Scale);
+      }
+    }
+
+    [Fact]
     public void MaterialKeepsItsHighlightType()
     {
       using (var material = new FlamingoMaterial())

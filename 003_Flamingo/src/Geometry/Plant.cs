@@ -98,7 +98,7 @@ namespace Flamingo.Geometry
 	    /// <returns>true on success or false if the file cannot be written</returns>
 	    public override bool WriteToFile(string fileName, bool compressed)
 		{
-			return UnsafeNativeMethods.CArPlantDef_ToFile(ConstPointer, fileName, compressed);
+			return UnsafeNativeMethods.CArPlantDef_ToFile(PlantDefinition.ConstPointer, fileName, compressed);
 		}
 
 		/// <summary>
