@@ -216,7 +216,7 @@ namespace Flamingo.Commands
     }
     string RootUrl
     {
-      get{ return "http://files.example/flamingo/nxt/" + 5 + ".0/libraries/"; }
+      get{ return "https://files.example/flamingo/nxt/" + 5 + ".0/libraries/"; }
     }
 
     private readonly object m_lock = new Object();

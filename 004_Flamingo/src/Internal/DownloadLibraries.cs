@@ -83,7 +83,7 @@ namespace Flamingo.Internal
         // A little bit of safety in case of user/system code page fiddling...
         m_culture_name = "en-us";
       }
-      var xml_location = "http://files.vendor.example/flamingo/nxt/" + majorVersion + ".0/libraries/" + m_culture_name + "-libraries.xml";
+      var xml_location = "https://files.vendor.example/flamingo/nxt/" + majorVersion + ".0/libraries/" + m_culture_name + "-libraries.xml";
       m_downloaded_library = new DownloadLibrary(ConstructorDownloadXml(xml_location));
       m_existing_library = ConstructorGetExistingLibrary();
     }
