@@ -63,6 +63,21 @@ namespace Flamingo.Tests.Plugin
     }
 
     [Fact]
+    public void SunOfAnotherDocumentLeavesThePanelsSunAlone()
+    {
+      WithPanel(panel =>
+      {
+        // A new document becomes the panel's; a change to the first one's sun leaves its sun as it was.
+        FlamingoDoc other = panel.ActiveDoc;
+        FlamingoDoc doc = FlamingoDoc.FromRhinoDoc(RhinoDoc.Create(null));
+        Assert.Equal(doc.Id, panel.ActiveDoc.Id);
+        float latitude = doc.Sun.Latitude;
+        other.Sun.Latitude = latitude + 10;
+        Assert.Equal(latitude, doc.Sun.Latitude);
+      });
+    }
+
+    [Fact]
     public void PresetMenuAppliesTheLightingItNamesAndLightMenuSwitchesEverySelectedLight()
     {
       // Two tagged boxes and a light in a new document before the panel is first shown (its window made anew):

@@ -779,7 +779,8 @@ namespace Flamingo.Windows.Legacy
     }
 
     /// <summary>
-    /// This is a static event raised for any document. Temporary documents are skipped.
+    /// This is a static event raised for any document. Temporary documents are skipped; only the
+    /// panel's own document is loaded into the controls.
     /// </summary>
     void OnSunChanged(object sender, FlamingoDocumentPropertyChangedEventArgs e)
     {
@@ -787,6 +788,8 @@ namespace Flamingo.Windows.Legacy
       if (doc == null || doc.IsTempDoc)
         return;
       doc.SyncManualSunSettings = false;
+      if (doc.Id != m_runtime_doc_id)
+        return;
       ResetSunControls(ref doc);
     }
 
