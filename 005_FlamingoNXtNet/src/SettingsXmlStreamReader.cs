@@ -44,20 +44,25 @@ namespace FlamingoNXtNet
     /// </summary>
     public XmlNode FindChunk(XmlNode parent, string chunkName, out int majorVersion, out int minorVersion)
     {
-      // Both versions are always 0 on return, even when a chunk is found, because nothing here
-      // fills them in; use VersionFromNode on the result.
+      // Both versions are 0 unless a chunk is found; then they are read from its version attributes.
       majorVersion = minorVersion = 0;
 
       if (parent == null)
         return null;
 
       if (IsNodeChunkedNamed(parent, chunkName))
+      {
+        VersionFromNode(parent, out majorVersion, out minorVersion);
         return parent;
+      }
 
       for (var parameterNode = parent.FirstChild; parameterNode != null; parameterNode = parameterNode.NextSibling)
       {
         if (IsNodeChunkedNamed(parameterNode, chunkName))
+        {
+          VersionFromNode(parameterNode, out majorVersion, out minorVersion);
           return parameterNode;
+        }
 
         var node = FindChunk(parameterNode, chunkName, out majorVersion, out minorVersion);
         if (node != null)

@@ -155,6 +155,18 @@ namespace Flamingo.Tests.Legacy
     }
 
     [Fact]
+    public void SettingsChunkIsFoundWithTheVersionItWasWrittenAt()
+    {
+      var writer = new SettingsXmlStreamWriter();
+      writer.BeginWriteChunk("PostProcessListHeader", 2, 3);
+      writer.WriteValue("Enabled", true);
+      writer.EndWriteChunk();
+      int major, minor;
+      Assert.NotNull(new SettingsXmlStreamReader(writer.ToArray()).FindChunk("PostProcessListHeader", out major, out minor));
+      Assert.Equal(new[] { 2, 3 }, new[] { major, minor });
+    }
+
+    [Fact]
     public void LightUserStringWithTextAfterItsLightIsRepairedWhenRead()
     {
       RhinoDoc doc = NewDocument();
