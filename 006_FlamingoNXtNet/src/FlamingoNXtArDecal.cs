@@ -101,9 +101,8 @@ namespace FlamingoNXtNet
                     case (int)TallaVel.MArDecal.kProjection.kPlanar:
                     default:
                         SetPlanarFrame(fxdecal.m_ptLocation, fxdecal.m_vWidth, fxdecal.m_vHeight);
-                        // SetPlanarFrame never touches the depth axis, so it is copied here,
-                        // sharing the source's vector instance rather than copying its values.
-                        m_vZHeight = fxdecal.m_vZHeight;
+                        // SetPlanarFrame never touches the depth axis, so it is copied here.
+                        m_vZHeight = new On3dVector(fxdecal.m_vZHeight);
                         break;
                 }
             }

@@ -1,0 +1,68 @@
+using System;
+using System.Linq;
+using FlamingoNXtNet;
+using MIROZO.OpenNURBS;
+using TallaVel;
+using Xunit;
+
+namespace Flamingo.Tests.Old
+{
+  // 006's decals: their copies.
+  public class DecalTests : IDisposable
+  {
+    readonly Old006Session m_session = Old006Session.Start();
+
+    public void Dispose()
+    {
+      Old006Session.Stop(m_session);
+    }
+
+    [Fact]
+    public void DecalCopiesTakeTheFrameAndKeepItApartFromTheSource()
+    {
+      // A planar decal with depth (0,0,5): a copy takes that depth, and a copy's frame then set
+      // anew leaves the source's at location (1,2,3), width (2,0,0), height (0,3,0), depth (0,0,5).
+      double[] source = { 1, 2, 3, 2, 0, 0, 0, 3, 0, 0, 0, 5 };
+      Assert.Equal(source, m_session.PlanarDecalCopy("constructor")[0]);
+      foreach (string copy in new[] { "constructor", "FlamingoCopyFrom as MArDecal" })
+        Assert.Equal(source, m_session.PlanarDecalCopy(copy)[1]);
+    }
+  }
+
+  public sealed partial class Old006Session
+  {
+    static double[] Frame(FlamingoNXtArDecal decal)
+    {
+      IOn3dPoint p = decal.ptLocation;
+      On3dVector w = decal.vWidth, h = decal.vHeight, z = decal.vZHeight;
+      return new[] { p.x, p.y, p.z, w.x, w.y, w.z, h.x, h.y, h.z, z.x, z.y, z.z };
+    }
+
+    /// <summary>
+    /// A planar decal at (1,2,3), width (2,0,0), height (0,3,0) and depth (0,0,5) copied the way
+    /// named, then the copy's frame set to a cylinder elsewhere: the copy's frame as copied, and
+    /// the source's frame after, each as location, width, height, depth.
+    /// </summary>
+    public double[][] PlanarDecalCopy(string how)
+    {
+      var source = new FlamingoNXtArDecal();
+      source.SetCylinder(new On3dPoint(0, 0, 0), new On3dVector(1, 0, 0), new On3dVector(0, 1, 0), 1, new On3dVector(0, 0, 5));
+      source.Projection = (int)MArDecal.kProjection.kPlanar;
+      source.SetPlanarFrame(new On3dPoint(1, 2, 3), new On3dVector(2, 0, 0), new On3dVector(0, 3, 0));
+      FlamingoNXtArDecal copy;
+      if (how == "constructor")
+        copy = new FlamingoNXtArDecal(source);
+      else
+      {
+        copy = new FlamingoNXtArDecal();
+        if (how == "CopyTo")
+          source.CopyTo(copy);
+        else
+          copy.FlamingoCopyFrom((MArDecal)source);
+      }
+      double[] copied = Frame(copy);
+      copy.SetCylinder(new On3dPoint(7, 7, 7), new On3dVector(0, 1, 0), new On3dVector(1, 0, 0), 4, new On3dVector(0, 0, 9));
+      return new[] { copied, Frame(source) };
+    }
+  }
+}
