@@ -181,12 +181,10 @@ namespace FlamingoNXtNet
         FlamingoNXtArDecal xdecal = src as FlamingoNXtArDecal;
         if ( xdecal != null )
         {
-          // These assignments share this decal's vector instances with the destination, so a later
-          // in-place Set on either decal changes both.
-          xdecal.m_ptLocation = m_ptLocation;
-          xdecal.m_vHeight = m_vHeight;
-          xdecal.m_vWidth = m_vWidth;
-          xdecal.m_vZHeight = m_vZHeight;
+          xdecal.m_ptLocation = new On3dPoint(m_ptLocation);
+          xdecal.m_vHeight = new On3dVector(m_vHeight);
+          xdecal.m_vWidth = new On3dVector(m_vWidth);
+          xdecal.m_vZHeight = new On3dVector(m_vZHeight);
         }
       }
 

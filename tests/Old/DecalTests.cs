@@ -24,7 +24,7 @@ namespace Flamingo.Tests.Old
       // anew leaves the source's at location (1,2,3), width (2,0,0), height (0,3,0), depth (0,0,5).
       double[] source = { 1, 2, 3, 2, 0, 0, 0, 3, 0, 0, 0, 5 };
       Assert.Equal(source, m_session.PlanarDecalCopy("constructor")[0]);
-      foreach (string copy in new[] { "constructor", "FlamingoCopyFrom as MArDecal" })
+      foreach (string copy in new[] { "constructor", "FlamingoCopyFrom as MArDecal", "CopyTo" })
         Assert.Equal(source, m_session.PlanarDecalCopy(copy)[1]);
     }
   }
