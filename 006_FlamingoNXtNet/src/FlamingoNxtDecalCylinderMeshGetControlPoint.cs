@@ -194,14 +194,15 @@ namespace FlamingoNXtNet
 
         /// <summary>
         /// The order matters here. The decal is updated first, because AddControlPoints and
-        /// InitializeHelpers both read their geometry back from it.
+        /// InitializeHelpers both read their geometry back from it; the brep next, because
+        /// AddControlPoints places the axis handles at its axis sprites.
         /// </summary>
         public void ReInitialize(IOn3dPoint ptLocation, IOn3dVector vStart, IOn3dVector vEnd,
             double nRadius, IOn3dVector vHeight)
         {
             m_Decal.SetCylinder(ptLocation, vStart, vEnd, nRadius, vHeight);
-            AddControlPoints();
             DecalMesh.ReinitBrep(ptLocation, vStart, vEnd, nRadius, vHeight);
+            AddControlPoints();
             if (null != m_DisplayConduit)
             {
                 m_DisplayConduit.InitializeHelpers();

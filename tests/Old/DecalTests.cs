@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Flamingo.Tests.Old
 {
-  // 006's decals: their copies.
+  // 006's decals: their copies, and the handles of a cylinder decal's edit.
   public class DecalTests : IDisposable
   {
     readonly Old006Session m_session = Old006Session.Start();
@@ -26,6 +26,13 @@ namespace Flamingo.Tests.Old
       Assert.Equal(source, m_session.PlanarDecalCopy("constructor")[0]);
       foreach (string copy in new[] { "constructor", "FlamingoCopyFrom as MArDecal", "CopyTo" })
         Assert.Equal(source, m_session.PlanarDecalCopy(copy)[1]);
+    }
+
+    [Fact]
+    public void CylinderDecalsReInitializedHandlesFollowTheNewCylinder()
+    {
+      double[][] handles = m_session.CylinderDecalAxisHandlesAfterReInitialize(new double[] { 10, 0, 0 });
+      Assert.Equal(handles[1], handles[0]);
     }
   }
 
@@ -63,6 +70,27 @@ namespace Flamingo.Tests.Old
       double[] copied = Frame(copy);
       copy.SetCylinder(new On3dPoint(7, 7, 7), new On3dVector(0, 1, 0), new On3dVector(1, 0, 0), 4, new On3dVector(0, 0, 9));
       return new[] { copied, Frame(source) };
+    }
+
+    /// <summary>
+    /// A cylinder decal's edit handles made, then its cylinder moved to that location: the axis
+    /// handles' points, and the axis sprites of the cylinder shown, each x, y, z for X, Y, Z.
+    /// </summary>
+    public double[][] CylinderDecalAxisHandlesAfterReInitialize(double[] location)
+    {
+      var decal = new FlamingoNXtArDecal();
+      decal.Projection = (int)MArDecal.kProjection.kCylindrical;
+      decal.SetCylinder(new On3dPoint(0, 0, 0), new On3dVector(1, 0, 0), new On3dVector(0, 1, 0), 2, new On3dVector(0, 0, 4));
+      var get = new FlamingoNxtDecalCylinderMeshGetControlPoint(ref decal, false);
+      get.ReInitialize(new On3dPoint(location[0], location[1], location[2]), new On3dVector(1, 0, 0), new On3dVector(0, 1, 0), 2, new On3dVector(0, 0, 4));
+      Func<IOn3dPoint[], double[]> xyz = points => Array.ConvertAll(points, p => new[] { p.x, p.y, p.z }).SelectMany(c => c).ToArray();
+      return new[]
+      {
+        xyz(new[] { get.ControlPointFromEnum(FlamingoNxtDecalCylinderMeshGetControlPoint.kControlPoints.cp_xaxis),
+          get.ControlPointFromEnum(FlamingoNxtDecalCylinderMeshGetControlPoint.kControlPoints.cp_yaxis),
+          get.ControlPointFromEnum(FlamingoNxtDecalCylinderMeshGetControlPoint.kControlPoints.cp_zaxis) }),
+        xyz(new[] { get.DecalMesh.XAxisSprite, get.DecalMesh.YAxisSprite, get.DecalMesh.ZAxisSprite }),
+      };
     }
   }
 }
