@@ -210,7 +210,7 @@ namespace FlamingoNXtNet
 		protected void ProcessFolder(CFlamingoNXtArMaterials.CArMaterial template, string sFolder, ref int iSuccess, ref int iFileCount)
 		{
 			PrependProcessingText("Processing folder \"" + sFolder + "\"");
-			string sOutFolder = sFolder + "\\" + Converted;
+			string sOutFolder = System.IO.Path.Combine(sFolder, Converted);
 			try
 			{
 				// The output folder is created before the file search, so every visited folder
@@ -260,7 +260,7 @@ namespace FlamingoNXtNet
 							var fn = System.IO.Path.GetFileNameWithoutExtension(sFile);
 							template.Name = fn;
 							template.Color = proto.Color;
-							var sMatFile = sOutFolder + "\\" + fn + ".ArMaterial";
+							var sMatFile = System.IO.Path.Combine(sOutFolder, fn + ".ArMaterial");
 							if( m_bAbort )
 								return;
 							if ( template.Write(sMatFile) < 1 )
@@ -286,7 +286,7 @@ namespace FlamingoNXtNet
 				var dirs = System.IO.Directory.GetDirectories(sFolder);
 				if (null != dirs && dirs.Length > 0)
 				{
-					var sConvertedFolder = sFolder + "\\" + Converted;
+					var sConvertedFolder = System.IO.Path.Combine(sFolder, Converted);
 					foreach (var sDir in dirs)
 					{
 						if( m_bAbort )
