@@ -243,16 +243,6 @@ namespace FlamingoNXtNet
 						}
 						else
 						{
-							if (m_bGenerateThumbnail)
-							{
-								//do a thumbnail
-								PrependProcessingText("Generating material preview");
-								if( m_bAbort )
-									return;
-								// The preview is rendered from the shared template object, not
-								// from proto.
-								CreateThumbnail(template);
-							}
 							// The one template object is reused for every file, and only Name and
 							// Color are changed. Every other property comes from the template
 							// file. For example, Lib\Red.ArMaterial is written as
@@ -260,6 +250,16 @@ namespace FlamingoNXtNet
 							var fn = System.IO.Path.GetFileNameWithoutExtension(sFile);
 							template.Name = fn;
 							template.Color = proto.Color;
+							if (m_bGenerateThumbnail)
+							{
+								//do a thumbnail
+								PrependProcessingText("Generating material preview");
+								if( m_bAbort )
+									return;
+								// The preview is rendered from the shared template object, not
+								// from proto, so it follows the name and colour just set.
+								CreateThumbnail(template);
+							}
 							var sMatFile = System.IO.Path.Combine(sOutFolder, fn + ".ArMaterial");
 							if( m_bAbort )
 								return;

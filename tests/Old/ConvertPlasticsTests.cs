@@ -27,7 +27,7 @@ namespace Flamingo.Tests.Old
       {
         // A green template and a red file, thumbnails on.
         string[] converted = m_session.ConvertPlasticsFolder(folder);
-        Assert.Equal(new[] { "1 of 1", Path.Combine("Converted", "Red.ArMaterial") + " Red.ArMaterial" }, new[] { converted[0], converted[1] });
+        Assert.Equal(new[] { "1 of 1", Path.Combine("Converted", "Red.ArMaterial") + " Red.ArMaterial", "red" }, converted);
       }
       finally
       {
