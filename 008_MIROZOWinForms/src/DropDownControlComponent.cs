@@ -84,11 +84,11 @@ namespace MIROZO.WinForms
 
     protected void DropDownControlComponentHost_UsubscribeToControlEvents(System.Windows.Forms.Control control)
     {
-      if (this.SubscribeToControlEvents != null) this.SubscribeToControlEvents(control);
+      if (this.UsubscribeToControlEvents != null) this.UsubscribeToControlEvents(control);
     }
     protected void DropDownControlComponentHost_SubscribeToControlEvents(System.Windows.Forms.Control control)
     {
-      if (this.UsubscribeToControlEvents != null) this.UsubscribeToControlEvents(control);
+      if (this.SubscribeToControlEvents != null) this.SubscribeToControlEvents(control);
     }
     
     #region Component Designer generated code

@@ -259,6 +259,25 @@ namespace Flamingo.Tests.WinForms
       Assert.True(sun.Altitude < 62.6 - 5.0);
     }
 
+    class RelayingDropDown : DropDownControlComponent
+    {
+      public RelayingDropDown(Control control) : base(control) { }
+      public void HostUnsubscribes(Control control) { DropDownControlComponentHost_UsubscribeToControlEvents(control); }
+    }
+
+    [Fact]
+    public void DropDownRelaysTheHostsUnsubscribe()
+    {
+      var box = new TextBox();
+      var drop = new RelayingDropDown(box);
+      string told = null;
+      drop.SubscribeToControlEvents += c => told = "subscribe";
+      drop.UsubscribeToControlEvents += c => told = "unsubscribe";
+      // Mono's host never unsubscribes by itself, so the relay is called as the host's override calls it.
+      drop.HostUnsubscribes(box);
+      Assert.Equal("unsubscribe", told);
+    }
+
     class DraggableTrackBar : TrackBar
     {
       public void Press(bool down)
