@@ -106,6 +106,11 @@ namespace MIROZO.WinForms
       {
         components.Dispose();
       }
+      // Disposing the dropdown disposes its items, so the host and the hosted control with it.
+      if( disposing && m_ToolStripDropDown != null )
+      {
+        m_ToolStripDropDown.Dispose();
+      }
       base.Dispose( disposing );
     }
 

@@ -278,6 +278,17 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal("unsubscribe", told);
     }
 
+    [Fact]
+    public void DisposingTheDropDownDisposesTheHostedControl()
+    {
+      // A control that has made its window, as one shown in the dropdown has.
+      var box = new TextBox();
+      var drop = new DropDownControlComponent(box);
+      box.CreateControl();
+      drop.Dispose();
+      Assert.True(box.IsDisposed);
+    }
+
     class DraggableTrackBar : TrackBar
     {
       public void Press(bool down)
