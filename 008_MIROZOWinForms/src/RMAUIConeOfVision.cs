@@ -331,9 +331,10 @@ namespace MIROZO.WinForms
 
     protected Point PointFromAngle(float angle)
     {
-      // Always on the triangle's left side, at middle minus sin(angle) times the radius. Angle 0
-      // lands at apex height, and ±MaxAngle land on the top and bottom corners.
-      return new Point(m_rectTriangle.Left, (int)(m_Middle + (float)(-Math.Sin(angle) * m_Radius)));
+      // Always on the triangle's left side, where the line from the apex at this angle meets it:
+      // middle minus tan(angle) times the width, as AngleFromPoint reads it back. Angle 0 lands at
+      // apex height, and ±MaxAngle land on the top and bottom corners.
+      return new Point(m_rectTriangle.Left, (int)Math.Round(m_Middle + (float)(-Math.Tan(angle) * m_rectTriangle.Width)));
     }
     #endregion
 

@@ -240,6 +240,31 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal(100.0, top.ImageRectangle.Bottom, 3);
     }
 
+    class DraggableCone : RMAUIConeOfVision
+    {
+      public Rectangle Triangle { get { return m_rectTriangle; } }
+      public int Middle { get { return m_Middle; } }
+      public int TopFlag { get { return m_TopEdge; } }
+      public void Drag(Point from, Point to)
+      {
+        OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+        OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+        OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+      }
+    }
+
+    [Fact]
+    public void DraggingTheConesTopFlagLeavesItUnderTheCursor()
+    {
+      // Half way up the triangle's left side, seen from the apex at atan(1/2), 26.57 degrees.
+      var cone = new DraggableCone { Size = new Size(100, 180) };
+      Rectangle t = cone.Triangle;
+      var to = new Point(t.Left, cone.Middle - t.Width / 2);
+      cone.Drag(new Point(t.Left - 2, cone.TopFlag - 1), to);
+      Assert.Equal(Deg(Math.Atan2(cone.Middle - to.Y, t.Width)), Deg(cone.TopAngle), 3);
+      Assert.InRange(cone.TopFlag, to.Y - 1, to.Y + 1);
+    }
+
     [Fact]
     public void SunPositionForPlaceAndTime()
     {
