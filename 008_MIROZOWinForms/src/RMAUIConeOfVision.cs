@@ -483,9 +483,13 @@ namespace MIROZO.WinForms
       if (m_bEnableNumericSync && m_TopBuddy != null)
       {
         m_bEnableNumericSync = false;
+        float fBottomAngle = BottomAngle;
         // The setter clamps to ±45 degrees. With sync cleared, it writes back to neither buddy.
         TopAngle = RMAUI_Util.DegreeToRadian(Decimal.ToSingle(m_TopBuddy.Value));
         m_bEnableNumericSync = true;
+        // A top below the bottom pulled BottomAngle along, so its buddy is brought up to date here.
+        if (BottomAngle != fBottomAngle)
+          SyncBottomBuddy();
       }
     }
 
@@ -494,8 +498,12 @@ namespace MIROZO.WinForms
       if (m_bEnableNumericSync && m_BottomBuddy != null)
       {
         m_bEnableNumericSync = false;
+        float fTopAngle = TopAngle;
         BottomAngle = RMAUI_Util.DegreeToRadian(Decimal.ToSingle(m_BottomBuddy.Value));
         m_bEnableNumericSync = true;
+        // A bottom above the top pulled TopAngle along, so its buddy is brought up to date here.
+        if (TopAngle != fTopAngle)
+          SyncTopBuddy();
       }
     }
     #endregion

@@ -35,6 +35,22 @@ namespace Flamingo.Tests.WinForms
     }
 
     [Fact]
+    public void ConeAngleTypedInOneBuddyPullsTheOtherBuddyAlong()
+    {
+      var cone = new RMAUIConeOfVision();
+      var top = new NumericUpDown { Minimum = -45, Maximum = 45 };
+      var bottom = new NumericUpDown { Minimum = -45, Maximum = 45 };
+      cone.TopBuddy = top;
+      cone.BottomBuddy = bottom;
+
+      bottom.Value = 30;
+      top.Value = 10;
+      Assert.Equal(10m, Math.Round(bottom.Value, 3));
+      bottom.Value = 20;
+      Assert.Equal(20m, Math.Round(top.Value, 3));
+    }
+
+    [Fact]
     public void ColourSetByRgbReadsBackAsHsvAndBack()
     {
       var control = new RMAUIColorControl();
