@@ -84,11 +84,11 @@ namespace MIROZO.WinForms
 
     protected void DropDownControlComponentHost_UsubscribeToControlEvents(System.Windows.Forms.Control control)
     {
-      if (this.SubscribeToControlEvents != null) this.SubscribeToControlEvents(control);
+      if (this.UsubscribeToControlEvents != null) this.UsubscribeToControlEvents(control);
     }
     protected void DropDownControlComponentHost_SubscribeToControlEvents(System.Windows.Forms.Control control)
     {
-      if (this.UsubscribeToControlEvents != null) this.UsubscribeToControlEvents(control);
+      if (this.SubscribeToControlEvents != null) this.SubscribeToControlEvents(control);
     }
     
     #region Component Designer generated code
@@ -105,6 +105,11 @@ namespace MIROZO.WinForms
       if( disposing && components != null )
       {
         components.Dispose();
+      }
+      // Disposing the dropdown disposes its items, so the host and the hosted control with it.
+      if( disposing && m_ToolStripDropDown != null )
+      {
+        m_ToolStripDropDown.Dispose();
       }
       base.Dispose( disposing );
     }

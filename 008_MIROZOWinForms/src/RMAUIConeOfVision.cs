@@ -331,9 +331,10 @@ namespace MIROZO.WinForms
 
     protected Point PointFromAngle(float angle)
     {
-      // Always on the triangle's left side, at middle minus sin(angle) times the radius. Angle 0
-      // lands at apex height, and ±MaxAngle land on the top and bottom corners.
-      return new Point(m_rectTriangle.Left, (int)(m_Middle + (float)(-Math.Sin(angle) * m_Radius)));
+      // Always on the triangle's left side, where the line from the apex at this angle meets it:
+      // middle minus tan(angle) times the width, as AngleFromPoint reads it back. Angle 0 lands at
+      // apex height, and ±MaxAngle land on the top and bottom corners.
+      return new Point(m_rectTriangle.Left, (int)Math.Round(m_Middle + (float)(-Math.Tan(angle) * m_rectTriangle.Width)));
     }
     #endregion
 
@@ -482,9 +483,13 @@ namespace MIROZO.WinForms
       if (m_bEnableNumericSync && m_TopBuddy != null)
       {
         m_bEnableNumericSync = false;
+        float fBottomAngle = BottomAngle;
         // The setter clamps to ±45 degrees. With sync cleared, it writes back to neither buddy.
         TopAngle = RMAUI_Util.DegreeToRadian(Decimal.ToSingle(m_TopBuddy.Value));
         m_bEnableNumericSync = true;
+        // A top below the bottom pulled BottomAngle along, so its buddy is brought up to date here.
+        if (BottomAngle != fBottomAngle)
+          SyncBottomBuddy();
       }
     }
 
@@ -493,8 +498,12 @@ namespace MIROZO.WinForms
       if (m_bEnableNumericSync && m_BottomBuddy != null)
       {
         m_bEnableNumericSync = false;
+        float fTopAngle = TopAngle;
         BottomAngle = RMAUI_Util.DegreeToRadian(Decimal.ToSingle(m_BottomBuddy.Value));
         m_bEnableNumericSync = true;
+        // A bottom above the top pulled TopAngle along, so its buddy is brought up to date here.
+        if (TopAngle != fTopAngle)
+          SyncTopBuddy();
       }
     }
     #endregion

@@ -35,6 +35,22 @@ namespace Flamingo.Tests.WinForms
     }
 
     [Fact]
+    public void ConeAngleTypedInOneBuddyPullsTheOtherBuddyAlong()
+    {
+      var cone = new RMAUIConeOfVision();
+      var top = new NumericUpDown { Minimum = -45, Maximum = 45 };
+      var bottom = new NumericUpDown { Minimum = -45, Maximum = 45 };
+      cone.TopBuddy = top;
+      cone.BottomBuddy = bottom;
+
+      bottom.Value = 30;
+      top.Value = 10;
+      Assert.Equal(10m, Math.Round(bottom.Value, 3));
+      bottom.Value = 20;
+      Assert.Equal(20m, Math.Round(top.Value, 3));
+    }
+
+    [Fact]
     public void ColourSetByRgbReadsBackAsHsvAndBack()
     {
       var control = new RMAUIColorControl();
@@ -240,6 +256,31 @@ namespace Flamingo.Tests.WinForms
       Assert.Equal(100.0, top.ImageRectangle.Bottom, 3);
     }
 
+    class DraggableCone : RMAUIConeOfVision
+    {
+      public Rectangle Triangle { get { return m_rectTriangle; } }
+      public int Middle { get { return m_Middle; } }
+      public int TopFlag { get { return m_TopEdge; } }
+      public void Drag(Point from, Point to)
+      {
+        OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+        OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+        OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+      }
+    }
+
+    [Fact]
+    public void DraggingTheConesTopFlagLeavesItUnderTheCursor()
+    {
+      // Half way up the triangle's left side, seen from the apex at atan(1/2), 26.57 degrees.
+      var cone = new DraggableCone { Size = new Size(100, 180) };
+      Rectangle t = cone.Triangle;
+      var to = new Point(t.Left, cone.Middle - t.Width / 2);
+      cone.Drag(new Point(t.Left - 2, cone.TopFlag - 1), to);
+      Assert.Equal(Deg(Math.Atan2(cone.Middle - to.Y, t.Width)), Deg(cone.TopAngle), 3);
+      Assert.InRange(cone.TopFlag, to.Y - 1, to.Y + 1);
+    }
+
     [Fact]
     public void SunPositionForPlaceAndTime()
     {
@@ -257,6 +298,36 @@ namespace Flamingo.Tests.WinForms
       // Daylight saving moves the same clock time one hour earlier in universal time.
       sun.SetDaylightSaving(true, 60);
       Assert.True(sun.Altitude < 62.6 - 5.0);
+    }
+
+    class RelayingDropDown : DropDownControlComponent
+    {
+      public RelayingDropDown(Control control) : base(control) { }
+      public void HostUnsubscribes(Control control) { DropDownControlComponentHost_UsubscribeToControlEvents(control); }
+    }
+
+    [Fact]
+    public void DropDownRelaysTheHostsUnsubscribe()
+    {
+      var box = new TextBox();
+      var drop = new RelayingDropDown(box);
+      string told = null;
+      drop.SubscribeToControlEvents += c => told = "subscribe";
+      drop.UsubscribeToControlEvents += c => told = "unsubscribe";
+      // Mono's host never unsubscribes by itself, so the relay is called as the host's override calls it.
+      drop.HostUnsubscribes(box);
+      Assert.Equal("unsubscribe", told);
+    }
+
+    [Fact]
+    public void DisposingTheDropDownDisposesTheHostedControl()
+    {
+      // A control that has made its window, as one shown in the dropdown has.
+      var box = new TextBox();
+      var drop = new DropDownControlComponent(box);
+      box.CreateControl();
+      drop.Dispose();
+      Assert.True(box.IsDisposed);
     }
 
     class DraggableTrackBar : TrackBar
