@@ -38,8 +38,11 @@ namespace Flamingo.Tests.Old
 
   public sealed partial class Old006Session
   {
-    static double[] Frame(FlamingoNXtArDecal decal)
+    // Takes object: a 006 type in the signature of a session member loads 006 into the tests' own
+    // domain, where 005's user data classes of the same ids are then read as 006's.
+    static double[] Frame(object frame)
     {
+      var decal = (FlamingoNXtArDecal)frame;
       IOn3dPoint p = decal.ptLocation;
       On3dVector w = decal.vWidth, h = decal.vHeight, z = decal.vZHeight;
       return new[] { p.x, p.y, p.z, w.x, w.y, w.z, h.x, h.y, h.z, z.x, z.y, z.z };
