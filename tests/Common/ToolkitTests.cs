@@ -185,10 +185,17 @@ namespace Flamingo.Tests.Common
         plant.PlantDefinition.Scale = 2f;
         Assert.True(plant.WriteToFile(path, false));
       }
-      using (var read = new Plant())
+      try
       {
-        Assert.True(read.Initialize(path));
-        Assert.Equal(2f, read.PlantDefinition.Scale);
+        using (var read = new Plant())
+        {
+          Assert.True(read.Initialize(path));
+          Assert.Equal(2f, read.PlantDefinition.Scale);
+        }
+      }
+      finally
+      {
+        System.IO.File.Delete(path);
       }
     }
 

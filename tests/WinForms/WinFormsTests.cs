@@ -307,7 +307,7 @@ namespace Flamingo.Tests.WinForms
     }
 
     [Fact]
-    public void DropDownRelaysTheHostsUnsubscribe()
+    public void DropDownRelaysTheHostsUnsubscribeAndDisposesTheHostedControl()
     {
       var box = new TextBox();
       var drop = new RelayingDropDown(box);
@@ -317,14 +317,8 @@ namespace Flamingo.Tests.WinForms
       // Mono's host never unsubscribes by itself, so the relay is called as the host's override calls it.
       drop.HostUnsubscribes(box);
       Assert.Equal("unsubscribe", told);
-    }
 
-    [Fact]
-    public void DisposingTheDropDownDisposesTheHostedControl()
-    {
       // A control that has made its window, as one shown in the dropdown has.
-      var box = new TextBox();
-      var drop = new DropDownControlComponent(box);
       box.CreateControl();
       drop.Dispose();
       Assert.True(box.IsDisposed);
