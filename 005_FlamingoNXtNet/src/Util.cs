@@ -876,7 +876,7 @@ namespace FlamingoNXtNet
 				{
 				if (rhinoMaterial != null)
 					{
-					string path = string.Empty;
+					string path = rhinoMaterial.FlamingoLibrary;
 					// Doesn't match prior behaviour when invalid path characters are produced
 					// but they should never happen. Still, JIC...
 					foreach (char c in Path.GetInvalidPathChars())
@@ -884,7 +884,8 @@ namespace FlamingoNXtNet
 						if (path.IndexOf(c) >= 0)
 							path = path.Replace(c, '_');
 						}
-					// The path here is always empty, so library and name both come out empty.
+					// The library is the material's library path without its extension, and the name is
+					// the library's last part, a separator and the material's own name.
 					library = Path.GetDirectoryName(path);
 					if (string.IsNullOrEmpty(library))
 						library = Path.GetFileNameWithoutExtension(path);

@@ -686,7 +686,7 @@ namespace FlamingoNXtNet
           retMaterial = materials.Material(materials.MaterialIndex(name)) as MArMaterial;
         if (retMaterial == null)
         {
-          string library = Path.GetDirectoryName(name);
+          string library = rhinoMaterial.m_flamingo_library;
           retMaterial = Toolkit().ConvertOldMaterial(string.IsNullOrEmpty(library) ? name : library, Path.GetFileName(name));
           bDispose = retMaterial != null;
         }

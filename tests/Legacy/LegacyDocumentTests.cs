@@ -155,6 +155,25 @@ namespace Flamingo.Tests.Legacy
     }
 
     [Fact]
+    public void MaterialOfAnOlderFlamingoIsConvertedFromItsLibrary()
+    {
+      NewDocument();
+      string library = Path.Combine(Path.GetTempPath(), "legacy-library-" + Guid.NewGuid().ToString("N"));
+      File.WriteAllText(library, new CFlamingoNXtArMaterials.CArMaterial { Name = "Gold", Shininess = 0.75f }.ToXMLString(false));
+      try
+      {
+        var old = new Material { Name = "Gold", FlamingoLibrary = library + ".lib", RenderPlugInId = Util.FlamingoNXt().Flamingo2RaytracePlugInId };
+        CFlamingoNXtArMaterials.ICArMaterial converted = Util.ActiveDoc().Materials.AddLegacyMaterialCheck(old);
+        Assert.Equal(Path.GetFileName(library) + Path.DirectorySeparatorChar + "Gold", converted.Name);
+        Assert.Equal(0.75f, converted.Shininess);
+      }
+      finally
+      {
+        File.Delete(library);
+      }
+    }
+
+    [Fact]
     public void SettingsChunkIsFoundWithTheVersionItWasWrittenAt()
     {
       var writer = new SettingsXmlStreamWriter();

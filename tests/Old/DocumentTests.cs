@@ -26,6 +26,9 @@ namespace Flamingo.Tests.Old
 
         Assert.Equal(written, session.WriteDocumentData());
         Assert.Equal(new[] { "Red", "Glass" }, session.MaterialNames());
+
+        // A material of an older Flamingo is converted from the library it names.
+        Assert.Equal(0.75f, session.LegacyMaterialShininess(file + ".lib", 0.75f));
       }
       finally
       {

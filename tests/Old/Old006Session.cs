@@ -429,5 +429,23 @@ namespace Flamingo.Tests.Old
     {
       return FlamingoNXtSDK.SDK.FlamingoSDK.GetMaterials().Select(m => m.Name).ToArray();
     }
+
+    /// <summary>
+    /// The shininess of the material "Old" that a material of Flamingo 2 of that name converts to, when its
+    /// library holds it with the shininess given.
+    /// </summary>
+    public float LegacyMaterialShininess(string library, float shininess)
+    {
+      File.WriteAllText(library, new global::TallaVel.MArMaterial { Name = "Old", Shininess = shininess }.ToXMLString(false));
+      try
+      {
+        var material = new OnMaterial { m_material_name = "Old", m_flamingo_library = library, m_plugin_id = Util.FlamingoNXt().Flamingo2RaytracePlugInID };
+        return Util.ActiveDoc().Materials.AddLegacyMaterialCheck(material).Shininess;
+      }
+      finally
+      {
+        File.Delete(library);
+      }
+    }
   }
 }

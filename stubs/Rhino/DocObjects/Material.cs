@@ -64,6 +64,8 @@ namespace Rhino.DocObjects
 
     public Guid Id { get; set; }
     public string Name { get; set; } = string.Empty;
+    /// <summary>The library path of a material of an older Flamingo plug-in; empty for others.</summary>
+    public string FlamingoLibrary { get; set; } = string.Empty;
     public int MaterialIndex { get; internal set; } = -1;
     public bool IsDeleted { get; internal set; }
     public Guid RenderPlugInId { get; set; }
@@ -81,6 +83,7 @@ namespace Rhino.DocObjects
     {
       Id = other.Id;
       Name = other.Name;
+      FlamingoLibrary = other.FlamingoLibrary;
       RenderPlugInId = other.RenderPlugInId;
       DiffuseColor = other.DiffuseColor;
       SpecularColor = other.SpecularColor;

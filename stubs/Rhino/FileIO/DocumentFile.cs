@@ -431,6 +431,7 @@ namespace Rhino.FileIO
     {
       w.Write(m.Id.ToByteArray());
       w.Write(m.Name ?? string.Empty);
+      w.Write(m.FlamingoLibrary ?? string.Empty);
       w.Write(m.RenderPlugInId.ToByteArray());
       foreach (Color c in new[] { m.DiffuseColor, m.SpecularColor, m.ReflectionColor, m.TransparentColor })
         w.Write(c.ToArgb());
@@ -483,6 +484,7 @@ namespace Rhino.FileIO
       {
         Id = new Guid(r.ReadBytes(16)),
         Name = r.ReadString(),
+        FlamingoLibrary = r.ReadString(),
         RenderPlugInId = new Guid(r.ReadBytes(16)),
         DiffuseColor = Color.FromArgb(r.ReadInt32()),
         SpecularColor = Color.FromArgb(r.ReadInt32()),

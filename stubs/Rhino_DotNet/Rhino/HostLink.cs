@@ -183,11 +183,10 @@ namespace MIROZO.Rhino
           new HostUserDataStore(light.UserData).Attach(ud.Clone());
     }
 
-    private const string LibraryKey = "MIROZO.OpenNURBS.m_flamingo_library";
-
     internal static void CopyFromHost(Material m, IOnMaterial mat)
     {
       mat.m_material_name = m.Name ?? string.Empty;
+      mat.m_flamingo_library = m.FlamingoLibrary ?? string.Empty;
       mat.m_material_id = m.Id;
       mat.m_material_index = m.MaterialIndex;
       mat.m_plugin_id = m.RenderPlugInId;
@@ -201,18 +200,14 @@ namespace MIROZO.Rhino
         if (null != textures[i])
           mat.m_textures.Append(new OnTexture { m_type = types[i], m_filename = textures[i].FileName, m_bOn = textures[i].Enabled, m_mapping_channel_id = textures[i].MappingChannelId });
       foreach (KeyValuePair<string, string> kv in m.UserStrings)
-      {
-        if (LibraryKey == kv.Key)
-          mat.m_flamingo_library = kv.Value;
-        else
-          mat.m_user_strings.SetUserString(kv.Key, kv.Value);
-      }
+        mat.m_user_strings.SetUserString(kv.Key, kv.Value);
     }
 
     internal static Material ToHost(IOnMaterial mat)
     {
       Material m = new Material();
       m.Name = mat.m_material_name;
+      m.FlamingoLibrary = mat.m_flamingo_library;
       m.Id = mat.m_material_id;
       m.RenderPlugInId = mat.m_plugin_id;
       m.DiffuseColor = ToHost(mat.m_diffuse);
@@ -232,8 +227,6 @@ namespace MIROZO.Rhino
       }
       foreach (KeyValuePair<string, string> kv in mat.m_user_strings.m_strings)
         m.SetUserString(kv.Key, kv.Value);
-      if (!string.IsNullOrEmpty(mat.m_flamingo_library))
-        m.SetUserString(LibraryKey, mat.m_flamingo_library);
       return m;
     }
 
