@@ -89,6 +89,15 @@ namespace Flamingo.Tests.Common
       doc.Objects.AddMesh(Mesh.CreateFromBox(new BoundingBox(new Point3d(100, 100, 0), new Point3d(110, 110, 10)), 1, 1, 1));
       doc.Lights.Add(new Light { LightStyle = LightStyle.WorldPoint, Location = new Point3d(100, 100, 20) });
       var model = new RenderModel(FlamingoDoc.FromRhinoDoc(doc));
+      // A custom size of 254 x 127 mm at 100 dpi is rendered 1000 x 500 pixels.
+      doc.RenderSettings.UseViewportSize = false;
+      FlamingoDocumentRenderSizeProperties size = FlamingoDoc.FromRhinoDoc(doc).RenderSizeSizeProperties;
+      size.RenderUsingTotalPixels = false;
+      size.ImageSizeUnits = FlamingoRenderImageSizeUnits.Millimeters;
+      size.CustomImageDpi = 100;
+      size.CustomRenderWidth = 254;
+      size.CustomRenderHeight = 127;
+      Assert.Equal(new Size(1000, 500), new RenderModel(FlamingoDoc.FromRhinoDoc(doc)).CustomRenderImageSize);
 
       // A view of its own that frames the box to about three quarters of the height; the active
       // view looks at the origin, far from the box.

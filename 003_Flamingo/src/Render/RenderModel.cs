@@ -106,6 +106,13 @@ namespace Flamingo.Render
       }
 
       var units = properties != null ? properties.ImageSizeUnits : FlamingoRenderImageSizeUnits.Pixels;
+      // Inches and millimetres become pixels at the custom dpi.
+      if (units == FlamingoRenderImageSizeUnits.Inches || units == FlamingoRenderImageSizeUnits.Millimeters)
+      {
+        var pixelsPerUnit = properties.CustomImageDpi / (units == FlamingoRenderImageSizeUnits.Millimeters ? 25.4 : 1.0);
+        width *= pixelsPerUnit;
+        height *= pixelsPerUnit;
+      }
 
       m_custom_render_image_size.Width = (int)Math.Round(width);
       m_custom_render_image_size.Height = (int)Math.Round(height);
