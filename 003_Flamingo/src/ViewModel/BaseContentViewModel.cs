@@ -807,7 +807,7 @@ namespace Flamingo.ViewModel {
       var isColor = propertyValue is Color;
       var isPoint3f = propertyValue is Point3f;
       var isPoint2f = propertyValue is Point2f;
-      var isBool = propertyValue is bool?;
+      var isBool = typeof(T) == typeof(bool?);
       var isString = value is string;
 
       if (value is float)
