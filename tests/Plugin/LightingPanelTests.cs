@@ -78,6 +78,21 @@ namespace Flamingo.Tests.Plugin
     }
 
     [Fact]
+    public void DisposedPanelIsLeftByTheStaticEvents()
+    {
+      FlamingoNXtDockBarUserControlLighting disposed = null;
+      WithPanel(panel => disposed = panel);
+      disposed.FindForm().Dispose();
+      foreach (Type type in new[] { typeof(Flamingo.DocObjects.Sun), typeof(FlamingoDoc), typeof(RhinoDoc), typeof(FlamingoUserData), typeof(FlamingonXtPlugIn) })
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+        {
+          var handlers = field.GetValue(null) as Delegate;
+          if (handlers != null)
+            Assert.DoesNotContain(handlers.GetInvocationList(), handler => handler.Target == disposed);
+        }
+    }
+
+    [Fact]
     public void PresetMenuAppliesTheLightingItNamesAndLightMenuSwitchesEverySelectedLight()
     {
       // Two tagged boxes and a light in a new document before the panel is first shown (its window made anew):

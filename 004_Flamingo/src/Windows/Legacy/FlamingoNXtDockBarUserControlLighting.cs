@@ -1381,12 +1381,33 @@ namespace Flamingo.Windows.Legacy
 
     /// <summary>
     /// components owns the timer, tooltip, context menu and the light ImageList created with it in
-    /// InitializeLightTab, so all are released here.
+    /// InitializeLightTab, so all are released here, and the static events let go of the panel.
     /// </summary>
     protected override void Dispose(bool disposing)
     {
       if (disposing && components != null)
         components.Dispose();
+      if (disposing)
+      {
+        Flamingo.DocObjects.Sun.PropertyChanged -= OnSunChanged;
+        FlamingoDoc.LightingSchemeImported -= OnLightingSchemeImported;
+        FlamingoDoc.DocumentCreated -= OnDocumentCreated;
+        FlamingoDoc.DocumentDisposing -= OnDocumentDisposing;
+        FlamingoDoc.DoneReadingDocument -= OnDocumentCreated;
+        FlamingoDoc.SynhronizedWithLegacyDocument -= SynhronizedWithLegacyDocument;
+        RhinoDoc.NewDocument -= RhinoDocNewDocument;
+        RhinoDoc.EndOpenDocument -= RhinoDocEndOpenDocument;
+        RhinoDoc.LightTableEvent -= LightListLightTableEventHandler;
+        RhinoDoc.AddRhinoObject -= LightListEventWatcherAddOrUnDeleteObject;
+        RhinoDoc.DeleteRhinoObject -= LightListEventWatcherDeleteObject;
+        RhinoDoc.UndeleteRhinoObject -= LightListEventWatcherAddOrUnDeleteObject;
+        RhinoDoc.ModifyObjectAttributes -= LightListEventWatcherModifyObjectAttributes;
+        RhinoDoc.ReplaceRhinoObject -= LightListEventWatcherReplaceObject;
+        RhinoDoc.CloseDocument -= LightListEventWatcherCloseDocument;
+        FlamingoUserData.AttachedTo -= FlamingoUserDataAttachedTo;
+        FlamingoUserData.RemovedFrom -= FlamingoUserDataRemovedFrom;
+        FlamingonXtPlugIn.PlugInLoaded -= LightTabOnLoadFlamingo;
+      }
       base.Dispose(disposing);
     }
 
