@@ -300,11 +300,11 @@ namespace FlamingoNXtNet
                         double nJustWidth = Decal.vWidth.Length();
                         double nWidthAngle = nJustWidth * Util.ComputeAngle(Decal.vWidth, Decal.vHeight, Decal.vZHeight);
                         double nJustHeight = Decal.vZHeight.Length();
-                        double nAnglePerHeight = nWidthAngle / nJustHeight;
+                        double nAnglePerHeight = nJustHeight / nWidthAngle;
                         // Height the constraint surface climbs over one full turn: the decal's
-                        // height per radian of its arc, times the turn length scaled by the width.
+                        // height per length of its arc, times the turn length scaled by the width.
                         // With width 2, an arc angle of 1 radian and height 4, the turn is about
-                        // 12.57 * 2 = 25.13 and the axis reaches 25.13 * 0.5 = 12.57.
+                        // 6.28 * 2 = 12.57 and the axis reaches 12.57 * 2 = 25.13.
                         double nWidthInRadians = (OnUtil.On_PI * 2.0 - nUpDelta) * nJustWidth;
                         double nCylinderHeight = nWidthInRadians * nAnglePerHeight;
                         On3dVector vUpZ = new On3dVector(Decal.vZHeight);

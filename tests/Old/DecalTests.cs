@@ -33,6 +33,8 @@ namespace Flamingo.Tests.Old
     {
       double[][] handles = m_session.CylinderDecalAxisHandlesAfterReInitialize(new double[] { 10, 0, 0 });
       Assert.Equal(handles[1], handles[0]);
+      // A corner of a quarter turn, 4 high, is dragged on a band as high as a full turn of that shape: 16.
+      Assert.Equal(16, m_session.CylinderDecalCornerBandHeight(), 3);
     }
   }
 
@@ -94,6 +96,19 @@ namespace Flamingo.Tests.Old
           get.ControlPointFromEnum(FlamingoNxtDecalCylinderMeshGetControlPoint.kControlPoints.cp_zaxis) }),
         xyz(new[] { get.DecalMesh.XAxisSprite, get.DecalMesh.YAxisSprite, get.DecalMesh.ZAxisSprite }),
       };
+    }
+
+    /// <summary>
+    /// The height of the band that the top left corner of a quarter-turn cylinder decal (radius 2,
+    /// height 4) is dragged on.
+    /// </summary>
+    public double CylinderDecalCornerBandHeight()
+    {
+      var decal = new FlamingoNXtArDecal();
+      decal.Projection = (int)MArDecal.kProjection.kCylindrical;
+      decal.SetCylinder(new On3dPoint(0, 0, 0), new On3dVector(1, 0, 0), new On3dVector(0, 1, 0), 2, new On3dVector(0, 0, 4));
+      var get = new FlamingoNxtDecalCylinderMeshGetControlPoint(ref decal, false);
+      return get.GetConstrainRefSurface(FlamingoNxtDecalCylinderMeshGetControlPoint.kControlPoints.cp_top_left).m_axis.Length();
     }
   }
 }
