@@ -24,10 +24,9 @@ namespace TallaVel
 		public enum kLeafPattern
 		{
 			kAlternating = 0,
-			kSpiral = 1,
+			kSpiral = 2,
 			/// <summary>
-			/// kSpiral and kSymmetric share the value 1 and value 2 is unused, so 1 maps back to
-			/// either name.
+			/// kSpiral is 2, as in 002, so each pattern has a value of its own.
 			/// </summary>
 			kSymmetric = 1,
 			kWhorl1 = 3

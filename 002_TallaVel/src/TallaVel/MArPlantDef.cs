@@ -1582,14 +1582,12 @@ namespace TallaVel
 		public enum kLeafPattern
 		{
 			/// <summary>
-			/// kSymmetric and kSpiral share the value 1, so a stored 1 cannot tell them apart and
-			/// converts back to whichever name the runtime chooses. kWhorl1 is 3, and nothing here
-			/// is defined for 2.
+			/// Each pattern has a value of its own: kSpiral is 2, between kSymmetric and kWhorl1.
 			/// </summary>
 			kAlternating = 0,	
 			kSymmetric = 1,
 			kWhorl1 = 3,
-			kSpiral = 1
+			kSpiral = 2
 		}
 
 		public enum kLeafFlags 
